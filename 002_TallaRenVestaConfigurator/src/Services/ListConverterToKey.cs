@@ -1,0 +1,126 @@
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.Helpers;
+using TallaRen.Vesta.Configurator.Models;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace TallaRen.Vesta.Configurator.Services
+{
+    /// <summary>
+    /// Builds the pick lists of device types that may be added under a chosen device, and of zone
+    /// exit types.
+    /// </summary>
+    internal static class ListConverterToKey
+    {
+        /// <summary>
+        /// Offered when no parent is chosen or the parent's type has no rule of its own; it also
+        /// doubles as the list when a panel is full.
+        /// </summary>
+        private static readonly List<EDeviceType> EmptyAddDeviceList = [EDeviceType.Setting, EDeviceType.Panel, EDeviceType.RadioPanel, EDeviceType.GsmPanel, EDeviceType.EthernetPanel, EDeviceType.WirelessPanel, EDeviceType.ShockConDetector, EDeviceType.TemperatureDetector];
+        private static readonly List<EDeviceType> PanelAddDeviceList = [EDeviceType.Setting, EDeviceType.Panel, EDeviceType.RadioPanel, EDeviceType.GsmPanel, EDeviceType.EthernetPanel, EDeviceType.WirelessPanel, EDeviceType.ShockConDetector, EDeviceType.TemperatureDetector, EDeviceType.MCPSDetector, EDeviceType.ShockDetector, EDeviceType.InterfaceModule, EDeviceType.SmokeDetector, EDeviceType.HeatDetector, EDeviceType.FlameDetector, EDeviceType.CombinedDetector, EDeviceType.GasDetector, EDeviceType.Relay, EDeviceType.Siren, EDeviceType.StrobeLight, EDeviceType.LinearDetector, EDeviceType.MotionDetector, EDeviceType.Detector, EDeviceType.MirrorDetector, EDeviceType.MagneticDoorSensor, EDeviceType.IndicatorDetector, EDeviceType.OutputModule, EDeviceType.InputModule, EDeviceType.String, EDeviceType.Keypad, EDeviceType.CardReader, EDeviceType.WirelessKeypad, EDeviceType.WirelessCardReader, EDeviceType.RelayModule, EDeviceType.WirelessRelayModule, EDeviceType.PowerSupply, EDeviceType.Battery, EDeviceType.Valve, EDeviceType.Pump, EDeviceType.WirelessSiren, EDeviceType.FireDamper, EDeviceType.Fan, EDeviceType.Annunciator, EDeviceType.KeyController, EDeviceType.SecurityLightsDC, EDeviceType.LeakageWaterSensor, EDeviceType.RecIndDetector, EDeviceType.VirtualMagneticDoorSensor, EDeviceType.RemoteButton, EDeviceType.VirtualOutput, EDeviceType.WirelessRepeater, EDeviceType.Camera, EDeviceType.ShuCan];
+        private static readonly List<EDeviceType> ShuDeviceList = [EDeviceType.ShuLoop, EDeviceType.IndoorSiren];
+        private static readonly List<EDeviceType> InterfaceModuleAddDeviceList = [EDeviceType.Gemini, EDeviceType.PortGemini, EDeviceType.LineGemini,EDeviceType.Bleep];
+        private static readonly List<EDeviceType> AspirationAddDeviceList = [EDeviceType.SmokeDetector, EDeviceType.HeatDetector, EDeviceType.FlameDetector, EDeviceType.CombinedDetector, EDeviceType.GasDetector, EDeviceType.LinearDetector, EDeviceType.Detector, EDeviceType.MirrorDetector, EDeviceType.MagneticDoorSensor, EDeviceType.IndicatorDetector];
+        /// <summary>
+        /// Each device type gets a node carrying its mask from DeviceInfoHelper, and each distinct
+        /// group of those types gets one node after them, so a type missing from DeviceInfos throws
+        /// here.
+        /// </summary>
+        public static IEnumerable<DeviceTypeNode> GetAddDeviceList(Device? parent)
+        {
+            var deviceList = new List<DeviceTypeNode>();
+            var deviceTypes = GetDeviceTypes(parent).ToList();
+            deviceTypes.ForEach(item => deviceList.Add(new DeviceTypeNode(item, DeviceInfoHelper.DeviceInfos[item].Mask)));  
+
+            // Distinct keeps one group node even when several types share a group.
+            deviceTypes.Select(item => DeviceTypeNode.GetGroup(item)).Distinct().ForEach(item => deviceList.Add(new DeviceTypeNode(item)));
+            return deviceList;
+        }
+
+        public static IEnumerable<ZoneExitTypeNode> GetAddZoneExitTypesList()
+        {
+            var typeList = new List<ZoneExitTypeNode>();
+            // Lists every defined EZoneExitType, so a new enum member appears in the pick list
+            // with no other change.
+            var zoneExitTypes = Enum.GetValues(typeof(EZoneExitType)).Cast<EZoneExitType>().ToList();
+            zoneExitTypes.ForEach(item => typeList.Add(new ZoneExitTypeNode(item)));
+
+            zoneExitTypes.Select(item => ZoneExitTypeNode.GetGroup(item)).Distinct().ForEach(item => typeList.Add(new ZoneExitTypeNode(item)));
+            return typeList;
+        }
+
+        /// <summary>
+        /// A null parent means nothing is selected, and root-level types are offered.
+        /// </summary>
+        private static IEnumerable<EDeviceType> GetDeviceTypes(Device? parent)
+        {
+            if (parent == null)
+                return EmptyAddDeviceList;
+
+            switch (parent.Type)
+            {
+                case EDeviceType.Setting:
+                case EDeviceType.Panel:
+                    // The "as Panel" cast yields null for a Setting parent that is not a Panel,
+                    // and GetPanelDeviceList then dereferences it.
+                    return GetPanelDeviceList(PanelAddDeviceList, parent as Panel);
+                case EDeviceType.InterfaceModule:
+                    return InterfaceModuleAddDeviceList;
+                case EDeviceType.Detector:
+                case EDeviceType.MirrorDetector:
+                case EDeviceType.MagneticDoorSensor:
+                case EDeviceType.IndicatorDetector:
+                case EDeviceType.String:
+                case EDeviceType.Annunciator:
+                case EDeviceType.KeyController:
+                case EDeviceType.SecurityLightsDC:
+                case EDeviceType.LeakageWaterSensor:
+                    return GetDeviceList(parent);
+                case EDeviceType.AspirationSmokeDetector:
+                case EDeviceType.AspirationAnalogSystem:
+                    return AspirationAddDeviceList;
+                case EDeviceType.ShuCan:
+                    return ShuDeviceList;
+                default:
+                    return EmptyAddDeviceList;
+            }
+        }
+
+        private static IEnumerable<EDeviceType> GetPanelDeviceList(List<EDeviceType> deviceList, Panel? parent)
+        {
+            // Children at address zero or below are left out of the count against the panel's
+            // child limit.
+            List<Device> panelDevices = parent.ChildrenDevices.Where(item => item.Address > 0).ToList();
+            // Below 128 root devices in the whole setting, the full list is offered while active
+            // addressed children stay under MaxChildrenDevice; for example, with a limit of 32 and
+            // 32 active children, only the empty list remains.
+            if (parent.Setting.Devices.Count(item => item.DeviceType.IsRootDevice) < 128)
+            {
+                if (panelDevices.Count(item => item.Active) < parent.DeviceType.MaxChildrenDevice)
+                {
+                    return deviceList;
+                }
+                else
+                {
+                    return EmptyAddDeviceList;
+                }
+            }
+
+            // At 128 or more root devices, a copy is made so the shared static list is never
+            // changed, and the parent's own type is dropped from it, while the child limit is no
+            // longer checked.
+            var result = new List<EDeviceType>(deviceList);
+            result.Remove(parent.Type);    
+            return result;
+        }
+
+        private static IEnumerable<EDeviceType> GetDeviceList(Device? parent)
+        {
+            // Yields the parent's own type first, then the types of all its descendants, depth
+            // first, so a type can repeat.
+            return EnumerableEx.Return(parent).Expand(item => item.Children).Select(item => item.Type);
+        }
+    }
+}

@@ -1,0 +1,185 @@
+#pragma warning disable 8618
+
+using System;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.Templates;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+using Avalonia.Input;
+using Avalonia.Layout;
+using Avalonia.Markup.Xaml.MarkupExtensions;
+
+using TallaRen.Vesta.Common.UI.Converters;
+using Zenlavo.AvaloniaUI.Controls.Editors;
+
+namespace TallaRen.Vesta.Configurator.Views.UserControls;
+
+internal sealed partial class ExitsGridTreeUserControl : UserControl
+{
+    private partial class XamlClosure_23
+    {
+        /// <summary>
+        /// Builds the alarm-setting cell: a button that shows the NoFailureIfZoneAlarm flag and,
+        /// when clicked, sends "AMKSettings" to the grid's EditExitSettingCommand.
+        /// </summary>
+        public static object Build_15(IServiceProvider provider)
+        {
+            var button = new Button();
+            button.Classes.Add("checkBoxButton");
+            // The command lives on the data context of the element named "ExitGrid", not on the
+            // row, so the binding reaches it by element name.
+            button.Bind(Button.CommandProperty,
+                new ReflectionBindingExtension("DataContext.EditExitSettingCommand") { ElementName = "ExitGrid" }.ProvideValue(provider));
+            button.Bind(Button.CommandParameterProperty,
+                new ReflectionBindingExtension { ElementName = "AMKSettings" }.ProvideValue(provider));
+            // The button is shown only when both row flags are true; if either is false or
+            // missing, the And converter hides it.
+            button.Bind(Visual.IsVisibleProperty, new MultiBinding
+            {
+                Converter = BoolConverters.And,
+                Bindings =
+                {
+                    new ReflectionBindingExtension { Path = "Row.VisibleExitDisableSettings" }.ProvideValue(provider),
+                    new ReflectionBindingExtension { Path = "Row.DeviceType.VisibleNoFailureIfZoneAlarm" }.ProvideValue(provider)
+                }
+            });
+
+            var checkEditor = new CheckEditor();
+            button.Content = checkEditor;
+            // The check editor only displays the state; with hit testing off, clicks reach the
+            // button, so the flag changes only through the command.
+            checkEditor.IsHitTestVisible = false;
+            // OneWay because the editor must never write the flag back itself; the command is the
+            // only path that changes it.
+            checkEditor.Bind(CheckEditor.IsCheckedProperty,
+                new ReflectionBindingExtension("Row.NoFailureIfZoneAlarm")
+                {
+                    Mode = BindingMode.OneWay,
+                    UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+                }.ProvideValue(provider));
+            return button;
+        }
+
+        /// <summary>
+        /// Builds the NoBadToZone cell; TwoWay with PropertyChanged writes each toggle to the row
+        /// at once.
+        /// </summary>
+        public static object Build_16(IServiceProvider provider)
+        {
+            var checkEditor = new CheckEditor();
+            checkEditor.Bind(CheckEditor.IsCheckedProperty,
+                new ReflectionBindingExtension("Row.NoBadToZone")
+                {
+                    Mode = BindingMode.TwoWay,
+                    UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+                }.ProvideValue(provider));
+            checkEditor.HorizontalAlignment = HorizontalAlignment.Center;
+            checkEditor.Bind(Visual.IsVisibleProperty,
+                new ReflectionBindingExtension("Row.VisibleExitDisableSettings").ProvideValue(provider));
+            return checkEditor;
+        }
+
+        /// <summary>
+        /// Builds the AutoOffIfBad cell, shown under the same VisibleExitDisableSettings rule as
+        /// the NoBadToZone cell.
+        /// </summary>
+        public static object Build_17(IServiceProvider provider)
+        {
+            var checkEditor = new CheckEditor();
+            checkEditor.Bind(CheckEditor.IsCheckedProperty,
+                new ReflectionBindingExtension("Row.AutoOffIfBad")
+                {
+                    Mode = BindingMode.TwoWay,
+                    UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+                }.ProvideValue(provider));
+            checkEditor.HorizontalAlignment = HorizontalAlignment.Center;
+            checkEditor.Bind(Visual.IsVisibleProperty,
+                new ReflectionBindingExtension("Row.VisibleExitDisableSettings").ProvideValue(provider));
+            return checkEditor;
+        }
+
+        /// <summary>
+        /// Builds the passive-mode drop-down; the name "PART_Editor" is registered in the current
+        /// name scope, when there is one, so it can be found by that name.
+        /// </summary>
+        public static object Build_18(IServiceProvider provider)
+        {
+            var comboBoxEditor = new ComboBoxEditor { Name = "PART_Editor" };
+            (provider.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", comboBoxEditor);
+            comboBoxEditor.Bind(BaseEditor.EditorValueProperty,
+                new ReflectionBindingExtension("Row.PassiveMode")
+                {
+                    Mode = BindingMode.TwoWay,
+                    UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+                }.ProvideValue(provider));
+            // The choices come from the row's device type, so each device type offers its own list
+            // of exit modes.
+            comboBoxEditor.Bind(ComboBoxEditor.ItemsSourceProperty,
+                new ReflectionBindingExtension("Row.DeviceType.ExitModes").ProvideValue(provider));
+            comboBoxEditor.HorizontalAlignment = HorizontalAlignment.Center;
+            // The closed editor and the open list items both pass values through
+            // EnumNameConverter, so both show the same readable name for a mode.
+            comboBoxEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter().ProvideValue(provider));
+            comboBoxEditor.Bind(Visual.IsVisibleProperty,
+                new ReflectionBindingExtension("Row.IsExitDevice").ProvideValue(provider));
+            // The device type decides whether the passive mode can be edited; the drop-down stays
+            // visible but disabled when it cannot.
+            comboBoxEditor.Bind(InputElement.IsEnabledProperty,
+                new ReflectionBindingExtension("Row.DeviceType.EditPassiveMode").ProvideValue(provider));
+            // Each list item gets a new TextBlock from Build_19.
+            comboBoxEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_19(provider));
+            return comboBoxEditor;
+        }
+
+        /// <summary>
+        /// The list item binds to the item itself, an exit mode, and shows its readable name.
+        /// </summary>
+        public static object Build_19(IServiceProvider provider)
+        {
+            var textBlock = new TextBlock();
+            textBlock.Bind(TextBlock.TextProperty,
+                new ReflectionBindingExtension
+                {
+                    Converter = (IValueConverter)new EnumNameConverter().ProvideValue(provider)
+                }.ProvideValue(provider));
+            return textBlock;
+        }
+
+        /// <summary>
+        /// Same as Build_18, but for ActiveMode, enabled by EditActiveMode.
+        /// </summary>
+        public static object Build_20(IServiceProvider provider)
+        {
+            var comboBoxEditor = new ComboBoxEditor { Name = "PART_Editor" };
+            (provider.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", comboBoxEditor);
+            comboBoxEditor.Bind(BaseEditor.EditorValueProperty,
+                new ReflectionBindingExtension("Row.ActiveMode")
+                {
+                    Mode = BindingMode.TwoWay,
+                    UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+                }.ProvideValue(provider));
+            comboBoxEditor.Bind(ComboBoxEditor.ItemsSourceProperty,
+                new ReflectionBindingExtension("Row.DeviceType.ExitModes").ProvideValue(provider));
+            comboBoxEditor.HorizontalAlignment = HorizontalAlignment.Center;
+            comboBoxEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter().ProvideValue(provider));
+            comboBoxEditor.Bind(Visual.IsVisibleProperty,
+                new ReflectionBindingExtension("Row.IsExitDevice").ProvideValue(provider));
+            comboBoxEditor.Bind(InputElement.IsEnabledProperty,
+                new ReflectionBindingExtension("Row.DeviceType.EditActiveMode").ProvideValue(provider));
+            comboBoxEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_21(provider));
+            return comboBoxEditor;
+        }
+
+        public static object Build_21(IServiceProvider provider)
+        {
+            var textBlock = new TextBlock();
+            textBlock.Bind(TextBlock.TextProperty,
+                new ReflectionBindingExtension
+                {
+                    Converter = (IValueConverter)new EnumNameConverter().ProvideValue(provider)
+                }.ProvideValue(provider));
+            return textBlock;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Avalonia.Controls;
+
+namespace TallaRen.Vesta.Configurator.Views.UserControls
+{
+    internal sealed partial class RayGridTreeUserControl : UserControl
+    {
+    }
+}

@@ -1,0 +1,5 @@
+namespace Zenlavo.AvaloniaUI.Charts;
+
+public enum AxisType {
+    Argument, Value
+}

@@ -1,0 +1,6 @@
+namespace Zenlavo.AvaloniaUI.Charts;
+
+public enum CartesianLollipopOrientation {
+    Vertical,
+    Horizontal
+}

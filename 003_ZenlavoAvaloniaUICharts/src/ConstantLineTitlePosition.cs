@@ -1,0 +1,8 @@
+namespace Zenlavo.AvaloniaUI.Charts;
+
+public enum ConstantLineTitlePosition {
+    NearAboveLine,
+    NearBelowLine,
+    FarAboveLine,
+    FarBelowLine
+}

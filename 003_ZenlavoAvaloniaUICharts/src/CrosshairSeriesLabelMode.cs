@@ -1,0 +1,9 @@
+namespace Zenlavo.AvaloniaUI.Charts;
+
+public enum CrosshairSeriesLabelMode {
+    None,
+    ForNearestSeries,
+    ForEachSeries,
+    OneForAllSeries,
+    Smart
+}

@@ -1,0 +1,6 @@
+namespace Zenlavo.AvaloniaUI.Charts;
+
+public enum CrosshairSeriesMode {
+    Point,
+    Interpolate
+}

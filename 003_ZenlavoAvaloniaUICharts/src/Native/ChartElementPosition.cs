@@ -1,0 +1,5 @@
+namespace Zenlavo.AvaloniaUI.Charts.Native;
+
+public enum ChartElementPosition {
+    Left, Right, Top, Bottom
+}

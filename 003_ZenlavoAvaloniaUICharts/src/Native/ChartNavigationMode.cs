@@ -1,0 +1,7 @@
+namespace Zenlavo.AvaloniaUI.Charts.Native;
+
+public enum ChartNavigationMode {
+    Free,
+    Scroll,
+    Zoom,
+}

@@ -1,0 +1,8 @@
+namespace Zenlavo.AvaloniaUI.Charts.Native;
+
+public enum CrosshairSeriesLabelRelativePosition {
+    Top,
+    Bottom,
+    TopRight,
+    BottomRight
+}

@@ -1,0 +1,5 @@
+namespace Zenlavo.AvaloniaUI.Charts.Native;
+
+public interface IIndexedChartElement {
+    int Index { get; set; }
+}

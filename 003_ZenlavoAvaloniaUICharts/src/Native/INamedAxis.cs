@@ -1,0 +1,7 @@
+namespace Zenlavo.AvaloniaUI.Charts.Native;
+
+public interface INamedAxis {
+    bool ShowTitle { get; }
+    string? Title { get; }
+    AxisTitlePosition TitlePosition { get; }
+}

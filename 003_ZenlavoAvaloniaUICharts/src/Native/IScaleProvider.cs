@@ -1,0 +1,5 @@
+namespace Zenlavo.AvaloniaUI.Charts.Native;
+
+public interface IScaleProvider {
+    double DpiScale { get; }
+}

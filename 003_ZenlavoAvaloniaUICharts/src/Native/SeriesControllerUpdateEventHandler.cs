@@ -1,0 +1,3 @@
+namespace Zenlavo.AvaloniaUI.Charts.Native;
+
+public delegate void SeriesControllerUpdateEventHandler(SeriesControllerUpdateArgs e);

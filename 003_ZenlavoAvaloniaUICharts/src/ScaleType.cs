@@ -1,0 +1,8 @@
+namespace Zenlavo.AvaloniaUI.Charts;
+
+public enum ScaleType {
+    Numeric,
+    DateTime,
+    TimeSpan,
+    Qualitative
+}

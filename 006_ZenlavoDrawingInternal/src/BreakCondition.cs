@@ -1,0 +1,8 @@
+namespace Zenlavo.Drawing.Internal {
+	public enum BreakCondition {
+		Neutral,
+		CanBreak,
+		MayNotBreak,
+		MustBreak
+	}
+}

@@ -1,0 +1,6 @@
+namespace Zenlavo.Drawing.Internal {
+	public interface IFontProvider
+	{
+		IFontCollection SystemFontCollection { get; }
+	}
+}

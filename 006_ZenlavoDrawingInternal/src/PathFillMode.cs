@@ -1,0 +1,7 @@
+namespace Zenlavo.Drawing.Internal {
+	public enum PathFillMode
+	{
+		EvenOdd = 0,
+		Winding = 1
+	}
+}

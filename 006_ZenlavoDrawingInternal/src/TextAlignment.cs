@@ -1,0 +1,7 @@
+namespace Zenlavo.Drawing.Internal {
+	public enum TextAlignment {
+		Leading,
+		Center,
+		Trailing
+	}
+}

@@ -1,0 +1,21 @@
+using System.Diagnostics.CodeAnalysis;
+using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Controls.Shapes;
+using Avalonia.Metadata;
+
+namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
+
+public class BandHeadersControl : TemplatedControl
+{
+    private const string BandHeadersPanelElementName = "PART_BandHeadersPanel";
+
+    protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
+    {
+        base.OnApplyTemplate(e);
+        // This is null when the template has no element with that name, so callers must check.
+        BandHeadersPanel = e.NameScope.Find<BandHeadersPanel>(BandHeadersPanelElementName);
+    }
+
+    public BandHeadersPanel? BandHeadersPanel { get; private set; }
+}

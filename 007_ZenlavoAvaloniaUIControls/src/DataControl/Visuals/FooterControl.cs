@@ -1,0 +1,17 @@
+using Avalonia.Controls;
+using Avalonia.Controls.Mixins;
+using Avalonia.Controls.Primitives;
+
+namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals {
+    public class FooterControl : TemplatedControl {
+        const string FooterPanelName = "PART_FooterPanel";
+
+        protected override void OnApplyTemplate(TemplateAppliedEventArgs e) {
+            base.OnApplyTemplate(e);
+            // This is null if the template has no part with this name.
+            FooterPanel = e.NameScope.Find<FooterPanel>(FooterPanelName);
+        }
+
+        public FooterPanel FooterPanel { get; private set; }
+    }
+}

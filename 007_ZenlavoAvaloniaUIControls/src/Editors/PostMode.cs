@@ -1,0 +1,8 @@
+namespace Zenlavo.AvaloniaUI.Controls.Editors {
+    /// <summary>
+    /// Whether an edited value is passed on at once or after a delay.
+    /// </summary>
+    public enum PostMode {
+        Immediate, Delayed
+    }
+}

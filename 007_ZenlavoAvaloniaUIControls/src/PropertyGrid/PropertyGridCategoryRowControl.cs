@@ -1,0 +1,11 @@
+namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid {
+    using Avalonia.Input;
+
+    public class PropertyGridCategoryRowControl : PropertyGridExpandableRowControlBase {
+        /// <summary>
+        /// Overridden as empty so typing on a category row does nothing.
+        /// </summary>
+        protected override void OnTextInput(object? sender, TextInputEventArgs e) {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zenlavo.AvaloniaUI.Controls.Ribbon {
+    /// <summary>
+    /// Whether the quick access toolbar sits above or below the ribbon.
+    /// </summary>
+    public enum QuickAccessToolbarLocation {
+        Top, Bottom
+    }
+}

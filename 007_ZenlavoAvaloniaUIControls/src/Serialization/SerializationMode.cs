@@ -1,0 +1,9 @@
+namespace Zenlavo.AvaloniaUI.Controls.Serialization {
+    /// <summary>
+    /// Format used to save layouts.
+    /// </summary>
+    public enum SerializationMode {
+        Xml,
+        Json
+    }
+}

@@ -1,0 +1,10 @@
+using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
+
+namespace Zenlavo.AvaloniaUI.Controls.TreeList.Visuals;
+
+public class TreeViewRowControl : TreeListRowControl {
+	/// <summary>
+	/// Rows of this type produce tree-view cells bound to this row.
+	/// </summary>
+	protected override CellControl CreateCellControl() => new TreeViewCellControl(this);
+}

@@ -1,0 +1,241 @@
+using System;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
+using Avalonia.Input;
+using Avalonia.Input.Raw;
+using Avalonia.Platform;
+using Avalonia.Rendering;
+using Avalonia.VisualTree;
+using Zenlavo.AvaloniaUI.Controls.Bars.Helpers;
+using System.Reflection;
+
+namespace Zenlavo.AvaloniaUI.Controls.Utils
+{
+
+    /// <summary>
+    /// Framework members are reached by name through reflection helpers. A name that no longer
+    /// matches shows up only at run time, never at compile time.
+    /// </summary>
+    static class V11CompatibilityExtensions
+    {
+        public static bool IsEmpty(this Thickness thickness)
+        {
+            // Empty only when all four sides are exactly zero.
+            return thickness == new Thickness();
+        }
+
+        public static bool IsEmpty(this Rect rect)
+        {
+            // Empty only when position and size are all zero, so a zero-size rect away from the
+            // origin is not empty.
+            return rect == new Rect();
+        }
+
+        public static Key GetKey(this RawKeyEventArgs keyEventArgs)
+        {
+            return keyEventArgs.GetPropertyValue<Key>("Key");
+        }
+        
+        /// <summary>
+        /// Overwrites Key on an event that already exists, so handlers running later see the new
+        /// key.
+        /// </summary>
+        public static void SetKey(this KeyEventArgs keyEventArgs, Key key)
+        {
+            keyEventArgs.SetPropertyValue("Key", key);
+        }
+
+        public static RawKeyEventType GetEventType(this RawKeyEventArgs keyEventArgs)
+        {
+            return keyEventArgs.GetPropertyValue<RawKeyEventType>("Type");
+        }
+
+        public static RawPointerEventType GetEventType(this RawPointerEventArgs pointerEventArgs)
+        {
+            return pointerEventArgs.GetPropertyValue<RawPointerEventType>("Type");
+        }
+
+        public static IInputRoot GetRoot(this RawInputEventArgs eventArgs)
+        {
+            return eventArgs.GetPropertyValue<IInputRoot>("Root");
+        }
+
+        public static Visual GetVisualRoot(this RawInputEventArgs pointerEventArgs)
+        {
+            var root = pointerEventArgs.GetRoot();
+            // A null root gives null rather than an exception.
+            return root?.GetVisualRoot();
+        }
+
+        public static Point GetPosition(this RawPointerEventArgs pointerEventArgs)
+        {
+            return pointerEventArgs.GetPropertyValue<Point>("Position");
+        }
+
+        public static RawPointerPoint GetPoint(this RawPointerEventArgs pointerEventArgs)
+        {
+            return pointerEventArgs.GetPropertyValue<RawPointerPoint>("Point");
+        }
+
+        public static RawInputModifiers GetModifiers(this RawPointerEventArgs pointerEventArgs)
+        {
+            return pointerEventArgs.GetPropertyValue<RawInputModifiers>("InputModifiers");
+        }
+
+        public static Point GetPosition(this RawPointerPoint pointerPoint)
+        {
+            return pointerPoint.GetPropertyValue<Point>("Position");
+        }
+
+        public static IInputManager GetInputManager(this Avalonia.Application application)
+        {
+            return application.GetPropertyValue<IInputManager>("InputManager");
+        }
+
+        public static IObservable<RawInputEventArgs> GetPreProcess(this IInputManager inputManager)
+        {
+            return inputManager.GetPropertyValue<IObservable<RawInputEventArgs>>("PreProcess");
+        }
+
+        public static IObservable<RawInputEventArgs> GetPostProcess(this IInputManager inputManager)
+        {
+            return inputManager.GetPropertyValue<IObservable<RawInputEventArgs>>("PostProcess");
+        }
+
+        public static IObservable<RawInputEventArgs> GetProcess(this IInputManager inputManager)
+        {
+            return inputManager.GetPropertyValue<IObservable<RawInputEventArgs>>("Process");
+        }
+
+        public static RawInputModifiers GetModifiers(this RawKeyEventArgs e)
+        {
+            return e.GetPropertyValue<RawInputModifiers>("Modifiers");
+        }
+
+        public static bool GetHandled(this RawInputEventArgs e)
+        {
+            return e.GetPropertyValue<bool>("Handled");
+        }
+
+        public static void SetHandled(this RawInputEventArgs e, bool value)
+        {
+            e.SetPropertyValue("Handled", value);
+        }
+
+        public static IFocusManager GetFocusManager(this Visual visual)
+        {
+            // Null when the visual is not attached to a TopLevel.
+            return TopLevel.GetTopLevel(visual)?.FocusManager;
+        }
+
+        public static IInputElement GetFocusedElement(this Visual visual)
+        {
+            return visual.GetFocusManager()?.GetFocusedElement();
+        }
+
+        public static AvaloniaLocator GetAvaloniaLocator()
+        {
+            // Current is read by name on the type itself, not on an instance.
+            return typeof(AvaloniaLocator).GetPropertyValue<AvaloniaLocator>("Current");
+        }
+
+        public static object GetService(this AvaloniaLocator avaloniaLocator, Type serviceType)
+        {
+            // Returns null when no GetService method is found by that name.
+            return avaloniaLocator.GetMethodInfo("GetService")?.Invoke(avaloniaLocator, new object[] { serviceType });
+        }
+
+        public static object GetService(Type serviceType)
+        {
+            var avaloniaLocator = GetAvaloniaLocator();
+            if (avaloniaLocator == null)
+                return null;
+
+            return avaloniaLocator.GetService(serviceType);
+        }
+
+        public static PixelPoint GetPosition(this IWindowBaseImpl windowImpl)
+        {
+            return windowImpl.GetPropertyValue<PixelPoint>("Position");
+        }
+
+        private static Visual GetVisualRoot(this IInputRoot inputRoot)
+        {
+            // Only an input root that is an IPresentationSource with a RootVisual yields a result.
+            // The top level is read from that root's field _topLevel, and null comes back when the
+            // field's value is not a Visual.
+            var presentationSource = (inputRoot as IPresentationSource)?.RootVisual;
+            if (presentationSource == null)
+                return null;
+
+            return presentationSource.GetField("_topLevel", false) as Visual;
+        }
+
+        public static Visual GetVisualRoot(this Visual visual)
+        {
+            return visual.GetPresentationSource()?.RootVisual;
+        }
+
+        /// <summary>
+        /// Cached after the first successful lookup. A failed lookup throws and is tried again on
+        /// the next call.
+        /// </summary>
+        static MethodInfo setShowAccessKeysMethod;
+        internal static void InitSetShowAccessKeys() {
+            if (setShowAccessKeysMethod != null) return;
+
+            var accessKeyHandlerType = typeof(InputElement).Assembly.GetType("Avalonia.Input.AccessKeyHandler");
+            if (accessKeyHandlerType == null) 
+                throw new InvalidOperationException("Avalonia.Input.AccessKeyHandler not found");
+
+            setShowAccessKeysMethod = accessKeyHandlerType.GetMethod("SetShowAccessKeys", BindingFlags.Static | BindingFlags.NonPublic);
+            if (setShowAccessKeysMethod == null)
+                throw new InvalidOperationException("SetShowAccessKeys method not found");
+        }
+        static AttachedProperty<bool> showAccessKeysProperty;
+
+        internal static void InitShowAccessKeys() {
+            if (showAccessKeysProperty != null) return;
+
+            var accessKeyHandlerType = typeof(InputElement).Assembly.GetType("Avalonia.Input.AccessKeyHandler");
+            if (accessKeyHandlerType == null)
+                throw new InvalidOperationException("Avalonia.Input.AccessKeyHandler not found");
+
+            // The cast throws if the field is not an AttachedProperty<bool>.
+            showAccessKeysProperty = (AttachedProperty<bool>)accessKeyHandlerType.GetField("ShowAccessKeyProperty", BindingFlags.Static | BindingFlags.Public)?.GetValue(null);
+            if (showAccessKeysProperty == null)
+                throw new InvalidOperationException("ShowAccessKeyProperty not found");
+        }
+
+        public static void SetShowAccessKeys(this IInputElement element, bool value)
+        {
+            InitSetShowAccessKeys();
+            // Static method, so the target is null. The arguments go in the order element, value.
+            setShowAccessKeysMethod.Invoke(null, new object[] { element, value });
+        }
+
+        public static bool GetShowAccessKeys(this IInputElement element) {
+            InitShowAccessKeys();
+            if (element is AvaloniaObject obj)
+                return obj.GetValue(showAccessKeysProperty);
+
+            // An attached property value can only be read from an AvaloniaObject.
+            throw new InvalidOperationException("Element is not AvaloniaObject");
+        }
+
+        public static object GetPopupHost(this Popup popup)
+        {
+            return popup.GetPropertyValue<object>("Host");
+        }
+
+        /// <summary>
+        /// Calls are dropped unless DEBUG is defined where they are compiled. The body is empty
+        /// either way.
+        /// </summary>
+        [System.Diagnostics.Conditional("DEBUG")]
+        public static void AttachDevTools(this Visual visual) 
+        {
+        }
+    }
+}

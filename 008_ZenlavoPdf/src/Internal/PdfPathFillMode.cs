@@ -1,0 +1,9 @@
+namespace Zenlavo.Pdf.Internal {
+	/// <summary>
+	/// Alternate is the even-odd rule and Winding is the nonzero rule.
+	/// </summary>
+	public enum PdfPathFillMode {
+		Alternate,
+		Winding
+	}
+}

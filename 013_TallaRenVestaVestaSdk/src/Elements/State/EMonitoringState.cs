@@ -1,0 +1,16 @@
+namespace TallaRen.Vesta.VestaSdk.Elements.State;
+
+/// <summary>
+/// ReadEvent, ReadText and ReadType each include the Connect bit, so a check for Connect also
+/// matches them.
+/// </summary>
+[Flags]
+public enum EMonitoringState
+{
+    NoConnect = 0x01,
+    Init = 0x02,
+    Connect = 0x04,
+    ReadEvent = 0x08 + 0x04,
+    ReadText = 0x10 + 0x04,
+    ReadType = 0x20 + 0x04,
+}

@@ -1,0 +1,15 @@
+using Avalonia.Controls;
+
+namespace SyvaRa;
+
+public partial class ButtonsStartStop : UserControl
+{
+    /// <summary>
+    /// Bindings read IsAuto, commands and captions from a host-supplied
+    /// DataContextButtonsStartStop.
+    /// </summary>
+    public ButtonsStartStop()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,716 @@
+using System.Collections.Generic;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.Interfaces;
+
+namespace TallaRen.Vesta.Common.Autogenerate;
+
+/// <summary>
+/// Output-module description. It differs from AMZ1_44Exit2 only in its serial number, NullMask and
+/// device type; other changes normally belong in both.
+/// </summary>
+public sealed class AMZ1_44Exit1 : IDeviceInfo
+{
+    /// <summary>
+    /// Min and max are both 4, so this range admits only the single value 4, which is also the last
+    /// digit of NullMask.
+    /// </summary>
+    public int MinSerialNumber
+    {
+        get
+        {
+            return 4;
+        }
+    }
+
+    /// <summary>
+    /// Display-only bounds shared by all three modules; they are text and are not compared against
+    /// the integer range above.
+    /// </summary>
+    public string ViewMinSerialNumber
+    {
+        get
+        {
+            return "16200000";
+        }
+    }
+
+    public int MaxSerialNumber
+    {
+        get
+        {
+            return 4;
+        }
+    }
+
+    public string ViewMaxSerialNumber
+    {
+        get
+        {
+            return "16299997";
+        }
+    }
+
+    public bool HasChildrenDevice
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public int MaxChildrenDevice
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    public EDeviceMode Mode
+    {
+        get
+        {
+            return EDeviceMode.Exit;
+        }
+    }
+
+    public int MinCountNoAddressDevice
+    {
+        get
+        {
+            return 1;
+        }
+    }
+
+    /// <summary>
+    /// An exit block may hold between 1 and 99 of these devices, compared with 32 for the input
+    /// module.
+    /// </summary>
+    public int MaxCountNoAddressDevice
+    {
+        get
+        {
+            return 99;
+        }
+    }
+
+    public string TypeString
+    {
+        get
+        {
+            // Same TypeString as AMZ1_44Exit2, so the two outputs can be told apart only by serial
+            // range or device type.
+            return "am44out";
+        }
+    }
+
+    public string SensorType
+    {
+        get
+        {
+            return null;
+        }
+    }
+
+    public string SvgSourse
+    {
+        get
+        {
+            return "ModuleExit";
+        }
+    }
+
+    public string Mask
+    {
+        get
+        {
+            // "D8" pads to eight digits, e.g. 4 becomes "00000004".
+            return "D8";
+        }
+    }
+
+    public string NullMask
+    {
+        get
+        {
+            // Eight characters like the padded number; the trailing 4 matches MinSerialNumber.
+            return "162XXXX4";
+        }
+    }
+
+    public bool EnabledState
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool EditEntrySignal
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Not editable on an output module, so Fire stays as the fixed value.
+    /// </summary>
+    public EEntryTypeSignal DefaultEntryTypeSignal
+    {
+        get
+        {
+            return EEntryTypeSignal.Fire;
+        }
+    }
+
+    public bool EditTypeEntry
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public ETypeEntry DefaultTypeEntry
+    {
+        get
+        {
+            return ETypeEntry.Firefighter;
+        }
+    }
+
+    public bool EditExitSignal
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public EExitTypeSignal DefaultExitTypeSignal
+    {
+        get
+        {
+            return EExitTypeSignal.OnStart;
+        }
+    }
+
+    public bool EditDeviceActive
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool DefaultDeviceActive
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool VisibleAutoRearm
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool DefaultAutoRearm
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool VisibleResetShl
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool VisibleInvertAlarm
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool VisibleDeviceBreak
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool VisibleDeviceShort
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// The alarm field is shown but locked through EditDeviceAlarm, so DefaultAlarm None is the
+    /// value used.
+    /// </summary>
+    public bool VisibleEditAlarm
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool EditDeviceAlarm
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public EAlarm DefaultAlarm
+    {
+        get
+        {
+            return EAlarm.None;
+        }
+    }
+
+    public bool VisibleActiveTime
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// Output-only settings are shown here, while the input-style options auto-rearm, line break
+    /// and short are hidden.
+    /// </summary>
+    public bool VisibleNoFailureIfOff
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool DefaultNoFailureIfOff
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool VisibleNoFailureIfOn
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool EditNoFailureIfOn
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool DefaultNoFailureIfOn
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool VisibleNoFailureIfZoneAlarm
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool VisibleAlarmAfterBad
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool DefaultEnableAlarmAfterBad
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool IsNeedCheckDeviceInRayA
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Unlike the input module, this module cannot be dragged into ray A or ray C.
+    /// </summary>
+    public bool DragDeviceInRayA
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool IsNeedCheckDeviceInRayC
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool DragDeviceInRayC
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool DropDeviceInGeneralGroup
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool EntryKeyboardDevice
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool EntryAccessKeyDevice
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool ExitKeyboardDevice
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool ExitAccessKeyDevice
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool PowerKeyboardDevice
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool FailureKeyboardDevice
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public List<EExitMode> ExitModes
+    {
+        get
+        {
+            // Off, On and Blink are the allowed output modes; a new list is built on each read, so
+            // changing it has no effect on the definition.
+            return new List<EExitMode>
+            {
+                EExitMode.Off,
+                EExitMode.On,
+                EExitMode.Blink
+            };
+        }
+    }
+
+    public int MaxAddress
+    {
+        get
+        {
+            return 255;
+        }
+    }
+
+    public bool BlockedRay
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public List<EDeviceType> DeviceTypes
+    {
+        get
+        {
+            // All three type members name AMZ1_44Exit1; keep them consistent.
+            return new List<EDeviceType>
+            {
+                EDeviceType.AMZ1_44Exit1
+            };
+        }
+    }
+
+    public List<EDeviceType> UnknownDeviceTypes
+    {
+        get
+        {
+            return new List<EDeviceType>
+            {
+                EDeviceType.AMZ1_44Exit1
+            };
+        }
+    }
+
+    public EDeviceType ExDeviceType
+    {
+        get
+        {
+            return EDeviceType.AMZ1_44Exit1;
+        }
+    }
+
+    /// <summary>
+    /// No no-address count check, unlike the input module.
+    /// </summary>
+    public bool IsNeedCheckNoAddressDevice
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public int MinTempFire
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    public int MaxTempFire
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    public int TempFireDefault
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    public bool EditNoBadNet
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public byte SubType
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    public bool IsChildrenPanel
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool NeedsDeviceType
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool CanEditDescription
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool IsSerialNumberEditable
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool IsChildrenReadOnly
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public decimal ConsumptionValue
+    {
+        get
+        {
+            return 0.0m;
+        }
+    }
+
+    public bool EditOnPowerOff
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool EditPreDust
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public ESlowComp SlowComp
+    {
+        get
+        {
+            return ESlowComp.Fast;
+        }
+    }
+
+    public int MaxFlowRate
+    {
+        get
+        {
+            return 0;
+        }
+    }
+
+    public double MaxFlowSensitivity
+    {
+        get
+        {
+            return 0.0;
+        }
+    }
+
+    public bool InternalLedOff
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    public bool NeedsPowerOnAndActiveModeValidation
+    {
+        get
+        {
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Active and passive modes are both editable, while DefaultLightMode starts at Off.
+    /// </summary>
+    public bool EditActiveMode
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public bool EditPassiveMode
+    {
+        get
+        {
+            return true;
+        }
+    }
+
+    public ELightMode DefaultLightMode
+    {
+        get
+        {
+            return ELightMode.Off;
+        }
+    }
+
+    public List<EAlarm> AlarmResponseModes
+    {
+        get
+        {
+            // None and Fire2 are listed even though the alarm field itself is not editable on this
+            // module.
+            return new List<EAlarm>
+            {
+                EAlarm.None,
+                EAlarm.Fire2
+            };
+        }
+    }
+}

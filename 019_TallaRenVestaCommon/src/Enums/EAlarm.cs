@@ -1,0 +1,22 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums
+{
+    /// <summary>
+    /// Сигнализация
+    /// </summary>
+    public enum EAlarm
+    {
+        /// <summary>
+        /// Срабатывание
+        /// </summary>
+        [Display(Name = nameof(ResManager.Triggering), ResourceType = typeof(ResManager))]
+        None = 0,
+
+        /// <summary>
+        /// Двойное срабатывание
+        /// </summary>
+        [Display(Name = nameof(ResManager.DoubleTriggering), ResourceType = typeof(ResManager))]
+        Fire2 = 1
+    }
+}

@@ -1,0 +1,19 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums
+{
+    /// <summary>
+    /// A, B and C are numbered 0 to 2. Default(EAlgorithm) is A.
+    /// </summary>
+    public enum EAlgorithm
+    {
+        [Display(Name = nameof(ResManager.AlgorithmA), ResourceType = typeof(ResManager))]
+        A = 0,
+
+        [Display(Name = nameof(ResManager.AlgorithmB), ResourceType = typeof(ResManager))]
+        B = 1,
+
+        [Display(Name = nameof(ResManager.AlgorithmC), ResourceType = typeof(ResManager))]
+        C = 2
+    }
+}

@@ -1,0 +1,52 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums
+{
+    /*! enum: EConditionElement
+    * Элементы условия
+    */
+    public enum EConditionElement
+    {
+        // Устройство
+        [Display(ResourceType = typeof(ResManager), Name = "DeviceConditionElement")]
+        Device = 0,
+
+        // Датчик
+        [Display(ResourceType = typeof(ResManager), Name = "RayConditionElement")]
+        Ray = 1,
+        /// <summary>
+        /// Values are assigned explicitly and out of declaration order, so the numbers rather than
+        /// the order identify each element; a new element needs an unused number such as 10.
+        /// </summary>
+        [Display(ResourceType = typeof(ResManager), Name = "GroupConditionElement")]
+        Group = 6,
+        [Display(ResourceType = typeof(ResManager), Name = "OnOffConditionElement")]
+        OnOff = 7,
+
+        // Пульт (новый интерфейс)
+        [Display(ResourceType = typeof(ResManager), Name = "PanelConditionElement")]
+        Panel = 2,
+        /// <summary>
+        /// Keyboard is 8 although it is listed under the panel heading, so reordering these entries
+        /// must keep the explicit numbers unchanged.
+        /// </summary>
+        [Display(ResourceType = typeof(ResManager), Name = "KeyboardConditionElement")]
+        Keyboard = 8,
+
+        // Внутренний канал (новый интерфейс)
+        [Display(ResourceType = typeof(ResManager), Name = "ICConditionElement")]
+        IC = 9,
+
+        // Глобальный режим
+        [Display(ResourceType = typeof(ResManager), Name = "GlobalTacticConditionElement")]
+        GlobalTactic = 3,
+
+        // Скриптовая переменная
+        [Display(ResourceType = typeof(ResManager), Name = "ScriptFlagConditionElement")]
+        ScriptFlag = 4,
+
+        // Таймер
+        [Display(ResourceType = typeof(ResManager), Name = "TimerConditionElement")]
+        Timer = 5
+    }
+}

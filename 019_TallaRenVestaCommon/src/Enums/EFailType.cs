@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums;
+
+/// <summary>
+/// None, UseSystem and UseLocalElement map to 0, 1 and 2.
+/// </summary>
+public enum EFailType
+{
+    [Display(Name = nameof(ResManager.NoneFailType), ResourceType = typeof(ResManager))]
+    None = 0,
+    [Display(Name = nameof(ResManager.UseSystemNoneFailType), ResourceType = typeof(ResManager))]
+    UseSystem = 1,
+    [Display(Name = nameof(ResManager.UseLocalElementNoneFailType), ResourceType = typeof(ResManager))]
+    UseLocalElement = 2
+}

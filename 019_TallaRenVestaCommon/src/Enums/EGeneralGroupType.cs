@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums;
+
+/// <summary>
+/// No Display attributes, so these values carry no localised label. Values 0 to 3 are explicit.
+/// </summary>
+public enum EGeneralGroupType
+{
+    Start = 0,
+    StartOrFire = 1,
+    Fire = 2,
+    Failure = 3
+}

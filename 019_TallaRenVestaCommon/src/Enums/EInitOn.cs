@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums;
+
+/// <summary>
+/// Initial zone state: Off = 0 and On = 1, each with a localised label.
+/// </summary>
+public enum EInitOn
+{
+    [Display(Name = nameof(ResManager.ZoneInitOff), ResourceType = typeof(ResManager))]
+    Off = 0,
+    [Display(Name = nameof(ResManager.ZoneInitOn), ResourceType = typeof(ResManager))]
+    On = 1
+}

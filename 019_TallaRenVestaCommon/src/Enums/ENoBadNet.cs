@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums;
+
+/// <summary>
+/// No is 0 and Yes is 1, the reverse of EKeepMsg.
+/// </summary>
+public enum ENoBadNet
+{
+    [Display(Name = nameof(ResManager.No), ResourceType = typeof(ResManager))]
+    No = 0,
+    [Display(Name = nameof(ResManager.Yes), ResourceType = typeof(ResManager))]
+    Yes = 1
+}

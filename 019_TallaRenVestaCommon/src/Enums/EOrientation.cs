@@ -1,0 +1,14 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums;
+
+/// <summary>
+/// Center = 0 is the default value. Left = 1.
+/// </summary>
+public enum EOrientation
+{
+    [Display(Name = nameof(ResManager.CenterOrientation), ResourceType = typeof(ResManager))]
+    Center = 0,
+    [Display(Name = nameof(ResManager.LeftOrientation), ResourceType = typeof(ResManager))]
+    Left = 1
+}

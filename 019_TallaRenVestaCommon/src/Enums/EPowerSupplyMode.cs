@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums
+{
+    /// <summary>
+    /// The Display attribute resolves Name and Description through ResManager, so both resource
+    /// keys must exist or the lookup fails at display time.
+    /// </summary>
+    public enum EPowerSupplyMode
+    {
+        [Display(Name = nameof(ResManager.One), Description = nameof(ResManager.OneAddressPS), ResourceType = typeof(ResManager))]
+        One,
+        [Display(Name = nameof(ResManager.Three), Description = nameof(ResManager.ThreeAddressPS), ResourceType = typeof(ResManager))]
+        Three,
+        [Display(Name = nameof(ResManager.Four), Description = nameof(ResManager.FourAddressPS), ResourceType = typeof(ResManager))]
+        Four
+    }
+}

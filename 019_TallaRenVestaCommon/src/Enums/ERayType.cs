@@ -1,0 +1,29 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums
+{
+    /// <summary>
+    /// Zone and Partition use fixed literal names, while GlobalPartition alone is localized through
+    /// ResManager.
+    /// </summary>
+    public enum ERayType
+    {
+        /// <summary>
+        /// Зона
+        /// </summary>
+        [Display(Name = "Зона")]
+        Zone,
+
+        /// <summary>
+        /// Раздел
+        /// </summary>
+        [Display(Name = "Раздел")]
+        Partition,
+
+        /// <summary>
+        /// Глобальный раздел
+        /// </summary>
+        [Display(Name = nameof(ResManager.GlobalPartition), ResourceType = typeof(ResManager))]
+        GlobalPartition
+    }
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums
+{
+    /// <summary>
+    /// On is ordinal zero, so a default-initialized value means blocked is on.
+    /// </summary>
+    public enum EStateBlocked
+    {
+        [Display(Name = nameof(ResManager.On), ResourceType = typeof(ResManager))]
+        On,
+        [Display(Name = nameof(ResManager.Off), ResourceType = typeof(ResManager))]
+        Off
+    }
+}

@@ -1,0 +1,36 @@
+namespace TallaRen.Vesta.Common.Enums
+{
+    /// <summary>
+    /// None is ordinal zero and marks that no element kind is chosen; these members have no display
+    /// names.
+    /// </summary>
+    public enum ESwitchElement
+    {
+        None,
+
+        /// <summary>
+        /// Device
+        /// </summary>
+        Device,
+
+        /// <summary>
+        /// Zone
+        /// </summary>
+        Zone,
+
+        /// <summary>
+        /// Group
+        /// </summary>
+        Group,
+
+        /// <summary>
+        /// панель
+        /// </summary>
+        Panel,
+
+        /// <summary>
+        /// Ключ
+        /// </summary>
+        Key
+    }
+}

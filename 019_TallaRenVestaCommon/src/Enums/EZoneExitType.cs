@@ -1,0 +1,23 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TallaRen.Vesta.Common.Enums
+{
+
+    /// <summary>
+    /// Each member maps to a resource key whose name differs from the member name, so renaming a
+    /// member leaves its text unchanged.
+    /// </summary>
+    public enum EZoneExitType
+    {
+        [Display(Name = nameof(ResManager.ZoneStarting), ResourceType = typeof(ResManager))]
+        APT,
+        [Display(Name = nameof(ResManager.ZoneOff), ResourceType = typeof(ResManager))]
+        ON_OFF,
+        [Display(Name = nameof(ResManager.ZoneStartingTrimmed), ResourceType = typeof(ResManager))]
+        Trimmed,
+        [Display(Name = nameof(ResManager.ZoneNotification), ResourceType = typeof(ResManager))]
+        Notification,
+        [Display(Name = nameof(ResManager.ZoneSFSZ), ResourceType = typeof(ResManager))]
+        SFSZ
+    }
+}
