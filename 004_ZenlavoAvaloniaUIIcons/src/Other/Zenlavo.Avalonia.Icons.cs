@@ -6,7 +6,7 @@ using System.Collections.Concurrent;
 
 namespace Zenlavo.AvaloniaUI.Icons.Other
 {
-    public class Size12Icons
+    public class _12
     {
         /// <summary>
         /// Each read of an icon property returns a new CachedSvgImage, so setting Css on it affects
@@ -67,7 +67,7 @@ namespace Zenlavo.AvaloniaUI.Icons.Other
 
 namespace Zenlavo.AvaloniaUI.Icons.Other
 {
-    public class Size144Icons
+    public class _144
     {
         /// <summary>
         /// These large images are resolved the same way as the small glyphs. Only the folder in the
@@ -83,7 +83,7 @@ namespace Zenlavo.AvaloniaUI.Icons.Other
 
 namespace Zenlavo.AvaloniaUI.Icons.Other
 {
-    public class Size40Icons
+    public class _40
     {
         public static IImage Confirm => cache.GetSvgImage("avares://Zenlavo.Avalonia.Icons/Other/40/Confirm.svg");
         public static IImage Error => cache.GetSvgImage("avares://Zenlavo.Avalonia.Icons/Other/40/Error.svg");
@@ -96,7 +96,7 @@ namespace Zenlavo.AvaloniaUI.Icons.Other
 
 namespace Zenlavo.AvaloniaUI.Icons.Other
 {
-    public class Size8Icons
+    public class _8
     {
         public static IImage Chevron_Down => cache.GetSvgImage("avares://Zenlavo.Avalonia.Icons/Other/8/Chevron Down.svg");
         public static IImage Chevron_Right => cache.GetSvgImage("avares://Zenlavo.Avalonia.Icons/Other/8/Chevron Right.svg");

@@ -1,7 +1,5 @@
 using System.Reflection;
 using TallaRen.Vesta.Common.Enums;
-using TallaRen.Vesta.Common.Exceptions;
-using TallaRen.Vesta.Common.Resources;
 using Newtonsoft.Json;
 using TallaRen.Vesta.Common.Interfaces;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
 namespace TallaRen.Vesta.Common.Autogenerate;
 using System.Collections.Generic;
 using System.Text.Json;
-using TallaRen.Vesta.Common.Devices;
-using TallaRen.Vesta.Common.Devices.D8;
-using TallaRen.Vesta.Common.Devices.SignBoard;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Interfaces;
 

@@ -321,7 +321,7 @@ public static class ImportXML
                 {
                     // In the Display_RGB range, the last digit 0 to 9 maps to DisplayScript1 to
                     // DisplayScript10. For example, a serial ending in 4 gives DisplayScript5.
-                    deviceInfo = serial % 10 switch
+                    deviceInfo = (serial % 10) switch
                     {
                         0 => DeviceInfoHelper.DeviceInfos.Single(item => item.Key == EDeviceType.DisplayScript1),
                         1 => DeviceInfoHelper.DeviceInfos.Single(item => item.Key == EDeviceType.DisplayScript2),

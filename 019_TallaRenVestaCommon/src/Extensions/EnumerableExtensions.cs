@@ -47,7 +47,7 @@ public static class EnumerableExtensions
     /// Passes each item's zero-based position to the action and returns how many items were
     /// visited.
     /// </summary>
-    internal static int ForEachM<T>(IEnumerable<T> list, Action<T, int> action)
+    internal static int ForEachM<T>(this IEnumerable<T> list, Action<T, int> action)
     {
         ArgumentNullException.ThrowIfNull(action);
 

@@ -10,12 +10,11 @@ namespace TallaRen.Vesta.Common.Interfaces
     public interface IDeviceInfo
     {
         /// <summary>
-        /// Only these four modes count as root devices. Because this is a default interface member,
+        /// Only panels count as root devices. Because this is a default interface member,
         /// it is reachable only through an IDeviceInfo reference, not through the implementing
         /// class.
         /// </summary>
-        public bool IsRootDevice => Mode is EDeviceMode.Watcher or EDeviceMode.WatcherExtinguishment or
-            EDeviceMode.PuPsPt or EDeviceMode.PuPsSPt;
+        public bool IsRootDevice => Mode is EDeviceMode.Panel;
         /// <summary>
         /// The serial-number limits come in pairs with a View string, so the number and its display
         /// text are exposed separately.

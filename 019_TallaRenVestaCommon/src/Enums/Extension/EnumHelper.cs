@@ -59,7 +59,7 @@ public static class EnumHelper
     /// </summary>
     /// <param name="current">Enum Value</param>
     /// <returns>Display Component Name or ToString()</returns>
-    public static string GetDisplayValue(object? current)
+    public static string GetDisplayValue(this object? current)
     {
         if (current == null)
         {
