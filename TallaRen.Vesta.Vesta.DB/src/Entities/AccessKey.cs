@@ -1,0 +1,66 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using CommunityToolkit.Mvvm.ComponentModel;
+using DevExpress.XtraEditors.DXErrorProvider;
+using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Vesta.DB.Entities.Base;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+
+namespace TallaRen.Vesta.Vesta.DB.Entities;
+
+/// <summary>Access key (code): its action, the devices or zones it acts on, and where it is accepted.</summary>
+public partial class AccessKey : Entity
+{
+    [ObservableProperty] private string code = string.Empty;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement))] private EAccessKeyAction action;
+
+    public List<LogicalElement> DeviceLogicalElements { get; set; } = [];
+    public List<LogicalElement> ZoneLogicalElements { get; set; } = [];
+    public List<Keyboard> Keyboards { get; set; } = [];
+    public List<Key> Keys { get; set; } = [];
+    public List<Panel> Panels { get; set; } = [];
+
+    [NotMapped] public ESwitchElement ESwitchElement => AccessKeyHelper.GetESwitchElement(Action);
+
+    [NotMapped] public List<object> EntriesLogicalElementsList { get => LinkedLists.Get(DeviceLogicalElements, LinkedLists.IsEntry); set => LinkedLists.Set(DeviceLogicalElements, LinkedLists.IsEntry, value); }
+    [NotMapped] public List<object> ExitsLogicalElementsList { get => LinkedLists.Get(DeviceLogicalElements, LinkedLists.IsExit); set => LinkedLists.Set(DeviceLogicalElements, LinkedLists.IsExit, value); }
+    [NotMapped] public List<object> RaysLogicalElementsList { get => LinkedLists.Get(ZoneLogicalElements, LinkedLists.IsRay); set => LinkedLists.Set(ZoneLogicalElements, LinkedLists.IsRay, value); }
+    [NotMapped] public List<object> GroupsLogicalElementsList { get => LinkedLists.Get(ZoneLogicalElements, LinkedLists.IsGroup); set => LinkedLists.Set(ZoneLogicalElements, LinkedLists.IsGroup, value); }
+    [NotMapped] public List<object> KeyboardsList => Keyboards.Cast<object>().ToList();
+    [NotMapped] public List<object> KeysList => Keys.Cast<object>().ToList();
+    [NotMapped] public List<object> PanelsList => Panels.Cast<object>().ToList();
+
+    /// <summary>
+    /// Name and code are required; a key that acts on devices or zones needs at least one, and a key accepted
+    /// nowhere (no panel, keyboard or key) is flagged.
+    /// </summary>
+    public void Validate()
+    {
+        if (string.IsNullOrWhiteSpace(Name)) SetError(nameof(Name), ResManager.ErrorAccessKeyName, ErrorType.Critical);
+        else ClearError(nameof(Name));
+
+        if (string.IsNullOrWhiteSpace(Code)) SetError(nameof(Code), ResManager.Empty, ErrorType.Critical);
+        else ClearError(nameof(Code));
+
+        var noElements = ESwitchElement switch
+        {
+            ESwitchElement.Device => DeviceLogicalElements.Count == 0,
+            ESwitchElement.Zone => ZoneLogicalElements.Count == 0,
+            _ => false
+        };
+        foreach (var (name, text) in new[] { (nameof(EntriesLogicalElementsList), ResManager.ErrorAccessKeyDevices), (nameof(ExitsLogicalElementsList), ResManager.ErrorAccessKeyDevices),
+                     (nameof(RaysLogicalElementsList), ResManager.ErrorAccessKeyZones), (nameof(GroupsLogicalElementsList), ResManager.ErrorAccessKeyZones) })
+        {
+            if (noElements) SetError(name, text, ErrorType.Critical);
+            else ClearError(name);
+        }
+
+        var nowhere = Panels.Count == 0 && Keyboards.Count == 0 && Keys.Count == 0;
+        foreach (var (name, text) in new[] { (nameof(PanelsList), ResManager.ErrorAccessKeyPanels), (nameof(KeyboardsList), ResManager.ErrorAccessKeyKeyboards), (nameof(KeysList), ResManager.ErrorAccessKeyKeys) })
+        {
+            if (nowhere) SetError(name, text, ErrorType.Warning);
+            else ClearError(name);
+        }
+    }
+}

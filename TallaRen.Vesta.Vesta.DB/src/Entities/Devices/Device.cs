@@ -1,0 +1,177 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Reflection;
+using CommunityToolkit.Mvvm.ComponentModel;
+using DevExpress.XtraEditors.DXErrorProvider;
+using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Common.Attribute;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.Helpers;
+using TallaRen.Vesta.Common.Interfaces;
+using TallaRen.Vesta.Vesta.DB.Entities.Base;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+
+namespace TallaRen.Vesta.Vesta.DB.Entities.Devices;
+
+/// <summary>
+/// Device of the system tree: root devices (panels, keyboards, POO, interface converters) with their
+/// modules, loops and detectors under them (<see cref="Parent"/>/<see cref="Children"/>).
+/// </summary>
+public partial class Device : Entity, IAddress, ISortPriority
+{
+    [ObservableProperty] private bool active = true;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(DeviceType))] private EDeviceType? type;
+    [ObservableProperty] private int? address;
+    [ObservableProperty] private string addressString = string.Empty;
+    [ObservableProperty] private string serialNumber = string.Empty;
+    [ObservableProperty] private bool state = true;
+    [ObservableProperty] private string? textForLoading;
+    [ObservableProperty] private bool isUniqTextForLoading;
+    [ObservableProperty] private int countNoAddressDevice;
+    [ObservableProperty] private string? floor;
+    [ObservableProperty] private string? nameRoom;
+    [ObservableProperty] private string? numberRoom;
+    [ObservableProperty] private string? notation;
+    [ObservableProperty] private EEntryTypeSignal? typeSignal;
+    [ObservableProperty] private int failureDelay;
+    [ObservableProperty] private int failureOffDelay;
+    [ObservableProperty] private int noAnswerDelay;
+    [ObservableProperty] private bool noBadToZone;
+
+    public int? ParentId { get; set; }
+    public Device? Parent { get; set; }
+    public List<Device> Children { get; set; } = [];
+
+    public int? ParentPanelId { get; set; }
+    public Panel? ParentPanel { get; set; }
+
+    public int? DescriptionId { get; set; }
+    public Description? Description { get; set; }
+
+    public int? SettingId { get; set; }
+    public GeneralSetting? Setting { get; set; }
+
+    public Keyboard? Keyboard { get; set; }
+
+    public List<LogicalElement> LogicalElements { get; set; } = [];
+    public List<Ray> ExitsRays { get; set; } = [];
+    public List<Section> DoorSections { get; set; } = [];
+    public List<Section> LeakageSections { get; set; } = [];
+    public List<Section> DoneOkSections { get; set; } = [];
+
+    /// <summary>Catalogue data of the device model.</summary>
+    [NotMapped] public IDeviceInfo DeviceType => Type is { } value && DeviceInfoHelper.DeviceInfos.TryGetValue(value, out var info) ? info : null!;
+
+    [NotMapped] public ETypeEntry TypeEntry => (this as EntryDevice)?.TypeEntry ?? default;
+
+    [NotMapped] public bool IsCut { get; set; }
+
+    [NotMapped] public Guid? ParentGuid => Parent?.ElementGuid;
+    [NotMapped] public Guid? ParentPanelGuid => ParentPanel?.ElementGuid;
+    [NotMapped] public bool HasChildren => Children.Count > 0;
+    [NotMapped] public int? AddressPriority => Address;
+    [NotMapped] public int Priority => DeviceHelper.GetDevicePriority(Type ?? default);
+
+    /// <summary>Addresses taken by this device: itself plus its unaddressed companions.</summary>
+    [NotMapped] public int BusyAddressCount => (Address.HasValue ? 1 : 0) + CountNoAddressDevice;
+    [NotMapped] public virtual int? ChildrenBusyAddressCount => Children.Sum(item => item.BusyAddressCount);
+    [NotMapped] public virtual int ChildrenCount => Children.Count;
+    [NotMapped] public int? ChildrenDetectorBusyAddressCount => Children.Where(item => DeviceTypeHelper.IsVestaDetectorChild(item.Type)).Sum(item => item.BusyAddressCount);
+    [NotMapped] public int DetectorChildrenCount => Children.Count(item => DeviceTypeHelper.IsVestaDetectorChild(item.Type));
+    [NotMapped] public int MaxDetectorChildrenCount => DeviceType?.MaxChildrenDevice ?? 0;
+    [NotMapped] public int MaxPanelChildrenCount => ParentPanel?.DeviceType?.MaxChildrenDevice ?? 0;
+
+    /// <summary>Zones, fire zones, tactics and scripts that refer to this device.</summary>
+    [NotMapped] public int CountLink => LogicalElements.Count(item => item.Parent != null) + ExitsRays.Count;
+    /// <summary>Zones the device is placed in.</summary>
+    [NotMapped] public int LinkZoneCount => LogicalElements.Count(item => item.Parent != null);
+    /// <summary>How many zones one device may be placed in.</summary>
+    [NotMapped] public virtual int MaxLogicalElement => DeviceTypeHelper.IsFakeDevice(Type) ? 0 : 8;
+
+    [NotMapped] public bool IsNoFakeAndNoPanelDevice => this is not Panel && !DeviceTypeHelper.IsFakeDevice(Type);
+
+    /// <summary>Group of a device model, from its catalogue attribute.</summary>
+    public static EDeviceGroup GetGroup(EDeviceType? type) =>
+        type is { } value ? typeof(EDeviceType).GetField(value.ToString())?.GetCustomAttribute<DeviceGroupAttribute>()?.Group ?? default : default;
+
+    /// <summary>Rebuilds the dotted address ("panel.parent.device") of this device and those under it.</summary>
+    public void ChangeAddressString()
+    {
+        AddressString = Parent == null || Parent.AddressString == string.Empty
+            ? Address?.ToString() ?? string.Empty
+            : Address.HasValue ? $"{Parent.AddressString}.{Address}" : Parent.AddressString;
+        LogicalElements.ForEach(item => item.AddressString = AddressString);
+        Children.ForEach(item => item.ChangeAddressString());
+    }
+
+    /// <summary>Free addresses for this device among its siblings (its own address counts as free).</summary>
+    public IEnumerable<string> GetFreeAddress() => DeviceHelper.GetFreeAddress(this);
+
+    /// <summary>The aspiration unit above this device, if any.</summary>
+    public Device? GetParentAspiration()
+    {
+        for (var item = Parent; item != null; item = item.Parent)
+            if (item.DeviceType?.Mode == EDeviceMode.Aspiration)
+                return item;
+        return null;
+    }
+
+    /// <summary>The device's alarm state is shown per fire zone: tells bound views it changed after a move into <paramref name="ray"/>.</summary>
+    public void UpdateAlarmStateDevice(Ray? ray)
+    {
+        OnPropertyChanged(nameof(ExitsRays));
+        if (this is EntryDevice)
+            OnPropertyChanged(nameof(EntryDevice.EAlarm));
+    }
+
+    /// <summary>A copy of the device and its children, not yet stored, without zone links.</summary>
+    public Device CreateDeepCopy()
+    {
+        var copy = (Device)MemberwiseClone();
+        copy.Id = 0;
+        copy.ElementGuid = Guid.NewGuid();
+        copy.ParentId = null;
+        copy.Keyboard = null;
+        copy.LogicalElements = [];
+        copy.ExitsRays = [];
+        copy.DoorSections = [];
+        copy.LeakageSections = [];
+        copy.DoneOkSections = [];
+        copy.IsCut = false;
+        copy.ResetCopy();
+        copy.Children = Children.Select(item =>
+        {
+            var child = item.CreateDeepCopy();
+            child.Parent = copy;
+            return child;
+        }).ToList();
+        return copy;
+    }
+
+    /// <summary>Lets derived devices give their own lists to a copy.</summary>
+    protected virtual void ResetCopy() { }
+
+    /// <summary>Serial number must be set and unique among devices of the same model; address must be set.</summary>
+    public virtual void Validate()
+    {
+        if (string.IsNullOrEmpty(Name)) SetError(nameof(Name), ResManager.Empty, ErrorType.Critical);
+        else ClearError(nameof(Name));
+
+        if (!DeviceTypeHelper.IsFakeDevice(Type) && !Address.HasValue && DeviceType?.IsRootDevice != true && Parent != null)
+            SetError(nameof(AddressString), ResManager.NotSet, ErrorType.Critical);
+        else
+            ClearError(nameof(AddressString));
+    }
+
+    /// <summary>Message listing what differs from the device read back; empty when equal.</summary>
+    public string GetNoCompareMessage(Device? other)
+    {
+        if (other == null) return ResManager.NotSet;
+        var diff = new List<string>();
+        if (Type != other.Type) diff.Add(nameof(Type));
+        if (Address != other.Address) diff.Add(nameof(Address));
+        if (SerialNumber != other.SerialNumber) diff.Add(nameof(SerialNumber));
+        if (Active != other.Active) diff.Add(nameof(Active));
+        if (TextForLoading != other.TextForLoading) diff.Add(nameof(TextForLoading));
+        return string.Join(", ", diff);
+    }
+}

@@ -1,0 +1,55 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using CommunityToolkit.Mvvm.ComponentModel;
+using Newtonsoft.Json;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Vesta.DB.Entities.Base;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+
+namespace TallaRen.Vesta.Vesta.DB.Entities;
+
+/// <summary>Keyboard key: its type, access level, action and the devices or zones the action applies to.</summary>
+public partial class Key : KeyboardElement
+{
+    [ObservableProperty] private EKeyType type;
+    [ObservableProperty] private EKeyAccess access;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement))] private EKeyAction? action;
+
+    [JsonIgnore] public List<LogicalElement> DeviceLogicalElements { get; set; } = [];
+    [JsonIgnore] public List<LogicalElement> ZoneLogicalElements { get; set; } = [];
+    [JsonIgnore] public List<AccessKey> AccessKeys { get; set; } = [];
+
+    [NotMapped] [JsonIgnore] public ESwitchElement ESwitchElement => AccessKeyHelper.FromModeGroup(Action);
+
+    [NotMapped] [JsonIgnore]
+    public List<object> AccessKeysList
+    {
+        get => AccessKeys.Cast<object>().ToList();
+        set { AccessKeys.Clear(); AccessKeys.AddRange((value ?? []).OfType<AccessKey>()); OnPropertyChanged(); }
+    }
+
+    [NotMapped] [JsonIgnore] public List<object> EntriesLogicalElementsList { get => LinkedLists.Get(DeviceLogicalElements, LinkedLists.IsEntry); set => LinkedLists.Set(DeviceLogicalElements, LinkedLists.IsEntry, value); }
+    [NotMapped] [JsonIgnore] public List<object> ExitsLogicalElementsList { get => LinkedLists.Get(DeviceLogicalElements, LinkedLists.IsExit); set => LinkedLists.Set(DeviceLogicalElements, LinkedLists.IsExit, value); }
+    [NotMapped] [JsonIgnore] public List<object> RaysLogicalElementsList { get => LinkedLists.Get(ZoneLogicalElements, LinkedLists.IsRay); set => LinkedLists.Set(ZoneLogicalElements, LinkedLists.IsRay, value); }
+    [NotMapped] [JsonIgnore] public List<object> GroupsLogicalElementsList { get => LinkedLists.Get(ZoneLogicalElements, LinkedLists.IsGroup); set => LinkedLists.Set(ZoneLogicalElements, LinkedLists.IsGroup, value); }
+
+    /// <summary>Back to an unused key: no action, default access, nothing linked.</summary>
+    public void ClearSetting()
+    {
+        Action = null;
+        Access = default;
+        DeviceLogicalElements.Clear();
+        ZoneLogicalElements.Clear();
+        AccessKeys.Clear();
+    }
+
+    protected override IEnumerable<string> CompareProperties(KeyboardElement other)
+    {
+        foreach (var item in base.CompareProperties(other)) yield return item;
+        if (other is not Key key) yield break;
+        if (Type != key.Type) yield return nameof(Type);
+        if (Action != key.Action) yield return nameof(Action);
+        if (Access != key.Access) yield return nameof(Access);
+        if (!Led.SameElements(DeviceLogicalElements, key.DeviceLogicalElements) || !Led.SameElements(ZoneLogicalElements, key.ZoneLogicalElements))
+            yield return "Elements";
+    }
+}

@@ -1,0 +1,41 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using CommunityToolkit.Mvvm.ComponentModel;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Vesta.DB.Entities.Base;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+
+namespace TallaRen.Vesta.Vesta.DB.Entities;
+
+/// <summary>Fire zone (ray) of a panel: the entries in it and the exits it drives.</summary>
+public partial class Ray : Entity
+{
+    [ObservableProperty] private int? address;
+    [ObservableProperty] private string addressString = string.Empty;
+    [ObservableProperty] private EAlgorithm algorithm;
+    [ObservableProperty] private ERayType? eRayType;
+    [ObservableProperty] private EStateWhileReask reask;
+    [ObservableProperty] private int reaskTime;
+    [ObservableProperty] private EStateBlocked blocked;
+
+    public int? ParentPanelId { get; set; }
+    public Panel? ParentPanel { get; set; }
+
+    public LogicalElement? LogicalElement { get; set; }
+
+    public List<Device> ExitsDevices { get; set; } = [];
+
+    /// <summary>Devices placed in this fire zone (the device rows under its tree).</summary>
+    private IEnumerable<Device> DevicesInZone =>
+        LogicalElement == null ? [] : Flatten(LogicalElement).Select(item => item.Device).OfType<Device>().Distinct();
+
+    [NotMapped] public List<Entity> FireDevicesList => DevicesInZone.OfType<EntryDevice>().Where(item => item.TypeEntry.Is("Fire")).Cast<Entity>().ToList();
+    [NotMapped] public List<Entity> AttentionDevicesList => DevicesInZone.OfType<EntryDevice>().Where(item => !item.TypeEntry.Is("Fire", "Failure")).Cast<Entity>().ToList();
+    [NotMapped] public List<Entity> DefectDevicesList => DevicesInZone.OfType<EntryDevice>().Where(item => item.TypeEntry.Is("Failure")).Cast<Entity>().ToList();
+    [NotMapped] public int CountDetector => DevicesInZone.Count();
+
+    public int GetDevicesInZone() => DevicesInZone.Count();
+
+    private static IEnumerable<LogicalElement> Flatten(LogicalElement element) =>
+        element.Children.SelectMany(item => Flatten(item).Prepend(item));
+}

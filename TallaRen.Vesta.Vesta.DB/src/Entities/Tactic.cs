@@ -1,0 +1,26 @@
+using System.ComponentModel.DataAnnotations.Schema;
+using CommunityToolkit.Mvvm.ComponentModel;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Vesta.DB.Entities.Base;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+
+namespace TallaRen.Vesta.Vesta.DB.Entities;
+
+/// <summary>Tactic (partition) of a panel, or a global tactic when it has no panel.</summary>
+public partial class Tactic : Entity
+{
+    /// <summary>Most output zones one tactic may hold.</summary>
+    public static int MaxCountOutputZone => 32;
+
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(FlagNumberForView))] private int flagNumber;
+    [ObservableProperty] private EGlobalTactic globalTactic;
+    [ObservableProperty] private ETacticType type;
+
+    public int? ParentPanelId { get; set; }
+    public Panel? ParentPanel { get; set; }
+
+    public List<TacticElement> TacticElements { get; set; } = [];
+
+    [NotMapped] public string FlagNumberForView => FlagNumber > 0 ? FlagNumber.ToString() : string.Empty;
+    [NotMapped] public string LocalName => ParentPanel == null ? Name : $"{ParentPanel.AddressString} {Name}";
+}

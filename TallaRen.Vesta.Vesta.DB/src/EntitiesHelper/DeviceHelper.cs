@@ -1,0 +1,152 @@
+using System.Collections.ObjectModel;
+using DevExpress.XtraEditors.DXErrorProvider;
+using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.Helpers;
+using TallaRen.Vesta.Common.Interfaces;
+using TallaRen.Vesta.Vesta.DB.Entities;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using TallaRen.Vesta.Vesta.DB.Models;
+
+namespace TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+
+public static class DeviceHelper
+{
+    private const int MaxAddress = 255;
+
+    /// <summary>Byte of the panel's aux data holding the flags of the device at <paramref name="address"/> (1-based).</summary>
+    public static int CalcAuxDataIndex(int address) => address - 1;
+
+    /// <summary>Sort priority of a model: its place in the catalogue's group order.</summary>
+    public static int GetDevicePriority(EDeviceType type) => (int)Device.GetGroup(type);
+
+    /// <summary>Floors offered for a device: basement, ground, MinFloor..MaxFloor and the two extra names.</summary>
+    public static ObservableCollection<string> GetFloors(GeneralSetting? setting)
+    {
+        var floors = new ObservableCollection<string>();
+        if (setting == null) return floors;
+        if (setting.IsBasement) floors.Add("-1");
+        if (setting.IsZeroFloor) floors.Add("0");
+        for (var i = Math.Max(1, setting.MinFloor); i <= setting.MaxFloor; i++) floors.Add(i.ToString());
+        foreach (var extra in new[] { setting.AdditionalFloor1, setting.AdditionalFloor2 })
+            if (!string.IsNullOrEmpty(extra)) floors.Add(extra);
+        return floors;
+    }
+
+    /// <summary>Addresses 1..255 not taken by the device's siblings; its own address counts as free.</summary>
+    public static IEnumerable<string> GetFreeAddress(Device device)
+    {
+        var siblings = device.Parent?.Children ?? [];
+        var used = siblings.Where(item => item != device && item.Address.HasValue).Select(item => item.Address!.Value).ToHashSet();
+        return Enumerable.Range(1, MaxAddress).Where(item => !used.Contains(item)).Select(item => item.ToString());
+    }
+
+    /// <summary>Lowest address under <paramref name="parent"/> (or among root devices) that nothing uses.</summary>
+    public static int? GetAddress(Device? parent, ObservableCollection<Device> rootDevices, IDeviceInfo deviceInfo)
+    {
+        var used = (parent?.Children ?? rootDevices.ToList()).Where(item => item.Address.HasValue).Select(item => item.Address!.Value).ToHashSet();
+        var max = parent?.DeviceType?.MaxChildrenDevice is > 0 and var m ? m : MaxAddress;
+        var free = Enumerable.Range(1, max).FirstOrDefault(item => !used.Contains(item));
+        return free == 0 ? null : free;
+    }
+
+    /// <summary>Parts of a multi-input module (its Entry/Exit models); with <paramref name="withRoot"/> the module first.</summary>
+    public static List<EDeviceType> GetMultiModulesList(EDeviceType type, bool withRoot)
+    {
+        var name = type.ToString();
+        var parts = Enum.GetValues<EDeviceType>()
+            .Where(item => item != type && DeviceTypeHelper.GetParentModule(item) == type && item.ToString().StartsWith(name))
+            .ToList();
+        if (withRoot && parts.Count > 0) parts.Insert(0, type);
+        return parts;
+    }
+
+    /// <summary>Serial of a fake (part) device: its parent's serial.</summary>
+    public static string GetSerialFakeDevice(Device device) => device.Parent?.SerialNumber ?? device.SerialNumber;
+
+    private static Device Create(DeviceSetting setting, EDeviceType type, Device? parent)
+    {
+        var device = DeviceTypeHelper.CreateDevice(setting.DeviceType ?? type);
+        device.Name = device.DeviceType?.TypeString ?? type.ToString();
+        device.SerialNumber = setting.Serial;
+        device.Address = setting.Address;
+        device.Active = setting.Active ?? true;
+        device.Parent = parent;
+        device.ParentPanel = parent as Panel ?? parent?.ParentPanel;
+        device.Setting = setting.GeneralSetting;
+        if (device is EntryDevice entry)
+        {
+            entry.TypeEntry = setting.TypeEntry ?? device.DeviceType?.DefaultTypeEntry;
+            entry.TypeSignal = setting.TypeEntrySignal ?? device.DeviceType?.DefaultEntryTypeSignal;
+        }
+        if (device is ExitDevice exit)
+        {
+            exit.Signal = setting.TypeExitSignal ?? device.DeviceType?.DefaultExitTypeSignal;
+            exit.PowerOff = setting.PowerOff;
+        }
+        device.ChangeAddressString();
+        return device;
+    }
+
+    /// <summary>New root device (panel, keyboard, POO, converter) from its settings.</summary>
+    public static Device AddRootDevice(DeviceSetting setting, EDeviceType type) => Create(setting, type, null);
+
+    /// <summary>New device under <paramref name="parent"/> from its settings.</summary>
+    public static Device AddModuleDevice(DeviceSetting setting, Device parent, EDeviceType type) => Create(setting, type, parent);
+
+    /// <summary>New module with one child per part setting; the module first.</summary>
+    public static IEnumerable<Device> AddModuleAndChildren(Device parent, EDeviceType type, DeviceSetting setting)
+    {
+        var module = Create(setting, type, parent);
+        var result = new List<Device> { module };
+        foreach (var child in setting.Children)
+        {
+            var device = Create(child, child.DeviceType ?? type, module);
+            module.Children.Add(device);
+            result.Add(device);
+        }
+        return result;
+    }
+
+    /// <summary>New power supply with its part devices, added to <paramref name="devices"/> and to the parent.</summary>
+    public static List<Device> AddPowerSupply(string serial, Device parent, EDeviceType type, List<Device> rootDevices, DeviceSetting setting, List<Device> devices)
+    {
+        var added = AddModuleAndChildren(parent, type, setting).ToList();
+        added.ForEach(item => item.SerialNumber = serial);
+        parent.Children.Add(added[0]);
+        (parent as Panel ?? parent.ParentPanel)?.ChildrenDevices.AddRange(added);
+        return devices.Concat(added).ToList();
+    }
+
+    /// <summary>Applies an edited power-supply setting to the supply's part devices.</summary>
+    public static void UpdatePowerSupply(Device powerSupply, List<Device> rootDevices, DeviceSetting setting)
+    {
+        powerSupply.Active = setting.Active ?? powerSupply.Active;
+        powerSupply.SerialNumber = setting.Serial;
+        powerSupply.Children.ForEach(item => item.SerialNumber = setting.Serial);
+    }
+
+    /// <summary>
+    /// Serial checks: set, numeric within the model's range, and not used by another device of the same model.
+    /// The result goes into <paramref name="info"/>.
+    /// </summary>
+    public static void ValidateSerialNumber(CustomErrorInfo info, string serial, List<Device> rootDevices, List<Device> allDevices,
+        IDeviceInfo deviceInfo, EDeviceType type, IDeviceInfo? parentInfo, Device? device, List<string> otherSerials)
+    {
+        info.ErrorType = ErrorType.None;
+        info.ErrorText = string.Empty;
+        if (!int.TryParse(serial, out var value) || value < deviceInfo.MinSerialNumber || value > deviceInfo.MaxSerialNumber)
+        {
+            info.ErrorType = ErrorType.Critical;
+            info.ErrorText = $"{deviceInfo.ViewMinSerialNumber} - {deviceInfo.ViewMaxSerialNumber}";
+            return;
+        }
+        var taken = allDevices.Concat(rootDevices).Any(item => item != device && item.Type == type && item.SerialNumber == serial)
+                    || otherSerials.Count(item => item == serial) > 0;
+        if (taken)
+        {
+            info.ErrorType = ErrorType.Critical;
+            info.ErrorText = ResManager.DeviceSerialExists;
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System.Reflection;
+using TallaRen.Vesta.Common.Attribute;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.Helpers;
+using TallaRen.Vesta.Common.Interfaces;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+
+namespace TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+
+/// <summary>Classes of device models, read off the device catalogue (<see cref="DeviceInfoHelper"/>) and the type names.</summary>
+public static class DeviceTypeHelper
+{
+    private static IDeviceInfo? Info(EDeviceType? type) =>
+        type is { } value && DeviceInfoHelper.DeviceInfos.TryGetValue(value, out var info) ? info : null;
+
+    private static string Name(EDeviceType? type) => type?.ToString() ?? string.Empty;
+
+    private static EDeviceGroup? Group(EDeviceType? type) =>
+        type is { } value ? typeof(EDeviceType).GetField(value.ToString())?.GetCustomAttribute<DeviceGroupAttribute>()?.Group : null;
+
+    /// <summary>New, empty device of the entity class that fits the model.</summary>
+    public static Device CreateDevice(EDeviceType type)
+    {
+        var name = type.ToString();
+        Device device = Info(type)?.Mode switch
+        {
+            EDeviceMode.Panel => new Panel(),
+            EDeviceMode.Poo => new PooDevice(),
+            EDeviceMode.IC => new Modbus(),
+            EDeviceMode.Entry or EDeviceMode.Detector => name switch
+            {
+                _ when name.StartsWith("IPDA") => new IPDADevice(),
+                _ when name.StartsWith("IPDL") => new IPDLDevice(),
+                _ when name.StartsWith("IPD") => new IPDDevice(),
+                _ when name.StartsWith("IPT") || name.StartsWith("IP_Temp") => new IPTDevice(),
+                _ when name.StartsWith("IPF") || name.StartsWith("IP_Fire") => new IPFDevice(),
+                _ when name.Contains("SHA") => new UDPSHADevice(),
+                _ when name.Contains("Ipr") => new DetectorIprDevice(),
+                _ when name.Contains("Nita") => new NitaDetector(),
+                _ => new EntryDevice()
+            },
+            EDeviceMode.Exit => name switch
+            {
+                _ when name.StartsWith("AMK") => new AMKDevice(),
+                _ when name.Contains("Siren") => new SirenDevice(),
+                _ => new ExitDevice()
+            },
+            _ => new Device()
+        };
+        device.Type = type;
+        device.Active = Info(type)?.DefaultDeviceActive ?? true;
+        return device;
+    }
+
+    /// <summary>The model of a found device: the catalogue type whose name or number matches its mark.</summary>
+    public static EDeviceType GetDeviceType(uint serialNumber, byte mark) =>
+        Enum.IsDefined(typeof(EDeviceType), (int)mark) ? (EDeviceType)mark : default;
+
+    /// <summary>Module whose part the given model is (e.g. an input of a multi-input module); the model itself otherwise.</summary>
+    public static EDeviceType GetParentModule(EDeviceType type)
+    {
+        var name = type.ToString();
+        foreach (var part in new[] { "Entry", "Exit" })
+        {
+            var index = name.LastIndexOf(part, StringComparison.Ordinal);
+            if (index > 0 && Enum.TryParse<EDeviceType>(name[..index], out var parent))
+                return parent;
+        }
+        return type;
+    }
+
+    public static bool IsAMPC(this EDeviceType type) => type.ToString().StartsWith("AM_PC");
+    public static bool IsAMPC(this EDeviceType? type) => type is { } value && value.IsAMPC();
+
+    /// <summary>Models whose inputs/outputs are separate devices in the tree.</summary>
+    public static bool IsMultiInputModule(this EDeviceType type) => DeviceHelper.GetMultiModulesList(type, false).Count > 0;
+    public static bool IsMultiInputModule(this EDeviceType? type) => type is { } value && value.IsMultiInputModule();
+
+    /// <summary>Devices that stand for no real device (power-supply and module parts shown as rows).</summary>
+    public static bool IsFakeDevice(this EDeviceType type) => Info(type)?.Mode is EDeviceMode.None or EDeviceMode.PowerSupply || type.IsAMPC();
+    public static bool IsFakeDevice(this EDeviceType? type) => type is { } value && value.IsFakeDevice();
+
+    public static bool IsPowerSupply(this EDeviceType type) => Info(type)?.Mode == EDeviceMode.PowerSupply || Group(type) == EDeviceGroup.PowerSupply;
+    public static bool IsPowerSupply(this EDeviceType? type) => type is { } value && value.IsPowerSupply();
+
+    /// <summary>Devices dragged into zones together with their children (multi-input modules, detectors with bases).</summary>
+    public static bool IsDragDeviceAndChildren(this EDeviceType type) => type.IsMultiInputModule() || type.IsVestaDetector();
+    public static bool IsDragDeviceAndChildren(this EDeviceType? type) => type is { } value && value.IsDragDeviceAndChildren();
+
+    /// <summary>Devices that cannot be placed in a zone: root devices, power supplies and fake devices.</summary>
+    public static bool IsNoDragDeviceInZone(this EDeviceType type) =>
+        Info(type) is { } info && (info.IsRootDevice || info.Mode is EDeviceMode.Keyboard or EDeviceMode.Poo or EDeviceMode.IC) || type.IsPowerSupply() || type.IsFakeDevice();
+    public static bool IsNoDragDeviceInZone(this EDeviceType? type) => type is { } value && value.IsNoDragDeviceInZone();
+
+    /// <summary>Detectors of the Vesta line that carry sub-devices.</summary>
+    public static bool IsVestaDetector(this EDeviceType type) => type.ToString().StartsWith("Vesta") && (Info(type)?.HasChildrenDevice ?? false);
+    public static bool IsVestaDetector(this EDeviceType? type) => type is { } value && value.IsVestaDetector();
+
+    /// <summary>Sub-devices of a Vesta detector (their model's group is the detector's).</summary>
+    public static bool IsVestaDetectorChild(this EDeviceType type) => Info(type)?.Mode == EDeviceMode.Detector && !type.IsVestaDetector();
+    public static bool IsVestaDetectorChild(this EDeviceType? type) => type is { } value && value.IsVestaDetectorChild();
+}

@@ -1,0 +1,14 @@
+namespace TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+
+/// <summary>
+/// Matches enum values by member name, for the 002 member names that 019's enums do not hold yet
+/// (ETypeEntry.Fire/Failure/Pause, EConditionElement.Zone/ClosedZone/ClosingZone): the check starts working
+/// as soon as the member exists.
+/// </summary>
+internal static class EnumNames
+{
+    internal static bool Is<T>(this T? value, params string[] names) where T : struct, Enum =>
+        value is { } v && names.Contains(v.ToString());
+
+    internal static bool Is<T>(this T value, params string[] names) where T : struct, Enum => names.Contains(value.ToString());
+}
