@@ -13,7 +13,7 @@ internal static class Helper
     /// </summary>
     /// <param name="list">Последовательность из которого требуется получить контрольную сумму</param>
     /// <returns>Возвращает контрольную сумму</returns>
-    public static byte GetXor(IEnumerable<byte> list)
+    public static byte GetXor(this IEnumerable<byte> list)
     {
         // Seeded with 0xAA, so an empty input gives 0xAA rather than 0.
         return list.Aggregate((byte)0xAA, (current, t) => (byte)(current ^ t));
@@ -91,7 +91,7 @@ internal static class Helper
     /// </summary>
     /// <param name="answer">4 байта в формате для дата-времени</param>
     /// <returns>Дата-время</returns>
-    public static DateTime GetDateTime(List<byte> answer)
+    public static DateTime GetDateTime(this List<byte> answer)
     {
         // Little-endian. From bit 0 upward the fields are seconds (6 bits), minutes (6), hours
         // (5), day (5), month (4) and years since 2000 (6). A high top byte makes the int

@@ -16,4 +16,16 @@ public enum EMessageType
     EvAnalogChange,
     EvPanelChange,
     EvDevcfgChange,
+    // Names 010 (Monitoring) uses for the same values (issue 7).
+    SystemMessage = EvSystemChange,
+    DeviceState = EvDeviceChange,
+    DefectlessController = EvLineChange,
+    ProgrammLogicMessage = EvPn3232Change,
+    DiagnosticMessage = EvIbutton,
+    ZoneMessage = EvZoneChange,
+    Access = EvDefenceChange,
+    ManuallyOrKeyboard = EvAnalogChange,
+    PanelMessage = EvPanelChange,
+    GSMModuleMessage = EvDevcfgChange,
+    UnknownOrEmpty = None,
 }

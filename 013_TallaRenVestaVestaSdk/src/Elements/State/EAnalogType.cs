@@ -14,5 +14,24 @@ public enum EAnalogType : byte
     IPDASmoke = 0x06,
     IPDAFlow = 0x07,
     Privod = 0x08,
-    SHU = 0x09
+    SHU = 0x09,
+    // Names 010 (Monitoring) uses for the same values (issue 7).
+    TemperatureState = Temp,
+    SmokeState = Smoke,
+    DustinessState = Dustiness,
+    AmkState = AMK,
+    SignW = IPDL,
+    SmokeIp101x = IPDASmoke,
+    FlowIp101x = IPDAFlow,
+    ModuleProhod = Privod,
+    ShuSsoi = SHU,
+    /// <summary>
+    /// Bus reads like Temp (value - 70 degrees); the others are signals 010 reads that 013 has no
+    /// code for: new codes after SHU.
+    /// </summary>
+    Bus = Temp,
+    Amk3 = 0x0A,
+    IPDH = 0x0B,
+    Res = 0x0C,
+    AMKErrors = 0x0D,
 }

@@ -13,4 +13,22 @@ public enum EMonitoringState
     ReadEvent = 0x08 + 0x04,
     ReadText = 0x10 + 0x04,
     ReadType = 0x20 + 0x04,
+    // Names 010 (Monitoring) uses for the same values (issue 7).
+    BlockingEventsESPMask = NoConnect,
+    BlockingEventsAbsenceConnectionMask = Init,
+    MeasuringEnabled = Connect,
+    GetElements = Connect,
+    Monitoring = Connect,
+    Running = Connect,
+    Run = Connect,
+    Connected = Connect,
+    AlarmCleaning = ReadEvent,
+    UpdateCurrentCalibration = ReadText,
+    GetDeviceNames = ReadText,
+    RuntimeCalibration = ReadType,
+    GetDeviceTypes = ReadType,
+    /// <summary>
+    /// Before the first Initialize; no poller session exists.
+    /// </summary>
+    UnInit = 0,
 }

@@ -34,4 +34,42 @@ public enum EZoneState
     /// Set by the parser when the code is not defined; it cannot come from five bits.
     /// </summary>
     UnknownState = 666,
+    // Names 010 (Monitoring) uses for the same values (issue 7).
+    NotActive = Ok,
+    AutoOffZone = AutoOff,
+    AutoOnZone = AutoOn,
+    StatusAttention = Attention,
+    StatusFire = Alarm,
+    StatusAlarmAutoOff = AlarmAutoOff,
+    DelayPause = PauseCountdown,
+    StatusDelayProcess = PauseCountdown2,
+    DelayCountDown = DelayCountdown,
+    StatusDelay = DelayCountdown2,
+    DelayProcess = StartFail,
+    StatusWithoutDelay = StartFail2,
+    StatusFireWithoutDelay = StartSuccess,
+    StatusFireDelayProcess = StartSuccess2,
+    StatusZoneBO = Activated,
+    StatusZoneNoBO = NoActivated,
+    StatusAborted = StopStart,
+    StatusPaused = StopStart2,
+    Undefined = Unknown,
+    NotPolled = NotUsed,
+    StatusUnknown = UnknownState,
+    /// <summary>
+    /// States 010 names that no wire code carries: new values after UnknownState (667 on).
+    /// </summary>
+    StatusAttentionReset = UnknownState + 1,
+    StatusCloseValve,
+    StatusElementDefect,
+    StatusFireReset,
+    StatusStartWait,
+    StatusStartWaitBO,
+    StatusStartWaitDelay,
+    StatusStartWaitFire,
+    RebootRequired,
+    RebootForbidden,
+    Reboot,
+    Offline,
+    NotDefined,
 }
