@@ -3,6 +3,10 @@ namespace Zenlavo.Drawing.Internal {
 		Neutral,
 		CanBreak,
 		MayNotBreak,
-		MustBreak
+		MustBreak,
+		Allowed = CanBreak,
+		Possible = CanBreak,
+		Mandatory = MustBreak,
+		NoBreak = MayNotBreak
 	}
 }

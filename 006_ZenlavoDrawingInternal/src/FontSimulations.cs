@@ -9,6 +9,7 @@ namespace Zenlavo.Drawing.Internal {
 	{
 		None = 0x0000,
 		Bold = 0x0001,
-		Italic = 0x0002
+		Italic = 0x0002,
+		Oblique = Italic
 	}
 }

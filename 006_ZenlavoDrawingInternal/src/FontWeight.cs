@@ -21,6 +21,12 @@ namespace Zenlavo.Drawing.Internal {
 		UltraLight = 200,
 		SemiLight = 350,
 		ExtraBlack = 950,
-		UltraBlack = 950
+		UltraBlack = 950,
+		Verythin = 50,
+		Semilight = SemiLight,
+		Semibold = SemiBold,
+		Thick = ExtraBold,
+		Extrablack = ExtraBlack,
+		FW_NORMAL = Normal
 	}
 }

@@ -7,4 +7,5 @@ public enum GraphicsFontStyle {
 	Normal = 0,
 	Oblique = 1,
 	Italic = 2,
+	Regular = Normal,
 }

@@ -2,6 +2,10 @@ namespace Zenlavo.Drawing.Internal {
 	public enum TextAlignment {
 		Leading,
 		Center,
-		Trailing
+		Trailing,
+		Left = Leading,
+		Near = Leading,
+		Right = Trailing,
+		Far = Trailing
 	}
 }

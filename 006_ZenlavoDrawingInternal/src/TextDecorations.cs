@@ -7,5 +7,6 @@ namespace Zenlavo.Drawing.Internal {
 		Underline = 0x01,
 		Strikeout = 0x02,
 		Overline = 0x04,
+		Default = None,
 	}
 }

@@ -4,6 +4,7 @@ namespace Zenlavo.Drawing.Internal {
 		/// NoWrap keeps each line unbroken whatever MaxWidth is.
 		/// </summary>
 		Wrap,
-		NoWrap
+		NoWrap,
+		Clip = NoWrap
 	}
 }

@@ -25,11 +25,10 @@ namespace Zenlavo.Pdf {
             // GetType is called with throwOnError true, so a missing font type throws
             // TypeInitializationException on first use of this class; a missing constructor leaves
             // the field null instead.
+            // PDFsharp 6.2.4 builds a Type0 font only from a glyph typeface (PdfDocument, XGlyphTypeface, bool).
             type0FontCtor = typeof(PdfFont).Assembly.GetType("PdfSharp.Pdf.Advanced.PdfType0Font", true)
-                .GetConstructor(BindingFlags.Instance | BindingFlags.Public, [typeof(PdfDocument), typeof(string), typeof(byte[]), typeof(bool)]);
-
-            type0FontCtorXFont = typeof(PdfFont).Assembly.GetType("PdfSharp.Pdf.Advanced.PdfType0Font", true)
-                .GetConstructor(BindingFlags.Instance | BindingFlags.Public, [typeof(PdfDocument), typeof(XFont), typeof(bool)]);
+                .GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, [typeof(PdfDocument), typeof(XGlyphTypeface), typeof(bool)]);
+            type0FontCtorXFont = type0FontCtor;
 
             tilingPatternResources = new("Resources", BindingFlags.Instance | BindingFlags.NonPublic);
             resourcesTable = new ReflectionFieldInfo<PdfResources, IDictionary<PdfObject, string>>("_resources", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -46,32 +45,55 @@ namespace Zenlavo.Pdf {
         /// <summary>
         /// The trailing false is passed as the constructor's bool argument.
         /// </summary>
-        public static PdfFont CreateFont(PdfDocument document, string idName, byte[] fontData) => (PdfFont)type0FontCtor.Invoke([document, idName, fontData, false]);
-        public static PdfFont CreateFont(PdfDocument document, XFont font) => (PdfFont)type0FontCtorXFont.Invoke([document, font, false]);
+        public static PdfFont CreateFont(PdfDocument document, string idName, byte[] fontData) {
+            var fontSource = typeof(XFontSource).GetMethod("GetOrCreateFrom", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, [typeof(string), typeof(byte[])]).Invoke(null, [idName, fontData]);
+            var glyphTypeface = typeof(XGlyphTypeface).GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, [typeof(XFontSource)]).Invoke([fontSource]);
+            return (PdfFont)type0FontCtor.Invoke([document, glyphTypeface, false]);
+        }
+        public static PdfFont CreateFont(PdfDocument document, XFont font) {
+            var glyphTypeface = typeof(XFont).GetProperty("GlyphTypeface", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(font);
+            return (PdfFont)type0FontCtorXFont.Invoke([document, glyphTypeface, false]);
+        }
 
         /// <summary>
         /// These extension methods look up the method on every call and do no caching, unlike the
         /// members resolved in the static constructor.
         /// </summary>
         public static void AddGlyphIndices(this PdfFont font, string glyphIndices)
-            => font.GetType().GetMethod("AddGlyphIndices", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(font, [glyphIndices]);
-        
-        public static void AddChars(this PdfFont font, string text) 
-            => font.GetType().GetMethod("AddChars", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(font, [text]);
+            => AddPairs(font, glyphIndices.Select(x => (0, (ushort)x)));
+
+        public static void AddChars(this PdfFont font, string text) {
+            var descriptor = GetOpenTypeDescriptor(font);
+            var pairs = (Array)descriptor.GetType().GetMethod("GlyphIndicesFromString", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(descriptor, [text, false]);
+            font.GetType().GetMethod("AddChars", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(font, [pairs]);
+        }
+
+        // 6.2.4 takes (code point, glyph index) pairs in AddChars.
+        static void AddPairs(PdfFont font, IEnumerable<(int CodePoint, ushort GlyphIndex)> items) {
+            var pairType = typeof(PdfFont).Assembly.GetType("PdfSharp.Fonts.CodePointGlyphIndexPair", true);
+            var list = items.ToList();
+            var pairs = Array.CreateInstance(pairType, list.Count);
+            for(int i = 0; i < list.Count; i++)
+                pairs.SetValue(Activator.CreateInstance(pairType, list[i].CodePoint, list[i].GlyphIndex), i);
+            font.GetType().GetMethod("AddChars", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(font, [pairs]);
+        }
+
+        static object GetOpenTypeDescriptor(PdfFont font) {
+            var fontDescriptor = font.GetType().GetProperty("FontDescriptor", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(font);
+            return fontDescriptor.GetType().GetProperty("Descriptor", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(fontDescriptor);
+        }
         
         public static void InvokePrepareForSave(this PdfFont font)
             => font.GetType().GetMethod("PrepareForSave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(font, []);
 
         /// <summary>
-        /// Walks font, FontDescriptor, _descriptor and then GlyphIndexToPdfWidth; a null at any
+        /// Walks font, FontDescriptor, Descriptor and then GlyphIndexToPdfWidth; a null at any
         /// step throws NullReferenceException. Callers cache the result per glyph in PdfExportFont.
         /// </summary>
         public static int GlyphIndexToPdfWidth(this PdfFont font, uint glyphIndex) {
-            var fontDescriptorProp = font.GetType().GetProperty("FontDescriptor", BindingFlags.Instance | BindingFlags.NonPublic);
-            var fontDescriptorInstance = fontDescriptorProp.GetValue(font);
-            var fontDescriptorField = fontDescriptorInstance.GetType().GetField("_descriptor", BindingFlags.Instance | BindingFlags.NonPublic);
-            var descriptorInstance = fontDescriptorField.GetValue(fontDescriptorInstance);
-            return (int)descriptorInstance.GetType().GetMethod("GlyphIndexToPdfWidth").Invoke(descriptorInstance, [glyphIndex]);
+            // 6.2.4: FontDescriptor.Descriptor (an OpenTypeDescriptor) holds GlyphIndexToPdfWidth(ushort).
+            var descriptorInstance = GetOpenTypeDescriptor(font);
+            return (int)descriptorInstance.GetType().GetMethod("GlyphIndexToPdfWidth", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(descriptorInstance, [(ushort)glyphIndex]);
         }
 
         public static PdfResources GetResources(this PdfTilingPattern pattern) => tilingPatternResources.GetValue(pattern);

@@ -6,5 +6,6 @@ public enum MxImageFormat {
 	Jpeg,
 	Png,
 	Svg,
-	Webp
+	Webp,
+	Jpg = Jpeg
 }

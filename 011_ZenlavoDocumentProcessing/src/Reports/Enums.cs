@@ -15,6 +15,8 @@ public enum MxBandType {
 	GroupFooter,
 	Detail,
 	PageOverlay,
+	Row = Detail,
+	Control = Detail,
 }
 /// <summary>
 /// Auto is the zero value, so an unset unit reads as Auto.
@@ -25,5 +27,7 @@ public enum MxUnitType {
 	Pixel,
 	Point,
 	Millimeter,
-	Hundredth
+	Hundredth,
+	FractionOfFreeSpace = Star,
+	Stretch = Star
 }

@@ -29,12 +29,12 @@ namespace Zenlavo.DocumentProcessing.Reports.Bands {
         /// <summary>
         /// For internal use.
         /// </summary>
-        public IList<ColumnDefinition> ControlColumns { get; init; } = [];
+        public IList<ColumnDefinition> ControlColumns { get; set; } = [];
 
         /// <summary>
         /// For internal use.
         /// </summary>
-        public IList<MxControl> Controls { get; init; } = [];
+        public IList<MxControl> Controls { get; set; } = [];
 
         public MxMargins Margins { get; set; } = new();
 
@@ -57,15 +57,15 @@ namespace Zenlavo.DocumentProcessing.Reports.Bands {
             measurer ??= new();
             if(BandType == MxBandType.PageOverlay) {
                 MxPage parentPage = parents.OfType<MxPage>().First();
-                creator = new(this, ((DefLength)parentPage.PaperWidth).ToPoints(), ((DefLength)parentPage.PaperHeight).ToPoints(), measurer);
+                creator = new(this, ((MxLength)parentPage.PaperWidth).ToPoints(), ((MxLength)parentPage.PaperHeight).ToPoints(), measurer);
             }
             if(pageBandTypes.Contains(BandType) || reportBandTypes.Contains(BandType)) {
                 MxPage parentPage = parents.OfType<MxPage>().First();
                 float symmetricMargins = parentPage.Margins.ToPoints(x => x.Left + x.Right);
-                creator = new(this, GetBandWidth(parentPage) - symmetricMargins, ((DefLength)Height).ToPoints(), measurer);
+                creator = new(this, GetBandWidth(parentPage) - symmetricMargins, ((MxLength)Height).ToPoints(), measurer);
             } else if(dataBandTypes.Contains(BandType)) {
                 MxReportBand parentBand = parents.OfType<MxReportBand>().First();
-                creator = new(this, parentBand.Width, ((DefLength)Height).ToPoints(), measurer) {
+                creator = new(this, parentBand.Width, ((MxLength)Height).ToPoints(), measurer) {
                     Margins = Margins
                 };
             }

@@ -3,7 +3,7 @@ using Zenlavo.DocumentProcessing.Pagination.Generating;
 using Zenlavo.DocumentProcessing.Pagination.RemObjects;
 using Zenlavo.DocumentProcessing.Pagination.Resources;
 
-namespace Zenlavo.DocumentProcessing.Reports.EventArgs {
+namespace Zenlavo.DocumentProcessing.Reports.Events {
     /// <summary>
     /// Event data raised when a band is moved to a new page. Handlers receive the band and the
     /// shared resource store, not copies owned by the event.

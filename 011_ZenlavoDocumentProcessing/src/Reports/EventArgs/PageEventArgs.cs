@@ -3,7 +3,7 @@ using System.Drawing;
 using Zenlavo.DocumentProcessing.Pagination.RemObjects;
 using Zenlavo.DocumentProcessing.Pagination.Resources;
 
-namespace Zenlavo.DocumentProcessing.Reports.EventArgs {
+namespace Zenlavo.DocumentProcessing.Reports.Events {
     /// <summary>
     /// Event data for drawing a page. Unlike PageChangeEventArgs it does not derive from
     /// System.EventArgs, so it cannot be used with EventHandler&lt;TEventArgs&gt; constraints

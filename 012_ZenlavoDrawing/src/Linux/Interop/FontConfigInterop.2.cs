@@ -29,7 +29,8 @@ namespace Zenlavo.Drawing.Linux.Interop {
         FcResultNoMatch,
         FcResultTypeMismatch,
         FcResultNoId,
-        FcResultOutOfMemory
+        FcResultOutOfMemory,
+        Match = FcResultMatch
     };
     /// <summary>
     /// Numeric values are sent to FontConfig as-is and must match its constants.

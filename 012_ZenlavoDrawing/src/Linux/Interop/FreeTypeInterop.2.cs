@@ -4,8 +4,6 @@ using System.Text;
 using Zenlavo.Drawing.Internal;
 
 namespace Zenlavo.Drawing.Linux.Interop {
-	using CLong = Int32;
-
 	/// <summary>
 	/// Field order and widths mirror the native bounding box record; reordering breaks marshaling.
 	/// Values are in FT_Pos units, 1/64 pixel.

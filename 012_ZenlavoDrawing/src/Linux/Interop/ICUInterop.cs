@@ -40,7 +40,7 @@ namespace Zenlavo.Drawing.Linux.Interop {
         }
         public static string uscript_getShortName(UScriptCode scriptCode) {
             var name = NativeMethods.uscript_getShortName(scriptCode);
-            return (name != IntPtr.Zero) ? Marshal.PtrToStringUni(name) : null;
+            return (name != IntPtr.Zero) ? Marshal.PtrToStringAnsi(name) : null;
         }
         /// <summary>
         /// A null locale is passed, so ICU uses its default locale for break rules.

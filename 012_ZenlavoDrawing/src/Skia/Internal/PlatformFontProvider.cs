@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using Zenlavo.Drawing.Internal;
 using Zenlavo.Drawing.Linux;
-using Zenlavo.Drawing.Windows;
 using SkiaSharp;
 
 namespace Zenlavo.Drawing.Skia.Internal {
@@ -16,7 +15,8 @@ namespace Zenlavo.Drawing.Skia.Internal {
             if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 systemFontCollection = new FontConfigFontCollection();
             else
-                systemFontCollection = new DirectWriteFontCollection(DirectWriteContext.Instance.SystemFontCollection);
+                // The DirectWrite collection is Windows-only and not part of this build.
+                throw new PlatformNotSupportedException();
         }
         
         public IFontCollection SystemFontCollection { get { return systemFontCollection; } }
