@@ -1,5 +1,6 @@
 using System;
 using Avalonia.Input.Raw;
+using Zenlavo.AvaloniaUI.Controls.Bars.Internal;
 
 namespace Zenlavo.AvaloniaUI.Controls {
     /// <summary>
@@ -7,7 +8,9 @@ namespace Zenlavo.AvaloniaUI.Controls {
     /// </summary>
     public class MxEventFilterHookInfo {
         public object Target { get; set; }
-        public Func<RawKeyEventArgs, EventPreProcessResult> KeyEventHandler { get; set; }
-        public Func<RawPointerEventArgs, EventPreProcessResult> PointerEventHandler { get; set; }
+        public Func<RawKeyEventArgs, EventPreProcessResult> KeyPreProcessHandler { get; set; }
+        public Func<RawKeyEventArgs, EventPreProcessResult> KeyProcessHandler { get; set; }
+        public Func<RawPointerEventArgs, EventPreProcessResult> PointerPreProcessHandler { get; set; }
+        public Func<RawPointerEventArgs, EventPreProcessResult> PointerProcessHandler { get; set; }
     }
 }

@@ -52,12 +52,12 @@ namespace Zenlavo.AvaloniaUI.Controls
         internal static readonly DirectProperty<MxTabItem, Orientation> HeaderOrientationProperty =
             MxTabControl.ActualTabHeaderOrientationProperty.AddOwner<MxTabItem>(
             x => x.HeaderOrientation,
-            (x, v) => x.HeaderOrientation = v, defaultValue: Orientation.Horizontal);
+            (x, v) => x.HeaderOrientation = v, unsetValue: Orientation.Horizontal);
 
         internal static readonly DirectProperty<MxTabItem, MxTabControl.TabControlRenderMode> RenderModeProperty =
            MxTabControl.RenderModeProperty.AddOwner<MxTabItem>(
            x => x.RenderMode,
-           (x, v) => x.RenderMode = v, defaultValue: MxTabControl.TabControlRenderMode.Default);
+           (x, v) => x.RenderMode = v, unsetValue: MxTabControl.TabControlRenderMode.Default);
 
         internal static readonly RoutedEvent<VectorEventArgs> DragStartedEvent = RoutedEvent.Register<MxTabItem, VectorEventArgs>(
             nameof(DragStarted), RoutingStrategies.Bubble);

@@ -4,6 +4,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
     /// </summary>
     public enum CheckBoxStyle {
         CheckButton = 0,
+        /// <summary>
+        /// Same value as CheckButton: the item shows no check box of its own.
+        /// </summary>
+        None = CheckButton,
         CheckBox = 1,
         RadioButton = 2
     }

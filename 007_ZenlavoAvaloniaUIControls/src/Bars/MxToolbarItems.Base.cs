@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Automation;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
+using PopupPositioning = Avalonia.Controls.Primitives.PopupPositioning;
 using Zenlavo.AvaloniaUI.Controls.Bars.Helpers;
 using Zenlavo.AvaloniaUI.Controls.Bars.Internal;
 

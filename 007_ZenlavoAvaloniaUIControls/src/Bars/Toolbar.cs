@@ -14,7 +14,6 @@ using Avalonia.Input;
 using Zenlavo.AvaloniaUI.Controls.Bars.Utils;
 using Zenlavo.AvaloniaUI.Controls.Bars.Helpers;
 using Zenlavo.AvaloniaUI.Controls.Bars.Items;
-using Zenlavo.AvaloniaUI.Controls.Primitives;
 using Zenlavo.AvaloniaUI.Controls.Bars.Serialization;
 using Zenlavo.AvaloniaUI.Controls.Serialization;
 using Zenlavo.AvaloniaUI.Controls.Bars.Internal;
@@ -840,7 +839,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 		/// <summary>
 		/// Keyboard navigation starts only when focus arrives by Tab, not by pointer or code.
 		/// </summary>
-		protected override void OnGotFocus(FocusChangedEventArgs e) {
+		protected override void OnGotFocus(GotFocusEventArgs e) {
 			base.OnGotFocus(e);
 			if(this.Navigation.SelectionManager != null && e.NavigationMethod == NavigationMethod.Tab) {
 				this.Navigation.SelectionManager.CheckActivateNavigation(this);
@@ -1001,7 +1000,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 			switch(Container.VerticalTextRotation) {
 				case VerticalTextRotation.RotateClockwise:
 					return MxRotateOperationMode.RotateClockwice;
-				case VerticalTextRotation.RotateCounterclockwise:
+				case VerticalTextRotation.RotateCounterClockwise:
 					return MxRotateOperationMode.RotateCounterClockwice;
 				default:
 					return MxRotateOperationMode.RotateClockwice;

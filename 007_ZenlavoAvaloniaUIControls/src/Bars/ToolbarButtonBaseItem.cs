@@ -13,7 +13,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
             AvaloniaProperty.RegisterDirect<ToolbarButtonBaseItem, DropDownArrowAlignment>(nameof(DropDownArrowAlignment),
                 o => o.DropDownArrowAlignment,
                 (o, value) => { o.DropDownArrowAlignment = value; },
-                defaultValue: DropDownArrowAlignment.Right
+                unsetValue: DropDownArrowAlignment.Right
             );
         DropDownArrowAlignment dropDownArrowAlignment = DropDownArrowAlignment.Right;
         bool _deactivateMainMenuNavigation;
@@ -283,7 +283,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
         }
         protected override void OnExecuteByKeyTip() {
             if (Ribbon?.IsNavigationActivated == true && PopupCore != null) {
-                Ribbon.Navigation.ActivateChildNavigation(this, isByKeyboard: true);
+                Ribbon.Navigation.ActivateChildNavigation(this, selectChildItem: true);
                 return;
             }
             base.OnExecuteByKeyTip();

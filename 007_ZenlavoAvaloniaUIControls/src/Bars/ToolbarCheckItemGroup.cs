@@ -1,7 +1,6 @@
 using Avalonia;
 using Avalonia.Input;
 using Zenlavo.AvaloniaUI.Controls.Bars.Internal;
-using Zenlavo.AvaloniaUI.Controls.Buttons;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
@@ -12,7 +11,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
             AvaloniaProperty.RegisterDirect<ToolbarCheckItemGroup, ToolbarItemCheckType>(nameof(CheckType),
                 o => o.CheckType,
                 (o, value) => o.CheckType = value,
-                defaultValue: ToolbarItemCheckType.Default
+                unsetValue: ToolbarItemCheckType.Default
             );
 
         ToolbarItemCheckType checkType;

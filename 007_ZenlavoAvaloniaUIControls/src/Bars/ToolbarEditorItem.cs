@@ -20,14 +20,14 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
              AvaloniaProperty.RegisterDirect<ToolbarEditorItem, Bars.EditorAlignment>(nameof(EditorAlignment),
                  o => o.EditorAlignment,
                  (o, value) => o.EditorAlignment = value,
-                 defaultValue: Bars.EditorAlignment.Default,
+                 unsetValue: Bars.EditorAlignment.Default,
                  defaultBindingMode: Avalonia.Data.BindingMode.OneWay
          );
         public static readonly DirectProperty<ToolbarEditorItem, ToolbarItemSizeMode> SizeModeProperty =
             AvaloniaProperty.RegisterDirect<ToolbarEditorItem, ToolbarItemSizeMode>(nameof(SizeMode),
                 o => o.SizeMode,
                 (o, value) => o.SizeMode = value,
-                defaultValue: ToolbarItemSizeMode.Content,
+                unsetValue: ToolbarItemSizeMode.Content,
                 defaultBindingMode: Avalonia.Data.BindingMode.OneWay
         );
 
@@ -35,7 +35,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
             AvaloniaProperty.RegisterDirect<ToolbarEditorItem, BaseEditorProperties>(nameof(EditorProperties),
                 o => o.EditorProperties,
                 (o, v) => o.EditorProperties = v,
-                defaultValue: null,
+                unsetValue: null,
                 defaultBindingMode: Avalonia.Data.BindingMode.OneWay
          );
 
@@ -46,7 +46,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
             AvaloniaProperty.RegisterDirect<ToolbarEditorItem, object>(nameof(EditorValue),
                 o => o.EditorValue,
                 (o, v) => o.EditorValue = v,
-                defaultValue: null,
+                unsetValue: null,
                 defaultBindingMode: Avalonia.Data.BindingMode.TwoWay
          );
 
@@ -54,7 +54,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
             AvaloniaProperty.RegisterDirect<ToolbarEditorItem, double>(nameof(EditorWidth),
                 o => o.EditorWidth,
                 (o, v) => o.EditorWidth = v,
-                defaultValue: double.NaN,
+                unsetValue: double.NaN,
                 defaultBindingMode: Avalonia.Data.BindingMode.OneWay
          );
 
@@ -62,7 +62,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
             AvaloniaProperty.RegisterDirect<ToolbarEditorItem, double>(nameof(EditorHeight),
                 o => o.EditorHeight,
                 (o, v) => o.EditorHeight = v,
-                defaultValue: 0d,
+                unsetValue: 0d,
                 defaultBindingMode: Avalonia.Data.BindingMode.OneWay
          );
 
@@ -70,7 +70,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
            AvaloniaProperty.RegisterDirect<ToolbarEditorItem, bool?>(nameof(AllowImmediateEditorValuePosting),
                o => o.AllowImmediateEditorValuePosting,
                (o, v) => o.AllowImmediateEditorValuePosting = v,
-               defaultValue: null,
+               unsetValue: null,
                defaultBindingMode: Avalonia.Data.BindingMode.OneWay
         );
 
@@ -315,7 +315,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
         /// count as leaving, so no value is posted.
         /// </summary>
         void OnEditorLostFocus(object? sender, RoutedEventArgs e) {
-            if(!EditorsHelper.ShouldCloseEditor(this.GetVisualRoot(), Editor)) return;
+            if(!EditorsHelper.ShouldCloseEditor(Avalonia.VisualTree.VisualExtensions.GetVisualRoot(this), Editor)) return;
             UpdateEditorValueFromEditor();
         }
         /// <summary>

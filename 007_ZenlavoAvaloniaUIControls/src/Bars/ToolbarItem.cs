@@ -727,7 +727,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 			// CanExecuteChanged is only subscribed while attached to the logical tree.
 			// OnAttachedToLogicalTree and OnDetachedFromLogicalTree add and remove the same
 			// handler, so a command set on a detached item is hooked up later.
-			if (source.IsAttachedToLogicalTree) {
+			if (((ILogical)source).IsAttachedToLogicalTree) {
 				if (e.NewValue is ICommand newCommand) {
 					newCommand.CanExecuteChanged += source.CanExecuteChanged;
 				}
@@ -1389,12 +1389,12 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 		}
 
 
-		protected override void OnGotFocus(FocusChangedEventArgs e) {
+		protected override void OnGotFocus(GotFocusEventArgs e) {
 			base.OnGotFocus(e);
 			LayoutPanel?.UpdateClasses();
 		}
 
-		protected override void OnLostFocus(FocusChangedEventArgs e) {
+		protected override void OnLostFocus(RoutedEventArgs e) {
 			base.OnLostFocus(e);
 			LayoutPanel?.UpdateClasses();
 		}
@@ -1727,7 +1727,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 		private bool IsLeftButtonPressed(PointerEventArgs e) {
 			// A source that is no longer under a visual root reports no left button, and the
 			// pointer point is not queried.
-			if (e.Source is Visual visual && visual.GetVisualRoot() is null) {
+			if (e.Source is Visual visual && Avalonia.VisualTree.VisualExtensions.GetVisualRoot(visual) is null) {
 				return false;
 			}
 

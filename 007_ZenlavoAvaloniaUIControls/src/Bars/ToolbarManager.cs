@@ -330,7 +330,7 @@ public class ToolbarManager : Border, IOpenedPopupsHolder {
 				// The flag makes ShowFloatingToolbars reopen this toolbar on the next attach. It
 				// clears the flag there, so each toolbar is restored once.
 				item.RestoreFloatingWhenAttached = true;
-				item.CloseFloatingWindow();
+				item.CloseFloatingWindow(false);
 			}
 		}
 	}
@@ -491,14 +491,14 @@ public class ToolbarManager : Border, IOpenedPopupsHolder {
 		}
 		if(CustomizationWindow is not null && CustomizationWindow.IsVisible) {
 			RawPointerEventType etype = e.GetEventType();
-			Window root = e.GetVisualRoot().GetRootWindow();
+			Window root = MxLayoutHelper.GetRootWindow(e.GetVisualRoot());
 			// While the dialog is open, a click in the manager's own windows that hits no
 			// ToolbarItem leaves navigation and is swallowed.
 			if(IsWindowBelongsToCustomization(root) == false) {
 				if(IsInteractionEvent(etype)) {
 					if(GetHitItem(e) == null) {
 						this.SelectionManager.DeactivateNavigation();
-						e.SetHandled();
+						e.SetHandled(true);
 						return EventPreProcessResult.ProcessedExit;
 					}
 				}
@@ -744,7 +744,7 @@ public class ToolbarManager : Border, IOpenedPopupsHolder {
 		if(prev != null)
 			prev.ShowDropTarget(false);
 		if(DropTargetItemsHolder != null)
-			DropTargetItemsHolder.ShowDropTarget();
+			DropTargetItemsHolder.ShowDropTarget(true);
 	}
 
 
@@ -828,7 +828,7 @@ public class ToolbarManager : Border, IOpenedPopupsHolder {
 			if (Containers[i].IsFloatingContainer) {
 				continue;
 			}
-			if (panel?.GetVisualRoot() == null) {
+			if (panel == null || Avalonia.VisualTree.VisualExtensions.GetVisualRoot(panel) == null) {
 				continue;
 			}
 

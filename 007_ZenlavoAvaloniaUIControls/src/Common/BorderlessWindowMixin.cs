@@ -6,23 +6,23 @@ internal static class BorderlessWindowMixin {
     public static void Attach(Window window) {
         // SetCurrentValue leaves value priority alone, so styles and local values can still
         // override these defaults.
-        window.SetCurrentValue(Window.WindowDecorationsProperty, GetDefaultSystemDecorations());
+        window.SetCurrentValue(Window.SystemDecorationsProperty, GetDefaultSystemDecorations());
         // Must match GetDefaultExtendClientAreaToDecorationsHint.
         window.SetCurrentValue(Window.ExtendClientAreaToDecorationsHintProperty, System.OperatingSystem.IsLinux() == false);
         window.SetCurrentValue(Window.ExtendClientAreaTitleBarHeightHintProperty, OperatingSystem.IsWindows() ? -1 : 1);
         window.SetCurrentValue(TopLevel.TransparencyLevelHintProperty, new[] { WindowTransparencyLevel.Transparent });
     }
 
-    public static WindowDecorations GetDefaultSystemDecorations() {
+    public static SystemDecorations GetDefaultSystemDecorations() {
         if(OperatingSystem.IsWindows())
-            return WindowDecorations.BorderOnly;
+            return SystemDecorations.BorderOnly;
         if(OperatingSystem.IsLinux()) {
             // Under X11 forwarding the full system decorations are used instead.
             if(!NativeHelper.IsX11Forwarding)
-                return WindowDecorations.BorderOnly;
-            return WindowDecorations.Full;
+                return SystemDecorations.BorderOnly;
+            return SystemDecorations.Full;
         }
-        return WindowDecorations.BorderOnly;
+        return SystemDecorations.BorderOnly;
     }
     public static bool GetDefaultExtendClientAreaToDecorationsHint() {
         return OperatingSystem.IsLinux() == false;

@@ -9,6 +9,7 @@ using Avalonia.Media;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using Zenlavo.AvaloniaUI.Themes;
 using Zenlavo.AvaloniaUI.Icons;
+using Other = Zenlavo.AvaloniaUI.Icons.Other;
 
 namespace Zenlavo.AvaloniaUI.Controls.Common;
 
@@ -213,8 +214,8 @@ public class MxWindow : Window {
 		// The platform draws and resizes its own frame when decorations are Full, or when they are
 		// BorderOnly on Windows. The custom drag border is then zero, as it is for a fixed-size
 		// window or any state other than Normal.
-		var isWindowsManagedDecorations = WindowDecorations == WindowDecorations.Full ||
-		                                  (OperatingSystem.IsWindows() && WindowDecorations == WindowDecorations.BorderOnly);
+		var isWindowsManagedDecorations = SystemDecorations == SystemDecorations.Full ||
+		                                  (OperatingSystem.IsWindows() && SystemDecorations == SystemDecorations.BorderOnly);
 		ActualDragBorderSize = CanResize && WindowState == WindowState.Normal && !isWindowsManagedDecorations ? DragBorderSize : 0;
 	}
 
@@ -232,10 +233,10 @@ public class MxWindow : Window {
 		// when the client area extends into the decorations, except on Linux. ShowCaptionCore can
 		// veto it in either case.
 		ShowCaption = ShowCaptionCore &&
-		              (WindowDecorations != WindowDecorations.Full || (!OperatingSystem.IsLinux() && ExtendClientAreaToDecorationsHint));
+		              (SystemDecorations != SystemDecorations.Full || (!OperatingSystem.IsLinux() && ExtendClientAreaToDecorationsHint));
 		// The custom shadow is used only for undecorated windows, outside Windows 11, and only
 		// where transparency is supported.
-		ShowShadow = WindowDecorations == WindowDecorations.None && !PlatformHelper.IsWindows11 &&
+		ShowShadow = SystemDecorations == SystemDecorations.None && !PlatformHelper.IsWindows11 &&
 		             PlatformHelper.SupportsTransparency;
 	}
 
@@ -283,7 +284,7 @@ public class MxWindow : Window {
 			UpdateActualDragAreaMargin();
 		} else if (change.Property == WindowStateProperty) {
 			OnWindowStateChanged();
-		} else if (change.Property == WindowDecorationsProperty) {
+		} else if (change.Property == SystemDecorationsProperty) {
 			OnSystemDecorationsChanged();
 		} else if (change.Property == ExtendClientAreaToDecorationsHintProperty) {
 			OnExtendClientAreaToDecorationsHint();

@@ -14,7 +14,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Common {
         /// IBindingList is checked first, so a list implementing both interfaces is watched through
         /// ListChanged. Returns null when the list raises neither kind of event.
         /// </summary>
-        public static NotificationController Create(IList source, NotifyCollectionChangedEventHandler collectionChangedHandler, EventHandler<CollectionItemPropertyChangedEventArgs> propertyChangedHandler) {
+        public static NotificationController Create(IList source, NotifyCollectionChangedEventHandler collectionChangedHandler, EventHandler<CollectionItemPropertyChangedEventArgs> propertyChangedHandler = null) {
             if(source is IBindingList bindingList)
                 return new BindingListNotificationController(bindingList, collectionChangedHandler, propertyChangedHandler);
             if(source is INotifyCollectionChanged)

@@ -6,6 +6,7 @@ using Avalonia.Media.TextFormatting;
 using Avalonia.VisualTree;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.Editors.Visuals;
+using Visuals = Zenlavo.AvaloniaUI.Controls.Editors.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using System.Reactive.Linq;
 

@@ -888,8 +888,8 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl
             Type valueType = ActualAutoFilterCondition switch {
                 AutoFilterCondition.Contains or
                 AutoFilterCondition.DoesNotContain or
-                AutoFilterCondition.Like or
-                AutoFilterCondition.NotLike => typeof(string),
+                AutoFilterCondition.StartsWith or
+                AutoFilterCondition.EndsWith => typeof(string),
                 _ => ColumnFilterMode == Controls.DataControl.ColumnFilterMode.Value ? DataType : typeof(string),
             };
             ActualAutoFilterValue = FilterDataHelper.ConvertFilterValue(AutoFilterValue, valueType);
@@ -900,14 +900,14 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl
         }
 
         /// <summary>
-        /// Equals and NotEquals are always allowed. Text conditions are allowed for plain string
+        /// Equals and DoesNotEqual are always allowed. Text conditions are allowed for plain string
         /// columns or in DisplayText mode; &amp;&amp; binds before ||. Comparison conditions are
         /// refused for combo box editors.
         /// </summary>
         internal bool IsAllowedFilterCondition(AutoFilterCondition condition) => condition switch {
-            AutoFilterCondition.Equals or AutoFilterCondition.NotEquals =>
+            AutoFilterCondition.Equals or AutoFilterCondition.DoesNotEqual =>
                 true,
-            AutoFilterCondition.Contains or AutoFilterCondition.DoesNotContain or AutoFilterCondition.Like or AutoFilterCondition.NotLike =>
+            AutoFilterCondition.Contains or AutoFilterCondition.DoesNotContain or AutoFilterCondition.StartsWith or AutoFilterCondition.EndsWith =>
                 DataType == typeof(string) && ActualEditorProperties is not ComboBoxEditorProperties || ColumnFilterMode == ColumnFilterMode.DisplayText,
             _ => ActualEditorProperties is not ComboBoxEditorProperties
         };

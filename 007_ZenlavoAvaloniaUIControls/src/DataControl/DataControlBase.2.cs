@@ -16,14 +16,12 @@ using Zenlavo.AvaloniaUI.Controls.DataControl.Internal;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
 using System.Collections.Generic;
 using System.Linq;
-using Zenlavo.AvaloniaUI.Controls.DataProvider;
 using Zenlavo.AvaloniaUI.Icons;
 using DynamicData;
 using Point = System.Drawing.Point;
 using Size = Avalonia.Size;
 using System.Collections.Immutable;
 using Avalonia.Input;
-using Zenlavo.AvaloniaUI.Controls.Container;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl {
     public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCollectionOwner, IBandsOwner {
@@ -98,9 +96,9 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
         internal EditorShowMode ActualEditorShowMode { 
             get {
                 // Editors opening on press would clash with dragging rows by mouse move, so the
-                // Default mode becomes PointerReleasedInFocusedCell. A mode set explicitly is
+                // The default mode (PointerPressed) becomes PointerReleasedInFocusedCell. A mode set explicitly is
                 // kept.
-                if (AllowDragDropCore && RowDragModeCore == RowDragMode.MouseMove && EditorShowMode == EditorShowMode.Default) {
+                if (AllowDragDropCore && RowDragModeCore == RowDragMode.Row && EditorShowMode == EditorShowMode.PointerPressed) {
                     return EditorShowMode.PointerReleasedInFocusedCell;
                 }
 

@@ -15,7 +15,6 @@ using Zenlavo.AvaloniaUI.Controls.DataControl.Internal;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
 using Zenlavo.AvaloniaUI.Controls.DataGrid;
 using Zenlavo.AvaloniaUI.Controls.Serialization;
-using Zenlavo.AvaloniaUI.Controls.Themes;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using Zenlavo.AvaloniaUI.Editors.InplaceEditing;
 using Zenlavo.Common.Contracts.Internal.Mvvm;
@@ -81,7 +80,7 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
     protected bool IsSearchPanelActualVisible => SearchPanel?.IsVisible ?? false;
     protected internal bool IsSearchPanelVisibleAndContainsFocus => IsSearchPanelActualVisible && SearchPanel.IsKeyboardFocusWithin;
     protected internal bool CanShowSearchPanel => SearchPanel != null && !IsSearchPanelActualVisible &&
-        (SearchPanelDisplayMode == SearchPanelDisplayMode.Auto || SearchPanelDisplayMode == SearchPanelDisplayMode.Always);
+        (SearchPanelDisplayMode == SearchPanelDisplayMode.HotKey || SearchPanelDisplayMode == SearchPanelDisplayMode.Always);
     protected internal bool CanHideSearchPanel => IsSearchPanelActualVisible && SearchPanelDisplayMode != SearchPanelDisplayMode.Always;
     protected internal void ShowSearchPanel(bool focus = true) {
         if(!CanShowSearchPanel)
@@ -186,7 +185,7 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
     /// </summary>
     void OnSearchTextChanged() {
         UpdateSearchFilterExpression();
-        FilterData(raiseEvents: true);
+        FilterData(updateFocusedItem: true);
         OnFilterChanged();
     }
     void UpdateSearchFilterExpression() {
@@ -499,7 +498,7 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
     /// Editing is committed either when focus leaves in a way that should close the editor, or when
     /// focus moved into the search panel. Otherwise the edit stays open.
     /// </summary>
-    protected override void OnLostFocus(FocusChangedEventArgs e) {
+    protected override void OnLostFocus(RoutedEventArgs e) {
         base.OnLostFocus(e);
         bool focusDoesNotContainsEditor = !EditorOwner.ShouldCloseEditor(this);
         SetIsFocusWithin(this, focusDoesNotContainsEditor);
@@ -511,7 +510,7 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
     /// The column filter popup counts as focus within, so the control keeps its focused state while
     /// that popup is open.
     /// </summary>
-    protected override void OnGotFocus(FocusChangedEventArgs e) {
+    protected override void OnGotFocus(GotFocusEventArgs e) {
         base.OnGotFocus(e);
         SetIsFocusWithin(this, IsKeyboardFocusWithin || IsColumnFilterPopupOpened);
     }
@@ -626,7 +625,7 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
         }
         return value - HeaderDropIndicatorWidthCore / 2;
     }
-    internal DragElementBase CreateDragElement(ColumnHeaderControl columnHeaderControl, Point initialOffset) {
+    internal IDragElement CreateDragElement(ColumnHeaderControl columnHeaderControl, Point initialOffset) {
         return new ColumnHeaderDragElement(this, columnHeaderControl, initialOffset);
     }
     internal DragElementBase CreateRowDragElement(RowControlBase rowControl, Point initialOffset) {

@@ -12,26 +12,17 @@ using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Input.Platform;
 using Zenlavo.AvaloniaUI.Controls.Common;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Common;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Editors;
-using Zenlavo.AvaloniaUI.Controls.DataControl.EventArgs;
-using Zenlavo.AvaloniaUI.Controls.DataControl.FilterEditors;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Internal;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Editors;
-using Zenlavo.AvaloniaUI.Controls.Primitives.Popup;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
-using Zenlavo.AvaloniaUI.Controls.Common.Popup;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering.Internal;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Themes;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 #pragma warning disable CS0618
-using ShowFilterPopupMode = Zenlavo.AvaloniaUI.Controls.DataControl.Common.ShowFilterPopupMode;
 using Avalonia.Controls.Templates;
-using EditorsColorPanel = Zenlavo.AvaloniaUI.Controls.Editors.ColorPalette.ColorPanel;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl {
     public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCollectionOwner, IBandsOwner {
@@ -114,6 +105,15 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
             if(targetElement is ScrollViewer) return DropPosition.Inside; 
             return null;
         }
+        protected internal virtual IRowDragData CreateDragData(RowControlBase dragRowControl) {
+            return null;
+        }
+        protected internal virtual IRowDropData CreateDropData(Control targetElement, DropPosition dropPosition) {
+            return null;
+        }
+        protected internal virtual (DragDropEffects, DragDropData) RaiseStartDrag(object dragElement, IRowDragData dragData, DragDropData data) {
+            return (DragDropEffects.None, data);
+        }
         protected internal virtual (DragDropEffects, DropPosition) RaiseDragOver(IRowDragData dragData, IRowDropData dropData, DragDropData data, KeyModifiers keyModifiers, DragDropEffects effects) {
             return (DragDropEffects.None, DropPosition.Before);
         }
@@ -186,7 +186,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
         }
         protected void OnColumnFilterPopupModeChanged() {
             // Only columns without their own FilterPopupMode follow the control-level setting.
-            foreach (var column in ColumnsCore) {
+            foreach (ColumnBase column in ColumnsCore) {
                 if(column.FilterPopupMode == null)
                     column.OnColumnFilterPopupPropertyChanged(true);
             }
@@ -304,7 +304,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
                 action.Invoke(AutoFilterRowControl);
             if (VirtualizingControl == null)
                 return;
-            foreach (var row in VirtualizingControl.GetContainers(includeInvisible))
+            foreach (RowControlBase row in VirtualizingControl.GetContainers(includeInvisible))
                 action.Invoke(row);
         }
         #endregion UpdateVisibleRows
@@ -422,7 +422,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
             // The cell must be initialized and attached before either pass. It is detached in
             // reverse order afterwards.
             cell.Initialize(column);
-            cell.UpdateContainerProperties(column.ActualVisibleIndex);
+            ((ICellControl)cell).UpdateContainerProperties(column.ActualVisibleIndex);
 
             LogicalChildren.Add(cell);
             VisualChildren.Add(cell);
@@ -597,7 +597,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
         /// </summary>
         void UpdateBandsHasSeparator(List<BandInfo> bandsInfo, bool parentIsLast = true) {
             bool GetActualIsLast(BandInfo bandInfo, bool isLast) {
-                if (bandInfo.FixedMode != FixedColumnMode.None)
+                if (bandInfo.FixedMode != FixedMode.None)
                     return isLast;
                 return isLast && (HasStarColumns || FixedRightColumnWidthCore > 0);
             }
@@ -681,7 +681,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
         /// </summary>
         void UpdateColumnFilterProperties() {
             var affinityDict = AffinityResolver.Split(FilterExpression).Where(x => x.FieldName != null).ToDictionary(x => x.FieldName, x => x.ExpressionNode);
-            foreach (var column in ColumnsCore) {
+            foreach (ColumnBase column in ColumnsCore) {
                 if (column.FieldName != null) {
                     affinityDict.TryGetValue(column.FieldName, out ExpressionNode expressionNode);
                     UpdateColumnFilterProperties(column, expressionNode);

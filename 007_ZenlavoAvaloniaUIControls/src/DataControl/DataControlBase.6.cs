@@ -10,24 +10,13 @@ using Avalonia.Interactivity;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Threading;
-using Zenlavo.AvaloniaUI.Controls.Collections;
 using Zenlavo.AvaloniaUI.Controls.Common;
-using Zenlavo.AvaloniaUI.Controls.Core;
 using Zenlavo.AvaloniaUI.Controls.Data;
-using Zenlavo.AvaloniaUI.Controls.Data.Automation.Peers;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering.Internal;
-using Zenlavo.AvaloniaUI.Controls.Data.Grouping;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Handlers;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Internal;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Internal.ColumnSelector;
-using Zenlavo.AvaloniaUI.Controls.DataControl.PropertyGrid;
-using Zenlavo.AvaloniaUI.Controls.DataControl.SummaryText;
-using Zenlavo.AvaloniaUI.Controls.DataControl.TableView;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Editors;
-using Zenlavo.AvaloniaUI.Controls.Editors.Validation;
-using Zenlavo.AvaloniaUI.Controls.Native;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using Zenlavo.Drawing;
 using System;
@@ -62,7 +51,7 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
         return null;
     }
     object? GetFunctionExpressionFilterValue(ExpressionNode expressionNode, AutoFilterCondition condition) {
-        var func = GetFunctionExpressionNode(expressionNode, condition);
+        var func = GetContainsRootExpression(expressionNode, condition);
         if (func is not null && func.Operands.Length == 2 && func.Operands[1] is LiteralExpressionNode value) {
             // Contains and DoesNotContain both match a "Contains" function, because DoesNotContain
             // is built as Not(Contains).
@@ -178,7 +167,7 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
             }
             // Columns are ORed, so a row matches when any visible column with a field name
             // contains the text. When no column has a field name, the result stays null.
-            result = result.OrElseSafe(CreateSearchFilterExpression(fieldName));
+            result = Expr.OrElseSafe(result, CreateSearchFilterExpression(fieldName));
         }
         return result;
 
@@ -249,8 +238,8 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
         // ANDed back together.
         return Expr.AndAlsoSafe(
             from x in AffinityResolver.Split(baseFilterExpression)
-            where x.Affinity != fieldName
-            select x.Condition);
+            where x.FieldName != fieldName
+            select x.ExpressionNode);
     }
     ExpressionNode MergeFilter(ExpressionNode? baseFilterExpression, ExpressionNode newFilterExpression) {
         var oldPairs = AffinityResolver.Split(baseFilterExpression);
@@ -259,10 +248,10 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
         // a stable order by affinity.
         return Expr.AndAlso((
             from x in AffinityResolver.Split(newFilterExpression).Concat(oldPairs)
-            group x by x.Affinity into g
+            group x by x.FieldName into g
             select g.First()).
-            OrderBy(x => GetAffinityOrder(x.Affinity)).
-            Select(x => x.Condition));
+            OrderBy(x => GetVisibleIndex(x.FieldName)).
+            Select(x => x.ExpressionNode));
     }
 
     protected void ClearColumnAutoFilter(params ColumnBase[] columns) {

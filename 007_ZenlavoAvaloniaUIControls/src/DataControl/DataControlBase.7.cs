@@ -10,15 +10,9 @@ using Avalonia.Media;
 using Avalonia.Platform.Storage;
 using Avalonia.Automation.Peers;
 using Zenlavo.AvaloniaUI.Controls.Data;
-using Zenlavo.AvaloniaUI.Controls.Data.Core;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering.Internal;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Bands;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Serialization.LayoutSerialization;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Serialization.Layoutstorage.Xml;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Sorting;
-using Zenlavo.AvaloniaUI.Controls.DataControl.ToolTips;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
 using Zenlavo.AvaloniaUI.Controls.DataGrid;
 using System;
@@ -43,7 +37,6 @@ using Zenlavo.DocumentProcessing.Exports;
 using Zenlavo.AvaloniaUI.Editors.InplaceEditing;
 using Avalonia.Controls.Mixins;
 using Avalonia.Threading;
-using Zenlavo.AvaloniaUI.Controls.DataControl.ForegroundStyling;
 #if !__IOS
 using Microsoft.Win32;
 #endif

@@ -130,7 +130,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
             int prevIndex = DataControl.FocusedVisibleIndex;
             bool result = ProcessKeyCore(e);
             if(prevIndex != FooterIndex)
-                DataControl.SelectionController.ProcessKey(prevIndex, e);
+                DataControl.SelectionController.ProcessKey(prevIndex, e.Key, e.KeyModifiers);
             return result;
         }
         protected virtual bool OnSpace(KeyModifiers keyModifiers) {

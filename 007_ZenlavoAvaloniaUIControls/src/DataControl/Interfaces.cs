@@ -101,7 +101,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
         int Count { get; }
         void ProcessPointerPressedOnRow(int index, int oldIndex, Avalonia.Input.KeyModifiers keyModifiers, bool isLeftButton = true);
         void ProcessPointerReleasedOnRow(int index, Avalonia.Input.KeyModifiers keyModifiers, bool isLeftButton = true);
-        void ProcessKey(int index, Avalonia.Input.KeyEventArgs e);
+        void ProcessKey(int index, Avalonia.Input.Key key, Avalonia.Input.KeyModifiers keyModifiers);
 
         void SetSelected(int index);
         void ClearSelection();

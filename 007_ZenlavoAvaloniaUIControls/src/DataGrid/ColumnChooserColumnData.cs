@@ -1,4 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
+using ViewModelBase = Zenlavo.Common.Contracts.Internal.Mvvm.ViewModelBase;
 using Zenlavo.AvaloniaUI.Controls.Common;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Internal;

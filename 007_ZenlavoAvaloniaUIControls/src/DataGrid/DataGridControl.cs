@@ -1477,7 +1477,7 @@ public class DataGridControl : DataControlBase, IDataControl {
   /// Every column is reset first, so columns that have left the sorted set lose their group flags.
   /// </summary>
   void UpdateColumnsIsGrouped() {
-    foreach(var column in ColumnsCore) {
+    foreach(ColumnBase column in ColumnsCore) {
       column.IsGrouped = false;
       column.GroupIndex = -1;
     }
@@ -1781,7 +1781,7 @@ public class DataGridControl : DataControlBase, IDataControl {
   protected internal override void DoDropRow(IRowDragData? dragData, IRowDropData? dropData, DataControlDragDropDataObject? dataObject) {
     DropHandler?.Drop(dataObject, (DataGridDragData?)dragData, (DataGridDropData?)dropData);
   }
-  protected internal override (DragDropEffects Effects, DragDropData Data) RaiseStartDrag(object dragElement, IRowDragData dragData, DragDropData dataObject) {
+  protected internal override (DragDropEffects, DragDropData) RaiseStartDrag(object dragElement, IRowDragData dragData, DragDropData dataObject) {
     var tlDragData = (DataGridDragData)dragData;
     var ev = new DataGridStartDragEventArgs(dragElement, tlDragData.DragRowIndexes, tlDragData.Items, dataObject) {
         RoutedEvent = StartDragEvent,
@@ -1790,7 +1790,7 @@ public class DataGridControl : DataControlBase, IDataControl {
     RaiseEvent(ev);
     return (ev.Effects, ev.Data);
   }
-  protected internal override (DragDropEffects Effects, DropPosition DropPosition) RaiseDragOver(IRowDragData? dragData, IRowDropData? dropData, DragDropData dataObject, KeyModifiers keyModifiers, DragDropEffects effects) {
+  protected internal override (DragDropEffects, DropPosition) RaiseDragOver(IRowDragData? dragData, IRowDropData? dropData, DragDropData dataObject, KeyModifiers keyModifiers, DragDropEffects effects) {
     var gridDropData = (DataGridDropData?)dropData;
     // dropData must not be null here. Items is null when the drag started outside the grid.
     var ev = new DataGridDragEventArgs((dragData as DataGridDragData)?.Items, gridDropData!.TargetRowIndex, gridDropData.DropPosition, dataObject, keyModifiers) {
@@ -1800,7 +1800,7 @@ public class DataGridControl : DataControlBase, IDataControl {
     RaiseEvent(ev);
     return (ev.Effects, ev.DropPosition);
   }
-  protected internal override (DragDropEffects Effects, bool Handled) RaiseDropEvent(IRowDragData? dragData, IRowDropData? dropData, DragDropData dataObject, DragDropEffects effects, KeyModifiers keyModifiers) {
+  protected internal override (DragDropEffects, bool) RaiseDropEvent(IRowDragData? dragData, IRowDropData? dropData, DragDropData dataObject, DragDropEffects effects, KeyModifiers keyModifiers) {
     var gridDropData = (DataGridDropData?)dropData;
     var ev = new DataGridDragEventArgs((dragData as DataGridDragData)?.Items, gridDropData!.TargetRowIndex, gridDropData.DropPosition, dataObject, keyModifiers) {
         RoutedEvent = DropEvent,

@@ -1,6 +1,7 @@
 using Avalonia.Controls.Primitives;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
-using Zenlavo.Common.Contracts.Internal.Mvvm;
+using CommunityToolkit.Mvvm.ComponentModel;
+using ViewModelBase = Zenlavo.Common.Contracts.Internal.Mvvm.ViewModelBase;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataGrid;

@@ -155,7 +155,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking
                             item = item.DockParent;
                         }
 
-                        TryExecuteCommand(item, item.IsFloating() ? DockManagerCommandType.DockAll : DockManagerCommandType.FloatAll);
+                        TryExecuteCommand(item, item.IsFloating() ? DockManagerCommandType.Dock : DockManagerCommandType.FloatAll);
                     }
                     else
                     {

@@ -45,7 +45,7 @@ internal sealed class DockManagerSerializationInfo {
         // An item entry without a SerializationInfo child yields null and nothing is added.
         var itemInfo = pInfo.Children.FirstOrDefault(x => x.Name == nameof(DockItemBase.SerializationInfo));
         if (itemInfo != null) {
-            var idInfo = itemInfo.Children.FirstOrDefault(x => x.Name == nameof(DockItemBase.Id));
+            var idInfo = itemInfo.Children.FirstOrDefault(x => x.Name == nameof(ItemSerializationInfo.Id));
             // idInfo is dereferenced unconditionally, so an entry whose SerializationInfo lacks an
             // Id child throws here.
             if (!string.IsNullOrEmpty(idInfo.Value))

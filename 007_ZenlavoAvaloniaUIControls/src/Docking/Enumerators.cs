@@ -12,7 +12,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking {
 		System.Predicate<DockItemBase> filter;
 		DockItemBase current;
 		readonly bool skipSelf;
-		public DockItemsEnumerator(DockGroup root, System.Predicate<DockItemBase> filter, bool skipSelf = false) {
+		public DockItemsEnumerator(DockGroup root, System.Predicate<DockItemBase> filter = null, bool skipSelf = false) {
 			stack = new Stack<DockItemBase>(8);
 			this.filter = filter;
 			this.root = root;

@@ -16,7 +16,6 @@ using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Utilities;
 using Zenlavo.AvaloniaUI.Controls;
-using Zenlavo.AvaloniaUI.Controls.Editors.Infrastructure;
 using Zenlavo.AvaloniaUI.Controls.Editors.Internal;
 using Zenlavo.AvaloniaUI.Controls.Editors.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Internal;
@@ -724,7 +723,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
 
         #endregion
 
-        protected override void OnGotFocus(FocusChangedEventArgs e)
+        protected override void OnGotFocus(GotFocusEventArgs e)
         {
             base.OnGotFocus(e);
             // Tab navigation leaves focus on this control. Other focus changes are forwarded to
@@ -735,7 +734,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
             }
         }
 
-        protected virtual void FocusEditor(FocusChangedEventArgs e)
+        protected virtual void FocusEditor(GotFocusEventArgs e)
         {
             // Focus is forwarded only for an unhandled event raised on this control itself, so
             // focus moving inside the real editor is not redirected again.

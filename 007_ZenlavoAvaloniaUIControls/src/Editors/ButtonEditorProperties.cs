@@ -4,7 +4,6 @@ using System.Linq;
 using Avalonia;
 using Avalonia.Collections;
 using Avalonia.Media;
-using Zenlavo.AvaloniaUI.Controls.Editors.Utils;
 
 namespace Zenlavo.AvaloniaUI.Controls.Editors {
 	/// <summary>

@@ -124,6 +124,35 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
 			button.ContentTemplate = null;
 			button = null;
 		}
+		internal ContentControl? InactiveButton => inactiveButton;
+		/// <summary>
+		/// The inactive presenter (shown while the editor is inactive) is created lazily once and
+		/// reused until DeleteInactiveButton clears it.
+		/// </summary>
+		internal ContentControl GetOrCreateInactiveButton() => inactiveButton ?? (inactiveButton = CreateInactiveButton());
+		/// <summary>
+		/// The presenter copies only visibility, enabled state, template, content (or the glyph
+		/// image) and tooltip; it has no command and no appearance of its own.
+		/// </summary>
+		ContentControl CreateInactiveButton() {
+			AssignAllTrackedPropertiesLocker.DoLockedAction(() => {
+				inactiveButton = new ContentControl();
+				inactiveButton.IsVisible = IsVisible;
+				inactiveButton.IsEnabled = IsEnabled;
+				inactiveButton.VerticalContentAlignment = VerticalAlignment.Center;
+				inactiveButton.HorizontalContentAlignment = HorizontalAlignment.Center;
+				inactiveButton.DataContext = DataContext;
+				inactiveButton.ContentTemplate = ContentTemplate;
+				inactiveButton.Content = Content;
+				if(inactiveButton.Content == null && Glyph != null) {
+					inactiveButton.Content = CreateButtonImage(inactiveButton);
+				}
+				ToolTip.SetTip(inactiveButton, ToolTip.GetTip(this));
+				var presenter = inactiveButton;
+				toolTipInactiveButtonSubscriber = this.GetObservable(ToolTip.TipProperty).Skip(1).Subscribe(x => ToolTip.SetTip(presenter, x));
+			});
+			return inactiveButton;
+		}
 		/// <summary>
 		/// Releases the tooltip and palette subscriptions and content of the inactive presenter; a
 		/// no-op when none exists.

@@ -97,7 +97,7 @@ public class CheckEditor : BaseEditor {
         UpdatePalette();
     }
     void UpdatePalette() {
-        this.UpdatePalette(bat, false);
+        SetPaletteMixin.UpdatePalette(this, bat, false);
     }
     void OnCheckBoxIsCheckedChanged(object sender, RoutedEventArgs e) {
         // The lock is held while this control writes the check box itself, so those writes are not

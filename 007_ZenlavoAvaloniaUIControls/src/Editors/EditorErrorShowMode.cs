@@ -11,6 +11,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors
         /// <summary>
         /// A validation error (or warning) is displayed within a popup hint. Please note that errors of the Warning severity are displayed within inline editors only.
         /// </summary>
-        Full
+        Full,
+        /// <summary>
+        /// The name the editors use for Inplace: the error shows as an icon whose tooltip holds the text.
+        /// </summary>
+        Tooltip = Inplace
     }
 }

@@ -198,7 +198,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
             if(hyperlinkEditor != null) {
                 // While detached, the handlers are moved by the attach and detach overrides
                 // instead of here. The enabled state is re-evaluated in both cases.
-                if(hyperlinkEditor.IsAttachedToLogicalTree) {
+                if(((Avalonia.LogicalTree.ILogical)hyperlinkEditor).IsAttachedToLogicalTree) {
                     var oldCommand = e.OldValue as ICommand;
                     if(oldCommand != null)
                         oldCommand.CanExecuteChanged -= hyperlinkEditor.CanExecuteChanged;

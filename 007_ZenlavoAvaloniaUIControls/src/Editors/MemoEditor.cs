@@ -180,7 +180,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
         }
         protected override void UpdateActualPopupFooterButtons() {
             // Footer buttons are always OK and Cancel, regardless of any other setting.
-            ActualPopupFooterButtons = PopupFooterButtons.OkCancel;
+            ActualPopupFooterButtons = Editors.PopupFooterButtons.OkCancel;
         }
         IImage emptyImage;
         IImage docImage;

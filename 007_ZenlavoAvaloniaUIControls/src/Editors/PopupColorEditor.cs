@@ -9,7 +9,6 @@ using System.Reactive.Linq;
 using Zenlavo.AvaloniaUI.Controls.Editors.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Common;
 using Zenlavo.AvaloniaUI.Controls.Utils;
-using Zenlavo.AvaloniaUI.Internal;
 namespace Zenlavo.AvaloniaUI.Controls.Editors;
 public class PopupColorEditor : PopupEditor {
     #region static
@@ -33,7 +32,7 @@ public class PopupColorEditor : PopupEditor {
     /// picked, not typed) and Color as the editor value type.
     /// </summary>
     static PopupColorEditor() {
-        PopupFooterButtonsProperty.OverrideDefaultValue<PopupColorEditor>(PopupFooterButtons.OkCancel);
+        PopupFooterButtonsProperty.OverrideDefaultValue<PopupColorEditor>(Editors.PopupFooterButtons.OkCancel);
         ButtonEditor.IsTextEditableProperty.OverrideDefaultValue<PopupColorEditor>(false);
         EditorValueTypeProperty.OverrideDefaultValue<PopupColorEditor>(typeof(Color));
     }

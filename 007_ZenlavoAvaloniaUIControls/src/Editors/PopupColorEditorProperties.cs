@@ -19,7 +19,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
         /// </summary>
         static PopupColorEditorProperties() {
             TrackedProperties = new List<AvaloniaProperty> { ThemePaletteProperty, ColorsShowModeProperty, ShowAlphaChannelProperty };
-            PopupFooterButtonsProperty.OverrideDefaultValue<PopupColorEditorProperties>(PopupFooterButtons.OkCancel);
+            PopupFooterButtonsProperty.OverrideDefaultValue<PopupColorEditorProperties>(Editors.PopupFooterButtons.OkCancel);
         }
         static IList<AvaloniaProperty> TrackedProperties { get; }
 

@@ -60,7 +60,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
             AvaloniaProperty.Register<PopupEditor, PopupFooterButtons?>(nameof(PopupFooterButtons), null, false, BindingMode.OneWay);
         public static readonly DirectProperty<PopupEditor, PopupFooterButtons> ActualPopupFooterButtonsProperty =
             AvaloniaProperty.RegisterDirect<PopupEditor, PopupFooterButtons>(nameof(ActualPopupFooterButtons), o => o.ActualPopupFooterButtons,
-            unsetValue: PopupFooterButtons.None);
+            unsetValue: Editors.PopupFooterButtons.None);
         public static readonly StyledProperty<double> PopupHorizontalOffsetProperty =
             AvaloniaProperty.Register<PopupEditor, double>(nameof(PopupHorizontalOffset), 0, false, BindingMode.OneWay);
         public static readonly StyledProperty<double> PopupBottomOffsetProperty =
@@ -441,7 +441,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
             // the window.
             return (key == Key.Down && modifiers == KeyModifiers.Alt) || (key == Key.F4 && (modifiers == KeyModifiers.None || (isPopupOpen && modifiers == KeyModifiers.Alt)));
         }
-        protected override void OnLostFocus(FocusChangedEventArgs e) {
+        protected override void OnLostFocus(RoutedEventArgs e) {
             var source = e.Source as Control;
             var child = popup?.Child;
             // The popup closes only when focus left both the editor and the popup, the control is
@@ -454,10 +454,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
             }
             base.OnLostFocus(e);
         }
-        private void OnPopupChildLostFocus(object sender, FocusChangedEventArgs e) {
+        private void OnPopupChildLostFocus(object sender, RoutedEventArgs e) {
             PseudoClasses.Set(focusInPopup, false);
         }
-        private void OnPopupChildGotFocus(object sender, FocusChangedEventArgs e) {
+        private void OnPopupChildGotFocus(object sender, GotFocusEventArgs e) {
             PseudoClasses.Set(focusInPopup, true);
         }
         public override IImage DefaultButtonImage { get => _8.Chevron_Down; }

@@ -7,7 +7,6 @@ using Avalonia.Data;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Reactive;
-using Zenlavo.AvaloniaUI.Controls.Popups;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

@@ -174,7 +174,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors
 		/// Focus returning from a closed menu skips the reload. With a mask used as display format,
 		/// the mask helper supplies the text, so no reload happens.
 		/// </summary>
-		private void OnRealTextEditorGotFocus(object? sender, FocusChangedEventArgs e) {
+		private void OnRealTextEditorGotFocus(object? sender, GotFocusEventArgs e) {
 			if (!this.menuClosing)
 			{
 				if (!this.MasksHelper.HasMask || !this.MaskUseAsDisplayFormat)

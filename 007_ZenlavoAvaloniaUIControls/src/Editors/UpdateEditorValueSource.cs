@@ -4,6 +4,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
     /// </summary>
     public enum UpdateEditorValueSource {
         ValueChanging,
-        TextInput
+        TextInput,
+        /// <summary>The value was set directly while the box was not being edited (a spin step).</summary>
+        EditValueChanged
     }
 }

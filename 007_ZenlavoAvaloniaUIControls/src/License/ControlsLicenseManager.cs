@@ -23,6 +23,14 @@ namespace Zenlavo.AvaloniaUI.Controls.License
             selectedLicenseID = selectedLicense;
             publicKey = publicKeyParam;
         }
+        /// <summary>
+        /// The form the programs' module initializers call: owner and licence key only; no
+        /// selected licence id and no public key are given.
+        /// </summary>
+        public static void SetRuntimeLicenseOwner(object provider, string ownerName, string license)
+        {
+            SetRuntimeLicenseOwner(provider, ownerName, null, license, null);
+        }
 
 
         protected static string GetLicenseData(string licenseHash, string publicKey, string selectedLicenseID, string licenseOwner)

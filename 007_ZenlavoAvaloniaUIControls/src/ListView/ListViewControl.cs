@@ -1681,11 +1681,11 @@ AvaloniaProperty.RegisterAttached<ScrollViewer, Control, ScrollBarVisibility>(na
         /// <summary>
         /// The focused container's look depends on whether the list itself has focus.
         /// </summary>
-        protected override void OnGotFocus(FocusChangedEventArgs e) {
+        protected override void OnGotFocus(GotFocusEventArgs e) {
             base.OnGotFocus(e);
             UpdateFocusedItemState();
         }
-        protected override void OnLostFocus(FocusChangedEventArgs e) {
+        protected override void OnLostFocus(RoutedEventArgs e) {
             base.OnLostFocus(e);
             UpdateFocusedItemState();
         }

@@ -136,7 +136,7 @@ public class ListViewItemControl : ContentControl, ISelectable {
         IsPressed = false;
     }
 
-    protected override void OnLostFocus(FocusChangedEventArgs e) {
+    protected override void OnLostFocus(RoutedEventArgs e) {
         base.OnLostFocus(e);
         IsPressed = false;
     }

@@ -1,5 +1,6 @@
 namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid {
     using Avalonia.Input;
+    using Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals;
 
     public class PropertyGridCategoryRowControl : PropertyGridExpandableRowControlBase {
         /// <summary>

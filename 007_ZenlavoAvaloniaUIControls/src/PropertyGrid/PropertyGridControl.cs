@@ -13,7 +13,6 @@ using Avalonia.VisualTree;
 using DynamicData;
 using Zenlavo.AvaloniaUI.Controls.Common;
 using Zenlavo.AvaloniaUI.Controls.Editors;
-using Zenlavo.AvaloniaUI.Controls.Editors.ButtonEdit;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid.Model;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals;
 using Zenlavo.AvaloniaUI.Controls.TrialWatermark;
@@ -948,7 +947,7 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid
             return !String.IsNullOrEmpty(row.ActualCaption) && row.ActualCaption.Contains(SearchText, StringComparison.OrdinalIgnoreCase);
         }
 
-        protected override void OnGotFocus(FocusChangedEventArgs e) {
+        protected override void OnGotFocus(GotFocusEventArgs e) {
             base.OnGotFocus(e);
             focusLocker.DoIfNotLocked(UpdateRowControlFocus);
         }
@@ -1402,7 +1401,7 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid
         /// <summary>
         /// The editor stays open when focus moves into the search box.
         /// </summary>
-        protected override void OnLostFocus(FocusChangedEventArgs e) {
+        protected override void OnLostFocus(RoutedEventArgs e) {
             base.OnLostFocus(e);
             if (!EditorOwner.ShouldCloseEditor(this))
                 return;

@@ -18,7 +18,6 @@ using Avalonia.LogicalTree;
 using Avalonia.Media;
 using Avalonia.Metadata;
 using Zenlavo.AvaloniaUI.Controls.Bars;
-using Zenlavo.AvaloniaUI.Controls.Bars.CommandBar;
 using Zenlavo.AvaloniaUI.Controls.Bars.Internal;
 using Zenlavo.AvaloniaUI.Controls.Bars.Items;
 using Zenlavo.AvaloniaUI.Controls.Bars.Utils;
@@ -122,7 +121,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon {
 
         public static readonly DirectProperty<RibbonGalleryItem, RibbonGalleryItemDisplayMode> GalleryDisplayModeProperty =
             AvaloniaProperty.RegisterDirect<RibbonGalleryItem, RibbonGalleryItemDisplayMode>(nameof(GalleryDisplayMode),
-                o => o.GalleryDisplayMode, defaultValue: RibbonGalleryItemDisplayMode.Gallery);
+                o => o.GalleryDisplayMode, unsetValue: RibbonGalleryItemDisplayMode.Gallery);
 
         private RibbonGalleryItemDisplayMode mGalleryDisplayMode;
         private object focusedItem;
@@ -574,7 +573,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon {
             // Simplified layout. Any other placement shows the gallery as a menu.
             GalleryDisplayMode = ((Holder == null || Holder.Type == ToolbarItemsHolderType.PageGroup) && 
                                  RibbonCommandLayout != RibbonCommandLayout.Simplified) ? RibbonGalleryItemDisplayMode.Gallery :
-                                                                  RibbonGalleryItemDisplayMode.Menu;
+                                                                  RibbonGalleryItemDisplayMode.DropDownButton;
         }
 
         protected override void OnHolderChanged(IToolbarItemsHolder prev) {

@@ -82,7 +82,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon
         public static readonly RoutedEvent<RoutedEventArgs> HeaderButtonPressEvent =
             RoutedEvent.Register<RibbonControl, RoutedEventArgs>("HeaderButtonPress", RoutingStrategies.Bubble);
 
-        public static readonly AvaloniaProperty<RibbonItemGroupLayoutMode> ItemGroupLayoutModeProperty =
+        public static readonly AttachedProperty<RibbonItemGroupLayoutMode> ItemGroupLayoutModeProperty =
             AvaloniaProperty
                 .RegisterAttached<RibbonPageGroup, AvaloniaObject,
                     RibbonItemGroupLayoutMode>("ItemGroupLayoutMode", RibbonItemGroupLayoutMode.AdaptiveLayout);
@@ -139,7 +139,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon
         }
 
 
-        public static readonly AvaloniaProperty<RibbonItemLayoutMode> ItemLayoutModeProperty = AvaloniaProperty
+        public static readonly AttachedProperty<RibbonItemLayoutMode> ItemLayoutModeProperty = AvaloniaProperty
             .RegisterAttached<RibbonPageGroup, AvaloniaObject, RibbonItemLayoutMode>("ItemLayoutMode",
                 RibbonItemLayoutMode.Default);
 

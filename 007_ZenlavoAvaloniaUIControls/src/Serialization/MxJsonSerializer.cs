@@ -4,14 +4,14 @@ using System.Text.Json.Serialization;
 
 namespace Zenlavo.AvaloniaUI.Controls.Serialization {
     internal class MxJsonSerializer : MxSerializerBase {
-        private protected override SerializablePropertyInfoCollection DeserializeProperties(Stream stream) {
+        protected override SerializablePropertyInfoCollection DeserializeProperties(Stream stream) {
             var jsonSerializerOptions = CreateSerializationOptions();
             // Yields null when the stream holds the JSON literal null. Keys must be camel case,
             // because matching is case-sensitive by default.
             var fullModel = JsonSerializer.Deserialize<Workspace>(stream, jsonSerializerOptions);
             return fullModel?.Items;
         }
-        private protected override void SerializeProperties(Stream stream, string name, SerializablePropertyInfoCollection props) {
+        protected override void SerializeProperties(Stream stream, string name, SerializablePropertyInfoCollection props) {
             var model = new Workspace {
                 Version = VersionDefaultValue,
                 Application = ApplicationDefaultValue,

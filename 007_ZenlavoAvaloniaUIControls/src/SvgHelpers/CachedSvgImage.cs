@@ -18,8 +18,7 @@ namespace Zenlavo.AvaloniaUI.Controls.SvgHelpers
       if(sourceStream == null)
         throw new ArgumentNullException("sourceStream");
       this.sourceStream = sourceStream;
-      var svgSource = new SvgSource(default(Uri));
-      ((SKSvg)svgSource).Load(sourceStream);
+      var svgSource = SvgSource.LoadFromStream(sourceStream);
       Source = svgSource;
       isShared = true;
     }
@@ -38,8 +37,7 @@ namespace Zenlavo.AvaloniaUI.Controls.SvgHelpers
         // Clones share the stream, so rewinding and reading are serialized on it.
         lock(sourceStream) {
           sourceStream.Position = 0;
-          var svgSource = new SvgSource(default(Uri));
-          ((SKSvg)svgSource).Load(sourceStream);
+          var svgSource = SvgSource.LoadFromStream(sourceStream);
           Source = svgSource;
         }
         // Setting Source above re-enters this method through SourceProperty; the flag is cleared

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Collections;
 using System.Collections.Generic;
-using Zenlavo.AvaloniaUI.Controls.Formatting;
-using Zenlavo.AvaloniaUI.Controls.TextFormatting;
 using Zenlavo.AvaloniaUI.Controls.Common;
 using Avalonia;
 using Avalonia.Data;
@@ -23,7 +21,6 @@ using Zenlavo.AvaloniaUI.Controls.Utils;
 using System.Linq;
 using Avalonia.Metadata;
 using System.Collections.Specialized;
-using Zenlavo.AvaloniaUI.Controls.Resources;
 using System.Linq.Expressions;
 
 namespace Zenlavo.AvaloniaUI.Controls.TreeList {

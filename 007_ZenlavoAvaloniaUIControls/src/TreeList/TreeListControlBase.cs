@@ -1004,7 +1004,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList {
             if(VirtualizingControl == null) {
                 return;
             }
-            foreach(var c in VirtualizingControl.GetContainers()) {
+            foreach(var c in VirtualizingControl.GetContainers(false)) {
                 ((TreeListRowControl)c).UpdateContextMenu();
             }
         }
@@ -1063,7 +1063,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList {
             }
         }
         protected internal override void UpdateFilter() {
-            Data.UpdateFilter();
+            Data.UpdateFilter(false);
             UpdateVisibleNodesAndLayout(true);
         }
         void ResetFocusedNode() {
@@ -1593,7 +1593,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList {
         /// Move, Copy and Link are offered by default. StartDrag handlers may narrow the effects or
         /// replace the data.
         /// </summary>
-        protected internal override (DragDropEffects effects, DragDropData data) RaiseStartDrag(object dragElement, IRowDragData dragData, DragDropData? dataObject) {
+        protected internal override (DragDropEffects, DragDropData) RaiseStartDrag(object dragElement, IRowDragData dragData, DragDropData? dataObject) {
             var nodeDragData = (TreeListDragData)dragData;
             var args = new TreeListStartDragEventArgs(dragElement, nodeDragData.Nodes, dataObject) {
                 RoutedEvent = StartDragEvent,
@@ -1606,7 +1606,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList {
         /// The drag data is null for items dragged in from outside, so the event's node list can be
         /// null.
         /// </summary>
-        protected internal override (DragDropEffects effects, DropPosition dropPosition) RaiseDragOver(IRowDragData dragData, IRowDropData dropData, DragDropData dataObject, KeyModifiers keyModifiers, DragDropEffects effects) {
+        protected internal override (DragDropEffects, DropPosition) RaiseDragOver(IRowDragData dragData, IRowDropData dropData, DragDropData dataObject, KeyModifiers keyModifiers, DragDropEffects effects) {
             var nodeDragData = dragData as TreeListDragData;
             var nodeDropData = (TreeListDropData)dropData;
             var args = new TreeListDragEventArgs(nodeDragData?.Nodes, nodeDropData.TargetNode, nodeDropData.DropPosition, dataObject, keyModifiers) {
@@ -1616,7 +1616,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList {
             RaiseEvent(args);
             return (args.Effects, args.DropPosition);
         }
-        protected internal override (DragDropEffects effects, bool handled) RaiseDropEvent(
+        protected internal override (DragDropEffects, bool) RaiseDropEvent(
             IRowDragData dragData, IRowDropData dropData, DragDropData dataObject, DragDropEffects effects, KeyModifiers keyModifiers) {
             var nodeDragData = dragData as TreeListDragData;
             var nodeDropData = (TreeListDropData)dropData;

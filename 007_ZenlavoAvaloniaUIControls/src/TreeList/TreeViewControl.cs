@@ -17,10 +17,8 @@ using Zenlavo.AvaloniaUI.Controls.Bars;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Internal;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
-using Zenlavo.AvaloniaUI.Controls.DragDrop;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.Editors.Internal;
-using Zenlavo.AvaloniaUI.Controls.Editors.Validation;
 using Zenlavo.AvaloniaUI.Controls.TreeList.Internal;
 using Zenlavo.AvaloniaUI.Controls.TreeList.Visuals;
 

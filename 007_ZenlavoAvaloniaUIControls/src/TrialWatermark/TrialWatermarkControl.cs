@@ -156,7 +156,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TrialWatermark
             {
                 // The check is requeued at Loaded priority while arrange is pending or the visible
                 // area is below 400x100 on a window big enough to show it.
-                Dispatcher.Post(() =>
+                Dispatcher.UIThread.Post(() =>
                 {
                     CheckVisualTree(window, popup);
                 }, DispatcherPriority.Loaded);
@@ -182,7 +182,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TrialWatermark
             {
                 target.SetValue(property, value);
 
-                Dispatcher.Post(() =>
+                Dispatcher.UIThread.Post(() =>
                 {
                     SetPropertyValue(target, property, value);
                 }, DispatcherPriority.Loaded);

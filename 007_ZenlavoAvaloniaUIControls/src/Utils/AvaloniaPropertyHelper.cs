@@ -79,7 +79,7 @@ public static class AvaloniaPropertyHelper {
     /// last set for each property. A later call replaces that value instead of stacking another
     /// one.
     /// </summary>
-    public static void SetStyleValue(AvaloniaObject target, AvaloniaProperty property, object? value) {
+    public static void SetStyleValue(this AvaloniaObject target, AvaloniaProperty property, object? value) {
         var styleCache = target.GetValue(StylePriorityDisposableCacheProperty);
         IDisposable? prevStyleDisposable = null;
         styleCache?.TryGetValue(property, out prevStyleDisposable);

@@ -34,7 +34,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
 
         public static Key GetKey(this RawKeyEventArgs keyEventArgs)
         {
-            return keyEventArgs.GetPropertyValue<Key>("Key");
+            return PropertyHelper.GetPropertyValue<Key>(keyEventArgs, "Key");
         }
         
         /// <summary>
@@ -43,22 +43,22 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
         /// </summary>
         public static void SetKey(this KeyEventArgs keyEventArgs, Key key)
         {
-            keyEventArgs.SetPropertyValue("Key", key);
+            PropertyHelper.SetPropertyValue(keyEventArgs, "Key", key);
         }
 
         public static RawKeyEventType GetEventType(this RawKeyEventArgs keyEventArgs)
         {
-            return keyEventArgs.GetPropertyValue<RawKeyEventType>("Type");
+            return PropertyHelper.GetPropertyValue<RawKeyEventType>(keyEventArgs, "Type");
         }
 
         public static RawPointerEventType GetEventType(this RawPointerEventArgs pointerEventArgs)
         {
-            return pointerEventArgs.GetPropertyValue<RawPointerEventType>("Type");
+            return PropertyHelper.GetPropertyValue<RawPointerEventType>(pointerEventArgs, "Type");
         }
 
         public static IInputRoot GetRoot(this RawInputEventArgs eventArgs)
         {
-            return eventArgs.GetPropertyValue<IInputRoot>("Root");
+            return PropertyHelper.GetPropertyValue<IInputRoot>(eventArgs, "Root");
         }
 
         public static Visual GetVisualRoot(this RawInputEventArgs pointerEventArgs)
@@ -70,57 +70,57 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
 
         public static Point GetPosition(this RawPointerEventArgs pointerEventArgs)
         {
-            return pointerEventArgs.GetPropertyValue<Point>("Position");
+            return PropertyHelper.GetPropertyValue<Point>(pointerEventArgs, "Position");
         }
 
         public static RawPointerPoint GetPoint(this RawPointerEventArgs pointerEventArgs)
         {
-            return pointerEventArgs.GetPropertyValue<RawPointerPoint>("Point");
+            return PropertyHelper.GetPropertyValue<RawPointerPoint>(pointerEventArgs, "Point");
         }
 
         public static RawInputModifiers GetModifiers(this RawPointerEventArgs pointerEventArgs)
         {
-            return pointerEventArgs.GetPropertyValue<RawInputModifiers>("InputModifiers");
+            return PropertyHelper.GetPropertyValue<RawInputModifiers>(pointerEventArgs, "InputModifiers");
         }
 
         public static Point GetPosition(this RawPointerPoint pointerPoint)
         {
-            return pointerPoint.GetPropertyValue<Point>("Position");
+            return PropertyHelper.GetPropertyValue<Point>(pointerPoint, "Position");
         }
 
         public static IInputManager GetInputManager(this Avalonia.Application application)
         {
-            return application.GetPropertyValue<IInputManager>("InputManager");
+            return PropertyHelper.GetPropertyValue<IInputManager>(application, "InputManager");
         }
 
         public static IObservable<RawInputEventArgs> GetPreProcess(this IInputManager inputManager)
         {
-            return inputManager.GetPropertyValue<IObservable<RawInputEventArgs>>("PreProcess");
+            return PropertyHelper.GetPropertyValue<IObservable<RawInputEventArgs>>(inputManager, "PreProcess");
         }
 
         public static IObservable<RawInputEventArgs> GetPostProcess(this IInputManager inputManager)
         {
-            return inputManager.GetPropertyValue<IObservable<RawInputEventArgs>>("PostProcess");
+            return PropertyHelper.GetPropertyValue<IObservable<RawInputEventArgs>>(inputManager, "PostProcess");
         }
 
         public static IObservable<RawInputEventArgs> GetProcess(this IInputManager inputManager)
         {
-            return inputManager.GetPropertyValue<IObservable<RawInputEventArgs>>("Process");
+            return PropertyHelper.GetPropertyValue<IObservable<RawInputEventArgs>>(inputManager, "Process");
         }
 
         public static RawInputModifiers GetModifiers(this RawKeyEventArgs e)
         {
-            return e.GetPropertyValue<RawInputModifiers>("Modifiers");
+            return PropertyHelper.GetPropertyValue<RawInputModifiers>(e, "Modifiers");
         }
 
         public static bool GetHandled(this RawInputEventArgs e)
         {
-            return e.GetPropertyValue<bool>("Handled");
+            return PropertyHelper.GetPropertyValue<bool>(e, "Handled");
         }
 
         public static void SetHandled(this RawInputEventArgs e, bool value)
         {
-            e.SetPropertyValue("Handled", value);
+            PropertyHelper.SetPropertyValue(e, "Handled", value);
         }
 
         public static IFocusManager GetFocusManager(this Visual visual)
@@ -137,13 +137,13 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
         public static AvaloniaLocator GetAvaloniaLocator()
         {
             // Current is read by name on the type itself, not on an instance.
-            return typeof(AvaloniaLocator).GetPropertyValue<AvaloniaLocator>("Current");
+            return PropertyHelper.GetPropertyValue<AvaloniaLocator>(typeof(AvaloniaLocator), "Current");
         }
 
         public static object GetService(this AvaloniaLocator avaloniaLocator, Type serviceType)
         {
             // Returns null when no GetService method is found by that name.
-            return avaloniaLocator.GetMethodInfo("GetService")?.Invoke(avaloniaLocator, new object[] { serviceType });
+            return PropertyHelper.GetMethodInfo(avaloniaLocator, "GetService")?.Invoke(avaloniaLocator, new object[] { serviceType });
         }
 
         public static object GetService(Type serviceType)
@@ -157,24 +157,18 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
 
         public static PixelPoint GetPosition(this IWindowBaseImpl windowImpl)
         {
-            return windowImpl.GetPropertyValue<PixelPoint>("Position");
+            return PropertyHelper.GetPropertyValue<PixelPoint>(windowImpl, "Position");
         }
 
         private static Visual GetVisualRoot(this IInputRoot inputRoot)
         {
-            // Only an input root that is an IPresentationSource with a RootVisual yields a result.
-            // The top level is read from that root's field _topLevel, and null comes back when the
-            // field's value is not a Visual.
-            var presentationSource = (inputRoot as IPresentationSource)?.RootVisual;
-            if (presentationSource == null)
-                return null;
-
-            return presentationSource.GetField("_topLevel", false) as Visual;
+            // Avalonia 11: the input root is the top level itself; null when it is not a Visual.
+            return inputRoot as Visual;
         }
 
         public static Visual GetVisualRoot(this Visual visual)
         {
-            return visual.GetPresentationSource()?.RootVisual;
+            return visual.VisualRoot as Visual;
         }
 
         /// <summary>
@@ -226,7 +220,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
 
         public static object GetPopupHost(this Popup popup)
         {
-            return popup.GetPropertyValue<object>("Host");
+            return PropertyHelper.GetPropertyValue<object>(popup, "Host");
         }
 
         /// <summary>

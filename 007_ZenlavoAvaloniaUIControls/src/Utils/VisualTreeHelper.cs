@@ -11,7 +11,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils {
         /// The visual itself is tested first. The ancestor walk stops at scope, so when scope is
         /// reached first and is not a T, the result is null.
         /// </summary>
-        public static T FindVisualParent<T>(Visual visual, Visual scope = null) where T : class
+        public static T FindVisualParent<T>(this Visual visual, Visual scope = null) where T : class
         {
             if (visual is T typedVisual)
                 return typedVisual;
@@ -24,7 +24,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils {
         /// <summary>
         /// Unlike FindVisualChild, the predicate is also tried on the visual itself.
         /// </summary>
-        public static Visual FindVisualParent(Visual visual, Func<Visual, bool> predicate) {
+        public static Visual FindVisualParent(this Visual visual, Func<Visual, bool> predicate) {
             if(visual != null && predicate(visual))
                 return visual;
             if(visual == null)
@@ -51,7 +51,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils {
                 .OfType<T>()
                 .FirstOrDefault();
         }
-        public static Avalonia.Controls.Control FindVisualChild(Visual parent, string childName) {
+        public static Avalonia.Controls.Control FindVisualChild(this Visual parent, string childName) {
             // A null childName matches the first control whose Name is null.
             return parent.FindVisualChild<Avalonia.Controls.Control>(x => x.Name == childName);
         }

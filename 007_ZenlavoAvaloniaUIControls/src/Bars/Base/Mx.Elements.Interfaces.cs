@@ -111,7 +111,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
 
     public enum DropTargetPosition {
         Before = 0,
-        After = 1
+        After = 1,
+        // The same places named for a horizontal and a vertical list.
+        Right = After,
+        Bottom = After
     }    
 
     public enum EventPreProcessResult {

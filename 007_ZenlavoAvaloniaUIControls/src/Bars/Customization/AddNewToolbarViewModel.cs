@@ -62,16 +62,16 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Customization {
             RequestCancel?.Invoke();
         }
 
-        Common.Contracts.Internal.Mvvm.IDelegateCommand okCommand;
+        IDelegateCommand okCommand;
         [ExcludeFromCodeCoverage]
-        public Common.Contracts.Internal.Mvvm.IDelegateCommand OkCommand {
+        public IDelegateCommand OkCommand {
             // Created on first access, so every binding gets the same instance.
             get { return okCommand ?? (okCommand = new DelegateCommand(Ok)); }
         }
 
-        Common.Contracts.Internal.Mvvm.IDelegateCommand cancelCommand;
+        IDelegateCommand cancelCommand;
         [ExcludeFromCodeCoverage]
-        public Common.Contracts.Internal.Mvvm.IDelegateCommand CancelCommand {
+        public IDelegateCommand CancelCommand {
             get { return cancelCommand ?? (cancelCommand = new DelegateCommand(Cancel)); }
         }
     }

@@ -10,7 +10,6 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Threading;
 
-using Zenlavo.AvaloniaUI.Controls.Themes;
 using Zenlavo.Common.Contracts.Internal.Mvvm;
 
 namespace Zenlavo.AvaloniaUI.Controls.Bars.Customization {

@@ -322,8 +322,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
 
 			ToolbarItem toolbarItem = (ToolbarItem)item;
 			IPopupOwner owner = toolbarItem as IPopupOwner;
-			// Always mode skips the delay and opens at once.
-			if (owner != null && owner.OnPointerEnterOpenMode == PopupActionMode.Always) {
+			// Immediately mode skips the delay and opens at once.
+			if (owner != null && owner.OnPointerEnterOpenMode == PopupActionMode.Immediately) {
 				OnDelayedItemPointerEnter();
 				return;
 			}
@@ -405,12 +405,12 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
 		}
 		protected void TryClosePopupOwner(IPopupOwner owner) {
 			if (owner.Popup == null) return;
-			// Never mode, or a popup that doesn't close on leave, stays open. Always closes at
+			// Never mode, or a popup that doesn't close on leave, stays open. Immediately closes at
 			// once. Otherwise a delayed close is queued with the owner as context, and the Move
 			// handler cancels it when the pointer reaches that owner's popup.
 			if (owner.OnPointerLeaveCloseMode == PopupActionMode.Never || !owner.Popup.ClosePopupOnPointerLeave)
 				return;
-			if (owner.OnPointerLeaveCloseMode == PopupActionMode.Always) {
+			if (owner.OnPointerLeaveCloseMode == PopupActionMode.Immediately) {
 				owner.ClosePopup();
 				return;
 			}

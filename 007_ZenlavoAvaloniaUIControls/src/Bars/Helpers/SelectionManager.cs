@@ -75,7 +75,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
                 return true;
             }
 
-            if(IsItemLocatedInPopup(item) || item.SupportAutoOpen) {
+            if(IsItemLocatedInPopup(item) || ((INavigationItem)item).SupportAutoOpen) {
                 return true;
             }
             return false;
@@ -385,7 +385,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
                     return;
                 }
 
-                manager.GetFocusManager()?.Focus(null);
+                manager.GetFocusManager()?.ClearFocus();
             }
         }
         
@@ -424,7 +424,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
             if (manager == null) {
                 return;
             }
-            manager.GetFocusManager()?.Focus(null);
+            manager.GetFocusManager()?.ClearFocus();
         }
         #endregion
         #region Navigation

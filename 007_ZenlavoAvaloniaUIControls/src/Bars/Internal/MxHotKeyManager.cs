@@ -6,7 +6,6 @@ using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using Avalonia.VisualTree;
 using Zenlavo.AvaloniaUI.Controls.Bars.Base;
-using Zenlavo.AvaloniaUI.Controls.Bars.Implementation;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using System;
 using System.Collections.Generic;
@@ -502,11 +501,5 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
 				manager.Remove(keyBinding);
 		}
 	}
-	static class MxKeyModifiersUtils {
-		public static KeyModifiers ConvertToKey(RawInputModifiers modifiers) {
-			// Keeps only the four keyboard modifiers and drops every other raw flag, such as
-			// pointer buttons.
-			return (KeyModifiers)(modifiers & (RawInputModifiers.Alt | RawInputModifiers.Control | RawInputModifiers.Shift | RawInputModifiers.Meta));
-		}
-	}
+	// MxKeyModifiersUtils: the one copy is in MxKeyBinding.cs.
 }

@@ -18,6 +18,11 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal
         protected abstract bool IsActivateChildNavigationKey(KeyEventArgs e);
         protected internal virtual void OnOwnerDeactivated() { }
 
+        protected NavigationBase(INavigatable owner)
+        {
+            Owner = owner;
+            navigationKeys = new[] { Key.Left, Key.Right, Key.Up, Key.Down, Key.Enter, Key.Escape, Key.Tab };
+        }
         public INavigatable Owner { get; private set; }
         public void OnKeyDown(KeyEventArgs e)
         {

@@ -1,5 +1,4 @@
 using Avalonia.Controls;
-using Zenlavo.AvaloniaUI.Controls.Bars.Model;
 
 namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
     /// <summary>

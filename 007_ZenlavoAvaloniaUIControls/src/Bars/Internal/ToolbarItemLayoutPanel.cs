@@ -14,7 +14,6 @@ using Avalonia.LogicalTree;
 using Avalonia.Markup.Xaml.Templates;
 using Avalonia.Media;
 using Avalonia.VisualTree;
-using Zenlavo.AvaloniaUI.Controls.Bars.RibbonUI;
 using Zenlavo.AvaloniaUI.Controls.Bars.Utils;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.Ribbon;

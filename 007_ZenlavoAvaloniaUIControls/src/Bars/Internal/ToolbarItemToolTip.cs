@@ -1,7 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
-using Zenlavo.Utils;
 
 namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
     public class ToolbarItemToolTip : TemplatedControl {

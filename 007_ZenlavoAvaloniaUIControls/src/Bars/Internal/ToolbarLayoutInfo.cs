@@ -59,7 +59,7 @@ public class ToolbarLayoutInfo {
 			if(Toolbar == null)
 				return false;
 			// Any display mode other than Bar stretches, whatever the StretchToolbar flag says.
-			return Toolbar.DisplayMode != ToolbarDisplayMode.Bar || Toolbar.StretchToolbar;
+			return Toolbar.DisplayMode != ToolbarDisplayMode.Default || Toolbar.StretchToolbar;
 		}
 	}
 	public Point Location { get; set; }

@@ -13,7 +13,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Data.Filtering {
 			// Fewer than two operands would not form a group; Expr.CombineGroup returns a lone
 			// operand itself. Create(LogicalAnd, [a]) throws.
 			if(operands.Length < 2)
-				throw ExprExceptionsHelper.NewInvalidNumberOfArgumentsException(operation.ToString(), operands.Length, expectedMin: 2);
+				throw ExprExceptionsHelper.NewInvalidNumberOfArgumentsException(operation.ToString(), operands.Length, minExpected: 2, maxExpected: null);
 			Operands = operands;
 		}
 

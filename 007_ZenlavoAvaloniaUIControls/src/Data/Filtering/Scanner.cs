@@ -83,7 +83,7 @@ public partial class Scanner {
 		// Keywords, literals and operators leave ident null. Only names, bracketed names,
 		// parameters and '@' names set afterIdent.
 		afterIdent = ident is not null;  // keywords are not idents
-		return new Token(type, startLine, startCol, line, col, litVal, ident);
+		return new Token((int)type, startLine, startCol, line, col, litVal, ident);
 	}
 
 	TokenType ScanCore(out object literalValue, out string identifier)

@@ -1,6 +1,5 @@
 using Zenlavo.AvaloniaUI.Controls.Common;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Common;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Summaries.Internal;
 using Zenlavo.AvaloniaUI.Controls.DataGrid;
@@ -1368,7 +1367,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data
                 }
                 values.Add(new ColumnFilterItem() { FilterValue = value, DisplayValue = displayText });
             }
-            bool displayTextMode = filterByDisplayText || fieldInfo.ActualSortMode == Data.SortMode.DisplayText;
+            bool displayTextMode = filterByDisplayText || fieldInfo.ActualSortMode == SortMode.DisplayText;
             if (column.Type == typeof(string) && DataControl.TextSortMode == TextSortMode.Alphanumeric)
             {
                 var getSortValue = displayTextMode ? new Func<ColumnFilterItem, string>((x) => x.DisplayValue) :

@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Model;
-using Zenlavo.AvaloniaUI.Controls.Grid;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data {
     /// <summary>

@@ -1,4 +1,3 @@
-using Zenlavo.AvaloniaUI.Controls.DataControl.Filtering;
 using Zenlavo.AvaloniaUI.Controls.DataGrid;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data;

@@ -1,6 +1,5 @@
 using Zenlavo.AvaloniaUI.Controls;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Data.Filter;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
 using Zenlavo.AvaloniaUI.Controls.DataGrid.Internal;
 using System.Collections;

@@ -11,7 +11,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data {
         /// An IList is returned as is, not copied. Any other enumerable is copied into a new list.
         /// Null or a non-enumerable gives null.
         /// </summary>
-        public static IList ExtractIList(object source) {
+        public static IList ExtractIList(this object source) {
             IList result = source as IList;
             if(result != null)
                 return result;

@@ -1,5 +1,6 @@
 using System;
-using Zenlavo.Common.Contracts.Internal.Mvvm;
+using CommunityToolkit.Mvvm.ComponentModel;
+using ViewModelBase = Zenlavo.Common.Contracts.Internal.Mvvm.ViewModelBase;
 using Avalonia.Media;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal {

@@ -71,7 +71,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal {
 			// Capture keeps move and release events arriving at DragSource while the pointer is
 			// over other controls.
 			e.Pointer.Capture(DragSource);
-			DragElement = Owner.CreateDragElement(pointerPressedPosition);
+			DragElement = Owner.CreateDragElement(pointerPressedPosition!.Value);
 			SubscribeKeyPressed();
 			e.Handled = true;
 		}
@@ -111,8 +111,11 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal {
 				prevDropTarget.OnDragLeave(DragSource);
 		}
 		IDropTarget? GetDropTarget(Control? visualRoot, Point position) {
-			Visual? originalSource = visualRoot?.GetVisualAt(position, element => (element as InputElement)?.IsHitTestVisible == true);
+			Visual? originalSource = HitTestFromRoot(visualRoot, position);
 			return GetDropTargetCore(originalSource);
+		}
+		internal static Visual? HitTestFromRoot(Visual? visualRoot, Point position) {
+			return visualRoot?.GetVisualAt(position, element => (element as InputElement)?.IsHitTestVisible == true);
 		}
 		IDropTarget? GetDropTargetCore(Visual? originalSource) {
 			// Walks up from the hit element to the first ancestor whose attached DropTarget the
@@ -170,5 +173,6 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal {
 		public abstract void Drop(Control dragSource, Point position);
 		public abstract void OnDragOver(Control dragSource, Point position);
 		public abstract void OnDragLeave(Control dragSource);
+		public abstract bool IsHidePosition(Point position);
 	}
 }

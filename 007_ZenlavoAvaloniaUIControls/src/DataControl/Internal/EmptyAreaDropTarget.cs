@@ -27,7 +27,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal
 		public override void Drop(Avalonia.Controls.Control dragSource, Avalonia.Point position)
 		{
 			if (dragSource is ColumnHeaderControl header && IsHidePosition(position))
-				DataControl.MoveColumnTo(header.Column, -1, ColumnHeaderControl.GetColumnHeaderPlacement(header));
+				DataControl.MoveColumnTo(header.Column, -1, ColumnHeaderControl.GetColumnHeaderPlacement(header), null);
 
 			// Scrolling is stopped and the cursor restored on every drop, hide or not.
 			DataControl.StopScrolling();

@@ -41,7 +41,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal {
         /// Receives the initial offset, so the drag visual can keep its position relative to the
         /// pointer.
         /// </summary>
-        DragElementBase CreateDragElement(Point initialOffset);
+        IDragElement CreateDragElement(Point initialOffset);
 
         bool IsSupportedDropTarget(IDropTarget dropTarget);
     }

@@ -372,7 +372,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal
         Control? GetTargetElement(DragEventArgs e)
         {
             var rowControl = DataControl.GetRowControl(e.Source as Visual);
-            return rowControl ?? (DataControl.IsDataAreaElement(e.Source as Visual) ? DataControl.ScrollViewer : null);
+            return (Control?)rowControl ?? (DataControl.IsDataAreaElement(e.Source as Visual) ? DataControl.ScrollViewer : null);
         }
         DropPosition? CalculateDropPosition(DragEventArgs e, Control? targetElement)
         {

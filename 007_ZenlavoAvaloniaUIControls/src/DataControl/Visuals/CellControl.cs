@@ -141,7 +141,7 @@ public class CellControl : TemplatedControl, ICellControl {
     void InitCellEditor() {
         CellEditor!.Owner = DataControl?.EditorOwner;
         CellEditor.CellControl = this;
-        CellEditor.UpdateEditor(updateEditorControl: true);
+        CellEditor.UpdateEditor(recreateContentForce: true);
     }
 
     internal void UpdateCellEditorAndData(DataRowControlBase rowControl) {
@@ -150,7 +150,7 @@ public class CellControl : TemplatedControl, ICellControl {
         if (DataControl?.IsUpdateLocked == false) {
             UpdateCellDataValue();
         }
-        CellEditor?.UpdateEditor(updateEditorControl: true);
+        CellEditor?.UpdateEditor(recreateContentForce: true);
     }
 
     internal void OnRowControlReleased() {
@@ -188,7 +188,7 @@ public class CellControl : TemplatedControl, ICellControl {
         if (isMenuAssigned)
             UpdateContextMenu();
     }
-    internal void UpdateData(bool recreateContentForce) {
+    internal void UpdateData(bool recreateContentForce = false) {
         CellEditor?.ClearContentIfNeeded();
         CellData.Row = RowControl!.Row;
         CellData.Index = RowControl!.Index;
@@ -206,7 +206,7 @@ public class CellControl : TemplatedControl, ICellControl {
         SetCellDataValue(value);
         if (CellEditor is null || CellEditor.IsActive)
             return;
-        CellEditor.UpdateEditor(updateEditorControl: false);
+        CellEditor.UpdateEditor(recreateContentForce: false);
     }
 
     protected internal virtual void UpdateAppearanceProperties() {

@@ -41,7 +41,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals {
         /// <summary>
         /// Null while the grid is detached or hosted outside a Window.
         /// </summary>
-        protected Window? RootWindow => DataControl?.GetVisualRoot() as Window;
+        protected Window? RootWindow => Avalonia.VisualTree.VisualExtensions.GetVisualRoot(DataControl) as Window;
 
         protected virtual ColumnChooserControl CreateColumnChooserControl() => new(this);
 

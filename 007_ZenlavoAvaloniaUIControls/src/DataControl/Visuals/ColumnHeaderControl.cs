@@ -17,7 +17,6 @@ using Zenlavo.AvaloniaUI.Controls.DataControl.Internal;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.DataGrid.Internal;
 using Zenlavo.AvaloniaUI.Controls.Utils;
-using Zenlavo.AvaloniaUI.Icons.Svg;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals {
     [PseudoClasses(":sortascending", ":sortdescending", ":dragging")]
@@ -407,7 +406,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals {
             dragColumn = null;
             this.UpdateColumnFilterPopup(false);
         }
-        DragElementBase? ISupportDragAndDrop.CreateDragElement(Point pointerOffset) {
+        IDragElement? ISupportDragAndDrop.CreateDragElement(Point pointerOffset) {
             return Column?.DataControl?.CreateDragElement(this, pointerOffset);
         }
         bool ISupportDragAndDrop.IsSupportedDropTarget(IDropTarget target) {

@@ -17,7 +17,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals {
         }
 
         protected override void UpdateActualPopupFooterButtons() {
-            ActualPopupFooterButtons = PopupFooterButtons.None;
+            ActualPopupFooterButtons = Editors.PopupFooterButtons.None;
         }
     }
 }

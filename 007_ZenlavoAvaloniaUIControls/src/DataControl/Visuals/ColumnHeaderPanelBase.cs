@@ -314,8 +314,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
         }
         protected virtual void UpdateContainerProperties(int index, ContainerType container)
         {
-            container.IsFirst = index == 0;
-            container.UpdateIsLast();
+            container.UpdateContainerProperties(index);
             container.UpdateVerticalLineVisibility();
         }
 

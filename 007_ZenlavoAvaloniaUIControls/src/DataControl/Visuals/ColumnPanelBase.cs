@@ -254,7 +254,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
                     if (container.IsAutoWidth)
                     {
                         container.Measure(new Size(Double.PositiveInfinity, Double.PositiveInfinity));
-                        container.ForceMeasureControl();
+                        Utils.MeasureHelper.ForceMeasureControl(container);
                         AfterContainerMeasured(container);
                         itemWidth = GetItemWidth(itemIndex);
                     }

@@ -30,7 +30,6 @@ using Zenlavo.AvaloniaUI.Controls.Common.Internal;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Data.Filtering;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Data.Filter;
 using Zenlavo.AvaloniaUI.Controls.DataGrid.Internal;
 using Zenlavo.AvaloniaUI.Controls.Docking.Internal;
 using Zenlavo.AvaloniaUI.Controls.Bars.Controls;

@@ -5,7 +5,6 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
-using Avalonia.Templates;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.Input;
 using Zenlavo.AvaloniaUI.Controls.Editors;

@@ -141,7 +141,7 @@ public class ColumnCheckedFilterListData : ColumnFilterListData {
 		// or date conditions.
 		if(selectedValues.Any(x => x is ColumnFilterItem filterItem && filterItem.FilterValue == null)) {
 			resultNode = Expr.OrElseSafe(Expr.Function("IsNullOrEmpty",
-			[Expr.Property(Column.FieldName)]), resultNode);
+			Expr.Property(Column.FieldName)), resultNode);
 		}
 		DataControl.UpdateColumnFilter(Column, resultNode);
 	}

@@ -50,7 +50,7 @@ public class ColumnFilterListData : ColumnFilterDataBase {
 				node = DataControl!.CreateColumnFilterEqualsNode(Column.FieldName, item.FilterValue, columnNode, valueNode!, true);
 			}
 			else {
-				node = Expr.Function("IsNullOrEmpty", [columnNode]);
+				node = Expr.Function("IsNullOrEmpty", columnNode);
 			}
 		}
 		DataControl!.UpdateColumnFilter(Column, node);

@@ -94,7 +94,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataGrid.Internal {
             // First() throws on an empty sequence, so at least one item must be present.
             DataGrid.FocusedItem = itemsToSelect.First();
             DataGrid.UpdateFocusedRowVisibleIndexIfNeeded();
-            if(DataGrid.SelectionMode == DataGridSelectionMode.SingleRow)
+            if(DataGrid.SelectionMode == Zenlavo.AvaloniaUI.Controls.DataControl.RowSelectionMode.Single)
                 DataGrid.SelectionController.SelectItem(DataGrid.FocusedRowIndex);
             else DataGrid.SelectionController.SelectItems(itemsToSelect.ToList());
         }

@@ -2,7 +2,6 @@ using Avalonia;
 using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
-using Zenlavo.AvaloniaUI.Controls.Core.Win;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

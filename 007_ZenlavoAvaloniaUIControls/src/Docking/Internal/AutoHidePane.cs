@@ -34,6 +34,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal
             {
                 return pane.Tray;
             }
+            // Never part of a saved layout: the plain base record.
+            private protected override ItemSerializationInfo CreateSerializationInfo() => new ItemSerializationInfo();
         }
 
         static AutoHidePane()

@@ -8,6 +8,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal;
 
 public class CenterDockWidget : DockWidgetBase {
     private readonly List<DockWidgetButton> buttons = new();
+    /// <summary>The template's guide buttons, hit-tested one by one by DockWidgetLayer.</summary>
+    internal IReadOnlyList<DockWidgetButton> HitTestTargets => buttons;
     
     protected override void OnApplyTemplate(TemplateAppliedEventArgs e) {
         base.OnApplyTemplate(e);

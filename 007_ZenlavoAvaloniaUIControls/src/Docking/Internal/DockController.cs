@@ -81,7 +81,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
                 try {
                     // The position is read before the panes leave their places. Only panes are
                     // moved, and the groups they leave are not cleaned up here.
-                    var dockPosition = item.GetActualDockPosition();
+                    var dockPosition = DockHelper.GetActualDockPosition(item);
                     var panes = new List<DockItemBase>();
                     item.Accept(x => {
                         if(x is DockPane)
@@ -392,7 +392,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
             }
             expandedItem = item;
             var dock = autoHideGroup.Dock;
-            DockManager.AutoHideElements[dock].AutoHideItemsPresenter?.Expand(item);
+            DockManager.AutoHideElements[dock].Item2?.Expand(item);
             return true;
         }
         public bool CollapseAutoHidePanel(DockItemBase item) {
@@ -401,7 +401,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
             expandedItem = null;
             autoHideGroup.SelectedItems.Remove(item);
             var dock = autoHideGroup.Dock;
-            DockManager.AutoHideElements[dock].AutoHideItemsPresenter?.Collapse(item);
+            DockManager.AutoHideElements[dock].Item2?.Collapse(item);
             return true;
         }
         public void CollapseOtherAutoHidePanels(DockItemBase item) {
@@ -629,11 +629,11 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
                 floatGroup.FloatHeight = height;
             }
             // An explicit float location wins. Otherwise the old parent's location is used.
-            if(dockItem.IsPropertySet(FloatGroup.FloatLocationProperty)) {
+            if(AvaloniaPropertyHelper.IsPropertySet(dockItem, FloatGroup.FloatLocationProperty)) {
                 var location = FloatGroup.GetFloatLocation(dockItem);
                 floatGroup.FloatLocation = location;
             } else if (oldParent != null) {
-                floatGroup.FloatLocation = oldParent.GetFloatLocation();
+                floatGroup.FloatLocation = DockHelper.GetFloatLocation(oldParent);
             }
         }
     }

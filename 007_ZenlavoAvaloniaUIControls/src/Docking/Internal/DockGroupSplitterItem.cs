@@ -248,7 +248,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal
 
             var actualLength1 = GetActualLength(definition1);
             var actualLength2 = GetActualLength(definition2);
-            const double separatorSpace = 1.0 + LayoutHelper.LayoutEpsilon;
+            double separatorSpace = 1.0 + LayoutHelper.LayoutEpsilon;
 
             // In Split mode the two star cells should keep their combined size, allowing about one
             // pixel of rounding. If the sum has moved further than that, the layout changed

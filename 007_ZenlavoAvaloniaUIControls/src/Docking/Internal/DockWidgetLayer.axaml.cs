@@ -51,7 +51,7 @@ public partial class DockWidgetLayer : UserControl {
         var point = this.PointToClient(screenPoint);
         // Any element under the pointer that carries or inherits a HitTest value wins before the
         // geometric checks below.
-        var detachedHitTest = InputHitTest(point) is AvaloniaObject aObject ? GetHitTest(aObject) : DockWidgetHitTestType.None;
+        var detachedHitTest = this.InputHitTest(point) is AvaloniaObject aObject ? GetHitTest(aObject) : DockWidgetHitTestType.None;
         if (detachedHitTest != DockWidgetHitTestType.None)
             return detachedHitTest;
 

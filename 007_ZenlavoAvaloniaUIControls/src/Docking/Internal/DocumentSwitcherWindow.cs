@@ -7,7 +7,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal;
 
 public class DocumentSwitcherWindow : MxWindow {
     private DocumentSwitcherWindow() {
-        this.SetCurrentValue(WindowDecorationsProperty, WindowDecorations.BorderOnly);
+        this.SetCurrentValue(SystemDecorationsProperty, SystemDecorations.BorderOnly);
         this.SetCurrentValue(ExtendClientAreaTitleBarHeightHintProperty, 1d);
     }
 

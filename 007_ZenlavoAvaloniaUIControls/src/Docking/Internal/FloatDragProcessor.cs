@@ -16,7 +16,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
         private protected override bool CanStartDragOperationCore(DragContext dragContext) {
             var item = dragContext.DragItem;
             if(item is not null) {
-                if(!this.DockManager.CanFloat(item)) {
+                if(!DockOperationHelper.CanFloat(item)) {
                     return false;
                 }
                 // A drag from a tab header floats only once the pointer has left the container

@@ -362,7 +362,7 @@ public class FloatWindow : Window
             this.Bind(IconProperty,
                 floatGroup.GetObservable(FloatGroup.WindowIconProperty)
                     .CombineLatest(floatGroup.GetObservable(FloatGroup.GlyphProperty),
-                        (icon, glyph) => icon ?? glyph.GetWindowIcon()), BindingPriority.LocalValue),
+                        (icon, glyph) => icon ?? SvgWindowIconExtension.GetWindowIcon(glyph)), BindingPriority.LocalValue),
             this.Bind(MinWidthProperty, floatGroup.GetObservable(DockItemBase.ActualMinWidthProperty),
                 BindingPriority.LocalValue),
             this.Bind(MinHeightProperty, floatGroup.GetObservable(DockItemBase.ActualMinHeightProperty),

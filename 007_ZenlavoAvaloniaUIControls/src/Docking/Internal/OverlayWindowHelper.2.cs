@@ -77,7 +77,7 @@ public class OverlayWindowHelper {
     public Visual? HitTestFirst(PixelPoint screenPoint) {
         // In adorner mode the root is the target's whole top level, so the hit may be any visual
         // there and not only a guide.
-        var root = overlayWindow ?? (IRenderRoot?)dockWidget?.GetVisualRoot();
+        var root = overlayWindow ?? (IRenderRoot?)(dockWidget == null ? null : Avalonia.VisualTree.VisualExtensions.GetVisualRoot(dockWidget));
         if(root is Visual v && root is IInputRoot i) {
             return i.InputHitTest(v.PointToClient(screenPoint)) as Visual;
         }

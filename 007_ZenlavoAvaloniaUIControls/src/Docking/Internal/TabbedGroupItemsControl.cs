@@ -74,7 +74,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
 			if(element is TabbedGroupItem control) {
 				// Undoes everything the prepare step set, so a recycled container keeps no old
 				// content, header, dock item, data context or command.
-				control.SetValue(ContentProperty, null, BindingPriority.Style);
+				control.SetValue(ContentControl.ContentProperty, null, BindingPriority.Style);
 				control.ClearValue(Avalonia.Controls.Primitives.HeaderedContentControl.HeaderProperty);
 				DockManager.SetDockItem(control, null);
 				control.Presenter?.SetValue(DataContextProperty, null, BindingPriority.LocalValue);

@@ -187,7 +187,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Internal {
         }
         bool IsImmediatePostMode() {
             // A delay of zero counts as immediate, so no timer is ever started.
-            return Editor.EditorValuePostMode == EditorValuePostMode.Immediate || Editor.EditorValuePostDelay == 0;
+            return Editor.EditorValuePostMode == PostMode.Immediate || Editor.EditorValuePostDelay == 0;
         }
         bool IsPostTimerEnabled() {
             return postTimer != null && PostTimer.IsEnabled;

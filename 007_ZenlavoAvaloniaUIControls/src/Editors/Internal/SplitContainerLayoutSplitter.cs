@@ -171,7 +171,7 @@ public class SplitContainerLayoutSplitter : SplitPanelLayoutSplitterBase {
         // If the panes' combined size has drifted since the drag began, the baseline is retaken
         // from the current sizes and the move is reapplied. After the restart the originals equal
         // the current sizes, so the recursion ends.
-        if(resizeData.SplitBehavior == SplitBehavior.Split && !(definitionActualLength1 + definitionActualLength2).AreClose(resizeData.OriginalDefinition1ActualLength + resizeData.OriginalDefinition2ActualLength, delta)) {
+        if(resizeData.SplitBehavior == SplitBehavior.Split && !Avalonia.Utilities.MathUtilities.AreClose(definitionActualLength1 + definitionActualLength2, resizeData.OriginalDefinition1ActualLength + resizeData.OriginalDefinition2ActualLength, delta)) {
             RestartResize();
             this.MoveSplitter(horizontalChange, verticalChange);
             return;

@@ -254,14 +254,14 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
         void RefreshImageCss(Image image, bool isEnabled) {
             if(!isEnabled) {
                 // Any theme variant other than Light uses the dark palette.
-                PaletteType palette = ActualThemeVariant == Avalonia.Styling.ThemeVariant.Light ? PaletteType.Light : PaletteType.Dark;
+                PaletteType palette = ActualThemeVariant == Avalonia.Styling.ThemeVariant.Light ? PaletteType.White : PaletteType.Black;
                 string? disabledCss = PaletteManager.Default.FindPalette(this, palette, PaletteState.Disabled);
                 // Disabled look comes from the palette's SVG CSS; enabling clears it again so the
                 // icon's own styling applies.
-                Svg.SetCss(image, disabledCss);
+                Avalonia.Svg.Skia.Svg.SetCss(image, disabledCss);
                 return;
             }
-            image.ClearValue(Svg.CssProperty);
+            image.ClearValue(Avalonia.Svg.Skia.Svg.CssProperty);
         }
         /// <summary>
         /// Does nothing for buttons not on this side. With a default icon, button 0 is child 1,

@@ -242,7 +242,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
                     var parent = FindComboBox();
                     // Without an OK/Cancel footer, each change in Multiple mode is saved to the
                     // editor at once. With OK/Cancel, saving waits for the footer.
-                    if(parent != null && parent.ActualPopupFooterButtons != Zenlavo.AvaloniaUI.Controls.PopupFooterButtons.OkCancel && IsAttachedToLogicalTree)
+                    if(parent != null && parent.ActualPopupFooterButtons != Zenlavo.AvaloniaUI.Controls.Editors.PopupFooterButtons.OkCancel && ((Avalonia.LogicalTree.ILogical)this).IsAttachedToLogicalTree)
                         parent.TrySaveSelectedItemsOnPopupAction();
                 }
             });

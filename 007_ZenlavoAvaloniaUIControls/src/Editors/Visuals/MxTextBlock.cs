@@ -301,7 +301,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
                     // already set textLayout.
                     double textHeight = textLayout!.Height;
                     textLayout = CreateTextLayout(new Size(maxWidth, availableHeight));
-                    if(!MathUtils.AreClose(textLayout.Height, textHeight, 0.5)) {
+                    if(!Avalonia.Utilities.MathUtilities.AreClose(textLayout.Height, textHeight, 0.5)) {
                         InvalidateMeasure();
                     } else {
                         InvalidateVisual();
@@ -369,7 +369,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
                     renderPosition += Image.Size.Width;
                 }
                 renderPosition += CustomContentMargin.Left;
-                CustomContent.Arrange(new Rect(new(renderPosition, 0), new(CustomContent.DesiredSize.Width, finalSize.Height)));
+                CustomContent.Arrange(new Rect(new Point(renderPosition, 0), new Size(CustomContent.DesiredSize.Width, finalSize.Height)));
             }
             return finalSize;
         }

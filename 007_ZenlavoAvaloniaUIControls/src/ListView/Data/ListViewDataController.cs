@@ -1,5 +1,4 @@
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Data.Internal;
 
 namespace Zenlavo.AvaloniaUI.Controls.ListView.Data {
 	/// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Zenlavo.AvaloniaUI.Controls.Common;
 using Zenlavo.AvaloniaUI.Controls.DataGrid;
-using Zenlavo.AvaloniaUI.Controls.DataGrid.Data;
 using Avalonia;
 using Avalonia.Media;
 using Zenlavo.AvaloniaUI.Controls.ListView.Data.Internal;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using Zenlavo.AvaloniaUI.Editors.InplaceEditing;
-using Zenlavo.AvaloniaUI.Internal;
 
 #nullable enable
 namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.DataContextProxy {

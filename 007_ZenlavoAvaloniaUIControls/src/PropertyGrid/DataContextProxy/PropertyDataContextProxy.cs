@@ -45,7 +45,7 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.DataContextProxy {
             get {
                 bool? shouldPostValueImmediately = base.ShouldPostValueImmediately;
                 // A row setting wins. When it is null, the active editor decides.
-                return shouldPostValueImmediately ?? ((PropertyGridControl.ActiveEditor as BaseEditor).RequiresImmediateValuePost());
+                return shouldPostValueImmediately ?? EditorsHelper.RequiresImmediateValuePost(PropertyGridControl.ActiveEditor as BaseEditor);
             }
         }
 

@@ -8,7 +8,6 @@ using Avalonia.Controls.Templates;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid.DataContextProxy;
 using Zenlavo.AvaloniaUI.Controls.Utils;
-using Zenlavo.AvaloniaUI.Controls.Utils.Themes.Fluent;
 using Zenlavo.AvaloniaUI.Editors.InplaceEditing;
 
 #nullable enable

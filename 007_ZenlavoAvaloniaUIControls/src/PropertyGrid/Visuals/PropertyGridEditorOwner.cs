@@ -6,7 +6,6 @@ using Avalonia.Input;
 using Avalonia.Input.Platform;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using Zenlavo.AvaloniaUI.Editors.InplaceEditing;
-using Zenlavo.AvaloniaUI.Internal;
 
 namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals {
     /// <summary>

@@ -1,6 +1,7 @@
 using Avalonia;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using Zenlavo.Common.Contracts.Internal.Mvvm;
+using ObservablePropertyAttribute = CommunityToolkit.Mvvm.ComponentModel.ObservablePropertyAttribute;
 
 namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals
 {
@@ -33,7 +34,7 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals
             IsExpanded = ExpandableRow.IsExpanded;
         }
 
-        private void OnIsExpandedChanged(bool value)
+        partial void OnIsExpandedChanged(bool value)
         {
             // The reverse direction: the view model's expand state is written back to the row.
             ExpandableRow.IsExpanded = IsExpanded;

@@ -1,6 +1,7 @@
 using Avalonia;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using Zenlavo.Common.Contracts.Internal.Mvvm;
+using ObservablePropertyAttribute = CommunityToolkit.Mvvm.ComponentModel.ObservablePropertyAttribute;
 
 namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals
 {

@@ -1,6 +1,7 @@
 using Avalonia;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using Zenlavo.Common.Contracts.Internal.Mvvm;
+using ObservablePropertyAttribute = CommunityToolkit.Mvvm.ComponentModel.ObservablePropertyAttribute;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -72,7 +73,7 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals
                 item.IsVisible = item.Item.IsActuallyVisible;
         }
 
-        private void OnSelectedItemChanged(PropertyGridTabItemData value)
+        partial void OnSelectedItemChanged(PropertyGridTabItemData value)
         {
             // Writes the selection back to the tab row. Clearing the selection sets the row's
             // SelectedItem to null.

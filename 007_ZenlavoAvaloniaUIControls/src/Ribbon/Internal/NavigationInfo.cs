@@ -1,4 +1,5 @@
 using Avalonia;
+using Zenlavo.AvaloniaUI.Controls.Bars;
 using Zenlavo.AvaloniaUI.Controls.Bars.Internal;
 using System;
 using System.Collections.Generic;

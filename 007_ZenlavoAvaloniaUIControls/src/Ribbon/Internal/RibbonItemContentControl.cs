@@ -22,7 +22,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal
         public static readonly new DirectProperty<RibbonItemContentControl, bool> AllowWrapContentProperty =
             AvaloniaProperty.RegisterDirect<RibbonItemContentControl, bool>(nameof(AllowWrapContent),
                                                                             o => o.AllowWrapContent,
-                                                                            (o, v) => o.AllowWrapContent = v, defaultValue: true);
+                                                                            (o, v) => o.AllowWrapContent = v, unsetValue: true);
 
         bool allowWrapContent = true;
 

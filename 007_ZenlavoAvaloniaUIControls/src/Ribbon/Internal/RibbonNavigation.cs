@@ -17,6 +17,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
         RibbonNavigationInfo navigationInfo;
         NavigationPosition currentPos;
         List<INavigationItem> items;
+        public RibbonNavigation(INavigatable owner) : base(owner) {
+            navigationKeys = new[] { Key.Left, Key.Right, Key.Up, Key.Down, Key.Enter, Key.Escape, Key.Tab, Key.LeftAlt, Key.RightAlt };
+        }
         protected internal override bool AllowProcessKeyAfterCloseChildNavigation { get { return true; } }
         protected override bool AllowNavigateThroughNavigatable { get { return true; } }
         protected internal override bool IsNavigationKey(KeyEventArgs e) {

@@ -547,7 +547,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
 		/// </summary>
 		bool CanReduceItemGroup(RibbonPageGroupLayoutColumn column) {
 			var group = (ToolbarItemGroup)Children[column.StartIndex];
-			if(RibbonPageGroup.GetItemGroupLayoutMode(group) != RibbonItemGroupLayoutMode.Auto || GetGroupRowCount(group) == 3)
+			if(RibbonPageGroup.GetItemGroupLayoutMode(group) != RibbonItemGroupLayoutMode.AdaptiveLayout || GetGroupRowCount(group) == 3)
 				return false;
 			if(column.Count <= 2)
 				return false;

@@ -9,8 +9,6 @@ using Zenlavo.AvaloniaUI.Controls.Common;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Sorting;
-using Zenlavo.AvaloniaUI.Controls.TreeList.Data;
 namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal;
 /// <summary>
 /// Binds the tree to an IList. The root node's Items is the same list, and both are cleared on

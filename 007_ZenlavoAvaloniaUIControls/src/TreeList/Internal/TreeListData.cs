@@ -238,7 +238,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
             {
                 // The flag is cleared before notifying, so a nested End call raises nothing.
                 CancelFocusedNodeEditing();
-                TreeList.OnNodeContentChangedCore(FocusedNode);
+                TreeList.OnNodeContentChangedCore(FocusedNode, null);
             }
         }
 
@@ -509,7 +509,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
 
         protected virtual void UpdateNodeAncestorsAndDescendantsVisibility(TreeListNode node)
         {
-            if (TreeList.FilterMode != FilterMode.OnlyShowMatches)
+            if (TreeList.FilterMode != FilterMode.ShowMatches)
             {
                 node.IterateAncestors(parent => !parent.IsVisible, parent => { parent.IsVisible = true; });
             }
@@ -582,7 +582,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
                 return;
             // Only the parent chain is recalculated: each child keeps its own field value.
             nodeCheckStateChangingLocker.DoLockedActionIfNotLocked(() =>
-                 node.SetIsChecked(GetObjectIsChecked(node), updateParent: true, updateChildren: false));
+                 { if (node.SetIsChecked(GetObjectIsChecked(node), updateData: false, recursive: false)) TreeListNode.ProcessParentIsChecked(node); });
         }
 
         internal void UpdateAllNodesCheckStateByCheckBoxStateFieldName()
@@ -591,7 +591,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
             {
                 foreach (var node in new TreeListNodeIterator(Nodes, false))
                     if (node != null)
-                        node.SetIsChecked(GetObjectIsChecked(node), updateParent: false, updateChildren: false);
+                        node.SetIsChecked(GetObjectIsChecked(node), updateData: false, recursive: false);
             });
         }
 

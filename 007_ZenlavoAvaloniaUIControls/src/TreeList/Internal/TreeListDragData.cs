@@ -14,5 +14,6 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal {
         public RowControlBase DragRowControl { get; }
         public object[] Items { get; }
         public TreeListNode[] Nodes { get; }
+        public Avalonia.Input.IDataTransfer DataTransfer { get; set; }
     }
 }

@@ -1,4 +1,3 @@
-using Zenlavo.AvaloniaUI.Controls.NavigableControl;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using System;
 using System.Collections;

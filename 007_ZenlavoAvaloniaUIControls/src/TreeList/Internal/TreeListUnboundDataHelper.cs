@@ -1,5 +1,3 @@
-using Zenlavo.AvaloniaUI.Controls.NavigableControl;
-using Zenlavo.AvaloniaUI.Controls.NavigableControl.Settings;
 using Zenlavo.AvaloniaUI.Controls.Utils;
 using System;
 using System.Collections;

@@ -1,7 +1,7 @@
 namespace Zenlavo.AvaloniaUI.Controls.TreeList.Visuals {
+    using Zenlavo.AvaloniaUI.Controls.DataControl;
     using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
     using Zenlavo.AvaloniaUI.Controls.TreeList;
-    using Zenlavo.AvaloniaUI.Controls.TreeList.ValueProviders;
     using Avalonia;
     using Avalonia.Controls;
     using Avalonia.Controls.Documents;

@@ -6,5 +6,5 @@ public class TreeViewRowControl : TreeListRowControl {
 	/// <summary>
 	/// Rows of this type produce tree-view cells bound to this row.
 	/// </summary>
-	protected override CellControl CreateCellControl() => new TreeViewCellControl(this);
+	protected internal override CellControl CreateCellControl() => new TreeViewCellControl(this);
 }

@@ -1,4 +1,3 @@
-using Zenlavo.AvaloniaUI.Controls.Internal.Data.Filtering;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

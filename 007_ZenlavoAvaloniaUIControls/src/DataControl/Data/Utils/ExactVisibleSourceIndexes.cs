@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Zenlavo.AvaloniaUI.Controls.Common.Utils;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils;
 

@@ -1,5 +1,4 @@
 using System;
-using Zenlavo.AvaloniaUI.Controls.DataControl.Sorting;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl.Summaries.Internal {
 	/// <summary>

@@ -113,7 +113,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal {
             return prevState;
         }
 
-        protected override (String Text, Int32 AnchorPosition, Int32 CursorPosition) GetDisplayData(DateTimeMaskState state)
+        protected override (String, Int32, Int32) GetDisplayData(DateTimeMaskState state)
             => Pattern.GetDisplayData(state);
 
         protected override DateTimeMaskState GetSelectAllState(DateTimeMaskState prevState) {
@@ -125,9 +125,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal {
             if (prevState.IsNull)
                 return prevState;
             var data = Pattern.GetSelectionDisplayData(prevState, displaySelectionAnchorPosition, displayCursorPosition);
-            if (data.IsSelectAll)
+            if (data.renderWholeText)
                 return GetSelectAllState(prevState);
-            return DateTimeMaskState.Create(FlushToActive(prevState).FlushedValue, data.NextActivePartIndex);
+            return DateTimeMaskState.Create(FlushToActive(prevState).FlushedValue, data.formatSelectedIndex);
         }
         protected override bool IsValidState(DateTimeMaskState state)
             => true;
@@ -573,7 +573,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal {
 
             var prevValue = prevState.Value.Value;
             return SpinOverflowBehaviour switch {
-                DtMaskSpinOverflowBehaviour.Limit => SpinOverflowLimit(out nextState),
+                DtMaskSpinOverflowBehaviour.Carry => SpinOverflowLimit(out nextState),
                 DtMaskSpinOverflowBehaviour.Cycle => SpinOverflowCycle(out nextState),
                 _ => throw new NotImplementedException($"internal error: unexpected {SpinOverflowBehaviour}"),
             };

@@ -577,6 +577,25 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal
                 abpmLgth += pm[i];
             }
         }
+        /// <summary>
+        /// Text of one part for a stored value: a literal part gives its literal; month names and
+        /// AM/PM come from the same arrays as FormatActivePart, so typed and stored text match;
+        /// every other part uses its own format string. The pending-input flag does not change
+        /// the text of a part (its markers are added by the callers).
+        /// </summary>
+        public string FormatPart(int partIndex, DateTime dt, bool unapplyableInput) {
+            switch(Parts[partIndex]) {
+                case DtMaskPatternPart.LiteralPart literal:
+                    return literal.Literal;
+                case DtMaskPatternPart.GroupPart group:
+                    if(group is DtMaskPatternPart.EditablePart && group.GroupChar == 'M' && group.GroupCount > 2)
+                        return FormatActivePart(partIndex, Calendar.GetMonth(dt), 0);
+                    if(group is DtMaskPatternPart.EditablePart && group.GroupChar == 't')
+                        return FormatActivePart(partIndex, Calendar.GetHour(dt) < 12 ? 0 : 1, 0);
+                    return dt.ToString(group.FormatString, FormatInfo);
+            }
+            return string.Empty;
+        }
         string FormatActivePart(int partIndex, int digits, int noOfDigitsEntered) {
             var editable = GetEditablePart(partIndex);
             switch(editable.GroupChar) {

@@ -1,4 +1,3 @@
-using Zenlavo.AvaloniaUI.Controls.Editors.Masks.RegularEditors;
 using System;
 using System.Linq;
 

@@ -46,7 +46,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal {
         /// Select-all spans the whole display text, symbols included; a cursor at 0 makes it a
         /// reversed selection.
         /// </summary>
-        protected override (string DisplayText, int SelectionAnchorPosition, int CursorPosition) GetDisplayData(State state) {
+        protected override (string, int, int) GetDisplayData(State state) {
             if (state.IsNull)
                 return ("", 0, 0);
 

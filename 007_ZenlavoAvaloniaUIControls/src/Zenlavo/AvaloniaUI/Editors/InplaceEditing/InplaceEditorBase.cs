@@ -354,7 +354,7 @@ namespace Zenlavo.AvaloniaUI.Editors.InplaceEditing {
             return NavigationHelper.ProcessNavigation(Content as Control, ActualEditor, e, () => Owner!.EnqueueSelectAll());
         }
 
-        protected override void OnLostFocus(FocusChangedEventArgs e) {
+        protected override void OnLostFocus(RoutedEventArgs e) {
             base.OnLostFocus(e);
             // Only template content without a named editor posts on focus loss. The condition
             // equals "not (focus within and presenter focused)": it posts unless the presenter

@@ -1,7 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
-using Zenlavo.AvaloniaUI.Controls.Core;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 
 namespace Zenlavo.AvaloniaUI.Editors.InplaceEditing {
