@@ -10,7 +10,7 @@ namespace Zenlavo.AvaloniaUI.Controls {
     /// </summary>
     public static class MxTreeExtensions {
         /// <summary>True while the visual has a visual root (is shown in a top level or popup).</summary>
-        public static bool IsAttachedToVisualTree(this Visual visual) => VisualExtensions.GetVisualRoot(visual) != null;
+        public static bool IsAttachedToVisualTree(this Visual visual) => Avalonia.VisualTree.VisualExtensions.GetVisualRoot(visual) != null;
 
         /// <summary>The visuals the control's template created (their TemplatedParent is the control).</summary>
         public static IEnumerable<Visual> GetTemplateDescendants(this TemplatedControl control) =>

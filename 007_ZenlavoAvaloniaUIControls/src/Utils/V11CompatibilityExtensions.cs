@@ -168,7 +168,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
 
         public static Visual GetVisualRoot(this Visual visual)
         {
-            return visual.VisualRoot as Visual;
+            return Avalonia.VisualTree.VisualExtensions.GetVisualRoot(visual) as Visual;
         }
 
         /// <summary>

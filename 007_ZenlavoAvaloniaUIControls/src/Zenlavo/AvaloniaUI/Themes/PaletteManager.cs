@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Svg.Skia;
 using Zenlavo.AvaloniaUI.Icons;
+using SvgHelpers = Zenlavo.AvaloniaUI.Icons.SvgHelpers;
 using Svg.Skia;
 using System;
 using System.Reactive.Disposables;

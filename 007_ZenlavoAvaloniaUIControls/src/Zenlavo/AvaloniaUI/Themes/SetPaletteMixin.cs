@@ -64,7 +64,7 @@ namespace Zenlavo.AvaloniaUI.Themes {
                 else
                     return;
             // Any variant other than Light, custom ones included, uses the Dark palette.
-            var paletteType = themeVariant == ThemeVariant.Light ? PaletteType.Light : PaletteType.Dark;
+            var paletteType = themeVariant == ThemeVariant.Light ? PaletteType.White : PaletteType.Black;
             var state = getPaletteState();
             var customCss = PaletteManager.Default.FindPalette(control, paletteType, state);
             // The CSS is reassigned only when it changes. setForcibly reassigns it even when it is

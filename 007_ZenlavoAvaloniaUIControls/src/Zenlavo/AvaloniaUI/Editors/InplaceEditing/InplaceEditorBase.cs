@@ -188,7 +188,7 @@ namespace Zenlavo.AvaloniaUI.Editors.InplaceEditing {
                     // Only an editor named PART_Editor becomes Editor. Without one, Editor is null
                     // and the template content handles focus and navigation itself.
                     Editor = content?.FindInLogicalTree<BaseEditor>(x => x.Name == EditorName);
-                    IsEditorValueBound = Editor != null && Editor.IsPropertyBound(BaseEditor.EditorValueProperty);
+                    IsEditorValueBound = Editor != null && AvaloniaPropertyHelper.IsPropertyBound(Editor, BaseEditor.EditorValueProperty);
                     OnCellTemplateContentCreated(content!);
                     isTemplateUsed = true;
                     return true;

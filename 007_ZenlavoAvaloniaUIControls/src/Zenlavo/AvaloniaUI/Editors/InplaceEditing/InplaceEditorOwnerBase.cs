@@ -122,7 +122,7 @@ namespace Zenlavo.AvaloniaUI.Editors.InplaceEditing {
         }
 
         void ReraisePointerEvent(PointerEventArgs e, bool capturePointer) {
-            if(VisualRoot == null || VisualRoot.GetPresentationSource() == null)
+            if(VisualRoot == null)
                 return;
             var target = HitTestElement(e);
             // Capturing on the replayed press sends the following moves and the release to the new
@@ -257,7 +257,7 @@ namespace Zenlavo.AvaloniaUI.Editors.InplaceEditing {
         }
 
         public bool ShouldCloseEditor(Control control) {
-            return EditorsHelper.ShouldCloseEditor(VisualRoot, control);
+            return EditorsHelper.ShouldCloseEditor(VisualRoot as Avalonia.Rendering.IRenderRoot, control);
         }
 
         bool EditorNeedsKey(KeyEventArgs e) {
