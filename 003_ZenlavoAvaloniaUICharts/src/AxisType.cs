@@ -1,5 +1,6 @@
 namespace Zenlavo.AvaloniaUI.Charts;
 
 public enum AxisType {
-    Argument, Value
+    Argument, Value,
+    X = Argument
 }

@@ -436,7 +436,7 @@ namespace Zenlavo.AvaloniaUI.Charts {
             // TranslatePoint returns null when the two visuals share no common ancestor, for
             // example before the drawing area is attached; in that case the empty coordinates are
             // returned.
-            var diagramPosition = this.TranslatePoint(position, ViewData.DrawingArea!);
+            var diagramPosition = this.TranslatePoint(position, (Visual)ViewData.DrawingArea!);
             if (diagramPosition is Point point) {
                 Dictionary<AxisX, object?> xs = new Dictionary<AxisX, object?>();
                 foreach (var layout in Controller.AxesController.GetAxesXLayouts()) {
@@ -493,7 +493,7 @@ namespace Zenlavo.AvaloniaUI.Charts {
                     // The mapping produces drawing-area coordinates, so the point is translated
                     // back into this control's coordinates, the reverse of
                     // ScreenPointToDiagramPoint.
-                    return ViewData.DrawingArea!.TranslatePoint(new Point(xScreen.Value, yScreen.Value), this);
+                    return ((Visual)ViewData.DrawingArea!).TranslatePoint(new Point(xScreen.Value, yScreen.Value), this);
                 }
             }
             return null;

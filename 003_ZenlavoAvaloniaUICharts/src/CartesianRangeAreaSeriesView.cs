@@ -148,7 +148,7 @@ namespace Zenlavo.AvaloniaUI.Charts {
             // Points are found by argument first, and screen distance decides between candidates,
             // so the crosshair follows the pointer horizontally even away from the area.
             return interaction.GetClosestByArgument(series, mapping, searchRadius, argument, value,
-                dataView: this, distanceCallback: (a1, a2) => GetCrosshairScreenDistance(mapping, a1, a2));
+                this, (a1, a2) => GetCrosshairScreenDistance(mapping, a1, a2));
         }
 
         /// <inheritdoc/>

@@ -96,7 +96,7 @@ namespace Zenlavo.AvaloniaUI.Charts {
         /// <inheritdoc/>
         protected override CrosshairSeriesData GetCrosshairData(SeriesInteraction interaction, Series series, IDrawingAreaMapping mapping, double searchRadius, double argument, double value) {
             return interaction.GetClosestByArgument(series, mapping, searchRadius, argument, value,
-                dataView: this, distanceCallback: (a1, a2) => GetCrosshairScreenDistance(mapping, a1, a2));
+                this, (a1, a2) => GetCrosshairScreenDistance(mapping, a1, a2));
         }
 
         /// <inheritdoc/>

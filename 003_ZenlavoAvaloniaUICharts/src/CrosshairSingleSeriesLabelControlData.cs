@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Zenlavo.AvaloniaUI.Charts {
     public class CrosshairSingleSeriesLabelControlData : ViewModelBase {
-        [ObservableProperty]
         CrosshairSeriesLabelItem seriesItem;
         internal CrosshairSingleSeriesLabelControlData(CrosshairSeriesLabel seriesLabel, IEnumerable<SeriesDataMemberType> types, bool isSingleValueMode, ICrosshairOptions options) {
             SeriesItem = new CrosshairSeriesLabelItem(seriesLabel, types, isSingleValueMode, options);

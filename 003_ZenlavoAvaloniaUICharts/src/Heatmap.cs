@@ -279,7 +279,7 @@ public class Heatmap : ChartControl
     /// </summary>
     public HeatmapDiagramCoordinates ScreenPointToDiagramPoint(Point position)
     {
-        Point? pos = this.TranslatePoint(position, ViewData.DrawingArea);
+        Point? pos = this.TranslatePoint(position, (Visual)ViewData.DrawingArea);
 
         if (pos is not null)
         {
@@ -310,7 +310,7 @@ public class Heatmap : ChartControl
 
             if (x is not null && y is not null)
             {
-                return ViewData.DrawingArea.TranslatePoint(new(x.Value, y.Value), this);
+                return ((Visual)ViewData.DrawingArea).TranslatePoint(new(x.Value, y.Value), this);
             }
         }
 

@@ -208,7 +208,7 @@ public class PolarChart : ChartControl
 
     public PolarDiagramCoordinates ScreenPointToDiagramPoint(Point position)
     {
-        if (this.TranslatePoint(position, ViewData.DrawingArea) is Point screenPosition &&
+        if (this.TranslatePoint(position, (Visual)ViewData.DrawingArea) is Point screenPosition &&
             PolarViewData.Mapping is not null)
         {
             // The X refined coordinate is returned unconverted as the argument, while Y is
@@ -234,7 +234,7 @@ public class PolarChart : ChartControl
             if (refinedValue is not null)
             {
                 Point screenPosition = PolarViewData.Mapping.RefinedToScreen(argument, refinedValue.Value, false);
-                return ViewData.DrawingArea.TranslatePoint(screenPosition, this);
+                return ((Visual)ViewData.DrawingArea).TranslatePoint(screenPosition, this);
             }
         }
 

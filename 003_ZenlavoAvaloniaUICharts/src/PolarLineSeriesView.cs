@@ -49,7 +49,7 @@ public class PolarLineSeriesView : PolarLineSeriesViewBase
     /// </summary>
     protected override CrosshairSeriesData GetCrosshairData(SeriesInteraction interaction,
         Series? series, IDrawingAreaMapping mapping, double searchRadius, double argument, double value) =>
-        interaction.GetClosestByArgument<PolarLineSeriesView>(series, mapping, searchRadius, argument, value, this,
+        interaction.GetClosestByArgument(series, mapping, searchRadius, argument, value, this,
             GetCrosshairRefinedDistance);
 
     /// <summary>

@@ -93,7 +93,7 @@ namespace Zenlavo.AvaloniaUI.Charts
         /// </summary>
         protected override CrosshairSeriesData GetCrosshairData(SeriesInteraction interaction, Series? series,
             IDrawingAreaMapping mapping, double searchRadius, double argument, double value) =>
-            interaction.GetClosestByDistance<PolarPointSeriesView>(series, mapping, searchRadius, argument, value);
+            interaction.GetClosestByDistance(series, mapping, searchRadius, argument, value);
 
         /// <summary>
         /// Subclasses that keep their own interaction mode override this key so that they are not

@@ -219,7 +219,7 @@ namespace Zenlavo.AvaloniaUI.Charts
 
         protected override CrosshairSeriesData GetCrosshairData(SeriesInteraction interaction, Series? series,
             IDrawingAreaMapping mapping, double searchRadius, double argument, double value) =>
-            interaction.GetClosestByArgument<PolarRangeAreaSeriesView>(series, mapping, searchRadius, argument, value, this,
+            interaction.GetClosestByArgument(series, mapping, searchRadius, argument, value, this,
                 GetCrosshairRefinedDistance);
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Zenlavo.AvaloniaUI.Charts
     {
         protected override CrosshairSeriesData GetCrosshairData(SeriesInteraction interaction,
             Series? series, IDrawingAreaMapping mapping, double searchRadius, double argument, double value) =>
-            interaction.GetClosestByDistance<PolarScatterLineSeriesView>(series, mapping, searchRadius, argument, value);
+            interaction.GetClosestByDistance(series, mapping, searchRadius, argument, value);
 
         protected internal override object GetSeriesInteractionKey() => "PolarScatterLineSeriesView";
 

@@ -59,9 +59,9 @@ namespace Zenlavo.AvaloniaUI.Charts {
 
         internal abstract IGridAlignment GetCrosshairGridAlignment(double axisGridFactor, IMinMaxValues refinedRange, double screenDelta);
 
-        internal abstract double RefinedToInternal(double refinedValue, bool round);
+        internal abstract double RefinedToInternal(double refinedValue, bool round = false);
 
-        internal abstract double InternalToRefined(double internalValue, bool round);
+        internal abstract double InternalToRefined(double internalValue, bool round = false);
 
         /// <summary>
         /// The default formatters are created lazily and cached, one per options instance, and

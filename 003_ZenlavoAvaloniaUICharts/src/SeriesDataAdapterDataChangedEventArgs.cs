@@ -8,7 +8,7 @@ namespace Zenlavo.AvaloniaUI.Charts {
     public class SeriesDataAdapterDataChangedEventArgs : EventArgs {
         public SeriesDataUpdateType UpdateType { get; }
         public List<int> ChangedItemsIndices { get; } = new();
-        public SeriesDataAdapterDataChangedEventArgs(SeriesDataUpdateType updateType, IList<int> changedItemsIndices) {
+        public SeriesDataAdapterDataChangedEventArgs(SeriesDataUpdateType updateType, IList<int> changedItemsIndices = null) {
             UpdateType = updateType;
             if(changedItemsIndices != null)
                 ChangedItemsIndices.AddRange(changedItemsIndices);

@@ -118,7 +118,7 @@ namespace Zenlavo.AvaloniaUI.Charts
         /// </summary>
         public SmithDiagramCoordinates ScreenPointToDiagramPoint(Point position)
         {
-            Point? point = this.TranslatePoint(position, ViewData.DrawingArea);
+            Point? point = this.TranslatePoint(position, (Visual)ViewData.DrawingArea);
             // Before the layout has a mapping, or when the point cannot be translated, a default
             // coordinate object is returned.
             if(point != null && SmithViewData.Mapping != null)
@@ -138,7 +138,7 @@ namespace Zenlavo.AvaloniaUI.Charts
             if(SmithViewData.Mapping != null)
             {
                 Point screenPoint = SmithViewData.Mapping.RefinedToScreen(argument, value);
-                return ViewData.DrawingArea.TranslatePoint(screenPoint, this);
+                return ((Visual)ViewData.DrawingArea).TranslatePoint(screenPoint, this);
             }
             return null;
         }

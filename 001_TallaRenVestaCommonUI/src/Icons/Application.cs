@@ -29,6 +29,8 @@ namespace TallaRen.Vesta.Common.UI.Icons
 
         public static IImage LogoSmartec => Cache.GetSvgImage("avares://Common.UI/Resources/LogoSmartec.svg");
 
+        public static IImage LogoMelradex => Cache.GetSvgImage("avares://Common.UI/Resources/LogoMelradex.svg");
+
         /// <summary>
         /// Each resource path must exist as an embedded avares asset in Common.UI, or loading fails
         /// when the property is first read.

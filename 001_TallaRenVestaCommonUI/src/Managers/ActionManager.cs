@@ -21,8 +21,9 @@ public static class ActionManager
     public static void Register(EActionManager key, Delegate d) => _ = ActionMap.TryAdd(key, d);
 
     /// <summary>
-    /// Runs the action only if it was registered exactly as Func&lt;T, Task&lt;bool&gt;&gt;. An
-    /// unknown key or any other delegate type returns false without running anything.
+    /// Runs the action registered as Func&lt;T, Task&lt;bool&gt;&gt; (by variance a Func&lt;Window, Task&lt;bool&gt;&gt;
+    /// serves any window) or as the Window result handler. An unknown key or any other delegate type
+    /// returns false without running anything.
     /// </summary>
     public static async Task<bool> ExecuteAndResult<T>(EActionManager key, T? data)
     {
@@ -38,6 +39,12 @@ public static class ActionManager
             case Func<T, Task<bool>> func:
                 // The data is passed on even when it is null; the handler must accept that.
                 result = await func(data!);
+
+                break;
+            // A handler for dialogs with a result (as 010 registers for MessageBox) also serves a window
+            // shown for a plain bool.
+            case Func<Window, Type, Task<object?>> func when data is Window window:
+                result = await func(window, typeof(bool)) is true;
 
                 break;
         }

@@ -10,7 +10,6 @@ using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Interfaces;
 using TallaRen.Vesta.Common.UI;
 using TallaRen.Vesta.Common.UI.Interfaces;
-using TallaRen.Vesta.Common.Utils;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;

@@ -1,4 +1,3 @@
-using TallaRen.Vesta.Vesta.DB.Entities.Zones;
 
 namespace TallaRen.Vesta.Configurator.Models;
 

@@ -12,7 +12,6 @@ using TallaRen.Vesta.Common.BuilderXML.Model.Base;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
-using TallaRen.Vesta.Vesta.DB.Entities.Settings;
 using Newtonsoft.Json;
 using TallaRen.Vesta.Configurator.BuilderXML;
 using TallaRen.Vesta.Configurator.Models;
@@ -89,7 +88,7 @@ public sealed class BuildXMLService:IBuildXMLService
         /// Returns one entry per device that built without throwing; a device whose build fails is
         /// only logged and gets no entry, so the list can be shorter than the input.
         /// </summary>
-        public List<(WriteElement item, string errorText)> CreateConfigs(List<Device> devices, string comPort,
+        public List<(WriteElement write, string error)> CreateConfigs(List<Device> devices, string comPort,
             bool isFastWrite)
         {
             var tasks = new List<Task>();

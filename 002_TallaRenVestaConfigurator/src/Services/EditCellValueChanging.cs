@@ -132,6 +132,55 @@ internal static class EditCellValueChanging
         }
     }
 
+    /// <summary>
+    /// An exit whose signal is one of the "general" kinds sits in the matching service zone
+    /// (start, start-or-fire, fire, failure). On a change the device leaves the old service zone's
+    /// exit node and joins the new one's.
+    /// </summary>
+    internal static void OnUpdateExitSignal(object oldValue, object newValue, Device selectedDevice,
+        IRepositoryManager manager)
+    {
+        var oldType = GetGeneralGroupType(oldValue as EExitTypeSignal?);
+        var newType = GetGeneralGroupType(newValue as EExitTypeSignal?);
+        if (selectedDevice == null || oldType == newType)
+            return;
+
+        if (oldType != null)
+        {
+            selectedDevice.LogicalElements
+                .Where(item => item.Parent?.Parent?.Group is { IsGeneralGroup: true } group && group.GeneralGroupType == oldType)
+                .ToList()
+                .ForEach(item =>
+                {
+                    item.Parent.Children.Remove(item);
+                    manager.RemoveLogicalElement(item);
+                });
+        }
+
+        if (newType == null)
+            return;
+
+        var exitElement = GetNewExitElement(manager.GeneralGroups, newType.Value);
+        var logicalElement = new LogicalElement
+        {
+            Parent = exitElement,
+            Device = selectedDevice,
+            Name = selectedDevice.Name,
+            AddressString = selectedDevice.AddressString
+        };
+        exitElement.Children.Add(logicalElement);
+        manager.AddLogicalElements([logicalElement]);
+    }
+
+    private static EGeneralGroupType? GetGeneralGroupType(EExitTypeSignal? signal) => signal switch
+    {
+        EExitTypeSignal.OnStartGeneral => EGeneralGroupType.Start,
+        EExitTypeSignal.OnFireStartGeneral => EGeneralGroupType.StartOrFire,
+        EExitTypeSignal.OnFireGeneral => EGeneralGroupType.Fire,
+        EExitTypeSignal.OnFailureGeneral => EGeneralGroupType.Failure,
+        _ => null
+    };
+
     private static void OnUpdateTechnologicalEntrySignal(object oldValue, Device selectedDevice)
     {
         switch (oldValue)

@@ -244,7 +244,7 @@ public sealed class ElementService : IElementService
         return true;
     }
     
-    public async Task<(bool Success, double FontSize, EOrientation Orientation)> EditKeyboardFont(Keyboard keyboard)
+    public async Task<(bool IsSave, double FontSize, EOrientation Orientation)> EditKeyboardFont(Keyboard keyboard)
     {
         var vm = new EditKeyboardViewModel(keyboard);
         var window = new EditKeyboardWindow()

@@ -19,6 +19,7 @@ namespace TallaRen.Vesta.Configurator.Services
             .AddTransient<IDeviceService, DeviceService>()
             .AddSingleton<ISearchService, SearchService>()
             .AddTransient<ICreateReportService, CreateReportService>()
+            .AddTransient<IZoneDragAndDropService, GroupDragAndDropService>()
             .AddSingleton<INotificationService, NotificationService>();
     }
 }

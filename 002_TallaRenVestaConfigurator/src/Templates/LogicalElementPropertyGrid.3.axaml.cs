@@ -165,7 +165,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             /// Builds a reflection binding through the markup extension so it gets the same service
             /// context as a binding written in markup.
             /// </summary>
-            private static ReflectionBinding CreateBinding(IServiceProvider c, string path, string elementName = null)
+            private static Binding CreateBinding(IServiceProvider c, string path, string elementName = null)
             {
                 var extension = new ReflectionBindingExtension(path);
                 // ElementName is set only when one is supplied; otherwise the path resolves

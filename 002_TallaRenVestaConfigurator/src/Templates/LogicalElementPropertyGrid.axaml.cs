@@ -9,29 +9,18 @@ using Avalonia.Markup.Xaml.Templates;
 using Avalonia.Styling;
 using Avalonia.Xaml.Interactivity;
 using Avalonia.Xaml.Interactions.Core;
-using Common.UI;
-using Config;
 using CommunityToolkit.Mvvm.Messaging;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Data;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
-using TallaRen.Vesta.Common.Templates;
 using System.Linq;
 using TallaRen.Vesta.Configurator.ViewModels;
-using VestaSdk;
-using Common.UI.ViewModels.Message;
 using System.Collections.Generic;
 using Avalonia.Interactivity;
-using TallaRen.Vesta.Configurator.ViewModels.BaseVM;
-using TallaRen.Vesta.Configurator.ZoneModels;
-using TallaRen.Vesta.Configurator.ViewModels.Mobile;
-using TallaRen.Vesta.Configurator.Squares;
 using TallaRen.Vesta.Common.Helpers;
 using TallaRen.Vesta.Configurator.Services.Converters;
-using TallaRen.Vesta.Common.Messages;
-using TallaRen.Vesta.Configurator.Messages;
 using TallaRen.Vesta.Configurator.Models;
 using System;
 
@@ -51,7 +40,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             Content = scrollViewer;
             // The panel is hidden whenever nothing is selected, so every grid below can assume
             // SelectedLogicalElement is non-null for its own visibility bindings.
-            scrollViewer.Bind(Visual.IsVisibleProperty, new ReflectionBinding("SelectedLogicalElement") { Converter = ObjectConverters.IsNotNull });
+            scrollViewer.Bind(Visual.IsVisibleProperty, new Binding("SelectedLogicalElement") { Converter = ObjectConverters.IsNotNull });
 
             var grid = new Grid();
             scrollViewer.Content = grid;
@@ -114,7 +103,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             AddRow(functional.Rows, "StartDelay3", ResManager.StartDelay3Group).CellTemplate = delaySpinEdit;
 
             var resumeStartRestart = AddRow(functional.Rows, "ResumeStartRestart", ResManager.ResumeStartRestart);
-            resumeStartRestart.Bind(PropertyGridRow.ReadOnlyProperty, new ReflectionBinding("!SelectedLogicalElement.Group.IsEditResumeStartRestart"));
+            resumeStartRestart.Bind(PropertyGridRow.ReadOnlyProperty, new Binding("!SelectedLogicalElement.Group.IsEditResumeStartRestart"));
             resumeStartRestart.Bind(Visual.IsVisibleProperty, NotExtinguishingOrSmokeRemoval());
 
             var startStepTime = AddRow(functional.Rows, "StartStepTime", ResManager.StartStepTime);
@@ -123,7 +112,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             // The whole selected element is passed rather than the group, so the converter can
             // decide from more than the group's own fields; PropertyChanged makes the lock update
             // as soon as the source changes.
-            startStepTime.Bind(PropertyGridRow.ReadOnlyProperty, new ReflectionBinding("SelectedLogicalElement")
+            startStepTime.Bind(PropertyGridRow.ReadOnlyProperty, new Binding("SelectedLogicalElement")
             {
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                 Converter = new ReadOnlyStartDoneConverter()
@@ -150,11 +139,11 @@ namespace TallaRen.Vesta.Configurator.Templates
             startSuccessTimeEdit.CellTemplate = Template(CreateStartSuccessTimeEditor);
 
             var startReserveIfSuccessOff = AddRow(functional.Rows, "StartReserveIfSuccessOff", ResManager.StartReserveIfSuccessOff);
-            startReserveIfSuccessOff.Bind(PropertyGridRow.ReadOnlyProperty, new ReflectionBinding("!SelectedLogicalElement.Group.IsEditReservGroupsSettings"));
+            startReserveIfSuccessOff.Bind(PropertyGridRow.ReadOnlyProperty, new Binding("!SelectedLogicalElement.Group.IsEditReservGroupsSettings"));
             startReserveIfSuccessOff.Bind(Visual.IsVisibleProperty, NotExtinguishingOrSmokeRemoval());
 
             var stopIfStartReserve = AddRow(functional.Rows, "StopIfStartReserve", ResManager.StopIfStartReserve);
-            stopIfStartReserve.Bind(PropertyGridRow.ReadOnlyProperty, new ReflectionBinding("!SelectedLogicalElement.Group.IsEditReservGroupsSettings"));
+            stopIfStartReserve.Bind(PropertyGridRow.ReadOnlyProperty, new Binding("!SelectedLogicalElement.Group.IsEditReservGroupsSettings"));
             stopIfStartReserve.Bind(Visual.IsVisibleProperty, NotExtinguishingOrSmokeRemoval());
 
             var reserveGroups = AddCategory(propertyGrid.Rows, ResManager.ReserveGroupsSettings);
@@ -169,7 +158,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             reservGroupsList.CellTemplate = Template(CreateReserveGroupsEditor);
 
             var failureIfReserveFailure = AddRow(reserveGroups.Rows, "FailureIfReserveFailure", ResManager.FailureIfReserveFailure);
-            failureIfReserveFailure.Bind(PropertyGridRow.ReadOnlyProperty, new ReflectionBinding("!SelectedLogicalElement.Group.IsEditReservGroupsSettings"));
+            failureIfReserveFailure.Bind(PropertyGridRow.ReadOnlyProperty, new Binding("!SelectedLogicalElement.Group.IsEditReservGroupsSettings"));
 
             var additionalGroups = AddCategory(propertyGrid.Rows, ResManager.AdditionalGroupsSettings);
             additionalGroups.Bind(Visual.IsVisibleProperty, AllOf(
@@ -179,7 +168,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             AddRow(additionalGroups.Rows, "AdditionalGroupsList", ResManager.AdditionalGroups).CellTemplate = Template(CreateAdditionalGroupsEditor);
 
             var failureIfAuxFailure = AddRow(additionalGroups.Rows, "FailureIfAuxFailure", ResManager.FailureIfAuxFailure);
-            failureIfAuxFailure.Bind(PropertyGridRow.ReadOnlyProperty, new ReflectionBinding("!SelectedLogicalElement.Group.IsEditAdditionalGroupsSettings"));
+            failureIfAuxFailure.Bind(PropertyGridRow.ReadOnlyProperty, new Binding("!SelectedLogicalElement.Group.IsEditAdditionalGroupsSettings"));
 
             return propertyGrid;
         }
@@ -219,7 +208,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             var algorithm = AddRow(functional.Rows, "Algorithm", ResManager.Algorithm);
             // The algorithm can only be changed on Standard loops; any other loop type makes the
             // row read-only.
-            algorithm.Bind(PropertyGridRow.ReadOnlyProperty, new ReflectionBinding("SelectedLogicalElement.Ray.ERayType")
+            algorithm.Bind(PropertyGridRow.ReadOnlyProperty, new Binding("SelectedLogicalElement.Ray.ERayType")
             {
                 Converter = ObjectConverters.NotEqual,
                 ConverterParameter = ERayType.Standard
@@ -231,7 +220,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             var reask = AddRow(functional.Rows, "Reask", null);
             // Reask is shown for every algorithm except Standard, whereas ReaskTime below is shown
             // only for Reask, so other non-standard algorithms show Reask without a time.
-            reask.Bind(Visual.IsVisibleProperty, new ReflectionBinding("SelectedLogicalElement.Ray.Algorithm")
+            reask.Bind(Visual.IsVisibleProperty, new Binding("SelectedLogicalElement.Ray.Algorithm")
             {
                 Converter = ObjectConverters.NotEqual,
                 ConverterParameter = EAlgorithm.Standard
@@ -242,7 +231,7 @@ namespace TallaRen.Vesta.Configurator.Templates
 
             // Captions are supplied by the triggers below, as for the Reask row.
             var reaskTime = AddRow(functional.Rows, "ReaskTime", null);
-            reaskTime.Bind(Visual.IsVisibleProperty, new ReflectionBinding("SelectedLogicalElement.Ray.Algorithm")
+            reaskTime.Bind(Visual.IsVisibleProperty, new Binding("SelectedLogicalElement.Ray.Algorithm")
             {
                 Converter = ObjectConverters.Equal,
                 ConverterParameter = EAlgorithm.Reask
@@ -254,7 +243,7 @@ namespace TallaRen.Vesta.Configurator.Templates
             var exitSignals = AddCategory(propertyGrid.Rows, ResManager.ExitSignalSettings);
             // The whole relay category is shown or hidden by a converter over the selected
             // element, not by the loop fields alone.
-            exitSignals.Bind(Visual.IsVisibleProperty, new ReflectionBinding("SelectedLogicalElement") { Converter = new VisibilityRelayFireConverter() });
+            exitSignals.Bind(Visual.IsVisibleProperty, new Binding("SelectedLogicalElement") { Converter = new VisibilityRelayFireConverter() });
             AddRow(exitSignals.Rows, "AttentionDevicesList", ResManager.RelayAttention).CellTemplate = Template(CreateAttentionDevicesEditor);
             AddRow(exitSignals.Rows, "FireDevicesList", ResManager.RelayFire).CellTemplate = Template(CreateFireDevicesEditor);
             AddRow(exitSignals.Rows, "DefectDevicesList", ResManager.RelayDefect).CellTemplate = Template(CreateDefectDevicesEditor);
@@ -269,8 +258,8 @@ namespace TallaRen.Vesta.Configurator.Templates
                 ShowSearchPanel = false,
                 AllowImmediateEditorValuePosting = true
             };
-            propertyGrid.Bind(PropertyGridControl.SelectedObjectProperty, new ReflectionBinding(selectedObjectPath));
-            propertyGrid.Bind(Visual.IsVisibleProperty, new ReflectionBinding(isVisiblePath));
+            propertyGrid.Bind(PropertyGridControl.SelectedObjectProperty, new Binding(selectedObjectPath));
+            propertyGrid.Bind(Visual.IsVisibleProperty, new Binding(isVisiblePath));
             return propertyGrid;
         }
 
@@ -298,8 +287,8 @@ namespace TallaRen.Vesta.Configurator.Templates
         /// Compares the selected group's type with the given value; with Equal or NotEqual the
         /// result is a bool usable for visibility.
         /// </summary>
-        private static ReflectionBinding GroupTypeBinding(IValueConverter converter, EZoneExitType type) =>
-            new ReflectionBinding(GroupTypePath) { Converter = converter, ConverterParameter = type };
+        private static Binding GroupTypeBinding(IValueConverter converter, EZoneExitType type) =>
+            new Binding(GroupTypePath) { Converter = converter, ConverterParameter = type };
 
         private static MultiBinding NotExtinguishingOrSmokeRemoval() =>
             AllOf(GroupTypeBinding(ObjectConverters.NotEqual, EZoneExitType.Extinguishing),
@@ -328,8 +317,8 @@ namespace TallaRen.Vesta.Configurator.Templates
             if (invert)
                 converter.Invert = true;
             var multiBinding = new MultiBinding { Converter = converter, ConverterParameter = signal };
-            multiBinding.Bindings.Add(new ReflectionBinding("SelectedLogicalElement"));
-            multiBinding.Bindings.Add(new ReflectionBinding(valuePath));
+            multiBinding.Bindings.Add(new Binding("SelectedLogicalElement"));
+            multiBinding.Bindings.Add(new Binding(valuePath));
             return multiBinding;
         }
 
@@ -345,7 +334,7 @@ namespace TallaRen.Vesta.Configurator.Templates
                 ComparisonCondition = condition,
                 Value = ERayType.Standard
             };
-            trigger.Bind(DataTriggerBehavior.BindingProperty, new ReflectionBinding("DataContext.SelectedLogicalElement.Ray.ERayType")
+            trigger.Bind(DataTriggerBehavior.BindingProperty, new Binding("DataContext.SelectedLogicalElement.Ray.ERayType")
             {
                 ElementName = "Property",
                 NameScope = new WeakReference<INameScope>(nameScope)

@@ -15,7 +15,6 @@ using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using Microsoft.Extensions.DependencyInjection;
 using TallaRen.Vesta.Common.UI.Services;
-using TallaRen.Vesta.Common.UI.Infra;
 using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 
 namespace TallaRen.Vesta.Configurator.Templates;

@@ -39,7 +39,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
 
         // Two-way and pushed on every change, so edits reach the section at once rather than on
         // focus loss.
-        ReflectionBinding Value(string path) => new ReflectionBinding
+        Binding Value(string path) => new Binding
         {
             Path = path,
             Mode = BindingMode.TwoWay,
@@ -47,7 +47,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
         };
 
         // Holds the name scope weakly, so bindings created here do not keep it alive on their own.
-        ReflectionBinding FromRoot(string path) => new ReflectionBinding
+        Binding FromRoot(string path) => new Binding
         {
             Path = path,
             ElementName = rootName,
@@ -56,7 +56,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
 
         // Shows a row only while the value at path equals the given value; any other value,
         // including null, hides it.
-        ReflectionBinding VisibleWhen(string path, object value) => new ReflectionBinding
+        Binding VisibleWhen(string path, object value) => new Binding
         {
             Path = path,
             Converter = ObjectConverters.Equal,
@@ -152,7 +152,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
 
         // Hides the whole panel while no section is selected, so the section-bound editors are
         // never shown without a source.
-        root.Bind(Visual.IsVisibleProperty, new ReflectionBinding
+        root.Bind(Visual.IsVisibleProperty, new Binding
         {
             Path = "KeyboardViewModel.SelectedSection",
             Converter = ObjectConverters.IsNotNull
@@ -162,7 +162,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
         root.Content = outer;
         // Every Value and VisibleWhen path below resolves against the selected section; the outer
         // panel inherits it, so rows need no DataContext of their own.
-        outer.Bind(StyledElement.DataContextProperty, new ReflectionBinding { Path = "KeyboardViewModel.SelectedSection" });
+        outer.Bind(StyledElement.DataContextProperty, new Binding { Path = "KeyboardViewModel.SelectedSection" });
 
         outer.Styles.Add(new Style(x => x.OfType<CheckEditor>())
         {
@@ -232,7 +232,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
         var description = new StackPanel();
         var descriptionTab = new MxTabItem { Header = ResManager.TextDescriptionSettings, Content = description };
         // The description tab follows VisibilityDescription on the selected section.
-        descriptionTab.Bind(Visual.IsVisibleProperty, new ReflectionBinding { Path = "VisibilityDescription" });
+        descriptionTab.Bind(Visual.IsVisibleProperty, new Binding { Path = "VisibilityDescription" });
         tabs.Items.Add(descriptionTab);
 
         var textEditor = new TextEditor();

@@ -17,11 +17,6 @@ internal sealed partial class SectionPropertyGrid : UserControl
 {
     private const string ItemsSelectorPartName = "PART_ItemsSelector";
 
-    public SectionPropertyGrid()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Список выбора элементов.
     /// </summary>

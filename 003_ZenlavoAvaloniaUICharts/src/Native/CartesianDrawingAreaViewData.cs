@@ -3,7 +3,6 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
     using Avalonia.Media;
     using System.Collections.Generic;
     using System.Linq;
-    using Zenlavo.AvaloniaUI.Charts.Elements.Cartesian;
     using Zenlavo.AvaloniaUI.Charts.Native;
     using System;
 
@@ -399,7 +398,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                     if (axisX != null && axisY != null && mappings.TryGetValue(axisX, out AxisMapping? axisXMapping) && mappings.TryGetValue(axisY, out AxisMapping? axisYMapping)) {
                         // The renderer mapping is replaced for every series before it renders. A
                         // series whose axes lack a layout or mapping is not drawn.
-                        renderer.Mapping = CartesianDrawingAreaMapping.Create(axisXMapping, axisYMapping, viewport: Viewport, swapAxes: SwapAxes);
+                        renderer.Mapping = CartesianDrawingAreaMapping.Create(axisXMapping, axisYMapping, viewport: Viewport, rotated: SwapAxes);
                         interaction.Render(renderer);
                     }
                 }
@@ -611,7 +610,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                     AxisLayout? axisX = ChartController.AxesController.GetAxisXLayout(interaction.Group.Key.AxisXKey);
                     AxisLayout? axisY = ChartController.AxesController.GetAxisYLayout(interaction.Group.Key.AxisYKey);
                     if (axisX != null && axisY != null && mappings.TryGetValue(axisX, out AxisMapping? axisXMapping) && mappings.TryGetValue(axisY, out AxisMapping? axisYMapping)) {
-                        renderer.Mapping = CartesianDrawingAreaMapping.Create(axisXMapping, axisYMapping, viewport: Viewport, swapAxes: SwapAxes);
+                        renderer.Mapping = CartesianDrawingAreaMapping.Create(axisXMapping, axisYMapping, viewport: Viewport, rotated: SwapAxes);
                     }
                     List<double> arguments = new List<double>();
                     List<IList<double>> values = new List<IList<double>>();
@@ -716,7 +715,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                 foreach (var layout in layouts) {
                     if (layout.Axis.Data.ScaleTypeMap != null && mappings.TryGetValue(layout, out AxisMapping mapping)) {
                         double internalValue = mapping.ScreenToInternal(axisPosition);
-                        double refinedValue = layout.Axis.ActualScaleOptions.InternalToRefined(internalValue, throwIfOutOfRange: false);
+                        double refinedValue = layout.Axis.ActualScaleOptions.InternalToRefined(internalValue, false);
                         string labelText = layout.AxisData.GetCrosshairText(refinedValue);
                         Color textColor = layout.Axis.AxisType == AxisType.Argument ? options.ArgumentTextColor : options.ValueTextColor;
                         Color lineColor = layout.Axis.AxisType == AxisType.Argument ? options.ArgumentColor : options.ValueColor;
@@ -751,7 +750,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                                 AxisLayout? axisXLayout = ChartController.AxesController.GetAxisXLayout(group.Key.AxisXKey);
                                 AxisLayout? axisYLayout = ChartController.AxesController.GetAxisYLayout(group.Key.AxisYKey);
                                 if (axisXLayout != null && axisYLayout != null && mappings.TryGetValue(axisXLayout, out AxisMapping? axisXMapping) && mappings.TryGetValue(axisYLayout, out AxisMapping? axisYMapping)) {
-                                    CartesianDrawingAreaMapping mapping = CartesianDrawingAreaMapping.Create(axisXMapping, axisYMapping, viewport: Viewport, swapAxes: SwapAxes);
+                                    CartesianDrawingAreaMapping mapping = CartesianDrawingAreaMapping.Create(axisXMapping, axisYMapping, viewport: Viewport, rotated: SwapAxes);
                                     seriesLabels.AddRange(interaction.GetCrosshairData(axisX, axisY, mapping, options.MaxPickDistance));
                                 }
                             }

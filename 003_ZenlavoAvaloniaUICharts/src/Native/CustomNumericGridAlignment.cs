@@ -13,7 +13,7 @@ public class CustomNumericGridAlignment : IGridAlignment
     {
         foreach (var item in values)
         {
-            var internalValue = options.RefinedToInternal(item.Value);
+            var internalValue = options.RefinedToInternal(item.Value, false);
             if (item.IsMajorValue)
             {
                 customMajorValues.Add(internalValue);

@@ -6,5 +6,6 @@ public enum DrawingAreaElementType {
     HorizontalBorderLabel,
     RotatedLabel,
     CrosshairSingleSeriesLabel,
-    CrosshairAllSeriesLabel
+    CrosshairAllSeriesLabel,
+    Unknown
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zenlavo.AvaloniaUI.Charts.Interactions;
 
 namespace Zenlavo.AvaloniaUI.Charts.Native {
     /// <summary>

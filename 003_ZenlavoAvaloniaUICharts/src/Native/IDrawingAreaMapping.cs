@@ -16,6 +16,6 @@ public interface IDrawingAreaMapping {
     /// round is passed on each call, so a caller can get rounded or unrounded points from the same
     /// mapping.
     /// </summary>
-    Point RefinedToScreen(double x, double y, bool round);
-    Point ScreenToRefined(Point position, bool round);
+    Point RefinedToScreen(double x, double y, bool round = false);
+    Point ScreenToRefined(Point position, bool round = false);
 }

@@ -68,7 +68,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native
             return (value - values.Min) / values.Length();
         }
 
-        public static bool IsSame(double v1, double v2)
+        public static bool IsSame(this double v1, double v2)
         {
             return Math.Abs(v1 - v2) < Tolerance;
         }

@@ -3,7 +3,6 @@ using Avalonia;
 using Avalonia.Media;
 using System;
 using System.Collections.Generic;
-using Zenlavo.AvaloniaUI.Charts.Interactions;
 
 namespace Zenlavo.AvaloniaUI.Charts.Native {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Zenlavo.AvaloniaUI.Charts.Interactions;
 using Avalonia;
 
 namespace Zenlavo.AvaloniaUI.Charts.Native {
@@ -119,7 +118,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                     }
                 }
             }
-            return new CrosshairSeriesData(values);
+            return new CrosshairSeriesData(values, null);
         }
         /// <summary>
         /// Splits 0..Count-1 into runs where every member is finite; e.g. finite at 0,1, NaN at 2,

@@ -243,7 +243,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
 		/// <param name="argument">The argument value by which appropriate values will be extracted.</param>
 		/// <param name="value">The main value by which appropriate values will be extracted.</param>
 		/// <returns>An instance of the <see cref="CrosshairSeriesData" /> class that contains appropriate point data.</returns>
-		public CrosshairSeriesData GetClosestByDistance(Charts.Native.Series series, IDrawingAreaMapping mapping, double searchRadius, double argument, double value) {
+		public CrosshairSeriesData GetClosestByDistance(Charts.Series series, IDrawingAreaMapping mapping, double searchRadius, double argument, double value) {
 			// Both lookups throw if the series is not in SeriesData.
 			return SeriesData[series].RefinedData.GetClosestByDistance(mapping, searchRadius, argument, value);
 		}

@@ -45,7 +45,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
 			return RefinedToScreen(x, y, false);
 		}
 
-		public Point RefinedToScreen(double x, double y, bool round) {
+		public Point RefinedToScreen(double x, double y, bool round = false) {
 			// Negative X is clamped to 0 so the X circle stays within the chart.
 			x = Math.Max(x, 0);
 			var rx = GetXRadius(x);

@@ -276,7 +276,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
 		/// Provides access to the series render data (series graphical properties).
 		/// </summary>
 		/// <param name="series">A series whose render data is requested. </param>
-		public RenderData GetRenderData(Charts.Native.Series series) {
+		public RenderData GetRenderData(Charts.Series series) {
 			if(!renderData.ContainsKey(series)) {
 				renderData[series] = CreateRenderData(series);
 			}

@@ -23,7 +23,7 @@ public class StepLinePainter : LinePainter
         foreach (var ii2 in ii) {
             Int32 i1 = sortedArgs.Count;
             // Loops only to end - 1 because i + 1 is read; the end point is then appended once.
-            for (int i = ii2.start; i < ii2.end; i++) {
+            for (int i = ii2.Start; i < ii2.End; i++) {
                 sortedArgs.Add(args[i]);
                 sortedVals.Add(vals[i]);
                 if (view?.InvertedStep == true) {
@@ -35,8 +35,8 @@ public class StepLinePainter : LinePainter
                     sortedVals.Add(vals[i]);
                 }
             }
-            sortedArgs.Add(args[ii2.end]);
-            sortedVals.Add(vals[ii2.end]);
+            sortedArgs.Add(args[ii2.End]);
+            sortedVals.Add(vals[ii2.End]);
 
             // Intervals are rebuilt in indexes of the expanded lists.
             intvs.Add((i1, sortedArgs.Count - 1));

@@ -82,6 +82,17 @@ namespace TallaRen.Vesta.Common.Enums
 
         [Display(Name = nameof(ResManager.StopSoundKeyAction), ResourceType = typeof(ResManager))]
         [ElementModeGroup(EAccessKeyModeGroup.General)]
-        StopSound = 14
+        StopSound = 14,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        All = 18,
+        AllDevice = 19,
+        Delete = 20,
+        Prohibited = 21,
+        SetContourEntry = 22,
+        SetContourExit = 23,
+        SlideToArmEntry = 24,
+        SlideToArmExit = 25,
+        TimezoneGroups = 26
     }
 }

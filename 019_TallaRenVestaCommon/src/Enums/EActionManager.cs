@@ -7,6 +7,14 @@ namespace TallaRen.Vesta.Common.Enums
     {
         MessageDialog,
         WindowDialog,
-        WindowWithResultDialog
+        WindowWithResultDialog,
+
+        // The names the programs register and execute: one value per meaning.
+        MessageBox = MessageDialog,
+        ShowDialog = WindowDialog,
+        ShowWindow = WindowDialog,
+        ShowWindowDialog = WindowDialog,
+        ShowDialogWithResult = WindowWithResultDialog,
+        ShowWindowWithResult = WindowWithResultDialog
     }
 }

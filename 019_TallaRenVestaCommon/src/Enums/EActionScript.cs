@@ -58,6 +58,29 @@ namespace TallaRen.Vesta.Common.Enums
         /// SetZoneActive.
         /// </summary>
         [Display(Name = nameof(ResManager.SetZoneFire2_ZoneScriptActive_Group), ResourceType = typeof(ResManager))]
-        SetZoneFire2Group = 15
+        SetZoneFire2Group = 15,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        ClearAllFaultsDkpzVr = 16,
+        ClearAllFaultsVr = 17,
+        CommandLc = 18,
+        DelTimerAndResetFlagPd = 19,
+        DelTimerAndSetFlagPd = 20,
+        DelTimerAndStartSelfVr = 21,
+        DelTimerPd = 22,
+        GotoTimerVr = 23,
+        LineLd = 24,
+        NormalLv = 25,
+        ResetFlagPd = 26,
+        ResetGlobalFlagVr = 27,
+        SetFlagPd = 28,
+        SetGlobalFlagVr = 29,
+        StartPl = 30,
+        StopAllButStopFromVr = 31,
+        StopPl = 32,
+        TabDigitLl = 33,
+        TabNameLl = 34,
+        TimerMsgLv = 35,
+        WorkMessageLv = 36
     }
 }

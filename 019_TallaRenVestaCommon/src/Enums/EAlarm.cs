@@ -17,6 +17,11 @@ namespace TallaRen.Vesta.Common.Enums
         /// Двойное срабатывание
         /// </summary>
         [Display(Name = nameof(ResManager.DoubleTriggering), ResourceType = typeof(ResManager))]
-        Fire2 = 1
+        Fire2 = 1,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Double = 2,
+        Fire = 3,
+        ManFire = 4
     }
 }

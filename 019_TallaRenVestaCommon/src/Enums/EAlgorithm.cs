@@ -14,6 +14,11 @@ namespace TallaRen.Vesta.Common.Enums
         B = 1,
 
         [Display(Name = nameof(ResManager.AlgorithmC), ResourceType = typeof(ResManager))]
-        C = 2
+        C = 2,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        HighPriority = 3,
+        OR = 4,
+        SecondRayWithTestZone = 5
     }
 }

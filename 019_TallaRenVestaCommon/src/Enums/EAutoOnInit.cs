@@ -11,6 +11,12 @@ namespace TallaRen.Vesta.Common.Enums
         On = 0,
 
         [Display(Name = nameof(ResManager.OffAutoOnInit), ResourceType = typeof(ResManager))]
-        Off = 1
+        Off = 1,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Activate = 2,
+        AsStart = 3,
+        HaveSeparateAlgorithm = 4,
+        No = 5
     }
 }

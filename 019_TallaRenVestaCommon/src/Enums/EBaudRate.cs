@@ -28,5 +28,13 @@ namespace TallaRen.Vesta.Common.Enums
 
         [Display(Name = "115200")]
         E115200 = 5,
+
+        // The names ModbusMonitoring (009) uses for the same values.
+        BautRate1200 = E1200,
+        BautRate9600 = E9600,
+        BautRate19200 = E19200,
+        BautRate38400 = E38400,
+        BautRate57600 = E57600,
+        BautRate115200 = E115200,
     }
 }

@@ -17,6 +17,9 @@ namespace TallaRen.Vesta.Common.Enums
         Alarm = 1,
 
         [Display(Name = nameof(ResManager.Norm), ResourceType = typeof(ResManager))]
-        Ok = 2
+        Ok = 2,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Failure = 3
     }
 }

@@ -6,6 +6,12 @@ namespace TallaRen.Vesta.Common.Enums
     public enum ECommandKind
     {
         Action,
-        Query
+        Query,
+
+        // Kinds of query Monitoring (010) marks: configuration texts, requests to devices, and
+        // queries that answer in a message box.
+        Configuration,
+        Request,
+        Warning
     }
 }

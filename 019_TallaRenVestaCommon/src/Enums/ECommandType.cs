@@ -13,6 +13,20 @@ namespace TallaRen.Vesta.Common.Enums
         GetTextForLoadedConfiguration,
         CollectDeviceType,
         ExpandAllNodes,
-        CollapseAllNodes
+        CollapseAllNodes,
+
+        // The names Monitoring (010) and ModbusMonitoring (009) use for the same values.
+        Unblock = Block,
+        IsZoneOrDevice = Block,
+        Auto = AutoOff,
+        IsZone = AutoOff,
+        EnableSuspendLaunch = DelayedStart,
+        IsLaunchZone = DelayedStart,
+        EnableTestExit = TestExit,
+        EnableTestEntry = TestEntry,
+        PanelGetTextForLoadedConfiguration = GetTextForLoadedConfiguration,
+        Connected = CollectDeviceType,
+        ConfigClear = ExpandAllNodes,
+        SystemOff = CollapseAllNodes
     }
 }

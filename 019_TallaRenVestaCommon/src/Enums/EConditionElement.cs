@@ -47,6 +47,36 @@ namespace TallaRen.Vesta.Common.Enums
 
         // Таймер
         [Display(ResourceType = typeof(ResManager), Name = "TimerConditionElement")]
-        Timer = 5
+        Timer = 5,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Attempts = 10,
+        BlockLogicPanel = 11,
+        ClosedZone = 12,
+        ClosingZone = 13,
+        Code = 14,
+        CommonRoom = 15,
+        DbTime = 16,
+        DeviceLogicPanel = 17,
+        DeviceLogicZone = 18,
+        DeviceState = 19,
+        Fake = 20,
+        Gate = 21,
+        Groups = 22,
+        GroupsAlarms = 23,
+        LogicModule = 24,
+        MotionSensors = 25,
+        Outputs = 26,
+        RestoreZone = 27,
+        SaveZone = 28,
+        Schedule = 29,
+        ScriptFlags = 30,
+        Sensors = 31,
+        Sgd = 32,
+        State = 33,
+        Tactic = 34,
+        TacticState = 35,
+        Variable = 36,
+        Zone = 37
     }
 }

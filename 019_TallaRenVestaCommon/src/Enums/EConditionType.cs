@@ -217,6 +217,16 @@ namespace TallaRen.Vesta.Common.Enums
         /// </summary>
         [ConditionGroup(EConditionGroup.General)]
         [Display(ResourceType = typeof(ResManager), Name = "IfTimerJustOff")]
-        IfTimerJustOff
+        IfTimerJustOff,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Attempts,
+        ControllerInput,
+        ControllerInputControllerOnly,
+        ExistAlarm,
+        ExistAttention,
+        NoneAlarmAttention,
+        NoneAttention,
+        NotExistAlarm
     }
 }

@@ -8,6 +8,14 @@ namespace TallaRen.Vesta.Common.Enums
     {
         None,
         Copy,
-        Cut
+        Cut,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        CopyDevice,
+        DuplicationToFew,
+        IsNull,
+        NotNull,
+        Settings,
+        Wait
     }
 }

@@ -53,5 +53,17 @@ namespace TallaRen.Vesta.Common.Enums
         StartModuleExEridan = 16,
         [Display(ResourceType = typeof(ResManager), Name = "AnnunciatorExEridan")]
         AnnunciatorExEridan = 17,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Dal = 18,
+        IpModule = 19,
+        Jay = 20,
+        JayRom485 = 21,
+        Module = 22,
+        NAMIExit = 23,
+        Sam = 24,
+        Siren = 25,
+        U1AOExit = 26,
+        Xs2000 = 27
     }
 }

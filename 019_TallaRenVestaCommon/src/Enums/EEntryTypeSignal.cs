@@ -49,5 +49,18 @@ public enum EEntryTypeSignal
     /// lookup fails.
     /// </summary>
     [Display(Name = nameof(ResManager.FailureGermSignal), ResourceType = typeof(ResManager))]
-    FailureGerm = 12
+    FailureGerm = 12,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Alarm = 13,
+    ArmRearUnCrashedSignal = 14,
+    BlockingState = 15,
+    DoorSignal = 16,
+    EntryStartA = 17,
+    EntryStartB = 18,
+    FireAlarm = 19,
+    Invert = 20,
+    OkDoneSignal = 21,
+    SpeedLimitState = 22,
+    StateTechnologicalEntry = 23
 }

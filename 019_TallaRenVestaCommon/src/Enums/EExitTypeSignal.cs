@@ -31,7 +31,23 @@ public enum EExitTypeSignal
     [Category("General")][ElementModeGroup(EExitTypeSignalGroup.General)][Display(Name = nameof(ResManager.OnStartGeneralSignal), ResourceType = typeof(ResManager))] OnStartGeneral = 8,
     [Category("General")][ElementModeGroup(EExitTypeSignalGroup.General)][Display(Name = nameof(ResManager.OnFireGeneralSignal), ResourceType = typeof(ResManager))] OnFireGeneral = 9,
     [Category("General")][ElementModeGroup(EExitTypeSignalGroup.General)][Display(Name = nameof(ResManager.OnFireStartGeneralSignal), ResourceType = typeof(ResManager))] OnFireStartGeneral = 10,
-    [Category("General")][ElementModeGroup(EExitTypeSignalGroup.General)][Display(Name = nameof(ResManager.OnFailureGeneralSignal), ResourceType = typeof(ResManager))] OnFailureGeneral = 11
+    [Category("General")][ElementModeGroup(EExitTypeSignalGroup.General)][Display(Name = nameof(ResManager.OnFailureGeneralSignal), ResourceType = typeof(ResManager))] OnFailureGeneral = 11,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    DamagingBreak = 13,
+    Emp = 14,
+    Evacuation = 15,
+    Failure = 16,
+    Fire = 17,
+    NotificationLowLevel = 18,
+    NotificationMidLevel = 19,
+    Open = 20,
+    Ost = 21,
+    Short = 22,
+    Siren = 23,
+    Strobe = 24,
+    Warring = 25,
+    Ztu = 26
 }
 
 /// <summary>

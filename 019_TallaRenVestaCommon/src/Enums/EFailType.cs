@@ -12,5 +12,11 @@ public enum EFailType
     [Display(Name = nameof(ResManager.UseSystemNoneFailType), ResourceType = typeof(ResManager))]
     UseSystem = 1,
     [Display(Name = nameof(ResManager.UseLocalElementNoneFailType), ResourceType = typeof(ResManager))]
-    UseLocalElement = 2
+    UseLocalElement = 2,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Away = 3,
+    AwayUse = 4,
+    General = 5,
+    Local = 6
 }

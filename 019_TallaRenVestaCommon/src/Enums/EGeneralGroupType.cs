@@ -10,5 +10,12 @@ public enum EGeneralGroupType
     Start = 0,
     StartOrFire = 1,
     Fire = 2,
-    Failure = 3
+    Failure = 3,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    GOT = 4,
+    Security = 5,
+    StartDevices = Start,
+    StartOrFireDevices = StartOrFire,
+    Technologic = 6
 }

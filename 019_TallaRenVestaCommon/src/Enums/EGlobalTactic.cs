@@ -10,5 +10,13 @@ public enum EGlobalTactic
     [Display(Name = nameof(ResManager.Flag), ResourceType = typeof(ResManager))]
     Flag = 0,
     [Display(Name = nameof(ResManager.Link), ResourceType = typeof(ResManager))]
-    Link = 1
+    Link = 1,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Common = 2,
+    ContactsForAlarm = 3,
+    Local = 4,
+    None = 5,
+    Глобальная = 6,
+    НеГлобальная = 7
 }

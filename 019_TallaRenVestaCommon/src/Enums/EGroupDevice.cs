@@ -7,5 +7,25 @@ public enum EGroupDevice
 {
     None,
     Entry,
-    Exit
+    Exit,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    AlarmCmd,
+    ControlInverted,
+    FireZone,
+    FireZoneExit,
+    Guard,
+    Level,
+    Main,
+    OutputA,
+    OutputB,
+    ResetInverted,
+    SIRS,
+    UOO,
+    EntryDevices = Entry,
+    ExitDevices = Exit,
+    Input = Entry,
+    Output = Exit,
+    ВходУстройства = Entry,
+    ВыходУстройства = Exit
 }

@@ -10,5 +10,9 @@ public enum EInitOn
     [Display(Name = nameof(ResManager.ZoneInitOff), ResourceType = typeof(ResManager))]
     Off = 0,
     [Display(Name = nameof(ResManager.ZoneInitOn), ResourceType = typeof(ResManager))]
-    On = 1
+    On = 1,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Normal = 2,
+    RestartZone = 3
 }

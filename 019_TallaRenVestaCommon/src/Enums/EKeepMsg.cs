@@ -10,5 +10,10 @@ public enum EKeepMsg
     [Display(Name = nameof(ResManager.Yes), ResourceType = typeof(ResManager))]
     Yes = 0,
     [Display(Name = nameof(ResManager.No), ResourceType = typeof(ResManager))]
-    No = 1
+    No = 1,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    AutoClear = 2,
+    Show = 3,
+    TurnedOn = 4
 }

@@ -13,5 +13,9 @@ public enum EKeyAccess
     [Display(Name = nameof(ResManager.AvailableAccess), ResourceType = typeof(ResManager))]
     Available = 2,
     [Display(Name = nameof(ResManager.NeedKeyAccess), ResourceType = typeof(ResManager))]
-    NeedKey = 1
+    NeedKey = 1,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Enable = 3,
+    NoAccess = 4
 }

@@ -36,7 +36,28 @@ public enum EKeyAction
     /// ZoneAutoOff but remain separate values, 14 and 15.
     /// </summary>
     [AuxDataValue(1)][ElementModeGroup(EKeyModeGroup.ZoneGroup)][Display(Name = nameof(ResManager.ZoneOffAutoOnAction), ResourceType = typeof(ResManager))] ZoneOffAutoOn = 14,
-    [AuxDataValue(1)][ElementModeGroup(EKeyModeGroup.ZoneGroup)][Display(Name = nameof(ResManager.ZoneOffAutoOffAction), ResourceType = typeof(ResManager))] ZoneOffAutoOff = 15
+    [AuxDataValue(1)][ElementModeGroup(EKeyModeGroup.ZoneGroup)][Display(Name = nameof(ResManager.ZoneOffAutoOffAction), ResourceType = typeof(ResManager))] ZoneOffAutoOff = 15,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    AlarmFromEntry = 16,
+    AlarmFromExit = 17,
+    AlarmFromGroup = 18,
+    All = 19,
+    Aproach = 20,
+    DisarmExit = 21,
+    Entry = 22,
+    Exit = 23,
+    GenerateAlarmFromMemory = 24,
+    GenerateAlarmFromMemoryIgnoreKeyboard = 25,
+    OpenFromExit = 26,
+    OpenFromExitOneTimeIgnoreBlock = 27,
+    OpenFromManager = 28,
+    OpenFromRay = 29,
+    RingingEntryFromMenu = 30,
+    RingingEntryOpenFromMenu = 31,
+    RingingRay = 32,
+    RingingRayOpenFromMenu = 33,
+    SwapExit = 34
 }
 
 /// <summary>

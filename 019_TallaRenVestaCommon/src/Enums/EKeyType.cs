@@ -13,5 +13,20 @@ public enum EKeyType
     StartSection,
     StopSection,
     AutoOffSection,
-    AutoOnSection
+    AutoOnSection,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    AutoOff = 8,
+    AutoOn = 9,
+    BlockOpening = 10,
+    Character = 11,
+    EnableDevice = 12,
+    OneDevice = 13,
+    Panel = 14,
+    ResetAll = 15,
+    Selector = 16,
+    Start = 17,
+    Stop = 18,
+    User = 19,
+    UserFKey = 20
 }

@@ -11,5 +11,14 @@ public enum EKeyboardSwitchElement
     Device,
     Ray,
     Group,
-    Zone
+    Zone,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Manager,
+    Off,
+    RingingEntryFromMenu,
+    RingingExitFromMenu,
+    RingingRay,
+    UnlockedExit,
+    UnlockedManager
 }

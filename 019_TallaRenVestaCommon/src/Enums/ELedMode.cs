@@ -122,7 +122,44 @@ public enum ELedMode
     [AuxDataValue(0)]
     [ElementModeGroup(ELedModeGroup.DeviceGroup)]
     [Display(Name = nameof(ResManager.PowerDeviceMode), Description = nameof(ResManager.PowerDeviceModeDescription), ResourceType = typeof(ResManager))]
-    PowerDevice = 14
+    PowerDevice = 14,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Access = 20,
+    AccessCommandEnabled = 21,
+    AccessError = 22,
+    AccessExit = 23,
+    Armed = 24,
+    Blast = 25,
+    BrokenEndless = 26,
+    BrokenFirst = 27,
+    BrokenOnPressed = 28,
+    Disarmed = 29,
+    EndedFire = 30,
+    Entry = 31,
+    Exit = 32,
+    Fire = 33,
+    GreenMoving = 34,
+    GroupBlink = 35,
+    GroupOff = 36,
+    GroupOn = 37,
+    GroupOtl = 38,
+    Invert = 39,
+    Lift = 40,
+    Normal = 41,
+    NotLit = 42,
+    PowerConsumption = 43,
+    PowerKeyboard = 44,
+    RangeLedEntry = 45,
+    RangeLedExit = 46,
+    RangeLedGroup = 47,
+    RangeLedRay = 48,
+    RedMoving = 49,
+    Resetting = 50,
+    UnlockedEntry = 51,
+    UnlockedExit = 52,
+    UnlockedManager = 53,
+    YellowMoving = 54
 }
 
 /// <summary>

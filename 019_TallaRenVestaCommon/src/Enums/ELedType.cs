@@ -36,5 +36,29 @@ public enum ELedType
     PowerOwnFail = 8,
 
     [Display(Name = nameof(ResManager.LedStartStop), ResourceType = typeof(ResManager))]
-    StartStop = 9
+    StartStop = 9,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    ActiveDevice = 10,
+    AutoOffLed = AutoOff,
+    Bad = 11,
+    BlockLedLed = Block,
+    Blocking = 12,
+    Device = 13,
+    DisableInput = 14,
+    FailLed = Fail,
+    Failure = 15,
+    Fault = 16,
+    FireLed = Fire,
+    LineFail1Led = LineFail1,
+    LineFail2Led = LineFail2,
+    Normal = 17,
+    Power = 18,
+    PowerLed = 19,
+    PowerOwnFailLed = PowerOwnFail,
+    PowerPu = 20,
+    StartLed = Start,
+    StartStopLed = StartStop,
+    UndeliverableMessage = 21,
+    X1XLoopBreakIsAlarm = 22
 }

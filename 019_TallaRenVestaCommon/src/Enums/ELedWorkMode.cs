@@ -19,5 +19,8 @@ public enum ELedWorkMode
 
     [Description("local")]
     [Display(Name = nameof(ResManager.LedModeLocal), ResourceType = typeof(ResManager))]
-    Local = 2
+    Local = 2,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Normal = 3
 }

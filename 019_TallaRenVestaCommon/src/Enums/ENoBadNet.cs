@@ -10,5 +10,10 @@ public enum ENoBadNet
     [Display(Name = nameof(ResManager.No), ResourceType = typeof(ResManager))]
     No = 0,
     [Display(Name = nameof(ResManager.Yes), ResourceType = typeof(ResManager))]
-    Yes = 1
+    Yes = 1,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Disable = 2,
+    Enable = 3,
+    Off = 4
 }

@@ -10,5 +10,9 @@ public enum EOperatorScript
     [Display(Name = "И")]
     And = 0,
     [Display(Name = "ИЛИ")]
-    Or = 1
+    Or = 1,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    If = 2,
+    Then = 3
 }

@@ -10,5 +10,8 @@ public enum EOrientation
     [Display(Name = nameof(ResManager.CenterOrientation), ResourceType = typeof(ResManager))]
     Center = 0,
     [Display(Name = nameof(ResManager.LeftOrientation), ResourceType = typeof(ResManager))]
-    Left = 1
+    Left = 1,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    Right = 2
 }

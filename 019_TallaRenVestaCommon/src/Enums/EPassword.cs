@@ -8,5 +8,8 @@ public enum EPassword
     Down = 0,
     Up = 1,
     Left = 2,
-    Right = 3
+    Right = 3,
+
+    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    None = 4
 }

@@ -13,6 +13,11 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Three), Description = nameof(ResManager.ThreeAddressPS), ResourceType = typeof(ResManager))]
         Three,
         [Display(Name = nameof(ResManager.Four), Description = nameof(ResManager.FourAddressPS), ResourceType = typeof(ResManager))]
-        Four
+        Four,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        R12,
+        R24,
+        R24Reserve
     }
 }

@@ -24,6 +24,27 @@ namespace TallaRen.Vesta.Common.Enums
         /// Глобальный раздел
         /// </summary>
         [Display(Name = nameof(ResManager.GlobalPartition), ResourceType = typeof(ResManager))]
-        GlobalPartition
+        GlobalPartition,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        CentralizedAE,
+        CentralizedAU,
+        Common,
+        Device,
+        Driver,
+        Global,
+        Group,
+        GuardedZone,
+        InputZone,
+        Local,
+        LogicalOutput,
+        Object,
+        OutputZone,
+        Protect,
+        Radial,
+        SimpleOutput,
+        Tree,
+        X,
+        ZoneRay
     }
 }

@@ -31,6 +31,19 @@ namespace TallaRen.Vesta.Common.Enums
         /// ${DeviceTypeFlagDevice} = 0x0080
         /// </summary>
         [Display(Name = nameof(ResManager.Device), ResourceType = typeof(ResManager))]
-        Device
+        Device,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        AlarmZoneReadableCoil = 4,
+        ExternalZone = 5,
+        InternalZone = 6,
+        State = 7,
+        WriteableReadableCoil = 8,
+
+        // Names ModbusMonitoring (009) uses for the same values.
+        Undefined = None,
+        NotDefined = None,
+        ControlPanel = Panel,
+        Pi = Device
     }
 }

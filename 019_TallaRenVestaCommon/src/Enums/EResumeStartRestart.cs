@@ -13,6 +13,13 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.ContinueCounting), ResourceType = typeof(ResManager))]
         ContinueCounting,
         [Display(Name = nameof(ResManager.ResetCounting), ResourceType = typeof(ResManager))]
-        ResetCounting
+        ResetCounting,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Disable,
+        NoResume,
+        OffAndOn,
+        Restart,
+        Start
     }
 }

@@ -10,6 +10,11 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.OnMale), ResourceType = typeof(ResManager))]
         On,
         [Display(Name = nameof(ResManager.InitOffMale), ResourceType = typeof(ResManager))]
-        Off
+        Off,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Fire1,
+        WithOffset,
+        WithoutOffset
     }
 }

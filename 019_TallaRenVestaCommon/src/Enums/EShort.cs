@@ -12,6 +12,10 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Triggering), ResourceType = typeof(ResManager))]
         Alarm,
         [Display(Name = nameof(ResManager.Norm), ResourceType = typeof(ResManager))]
-        Ok
+        Ok,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Failure,
+        Fault
     }
 }

@@ -10,6 +10,11 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.FastSlowComp), ResourceType = typeof(ResManager))]
         Fast,
         [Display(Name = nameof(ResManager.SlowSlowComp), ResourceType = typeof(ResManager))]
-        Slow
+        Slow,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Advanced,
+        Basic,
+        On
     }
 }

@@ -10,6 +10,11 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.On), ResourceType = typeof(ResManager))]
         On,
         [Display(Name = nameof(ResManager.Off), ResourceType = typeof(ResManager))]
-        Off
+        Off,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Blocked,
+        Disable,
+        Enable
     }
 }

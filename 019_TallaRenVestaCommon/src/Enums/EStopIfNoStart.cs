@@ -10,6 +10,11 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Yes), ResourceType = typeof(ResManager))]
         Yes,
         [Display(Name = nameof(ResManager.No), ResourceType = typeof(ResManager))]
-        No
+        No,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        EnableSetZone,
+        Fail,
+        Normal
     }
 }

@@ -31,6 +31,12 @@ namespace TallaRen.Vesta.Common.Enums
         /// <summary>
         /// Ключ
         /// </summary>
-        Key
+        Key,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Keyboard,
+        Section,
+        Tactic,
+        ZoneWithoutFire
     }
 }

@@ -10,6 +10,14 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.FirefighterTactic), ResourceType = typeof(ResManager))]
         Firefighter,
         [Display(Name = nameof(ResManager.TechnologicalTactic), ResourceType = typeof(ResManager))]
-        Technological
+        Technological,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Common,
+        Fire,
+        SignalAndControl,
+        Technology,
+        ZoneAlarm,
+        FireFighter = Firefighter
     }
 }

@@ -33,6 +33,13 @@ namespace TallaRen.Vesta.Common.Enums
         Notation,
 
         [Display(Name = "Нет")]
-        None
+        None,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        EmptyField,
+        LoopName,
+        Note,
+        Room,
+        RoomName
     }
 }

@@ -15,6 +15,27 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Defect), ResourceType = typeof(ResManager))]
         Defect,
         [Display(Name = nameof(ResManager.Technological), ResourceType = typeof(ResManager))]
-        Technological
+        Technological,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Alarm,
+        CommonAlarmUsual,
+        Entry,
+        ExitClose,
+        ExitOpen,
+        Failure,
+        Fire,
+        NcNo,
+        None,
+        NotDefined,
+        Open,
+        Opposite,
+        Pause,
+        Point,
+        Security,
+        Start,
+        Zone,
+        nC,
+        nO
     }
 }

@@ -7,6 +7,16 @@ namespace TallaRen.Vesta.Common.Enums
     {
         Input,
         Output,
-        Block
+        Block,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Blocked,
+        BlockedState,
+        InputState,
+        Locked,
+        OutputState,
+        Zone,
+        Зона,
+        Выход = Output
     }
 }

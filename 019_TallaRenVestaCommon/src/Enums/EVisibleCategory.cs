@@ -15,6 +15,15 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.DisableControl), ResourceType = typeof(ResManager))]
         Disabled,
         [Display(Name = nameof(ResManager.StateCategory), ResourceType = typeof(ResManager))]
-        State
+        State,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Delays,
+        Entry,
+        Failures,
+        Modes,
+        Options,
+        Signals,
+        Timings
     }
 }

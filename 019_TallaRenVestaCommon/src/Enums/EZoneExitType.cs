@@ -18,6 +18,35 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.ZoneNotification), ResourceType = typeof(ResManager))]
         Notification,
         [Display(Name = nameof(ResManager.ZoneSFSZ), ResourceType = typeof(ResManager))]
-        SFSZ
+        SFSZ,
+
+        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        Alarm,
+        AlarmButtonZone,
+        Climate,
+        Config,
+        ControlPanelResetZone,
+        Disabled,
+        EnrollGuardCardsIdentiferSide,
+        EnrollGuardCardsPersonSide,
+        Entry,
+        Exit,
+        Mgn,
+        NoExit,
+        Off,
+        Output,
+        Pgz,
+        PostBoard,
+        Protect,
+        SignalZone,
+        Start,
+        Static,
+        Technological,
+        Terminal,
+        TriggeredOnPost,
+        UOO,
+        Zone,
+        Apt = APT,
+        OnOff = ON_OFF
     }
 }

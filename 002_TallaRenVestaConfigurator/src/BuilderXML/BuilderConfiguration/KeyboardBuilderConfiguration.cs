@@ -99,6 +99,18 @@ internal sealed class KeyboardBuilderConfiguration(IRepositoryManager manager) :
         Manager.AllDevices.Where(item => item is Panel buffPanel && buffPanel.ShowMsgDevices.Contains(rootDevice)).ForEach(item => (item as Panel)?.ShowMsgDevices.Add(device));
     }
 
+    /// <summary>
+    /// The keyboard device (with the root devices built under it) and the access codes it brought
+    /// are handed to the manager, then everything is saved once.
+    /// </summary>
+    public override void Save()
+    {
+        Manager.AddNewDevices(Devices);
+        Manager.AddLogicalElements(LogicalElements, true);
+        AccessKeys.ForEach(Manager.AddAccessKey);
+        Manager.Save();
+    }
+
     private static void UpdateLeds(KeyboardConfig keyboardConfig, Keyboard keyboard, IEnumerable<LogicalElement> devices, IReadOnlyCollection<LogicalElement> zones)
     {
         keyboardConfig.Leds.ForEach(

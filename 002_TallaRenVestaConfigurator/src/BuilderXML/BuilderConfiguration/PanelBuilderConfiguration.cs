@@ -11,7 +11,6 @@ using TallaRen.Vesta.Common.Enums.Converter;
 using TallaRen.Vesta.Common.Enums.Extension;
 using TallaRen.Vesta.Common.Helpers;
 using TallaRen.Vesta.Configurator.BuilderXML.Builder;
-using TallaRen.Vesta.Configurator.Helpers;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
@@ -243,6 +242,34 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
             {
                 ((Panel)item)?.ShowMsgDevices?.Add(device);
             });
+    }
+
+    /// <summary>
+    /// Hands everything the build collected to the manager (devices, zones and partitions with
+    /// their tree rows, tactics and their rows, link tactics, scripts, access keys), then saves
+    /// once.
+    /// </summary>
+    public override void Save()
+    {
+        Manager.AddNewDevices(Devices);
+        Manager.AddGroups(saveGroups, LogicalElements);
+        Manager.AddRays(saveRays, saveGlobalPartitions);
+        saveTactics.ForEach(Manager.AddTactic);
+        saveGlobalTactics.ForEach(Manager.AddGlobalTactic);
+        saveLinkTactics.ForEach(Manager.AddGlobalTactic);
+        saveTacticElements.ForEach(Manager.AddTacticElement);
+        saveScripts.ForEach(Manager.AddScript);
+        saveScriptElements.ForEach(item =>
+        {
+            switch (item)
+            {
+                case ConditionScriptElement condition: Manager.AddScriptElement(condition); break;
+                case ActionScriptElement action: Manager.AddScriptElement(action); break;
+                case LogicOperatorScriptElement logicOperator: Manager.AddScriptElement(logicOperator); break;
+            }
+        });
+        AccessKeys.ForEach(Manager.AddAccessKey);
+        Manager.Save();
     }
 
     #region Zone

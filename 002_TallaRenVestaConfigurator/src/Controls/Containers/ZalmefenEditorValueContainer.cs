@@ -204,7 +204,7 @@ public class ZalmefenEditorValueContainer
         return postTimer;
     }
 
-    private void OnPostTimerElapsed(object? sender, EventArgs e)
+    private void OnPostTimerElapsed(object? sender, System.EventArgs e)
     {
         PostTimerElapsedAction();
     }

@@ -24,7 +24,7 @@ namespace TallaRen.Vesta.Configurator.Services.Interfaces
         /// Builds one write element per device with the file path it goes to; the COM port and the
         /// fast write flag are passed to every element.
         /// </summary>
-        public List<(WriteElement writeElement, string path)> CreateConfigs(List<Device> devices, string comPort, bool isFastWrite);
+        public List<(WriteElement write, string error)> CreateConfigs(List<Device> devices, string comPort, bool isFastWrite);
 
         public string GetWriteFileName(string serial, string path);
     }

@@ -97,7 +97,7 @@ namespace TallaRen.Vesta.Configurator.Services.Interfaces
         /// Also returns the chosen font size and orientation, so the caller can apply them to the
         /// keyboard without reloading it.
         /// </summary>
-        public Task<(bool result, double fontSize, Common.Enums.EOrientation settingsFontOrientation)> EditKeyboardFont(Keyboard keyboard);
+        public Task<(bool IsSave, double FontSize, Common.Enums.EOrientation Orientation)> EditKeyboardFont(Keyboard keyboard);
 
         /// <summary>
         /// The grid update service refreshes the zone grid after the edit.

@@ -3,12 +3,8 @@ using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Interfaces;
 using TallaRen.Vesta.Common.Interfaces.Commands;
 using TallaRen.Vesta.Common.UI.Settings;
-using TallaRen.Vesta.Configurator.Common;
 using TallaRen.Vesta.Configurator.Models;
-using TallaRen.Vesta.Configurator.Print;
 using TallaRen.Vesta.Configurator.Services;
-using TallaRen.Vesta.Configurator.UI.UserControls;
-using TallaRen.Vesta.Configurator.ViewModels.Common;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
@@ -52,6 +48,11 @@ public partial class ElementNavBarViewModel : ViewModelBase
     /// This is a static, process-wide toggle. Every panel's light button shows the same state.
     /// </summary>
     public static bool IsLight;
+
+    public ElementNavBarViewModel(IRepositoryManager manager)
+    {
+        Manager = manager;
+    }
 
     /// <summary>
     /// This is the count of local global tactics plus the top-level logical elements whose ray type

@@ -4,17 +4,13 @@ using System.Linq;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Extensions;
-using TallaRen.Vesta.Common.UI.Decorators;
 using TallaRen.Vesta.Configurator.Models;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
-using TallaRen.Vesta.Vesta.DB.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Zenlavo.Avalonia.UI.Controls;
-using Zenlavo.Avalonia.UI.Controls.MessageBox;
 using MenuItem = TallaRen.Vesta.Configurator.Models.MenuItem;
 
 namespace TallaRen.Vesta.Configurator.ViewModels.Base;
@@ -214,5 +210,52 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
 
         ExitDeviceLogicalElements.AddRange(dev.Where(item => item is { DeviceType: { ExitKeyboardDevice: true }, Active: true })
             .Select(item => item.LogicalElements.First()));
+    }
+
+    // From KeyboardViewModel.7.cs (another version, left out): fills the Led/Key/Section slots.
+    /// <summary>
+    /// Slots are only overwritten, never cleared, so a null keyboard or one lacking some address
+    /// leaves earlier values in place.
+    /// </summary>
+    partial void OnKeyboardChanged(Keyboard? value)
+    {
+        Settings = string.Empty;
+
+        // Led addresses must be 38–64; any other address finds no property and the null-forgiving
+        // access throws.
+        Keyboard?.Leds.ForEachM(item => GetType().GetProperty($"Led{item.Address}")!.SetValue(this, item));
+
+        Keyboard?.Keys.ForEachM(item =>
+        {
+            switch (item.Type)
+            {
+                case EKeyType.Key:
+                    GetType().GetProperty($"Key{item.Address}")!.SetValue(this, item);
+                    break;
+                case EKeyType.KeyReset:
+                    KeyReset = item;
+                    break;
+                case EKeyType.KeyTest:
+                    KeyTest = item;
+                    break;
+                // These key types have no slot and are skipped; any unlisted type throws.
+                case EKeyType.ShortKeyboard:
+                case EKeyType.ShortKeyboardTest:
+                case EKeyType.SpecialKeyboard:
+                case EKeyType.SpecialKeyboardTest:
+                case EKeyType.KeyLock:
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+        });
+
+        // Raises change notices named after ELedType members, assuming values run 1 to member
+        // count.
+        Enumerable.Range(1, Enum.GetNames(typeof(ELedType)).Length)
+            .ForEach(item => OnPropertyChanged($"Led{(ELedType)item}"));
+
+        // Section addresses must be 1–4.
+        Keyboard?.Sections.ForEachM(item => GetType().GetProperty($"Section{item.Address}")!.SetValue(this, item));
     }
 }

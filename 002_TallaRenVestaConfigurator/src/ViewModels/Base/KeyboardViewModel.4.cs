@@ -1,18 +1,13 @@
 namespace TallaRen.Vesta.Configurator.ViewModels.Base;
 
 using Common.Extensions;
-using Common.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using DataAccess;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
-using Extensions;
 using Microsoft.EntityFrameworkCore;
 using TallaRen.Vesta.Common.Enums;
 using Vesta.DB.Entities.Devices;
 using Vesta.DB.Entities;
-using Vesta.DB.Entities.Devices.Modules.Sections;
-using Vesta.DB.Entities.Settings;
 using TallaRen.Vesta.Common.Helpers;
 
 public sealed partial class KeyboardViewModel : ElementNavBarViewModel

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
-using TallaRen.Vesta.Ipc.Vcp;
-using TallaRen.Vesta.Vcp;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 using NLog;
-using Template = TallaRen.Vesta.Vecr.Basic.Entities.Template;
 
 namespace TallaRen.Vesta.Configurator.ViewModels.Base;
 
@@ -361,6 +358,7 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
     [ObservableProperty] 
     private Section section4;
 
+#if KEYBOARD_VIEWMODEL_OTHER_COMMANDS // another version's command set (CanClickButton, App.Instance); the program's is in KeyboardViewModel.3.cs
     #region Command's
     
     [RelayCommand]
@@ -818,4 +816,5 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
     }
 
     #endregion
+#endif
 }

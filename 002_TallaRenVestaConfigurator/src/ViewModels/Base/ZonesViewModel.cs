@@ -1,17 +1,14 @@
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Extensions;
-using TallaRen.Vesta.Common.Help.DeviceDbSave;
 using TallaRen.Vesta.Common.Interfaces.Commands;
 using TallaRen.Vesta.Common.UI.Services;
 using TallaRen.Vesta.Configurator.Models;
 using TallaRen.Vesta.Configurator.Services;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
-using TallaRen.Vesta.Configurator.Services.LoaderConfiguration;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
-using TallaRen.Vesta.Vesta.DB.Entities.Device;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 using Avalonia;

@@ -9,6 +9,7 @@ using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Extensions;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
 using TallaRen.Vesta.Configurator.Views.UserControls;
+using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
 using TallaRen.Vesta.Common.Interfaces.Commands;
@@ -45,6 +46,15 @@ public sealed partial class AccessKeysGridViewModel : ElementNavBarViewModel, IA
     public SilentObservableCollection<Panel> Panels { get; }
 
     public override string Name { get; set; }
+
+    public AccessKeysGridViewModel(IRepositoryManager manager, IElementService elementService, ISearchService searchService,
+        IOptions<WindowSettings> windowSettings) : base(manager)
+    {
+        _elementService = elementService;
+        _searchService = searchService;
+        _windowSettings = windowSettings;
+        Name = ResManager.AccessKeys;
+    }
 
     public async Task OnShowAddElementCommandExecuted()
     {

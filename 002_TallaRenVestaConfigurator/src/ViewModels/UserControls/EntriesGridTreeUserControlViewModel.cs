@@ -9,7 +9,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Extensions.Options;
 using Avalonia.Controls;
 using TallaRen.Vesta.Common;
-using TallaRen.Vesta.Common.Type.Grid;
 using TallaRen.Vesta.Configurator.Views.UserControls;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;

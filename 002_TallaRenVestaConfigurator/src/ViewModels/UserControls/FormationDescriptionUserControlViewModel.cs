@@ -31,6 +31,12 @@ public sealed partial class FormationDescriptionUserControlViewModel : ElementNa
 
     public override string Name { get; set; }
 
+    public FormationDescriptionUserControlViewModel(IRepositoryManager manager, IElementService elementService) : base(manager)
+    {
+        this.elementService = elementService;
+        Name = ResManager.FormationDescription;
+    }
+
     public ObservableCollection<Description> Descriptions => Manager.AllDescriptions;
 
     /// <summary>

@@ -4,12 +4,11 @@ using TallaRen.Vesta.Configurator.Services.Interfaces;
 using TallaRen.Vesta.Configurator.ViewModels.Base;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
 using TallaRen.Vesta.Configurator.Views.Windows;
+using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using Avalonia.Controls;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Common;
-using Common.UI.Buttons;
 
 #endregion
 
@@ -29,6 +28,12 @@ public sealed partial class GeneralUserControlViewModel : ElementNavBarViewModel
     #region Properties
 
     public override string Name { get; set; }
+
+    public GeneralUserControlViewModel(IRepositoryManager manager, IDialogService dialogService) : base(manager)
+    {
+        this.dialogService = dialogService;
+        Name = ResManager.General;
+    }
 
     public GeneralSetting GeneralSetting => Manager.GeneralSetting;
 

@@ -3,7 +3,6 @@
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.UI.Settings;
-using TallaRen.Vesta.Configurator.Extensions;
 using TallaRen.Vesta.Configurator.Models;
 using TallaRen.Vesta.Configurator.Services;
 using TallaRen.Vesta.Configurator.Services.Interfaces;

@@ -5,7 +5,6 @@ using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Interfaces.Commands;
 using TallaRen.Vesta.Common.UI.Settings;
-using TallaRen.Vesta.Common.UI.Views.windows;
 using TallaRen.Vesta.Configurator.Models;
 using TallaRen.Vesta.Configurator.Services;
 using TallaRen.Vesta.Configurator.Services.Interfaces;

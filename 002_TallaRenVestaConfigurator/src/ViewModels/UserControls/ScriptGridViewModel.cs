@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Extensions;
 using TallaRen.Vesta.Common.Interfaces.Commands;
-using TallaRen.Vesta.Common.Interfaces.Modules.Navigation;
 using TallaRen.Vesta.Common.UI.Services;
 using TallaRen.Vesta.Common.UI.Settings;
 using TallaRen.Vesta.Configurator.Services.Interfaces;

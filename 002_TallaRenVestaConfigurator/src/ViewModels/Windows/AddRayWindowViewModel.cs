@@ -9,7 +9,6 @@ using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
-using Common.UI.Enums;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Device = TallaRen.Vesta.Vesta.DB.Entities.Devices.Device;
 using Entities = TallaRen.Vesta.Vesta.DB.Entities;

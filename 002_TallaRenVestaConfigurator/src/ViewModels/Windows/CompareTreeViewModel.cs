@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using Avalonia.Controls;
-using TallaRen.Vesta.Common.Contracts.Interfaces;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Extensions;
 using TallaRen.Vesta.Configurator.Models;

@@ -10,7 +10,6 @@ using TallaRen.Vesta.Configurator.Models.Enum;
 using TallaRen.Vesta.Configurator.Services;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
-using TallaRen.Vesta.Vesta.DB.Enums;
 using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 using TallaRen.Vesta.Vesta.DB.Models;
 using Avalonia.Controls;

@@ -10,7 +10,6 @@ using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using TallaRen.Vesta.Vesta.DB.Entities.ScriptElements;
-using TallaRen.Vesta.Vesta.DB.Entities.ScriptElements.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;

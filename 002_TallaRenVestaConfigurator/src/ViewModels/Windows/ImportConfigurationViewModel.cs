@@ -8,7 +8,6 @@ using TallaRen.Vesta.Common.BuilderXML.Model;
 using TallaRen.Vesta.Common.BuilderXML.Model.Base;
 using TallaRen.Vesta.Configurator.BuilderXML.BuilderConfiguration;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
-using TallaRen.Vesta.Configurator.ViewModels.Trees;
 using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;

@@ -28,7 +28,6 @@ using TallaRen.Vesta.Monitoring.Views;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Context;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
-using TallaRen.Vesta.Vesta.DB.Entities.Parameters;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Zenlavo.AvaloniaUI.Controls;

@@ -15,7 +15,6 @@ using TallaRen.Vesta.Monitoring.Service;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
-using TallaRen.Vesta.Vesta.DB.Entities.Tacticks;
 using TallaRen.Vesta.VestaSdk;
 using Avalonia.Controls;
 using CommunityToolkit.Mvvm.ComponentModel;

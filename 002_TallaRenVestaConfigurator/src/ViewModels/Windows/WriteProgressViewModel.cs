@@ -1,6 +1,4 @@
 using TallaRen.Vesta.Common;
-using TallaRen.Vesta.Common.Connections.Parameters;
-using TallaRen.Vesta.Common.Connections;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.UI.Services;
 using TallaRen.Vesta.Configurator.Models;

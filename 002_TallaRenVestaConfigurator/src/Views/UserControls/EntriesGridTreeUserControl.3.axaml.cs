@@ -25,7 +25,7 @@ internal sealed partial class EntriesGridTreeUserControl : UserControl
         nameScope.Register("PART_Editor", editor);
         // Without this the tooltip would not appear while the row disables editing.
         ToolTip.SetShowOnDisabled(editor, true);
-        editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("Row.EAlarm")
+        editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row.EAlarm")
         {
             Mode = BindingMode.TwoWay,
             UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
@@ -33,9 +33,9 @@ internal sealed partial class EntriesGridTreeUserControl : UserControl
         // Converts the selected value to its display text; list items use their own template
         // below.
         editor.DisplayTextConverter = new EnumNameConverter();
-        editor.Bind(IsEnabledProperty, new ReflectionBinding("Row.EditDeviceAlarm"));
-        editor.Bind(IsVisibleProperty, new ReflectionBinding("Row.DeviceType.VisibleEditAlarm"));
-        editor.Bind(ComboBoxEditor.ItemsSourceProperty, new ReflectionBinding("Row.Alarms"));
+        editor.Bind(IsEnabledProperty, new Binding("Row.EditDeviceAlarm"));
+        editor.Bind(IsVisibleProperty, new Binding("Row.DeviceType.VisibleEditAlarm"));
+        editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("Row.Alarms"));
         editor.ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildAlarmItem());
         return editor;
     }
@@ -44,7 +44,7 @@ internal sealed partial class EntriesGridTreeUserControl : UserControl
     {
         var textBlock = new TextBlock();
         // Has no path, so the binding takes the whole item from the list.
-        textBlock.Bind(TextBlock.TextProperty, new ReflectionBinding
+        textBlock.Bind(TextBlock.TextProperty, new Binding
         {
             Converter = new EnumNameConverter()
         });
@@ -62,12 +62,12 @@ internal sealed partial class EntriesGridTreeUserControl : UserControl
             Name = "PART_Editor"
         };
         nameScope.Register("PART_Editor", editor);
-        editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("Row.EnableResetShl")
+        editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row.EnableResetShl")
         {
             Mode = BindingMode.TwoWay,
             UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
         });
-        editor.Bind(IsVisibleProperty, new ReflectionBinding("Row.DeviceType.VisibleResetShl"));
+        editor.Bind(IsVisibleProperty, new Binding("Row.DeviceType.VisibleResetShl"));
         editor.HorizontalAlignment = HorizontalAlignment.Center;
         return editor;
     }

@@ -25,7 +25,6 @@ using Zenlavo.AvaloniaUI.Controls.TreeList;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.UI.Behaviors;
-using TallaRen.Vesta.Common.UI.ViewModels;
 using TallaRen.Vesta.Configurator.Services.Selectors;
 using TallaRen.Vesta.Configurator.Templates;
 using TallaRen.Vesta.Configurator.Models;

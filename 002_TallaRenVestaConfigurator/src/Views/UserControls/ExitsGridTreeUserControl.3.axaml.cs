@@ -25,11 +25,11 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             // All toolbar bindings are reflection-based and resolve against the item's data
             // context. A missing property leaves that setting unbound rather than failing at
             // compile time.
-            item.Bind(ToolbarItem.HeaderProperty, new ReflectionBinding("HeaderName"));
-            item.Bind(ToolbarItem.GlyphProperty, new ReflectionBinding("Glyph"));
-            item.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Visible"));
-            item.Bind(ToolbarItem.CommandProperty, new ReflectionBinding("Command"));
-            item.Bind(ToolbarItem.HotKeyProperty, new ReflectionBinding("KeyGesture"));
+            item.Bind(ToolbarItem.HeaderProperty, new Binding("HeaderName"));
+            item.Bind(ToolbarItem.GlyphProperty, new Binding("Glyph"));
+            item.Bind(Visual.IsVisibleProperty, new Binding("Visible"));
+            item.Bind(ToolbarItem.CommandProperty, new Binding("Command"));
+            item.Bind(ToolbarItem.HotKeyProperty, new Binding("KeyGesture"));
             return item;
         }
 
@@ -51,13 +51,13 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
 
             // The "isLight" class follows Row.IsLight, so styles keyed on that class switch as the
             // row's value changes.
-            editor.BindClass("isLight", new ReflectionBinding("Row.IsLight")
+            editor.BindClass("isLight", new Binding("Row.IsLight")
             {
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
             }, null);
             // SystemState feeds Background directly, so its value must be something Background can
             // accept, such as a brush.
-            editor.Bind(TemplatedControl.BackgroundProperty, new ReflectionBinding("Row.SystemState")
+            editor.Bind(TemplatedControl.BackgroundProperty, new Binding("Row.SystemState")
             {
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
             });
@@ -69,7 +69,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             var editor = new TextEditor { Name = EditorPartName };
             scope.Register(EditorPartName, editor);
 
-            editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("Row.Description.Abbreviation"));
+            editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row.Description.Abbreviation"));
             return editor;
         }
 
@@ -80,13 +80,13 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
 
             // The mode picker appears only for exit devices. The start stage, no-answer delay and
             // failure delay spinners use the same condition.
-            editor.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.IsExitDevice"));
+            editor.Bind(Visual.IsVisibleProperty, new Binding("Row.IsExitDevice"));
             editor.IsTextEditable = false;
             // Selecting an item writes its ElementMode into the value, while the list shows its
             // Name.
             editor.ValueMember = "ElementMode";
             editor.DisplayMember = "Name";
-            editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new ReflectionBinding("Row.ExitAlgorithmModeTypes"));
+            editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new Binding("Row.ExitAlgorithmModeTypes"));
             // This width applies to the popup list, not to the cell.
             editor.PopupWidth = 850d;
 
@@ -102,13 +102,13 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             scope.Register(EditorPartName, editor);
 
             editor.Bind(BaseEditor.EditorValueProperty,
-                new ReflectionBinding("Row.ActiveTime")
+                new Binding("Row.ActiveTime")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                 });
             editor.Bind(Visual.IsVisibleProperty,
-                new ReflectionBinding("Row.DeviceType.VisibleActiveTime"));
+                new Binding("Row.DeviceType.VisibleActiveTime"));
             editor.DisplayTextConverter = new DelayTextConverter();
             // The range 0 to 255 fits in one byte. The no-answer and failure delay spinners use
             // the same bounds.
@@ -123,16 +123,16 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             scope.Register(EditorPartName, editor);
 
             editor.Bind(BaseEditor.EditorValueProperty,
-                new ReflectionBinding("Row.StartStage")
+                new Binding("Row.StartStage")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                 });
             editor.Bind(Visual.IsVisibleProperty,
-                new ReflectionBinding("Row.IsExitDevice"));
+                new Binding("Row.IsExitDevice"));
             // Start stage can be visible but locked when IsEditStartStage is false.
             editor.Bind(InputElement.IsEnabledProperty,
-                new ReflectionBinding("Row.IsEditStartStage"));
+                new Binding("Row.IsEditStartStage"));
             editor.Minimum = 0m;
             // Start stage is limited to 0 to 15, which fits in 4 bits.
             editor.Maximum = 15m;
@@ -145,13 +145,13 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             scope.Register(EditorPartName, editor);
 
             editor.Bind(BaseEditor.EditorValueProperty,
-                new ReflectionBinding("Row.NoAnswerDelay")
+                new Binding("Row.NoAnswerDelay")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                 });
             editor.Bind(Visual.IsVisibleProperty,
-                new ReflectionBinding("Row.IsExitDevice"));
+                new Binding("Row.IsExitDevice"));
             editor.Minimum = 0m;
             editor.Maximum = 255m;
             return editor;
@@ -163,9 +163,9 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             scope.Register(EditorPartName, editor);
 
             editor.Bind(BaseEditor.EditorValueProperty,
-                new ReflectionBinding("Row.FailureDelay"));
+                new Binding("Row.FailureDelay"));
             editor.Bind(Visual.IsVisibleProperty,
-                new ReflectionBinding("Row.IsExitDevice"));
+                new Binding("Row.IsExitDevice"));
             editor.Minimum = 0m;
             editor.Maximum = 255m;
             return editor;

@@ -16,7 +16,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
     /// <summary>
     /// PropertyChanged pushes each edit to the row at once instead of waiting for focus loss.
     /// </summary>
-    private static ReflectionBinding RowBinding(string path, BindingMode mode) =>
+    private static Binding RowBinding(string path, BindingMode mode) =>
         new(path)
         {
             Mode = mode,
@@ -27,10 +27,10 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
     /// Resolved through the ExitGrid element, because each cell's DataContext is the row, not the
     /// view model that holds the command.
     /// </summary>
-    private static ReflectionBinding EditExitSettingCommandBinding() =>
+    private static Binding EditExitSettingCommandBinding() =>
         new("DataContext.EditExitSettingCommand") { ElementName = "ExitGrid" };
 
-    private static ReflectionBinding SettingsParameterBinding() =>
+    private static Binding SettingsParameterBinding() =>
         new() { ElementName = "AMKSettings" };
 
     private static Control BuildFailureOffDelayEditor(INameScope nameScope)
@@ -40,7 +40,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         var editor = new SpinEditor { Name = "PART_Editor" };
         nameScope?.Register("PART_Editor", editor);
         editor.Bind(BaseEditor.EditorValueProperty, RowBinding("Row.FailureOffDelay", BindingMode.TwoWay));
-        editor.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.IsExitDevice"));
+        editor.Bind(Visual.IsVisibleProperty, new Binding("Row.IsExitDevice"));
         // Limits the delay to 0–255 even though EditorValue is decimal.
         editor.Minimum = 0m;
         editor.Maximum = 255m;
@@ -53,7 +53,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         editor.Bind(CheckEditor.IsCheckedProperty, RowBinding("Row.NoFailureIfOff", BindingMode.TwoWay));
         editor.HorizontalAlignment = HorizontalAlignment.Center;
         editor.Bind(CheckEditor.CommandProperty, EditExitSettingCommandBinding());
-        editor.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.DeviceType.VisibleNoFailureIfOff"));
+        editor.Bind(Visual.IsVisibleProperty, new Binding("Row.DeviceType.VisibleNoFailureIfOff"));
         return editor;
     }
 
@@ -63,7 +63,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         button.Classes.Add("checkBoxButton");
         button.Bind(Button.CommandProperty, EditExitSettingCommandBinding());
         button.Bind(Button.CommandParameterProperty, SettingsParameterBinding());
-        button.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.DeviceType.VisibleNoFailureIfOff"));
+        button.Bind(Visual.IsVisibleProperty, new Binding("Row.DeviceType.VisibleNoFailureIfOff"));
 
         // The inner check is display-only: with hit testing off, clicks go to the button, whose
         // command receives the AMKSettings element as its parameter, and the box follows
@@ -79,10 +79,10 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
     {
         var editor = new CheckEditor();
         editor.Bind(CheckEditor.IsCheckedProperty, RowBinding("Row.NoFailureIfOn", BindingMode.TwoWay));
-        editor.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.DeviceType.VisibleNoFailureIfOn"));
+        editor.Bind(Visual.IsVisibleProperty, new Binding("Row.DeviceType.VisibleNoFailureIfOn"));
         // Visibility and editability are separate flags, so a device type can show this setting
         // but make it read-only.
-        editor.Bind(InputElement.IsEnabledProperty, new ReflectionBinding("Row.DeviceType.EditNoFailureIfOn"));
+        editor.Bind(InputElement.IsEnabledProperty, new Binding("Row.DeviceType.EditNoFailureIfOn"));
         editor.HorizontalAlignment = HorizontalAlignment.Center;
         editor.Bind(CheckEditor.CommandProperty, EditExitSettingCommandBinding());
         return editor;
@@ -94,8 +94,8 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         button.Classes.Add("checkBoxButton");
         button.Bind(Button.CommandProperty, EditExitSettingCommandBinding());
         button.Bind(Button.CommandParameterProperty, SettingsParameterBinding());
-        button.Bind(InputElement.IsEnabledProperty, new ReflectionBinding("Row.DeviceType.EditNoFailureIfOn"));
-        button.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.DeviceType.VisibleNoFailureIfOn"));
+        button.Bind(InputElement.IsEnabledProperty, new Binding("Row.DeviceType.EditNoFailureIfOn"));
+        button.Bind(Visual.IsVisibleProperty, new Binding("Row.DeviceType.VisibleNoFailureIfOn"));
 
         // Same pattern as the off button: the button handles clicks and the command, and the check
         // only mirrors NoFailureIfOn one way.
@@ -105,7 +105,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         checkEditor.Bind(CheckEditor.IsCheckedProperty, RowBinding("Row.NoFailureIfOn", BindingMode.OneWay));
         // Both the button and its inner check bind EditNoFailureIfOn, so the check shows as
         // disabled wherever the button is.
-        checkEditor.Bind(InputElement.IsEnabledProperty, new ReflectionBinding("Row.DeviceType.EditNoFailureIfOn"));
+        checkEditor.Bind(InputElement.IsEnabledProperty, new Binding("Row.DeviceType.EditNoFailureIfOn"));
         return button;
     }
 
@@ -123,8 +123,8 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
             Converter = BoolConverters.And,
             Bindings =
             {
-                new ReflectionBinding("Row.VisibleExitDisableSettings"),
-                new ReflectionBinding("Row.DeviceType.VisibleNoFailureIfZoneAlarm"),
+                new Binding("Row.VisibleExitDisableSettings"),
+                new Binding("Row.DeviceType.VisibleNoFailureIfZoneAlarm"),
             },
         };
         editor.Bind(Visual.IsVisibleProperty, visibility);

@@ -32,7 +32,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
         {
             if (loadXaml)
             {
-                AvaloniaXamlLoader.Load(this);
+                // The ray page is built in code (its .axaml is another version's).
+                BuildLayout(null, this);
             }
 
             var nameScope = this.FindNameScope();

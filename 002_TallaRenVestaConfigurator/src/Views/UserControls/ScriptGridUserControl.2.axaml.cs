@@ -28,7 +28,7 @@ public sealed partial class ScriptGridUserControl : UserControl
             var row = new StackPanel { Orientation = Orientation.Horizontal };
             // PropertyChanged triggers let shading update as soon as the element raises the
             // change, without rebuilding the row.
-            row.Bind(Panel.BackgroundProperty, new ReflectionBinding("LightCell") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            row.Bind(Panel.BackgroundProperty, new Binding("LightCell") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
 
             var errorImage = new Image
             {
@@ -36,7 +36,7 @@ public sealed partial class ScriptGridUserControl : UserControl
                 Width = 20,
                 Margin = new Thickness(3)
             };
-            errorImage.Bind(Visual.IsVisibleProperty, new ReflectionBinding("HasErrors"));
+            errorImage.Bind(Visual.IsVisibleProperty, new Binding("HasErrors"));
             row.Children.Add(errorImage);
 
             var conditionEditor = new ComboBoxEditor
@@ -45,11 +45,11 @@ public sealed partial class ScriptGridUserControl : UserControl
                 Width = 170,
                 Height = 30
             };
-            conditionEditor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("ConditionElement"));
+            conditionEditor.Bind(BaseEditor.EditorValueProperty, new Binding("ConditionElement"));
             // The display converter shows the selected value's name; the item templates below use
             // the same converter so the list and the closed editor read alike.
             conditionEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter().ProvideValue(provider));
-            conditionEditor.Bind(ComboBoxEditor.ItemsSourceProperty, new ReflectionBinding("ConditionElements"));
+            conditionEditor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("ConditionElements"));
             conditionEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_4(provider));
             row.Children.Add(conditionEditor);
 
@@ -59,7 +59,7 @@ public sealed partial class ScriptGridUserControl : UserControl
                 VerticalAlignment = VerticalAlignment.Center
             };
             // The "isLight" class lets styles change the text when the row is shaded.
-            executeText.BindClass("isLight", new ReflectionBinding("IsLight") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged }, null);
+            executeText.BindClass("isLight", new Binding("IsLight") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged }, null);
             executeText.Text = ResManager.Execute;
             row.Children.Add(executeText);
 
@@ -70,16 +70,16 @@ public sealed partial class ScriptGridUserControl : UserControl
                 Height = 30,
                 Margin = new Thickness(10, 0, 10, 0)
             };
-            actionEditor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("EActionScript"));
+            actionEditor.Bind(BaseEditor.EditorValueProperty, new Binding("EActionScript"));
             actionEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter().ProvideValue(provider));
-            actionEditor.Bind(ComboBoxEditor.ItemsSourceProperty, new ReflectionBinding("ActionScripts"));
+            actionEditor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("ActionScripts"));
             actionEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_5(provider));
             row.Children.Add(actionEditor);
 
             var actionPresenter = new ContentPresenter();
             // An empty path binds the whole row element, so the chosen template edits the same
             // object as the pickers.
-            actionPresenter.Bind(ContentPresenter.ContentProperty, new ReflectionBinding());
+            actionPresenter.Bind(ContentPresenter.ContentProperty, new Binding());
             // The template is re-picked whenever the row element, the condition or the action
             // changes, since all three are bindings here; dropping one leaves stale settings after
             // that value changes.
@@ -87,13 +87,13 @@ public sealed partial class ScriptGridUserControl : UserControl
             {
                 Converter = (IMultiValueConverter)new ActionElementConverter().ProvideValue(provider)
             };
-            actionTemplate.Bindings.Add(new ReflectionBinding());
+            actionTemplate.Bindings.Add(new Binding());
             // The converter also needs the selector from the grid's DataContext, which a row's own
             // DataContext cannot reach, so it is looked up through the element named "Scripts";
             // renaming that element silently breaks this binding and the remove command.
             actionTemplate.Bindings.Add(new ReflectionBindingExtension("DataContext.ActionSelector") { ElementName = "Scripts" }.ProvideValue(provider));
-            actionTemplate.Bindings.Add(new ReflectionBinding("ConditionElement"));
-            actionTemplate.Bindings.Add(new ReflectionBinding("EActionScript"));
+            actionTemplate.Bindings.Add(new Binding("ConditionElement"));
+            actionTemplate.Bindings.Add(new Binding("EActionScript"));
             actionPresenter.Bind(ContentPresenter.ContentTemplateProperty, actionTemplate);
             row.Children.Add(actionPresenter);
 
@@ -109,7 +109,7 @@ public sealed partial class ScriptGridUserControl : UserControl
             // The command lives on the grid's view model and receives the row element as its
             // parameter, so one command serves every row.
             removeButton.Bind(ToolbarItem.CommandProperty, new ReflectionBindingExtension("DataContext.RemoveActionScriptElementCommand") { ElementName = "Scripts" }.ProvideValue(provider));
-            removeButton.Bind(ToolbarItem.CommandParameterProperty, new ReflectionBinding());
+            removeButton.Bind(ToolbarItem.CommandParameterProperty, new Binding());
             row.Children.Add(removeButton);
 
             return row;
@@ -121,7 +121,7 @@ public sealed partial class ScriptGridUserControl : UserControl
         public static object Build_4(IServiceProvider provider)
         {
             var text = new TextBlock();
-            text.Bind(TextBlock.TextProperty, new ReflectionBinding
+            text.Bind(TextBlock.TextProperty, new Binding
             {
                 Converter = (IValueConverter)new EnumNameConverter().ProvideValue(provider)
             });
@@ -134,7 +134,7 @@ public sealed partial class ScriptGridUserControl : UserControl
         public static object Build_5(IServiceProvider provider)
         {
             var text = new TextBlock();
-            text.Bind(TextBlock.TextProperty, new ReflectionBinding
+            text.Bind(TextBlock.TextProperty, new Binding
             {
                 Converter = (IValueConverter)new EnumNameConverter().ProvideValue(provider)
             });

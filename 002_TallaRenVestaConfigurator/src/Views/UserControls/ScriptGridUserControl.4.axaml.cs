@@ -53,9 +53,9 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 {
                     Margin = new Thickness(5D, 0D, 5D, 0D)
                 };
-                // An empty ReflectionBinding binds to the whole DataContext, so the presenter
+                // An empty Binding binds to the whole DataContext, so the presenter
                 // shows the item itself rather than one of its members.
-                presenter.Bind(ContentPresenter.ContentProperty, new ReflectionBinding());
+                presenter.Bind(ContentPresenter.ContentProperty, new Binding());
                 return presenter;
             }
             
@@ -64,11 +64,11 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 // Each property binds to a member of the item's DataContext by name. A missing
                 // member leaves that property at its default instead of failing.
                 var item = new ToolbarButtonItem();
-                item.Bind(ToolbarItem.HeaderProperty, new ReflectionBinding("HeaderName"));
-                item.Bind(ToolbarItem.GlyphProperty, new ReflectionBinding("Glyph"));
-                item.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Visible"));
-                item.Bind(ToolbarItem.CommandProperty, new ReflectionBinding("Command"));
-                item.Bind(ToolbarItem.HotKeyProperty, new ReflectionBinding("KeyGesture"));
+                item.Bind(ToolbarItem.HeaderProperty, new Binding("HeaderName"));
+                item.Bind(ToolbarItem.GlyphProperty, new Binding("Glyph"));
+                item.Bind(Visual.IsVisibleProperty, new Binding("Visible"));
+                item.Bind(ToolbarItem.CommandProperty, new Binding("Command"));
+                item.Bind(ToolbarItem.HotKeyProperty, new Binding("KeyGesture"));
                 return item;
             }
             
@@ -78,8 +78,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 (serviceProvider?.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", editor);
                 // PropertyChanged triggers keep the isLight class and background in step with the
                 // row as soon as its values change.
-                editor.BindClass("isLight", new ReflectionBinding("Row.IsLight") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged }, null);
-                editor.Bind(TemplatedControl.BackgroundProperty, new ReflectionBinding("Row.LightCell") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+                editor.BindClass("isLight", new Binding("Row.IsLight") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged }, null);
+                editor.Bind(TemplatedControl.BackgroundProperty, new Binding("Row.LightCell") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
                 return editor;
             }
 
@@ -113,7 +113,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 NameScope.SetNameScope(textBlock, nameScope);
                 nameScope.Register("PART_MemoTextBlock", textBlock);
 
-                textBlock.Bind(TextBlock.TextProperty, new ReflectionBinding("Row.Code"));
+                textBlock.Bind(TextBlock.TextProperty, new Binding("Row.Code"));
                 // A fully transparent brush still makes the whole stretched area hit-testable,
                 // unlike a null background.
                 textBlock.Background = new ImmutableSolidColorBrush(0x00FFFFFFu);
@@ -153,9 +153,9 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
             /// popup follows the editor's own wrapping and scroll properties instead of its own
             /// DataContext.
             /// </summary>
-            private static ReflectionBinding MemoEditorBinding(string path)
+            private static Binding MemoEditorBinding(string path)
             {
-                return new ReflectionBinding(path)
+                return new Binding(path)
                 {
                     RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
                     {

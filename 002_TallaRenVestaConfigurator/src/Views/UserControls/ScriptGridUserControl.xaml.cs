@@ -15,11 +15,6 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls;
 
 public sealed partial class ScriptGridUserControl : UserControl
 {
-    public ScriptGridUserControl()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the drop-down content of a GridComboBoxEditor as a tree list. Rows link through Id
     /// and ParentId, and all nodes start expanded with no expand buttons, so the tree stays fully
@@ -43,7 +38,7 @@ public sealed partial class ScriptGridUserControl : UserControl
 
         // The items come from the nearest GridComboBoxEditor ancestor, so this binding resolves
         // only once the selector is placed inside that editor.
-        itemsSelector.Bind(DataControlBase.ItemsSourceProperty, new ReflectionBinding("ItemsSource")
+        itemsSelector.Bind(DataControlBase.ItemsSourceProperty, new Binding("ItemsSource")
         {
             RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor)
             {
@@ -53,8 +48,8 @@ public sealed partial class ScriptGridUserControl : UserControl
 
         var rowStyle = new Style(x => x.OfType<TreeListRowControl>());
         // Root rows are disabled so they cannot be selected. Only child rows can be picked.
-        rowStyle.Setters.Add(new Setter(InputElement.IsEnabledProperty, new ReflectionBinding("!IsRoot")));
-        rowStyle.Setters.Add(new Setter(TemplatedControl.FontWeightProperty, new ReflectionBinding("IsRoot")
+        rowStyle.Setters.Add(new Setter(InputElement.IsEnabledProperty, new Binding("!IsRoot")));
+        rowStyle.Setters.Add(new Setter(TemplatedControl.FontWeightProperty, new Binding("IsRoot")
         {
             Converter = this.FindResource("FontWeightConverter") as IValueConverter
         }));

@@ -31,17 +31,17 @@ public sealed partial class AddDeviceWindow : MxWindow
 		editor.Name = EditorPartName;
 		nameScope.Register(EditorPartName, editor);
 		editor.IsTextEditable = false;
-		editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("Row.TypeEntry")
+		editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row.TypeEntry")
 		{
 			Mode = BindingMode.TwoWay,
 			UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 		});
 		editor.DisplayTextConverter = new EnumNameConverter();
-		editor.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.DeviceInfo.EditTypeEntry"));
-		editor.Bind(InputElement.IsEnabledProperty, new ReflectionBinding("Row.Active"));
+		editor.Bind(Visual.IsVisibleProperty, new Binding("Row.DeviceInfo.EditTypeEntry"));
+		editor.Bind(InputElement.IsEnabledProperty, new Binding("Row.Active"));
 		// The list is shared by all rows, so it is read from the DataContext of the element named
 		// AddDevice instead of from the row.
-		editor.Bind(ComboBoxEditor.ItemsSourceProperty, new ReflectionBinding("DataContext.TypeEntries")
+		editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.TypeEntries")
 		{
 			UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
 			ElementName = "AddDevice"
@@ -58,17 +58,17 @@ public sealed partial class AddDeviceWindow : MxWindow
 		editor.Name = EditorPartName;
 		nameScope.Register(EditorPartName, editor);
 		editor.IsTextEditable = false;
-		editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("Row.TypeEntrySignal")
+		editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row.TypeEntrySignal")
 		{
 			Mode = BindingMode.TwoWay,
 			UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
 		});
 		editor.DisplayTextConverter = new EnumNameConverter();
-		editor.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.DeviceInfo.EditEntrySignal"));
-		editor.Bind(InputElement.IsEnabledProperty, new ReflectionBinding("Row.Active"));
+		editor.Bind(Visual.IsVisibleProperty, new Binding("Row.DeviceInfo.EditEntrySignal"));
+		editor.Bind(InputElement.IsEnabledProperty, new Binding("Row.Active"));
 		// Unlike entry types, the signal choices belong to each row, so two rows can offer
 		// different signals.
-		editor.Bind(ComboBoxEditor.ItemsSourceProperty, new ReflectionBinding("Row.Signals"));
+		editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("Row.Signals"));
 		editor.ItemTemplate = new FuncDataTemplate<object?>(CreateEnumNameText);
 		return editor;
 	}
@@ -80,7 +80,7 @@ public sealed partial class AddDeviceWindow : MxWindow
 	internal static Control CreateEnumNameText(object? item, INameScope nameScope)
 	{
 		var textBlock = new TextBlock();
-		textBlock.Bind(TextBlock.TextProperty, new ReflectionBinding
+		textBlock.Bind(TextBlock.TextProperty, new Binding
 		{
 			Converter = new EnumNameConverter()
 		});
@@ -96,12 +96,12 @@ public sealed partial class AddDeviceWindow : MxWindow
 		var editor = new GridComboBoxEditor();
 		editor.Name = EditorPartName;
 		nameScope.Register(EditorPartName, editor);
-		editor.Bind(Visual.IsVisibleProperty, new ReflectionBinding("Row.DeviceInfo.EditExitSignal"));
-		editor.Bind(InputElement.IsEnabledProperty, new ReflectionBinding("Row.Active"));
+		editor.Bind(Visual.IsVisibleProperty, new Binding("Row.DeviceInfo.EditExitSignal"));
+		editor.Bind(InputElement.IsEnabledProperty, new Binding("Row.Active"));
 		editor.IsTextEditable = false;
 		editor.ValueMember = "ElementMode";
 		editor.DisplayMember = "Name";
-		editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new ReflectionBinding("Row.ExitAlgorithmModeTypes"));
+		editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new Binding("Row.ExitAlgorithmModeTypes"));
 		editor.PopupWidth = 850;
 		var popup = new GridComboBoxPopupControl();
 		editor.PopupContent = popup;
@@ -122,7 +122,7 @@ public sealed partial class AddDeviceWindow : MxWindow
 		editor.ItemsSource = (IEnumerable)new EnumItemsSource { EnumType = typeof(EPowerSupplyMode) }.ProvideValue(null!);
 		// Unlike the other editors, this one binds neither visibility nor enabled state, so it
 		// shows in every row and stays editable.
-		editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBinding("Row.PowerSupplyMode")
+		editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row.PowerSupplyMode")
 		{
 			Mode = BindingMode.TwoWay,
 			UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
@@ -146,14 +146,14 @@ public sealed partial class AddDeviceWindow : MxWindow
 		grid.Children.Add(name);
 		// Dock has no effect inside a Grid; the placement comes from the column set on line 131.
 		DockPanel.SetDock(name, Dock.Left);
-		name.Bind(TextBlock.TextProperty, new ReflectionBinding("Name"));
+		name.Bind(TextBlock.TextProperty, new Binding("Name"));
 		name.VerticalAlignment = VerticalAlignment.Center;
 
 		var description = new TextBlock();
 		grid.Children.Add(description);
 		Grid.SetColumn(description, 1);
 		DockPanel.SetDock(description, Dock.Left);
-		description.Bind(TextBlock.TextProperty, new ReflectionBinding("Description"));
+		description.Bind(TextBlock.TextProperty, new Binding("Description"));
 		description.VerticalAlignment = VerticalAlignment.Center;
 
 		return grid;

@@ -1,7 +1,6 @@
 using System;
 using TallaRen.Vesta.Configurator.Models;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
-using TallaRen.Vesta.Configurator.ViewModels.Windows.Settings.Devices;
 using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 using Zenlavo.AvaloniaUI.Controls.Common;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
@@ -10,11 +9,6 @@ namespace TallaRen.Vesta.Configurator.Views.Windows;
 
 public sealed partial class AddDeviceWindow : MxWindow
 {
-    public AddDeviceWindow()
-    {
-        InitializeComponent();
-    }
-    
     /// <summary>
     /// Sort handler for the device-type tree: orders by group, then by device priority, then by the
     /// column value ordinally. Result is always -1, 0 or 1.

@@ -3,7 +3,6 @@ using Avalonia.Controls.Shapes;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 using TallaRen.Vesta.Common.UI.Converters;
 using TallaRen.Vesta.Configurator.Models.Enum;
-using TallaRen.Vesta.Common.UI.Extensions;
 
 namespace TallaRen.Vesta.Configurator.Views.Windows;
 

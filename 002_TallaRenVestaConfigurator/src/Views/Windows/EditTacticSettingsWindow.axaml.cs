@@ -10,7 +10,7 @@ namespace TallaRen.Vesta.Configurator.Views.Windows;
 /// Code-behind for the rename dialog; the XAML names this window "EditTactic" so buttons pass it as
 /// CommandParameter.
 /// </summary>
-internal sealed class EditTacticSettingsWindow : MxWindow
+internal sealed partial class EditTacticSettingsWindow : MxWindow
 {
     public EditTacticSettingsWindow()
     {

@@ -9,27 +9,11 @@ namespace TallaRen.Vesta.Configurator.Views.Windows;
 /// Dialog for one detected keyboard; its buttons pass this window itself to the add and cancel
 /// commands.
 /// </summary>
-internal sealed class KeyboardListWindow : MxWindow
+internal sealed partial class KeyboardListWindow : MxWindow
 {
-    /// <summary>
-    /// Resolved from the root x:Name, so it refers to this window; null if XAML was not loaded.
-    /// </summary>
-    internal MxWindow? FoundDevices;
 
     public KeyboardListWindow()
     {
         this.InitializeComponent();
-    }
-
-    [ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
-        Avalonia.Controls.INameScope? nameScope = this.FindNameScope();
-        this.FoundDevices = nameScope?.Find<Zenlavo.AvaloniaUI.Controls.Common.MxWindow>("FoundDevices");
     }
 }

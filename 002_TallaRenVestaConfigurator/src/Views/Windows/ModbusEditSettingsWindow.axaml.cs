@@ -8,7 +8,7 @@ namespace TallaRen.Vesta.Configurator.Views.Windows;
 /// <summary>
 /// Code-behind only loads the XAML; toggles and button bind to the DataContext via reflection.
 /// </summary>
-internal sealed class ModbusEditSettingsWindow : MxWindow
+internal sealed partial class ModbusEditSettingsWindow : MxWindow
 {
     public ModbusEditSettingsWindow()
     {

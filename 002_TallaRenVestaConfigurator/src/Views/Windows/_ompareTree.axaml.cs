@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Messaging;
 using TallaRen.Vesta.Common;
 using Zenlavo.AvaloniaUI.Controls.Common;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
-using Notification = TallaRen.Vesta.Configurator.Models.Notification;
 
 namespace TallaRen.Vesta.Configurator.Views.Windows;
 

@@ -37,8 +37,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
             }
         }
         void UpdateStateClasses() {
-            preview.Classes.Set(":move", state == DragItemState.Move);
-            preview.Classes.Set(":remove", state == DragItemState.Remove);
+            ((IPseudoClasses)preview.Classes).Set(":move", state == DragItemState.Move);
+            ((IPseudoClasses)preview.Classes).Set(":remove", state == DragItemState.Remove);
         }
         /// <summary>
         /// Opens the picture of Item beside the item's own place; nothing happens without an item.

@@ -12,9 +12,10 @@ public class BandHeadersControl : TemplatedControl
 
     protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
     {
-        base.OnApplyTemplate(e);
-        // This is null when the template has no element with that name, so callers must check.
+        // Found before base raises TemplateApplied, whose handlers read it. This is null when the
+        // template has no element with that name, so callers must check.
         BandHeadersPanel = e.NameScope.Find<BandHeadersPanel>(BandHeadersPanelElementName);
+        base.OnApplyTemplate(e);
     }
 
     public BandHeadersPanel? BandHeadersPanel { get; private set; }

@@ -16,10 +16,10 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
 	{
 		const string HeadersPanelElementName = "PART_HeadersPanel";
 		protected override void OnApplyTemplate(TemplateAppliedEventArgs e) {
-			base.OnApplyTemplate(e);
-			// Set again on every template application; null when the template has no
-			// ColumnHeaderPanel named PART_HeadersPanel.
+			// Set again on every template application, before base raises TemplateApplied, whose
+			// handlers read it; null when the template has no ColumnHeaderPanel named PART_HeadersPanel.
 			HeadersPanel = e.NameScope.Find<ColumnHeaderPanel>(HeadersPanelElementName);
+			base.OnApplyTemplate(e);
 		}
 		public ColumnHeaderPanel? HeadersPanel { get; private set; }
 	}

@@ -7,9 +7,10 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals {
         const string FooterPanelName = "PART_FooterPanel";
 
         protected override void OnApplyTemplate(TemplateAppliedEventArgs e) {
-            base.OnApplyTemplate(e);
-            // This is null if the template has no part with this name.
+            // Found before base raises TemplateApplied, whose handlers read it. This is null if the
+            // template has no part with this name.
             FooterPanel = e.NameScope.Find<FooterPanel>(FooterPanelName);
+            base.OnApplyTemplate(e);
         }
 
         public FooterPanel FooterPanel { get; private set; }

@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using TallaRen.Vesta.Configurator.Views.Authentication;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using Avalonia;
 using Avalonia.Controls;

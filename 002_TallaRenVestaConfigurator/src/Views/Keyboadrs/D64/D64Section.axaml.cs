@@ -14,7 +14,7 @@ namespace TallaRen.Vesta.Configurator.Views.Keyboadrs.D64
         /// <summary>
         /// Each LedN property feeds only the LedD64 in grid row N-1 of the markup, so Led1 is the
         /// top light and Led16 the bottom. Renaming one of these properties breaks its
-        /// ReflectionBinding by name at run time rather than at compile time.
+        /// Binding by name at run time rather than at compile time.
         /// </summary>
         public static readonly StyledProperty<Led> Led1Property = AvaloniaProperty.Register<D64Section, Led>(nameof(Led1));
 

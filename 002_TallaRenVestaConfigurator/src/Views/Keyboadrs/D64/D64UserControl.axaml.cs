@@ -7,7 +7,7 @@ namespace TallaRen.Vesta.Configurator.Views.Keyboadrs.D64;
 /// <summary>
 /// UserControl <see cref="D64UserControl"/> class.
 /// </summary>
-internal sealed class D64UserControl : UserControl
+internal sealed partial class D64UserControl : UserControl
 {
     /// <summary>
     /// Initializes a new instance of the <see cref="D64UserControl"/> class.
@@ -17,17 +17,5 @@ internal sealed class D64UserControl : UserControl
         // The layout binds through DataContext with compiled bindings off, so the view model must
         // expose ClickLedCommand, MenuLedItems and Led1 to Led64 by name.
         this.InitializeComponent();
-    }
-
-    /// <summary>
-    /// Loads the XAML layout of the control.
-    /// </summary>
-    [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
     }
 }

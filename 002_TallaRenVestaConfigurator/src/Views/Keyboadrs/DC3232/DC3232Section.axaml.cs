@@ -43,7 +43,7 @@ internal sealed partial class DC3232Section : UserControl
     public static readonly StyledProperty<Led> Led8Property = AvaloniaProperty.Register<DC3232Section, Led>(nameof(Led8));
 
     /// <summary>
-    /// The markup binds these by name through ReflectionBinding, so the names are not checked at
+    /// The markup binds these by name through Binding, so the names are not checked at
     /// compile time. Renaming a property leaves its row unbound without a build error.
     /// </summary>
     public Led Led1

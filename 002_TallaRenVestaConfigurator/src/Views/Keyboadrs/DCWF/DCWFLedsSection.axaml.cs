@@ -8,9 +8,7 @@ using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using System.Text.Json.Serialization;
 using Avalonia.Interactivity;
-using TallaRen.Vesta.Configurator.Views.Menu;
 using Avalonia.Threading;
-using TallaRen.Vesta.Configurator.Resources;
 using MenuItem = TallaRen.Vesta.Configurator.Models.MenuItem;
 
 namespace TallaRen.Vesta.Configurator.Views.Keyboadrs.DCWF;
@@ -19,7 +17,7 @@ internal sealed partial class DCWFLedsSection : UserControl
 {
     /// <summary>
     /// Code-behind for the column of light and key rows. Every styled property here is read by name
-    /// through ReflectionBinding on the root element named DCWFS in the markup, so renaming a
+    /// through Binding on the root element named DCWFS in the markup, so renaming a
     /// property or that element breaks its row silently at run time instead of failing the build.
     /// </summary>
     public DCWFLedsSection()

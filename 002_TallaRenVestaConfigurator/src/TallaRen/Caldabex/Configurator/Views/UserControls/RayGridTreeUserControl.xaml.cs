@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel;
-using TallaRen.Caldabex.Common;
-using TallaRen.Caldabex.Common.UI.Behaviors;
-using TallaRen.Caldabex.Configurator.Services.Converters;
-using TallaRen.Caldabex.Configurator.Templates;
+using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Common.UI.Behaviors;
+using TallaRen.Vesta.Configurator.Services.Converters;
+using TallaRen.Vesta.Configurator.Templates;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
@@ -21,7 +21,7 @@ using Zenlavo.AvaloniaUI.Controls.Docking;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 using Zenlavo.AvaloniaUI.Controls.TreeList.Visuals;
 
-namespace TallaRen.Caldabex.Configurator.Views.UserControls
+namespace TallaRen.Vesta.Configurator.Views.UserControls
 {
     internal sealed partial class RayGridTreeUserControl : UserControl
     {
