@@ -375,7 +375,7 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
         ColumnsCore.BeginUpdate();
         try {
             foreach(var columnInfo in serializationInfo.Columns) {
-                ColumnBase column = columnLookup.GetValueOrDefault(columnInfo.Name) ??
+                ColumnBase column = columnLookup.GetValueOrDefault(columnInfo.Name ?? "") ??
                     ColumnsCore.Cast<ColumnBase>().FirstOrDefault(c => c.FieldName == columnInfo.FieldName);
                 if(column != null)
                     ColumnSerializationInfo.UpdateColumnFromSerializationInfo(column, columnInfo);

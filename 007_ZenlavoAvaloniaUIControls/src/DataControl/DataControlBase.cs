@@ -351,6 +351,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
         internal InplaceEditorOwnerBase EditorOwner { get; }
 
         protected DataControlBase() {
+            updateLocker = new(); updateFilterStringLocker = new(); updateFilterLocker = new(); columnsLayoutUpdateLocker = new(); postponedActions = new();
             // The abstract factories run inside the base constructor, before the derived
             // constructor body. Overrides may use field initializers but not state set in the
             // derived constructor, which has not run yet.

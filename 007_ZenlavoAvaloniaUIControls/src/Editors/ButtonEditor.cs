@@ -405,6 +405,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
         protected internal override void SetIsTextEditable(bool value) {
             IsTextEditable = value;
         }
+        [Avalonia.Metadata.Content]
         public IAvaloniaList<ButtonSettings> Buttons {
             get { return buttons; }
             set { SetAndRaise(ButtonsProperty, ref buttons, value); }

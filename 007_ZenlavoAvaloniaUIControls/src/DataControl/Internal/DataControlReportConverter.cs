@@ -249,7 +249,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal {
         /// </summary>
         protected MxBand CreatePageHeader() {
             var header = new MxBand() {
-                BandType = MxBandType.Header
+                BandType = MxBandType.PageHeader
             };
             header.ControlRows.Add(new RowDefinition() { Height = new MxLength(30, MxUnitType.Pixel) });
             header.ControlColumns.Add(new ColumnDefinition() { Width = new MxLength(1, MxUnitType.Star) });
