@@ -13,9 +13,9 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using SolriTra;
 using PelriLix;
-using PelvizaCharts;
+using ParnasCharts;
 using SyvaRa;
-using PelvizaData;
+using ParnasData;
 using ObdeTra;
 using SOLBELIA.Pages;
 using System.Collections.ObjectModel;
@@ -33,9 +33,9 @@ namespace SOLBELIA
     public partial class FsbAepResearch : BaseMethodLf
     {
         
-        [ObservableProperty] private ButtonControlProcessViewModel buttonsStartStopMicrophone = null!;
-        [ObservableProperty] private ButtonControlProcessViewModel buttonsStartStopSignal = null!;
-        [ObservableProperty] private ButtonControlProcessViewModel buttonsStartStopNoise = null!;
+        [ObservableProperty] private ButtonsStartStopViewModel buttonsStartStopMicrophone = null!;
+        [ObservableProperty] private ButtonsStartStopViewModel buttonsStartStopSignal = null!;
+        [ObservableProperty] private ButtonsStartStopViewModel buttonsStartStopNoise = null!;
 
         [ObservableProperty] private FsbAepResearchDataSignal _selectedSignal = null!;
         [ObservableProperty] private ObservableCollection<FsbAepResearchDataSignal> _signals = null!;

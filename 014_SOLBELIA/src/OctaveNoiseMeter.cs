@@ -4,7 +4,7 @@ using Zenlavo.AvaloniaUI.Charts.Utils;
 using SOLBELIA.ViewModels;
 using SolriTra;
 using SyvaRa;
-using PelvizaData;
+using ParnasData;
 using ReactiveUI;
 using System;
 using System.Collections.Generic;

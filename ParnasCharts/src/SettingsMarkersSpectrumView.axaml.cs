@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace ParnasCharts;
+
+public partial class SettingsMarkersSpectrumView : UserControl
+{
+    public SettingsMarkersSpectrumView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace ParnasCharts;
+
+public partial class ValuesMarkersSpectrumChartView : UserControl
+{
+    public ValuesMarkersSpectrumChartView()
+    {
+        InitializeComponent();
+    }
+}
