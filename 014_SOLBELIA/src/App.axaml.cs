@@ -134,10 +134,10 @@ public class App : Application
                         viewModel.ManagerSwitches.InputName = "Вход";
                         viewModel.ManagerPeripheralDevice.RegisterDeviceTypeMonitoring<SG384>();
                         viewModel.ManagerPeripheralDevice.RegisterDeviceTypeMonitoring<SolbeLia>();
-                        viewModel.ManagerPeripheralDevice.RegisterDeviceTypeMonitoring<ParnasCom2x4>();
+                        viewModel.ManagerPeripheralDevice.RegisterDeviceTypeMonitoring<PelvizaCom2x4>();
                         viewModel.ManagerGenerators.RegisterDeviceTypeMonitoring<GSG384>();
                         viewModel.ManagerSwitches.RegisterDeviceTypeMonitoring<SSolbeLia>();
-                        viewModel.ManagerSwitches.RegisterDeviceTypeMonitoring<SParnasCom2x4A>();
+                        viewModel.ManagerSwitches.RegisterDeviceTypeMonitoring<SPelvizaCom2x4A>();
 
                         viewModel.SetMethodsInLicense(typesMethods.ToArray());
 

@@ -13,7 +13,7 @@ namespace SOLBELIA
     public partial class FsbAepFind : BaseMethodLf
     {
         [ObservableProperty]
-        private ButtonControlProcessViewModel buttonsStartStop = default!;
+        private ButtonsStartStopViewModel buttonsStartStop = default!;
 
         [ObservableProperty]
         private Action<List<double>> saveFrequencies = default!;
@@ -95,7 +95,7 @@ namespace SOLBELIA
             Marker = new MarkerSpectrumChart() { Color = Colors.Red};
             SpectrumChart.Markers = new ObservableCollection<MarkerSpectrumChart>() { Marker };
 
-            ButtonsStartStop = new ButtonControlProcessViewModel();
+            ButtonsStartStop = new ButtonsStartStopViewModel();
             ButtonsStartStop.StartAuto = StartSignal;
             ButtonsStartStop.StopAuto = StopSignal;
 

@@ -17,7 +17,7 @@ namespace SOLBELIA
         private ManagerGenerators _ManagerGenerators;
 
         [ObservableProperty]
-        private SyvaRa.ButtonControlProcessViewModel buttonsStartStop;
+        private SyvaRa.ButtonsStartStopViewModel buttonsStartStop;
 
         private static SyvaRa.GeneratorInfo GeneratorHFInfo = new SyvaRa.GeneratorInfo("Генератор ВЧ", true, true);
 
@@ -64,7 +64,7 @@ namespace SOLBELIA
             Marker = new MarkerSpectrumChart() { Color = Colors.Red };
             SpectrumChart.Markers = new ObservableCollection<MarkerSpectrumChart>() { Marker };
 
-            ButtonsStartStop = new SyvaRa.ButtonControlProcessViewModel();
+            ButtonsStartStop = new SyvaRa.ButtonsStartStopViewModel();
             ButtonsStartStop.StartAuto = StartSignal;
             ButtonsStartStop.StopAuto = StopSignal;
         }

@@ -15,15 +15,15 @@ namespace SOLBELIA
 
 
         [ObservableProperty]
-        private SyvaRa.ButtonControlProcessViewModel buttonsStartStopMicrophone;
+        private SyvaRa.ButtonsStartStopViewModel buttonsStartStopMicrophone;
 
 
         [ObservableProperty]
-        private SyvaRa.ButtonControlProcessViewModel buttonsStartStopSignal;
+        private SyvaRa.ButtonsStartStopViewModel buttonsStartStopSignal;
 
 
         [ObservableProperty]
-        private SyvaRa.ButtonControlProcessViewModel buttonsStartStopNoise;
+        private SyvaRa.ButtonsStartStopViewModel buttonsStartStopNoise;
 
         [ObservableProperty]
         FstekAepResearchDataSignal _selectedSignal;
@@ -75,17 +75,17 @@ namespace SOLBELIA
             SpectrumChart.Markers = new ObservableCollection<ParnasCharts.MarkerSpectrumChart> { Marker };
 
 
-            ButtonsStartStopMicrophone = new SyvaRa.ButtonControlProcessViewModel();
+            ButtonsStartStopMicrophone = new SyvaRa.ButtonsStartStopViewModel();
             ButtonsStartStopMicrophone.TextStart = "Старт - звуковое давление АИ";
             ButtonsStartStopMicrophone.StartAuto = StartMicrophone;
             ButtonsStartStopMicrophone.StopAuto = StopMicrophone;
 
-            ButtonsStartStopSignal = new SyvaRa.ButtonControlProcessViewModel();
+            ButtonsStartStopSignal = new SyvaRa.ButtonsStartStopViewModel();
             ButtonsStartStopSignal.TextStart = "Старт - сигнал";
             ButtonsStartStopSignal.StartAuto = StartSignal;
             ButtonsStartStopSignal.StopAuto = StopSignal;
 
-            ButtonsStartStopNoise = new SyvaRa.ButtonControlProcessViewModel();
+            ButtonsStartStopNoise = new SyvaRa.ButtonsStartStopViewModel();
             ButtonsStartStopNoise.TextStart = "Старт - шум";
             ButtonsStartStopNoise.StartAuto = StartNoise;
             ButtonsStartStopNoise.StopAuto = StopNoise;

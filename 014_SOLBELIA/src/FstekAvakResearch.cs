@@ -26,13 +26,13 @@ namespace SOLBELIA
         private static GeneratorInfo GeneratorLFInfo = new GeneratorInfo("Генератор НЧ", true, true);
 
         [ObservableProperty]
-        private ButtonControlProcessViewModel buttonsStartStopMicrophone;
+        private ButtonsStartStopViewModel buttonsStartStopMicrophone;
 
         [ObservableProperty]
-        private ButtonControlProcessViewModel buttonsStartStopSignal;
+        private ButtonsStartStopViewModel buttonsStartStopSignal;
 
         [ObservableProperty]
-        private ButtonControlProcessViewModel buttonsStartStopNoise;
+        private ButtonsStartStopViewModel buttonsStartStopNoise;
 
         [ObservableProperty]
         private bool isRun;
@@ -185,17 +185,17 @@ namespace SOLBELIA
             SelectedChannel = ChannelAcoustic;
 
             LoopWaitHandler = new AutoResetEvent(false);
-            ButtonsStartStopMicrophone = new ButtonControlProcessViewModel();
+            ButtonsStartStopMicrophone = new ButtonsStartStopViewModel();
             ButtonsStartStopMicrophone.TextStart = "Старт - звуковое давление АИ";
             ButtonsStartStopMicrophone.StartAuto = StartMicrophone;
             ButtonsStartStopMicrophone.StopAuto = StopMicrophone;
 
-            ButtonsStartStopSignal = new ButtonControlProcessViewModel();
+            ButtonsStartStopSignal = new ButtonsStartStopViewModel();
             ButtonsStartStopSignal.TextStart = "Старт - сигнал";
             ButtonsStartStopSignal.StartAuto = StartSignal;
             ButtonsStartStopSignal.StopAuto = StopSignal;
 
-            ButtonsStartStopNoise = new ButtonControlProcessViewModel();
+            ButtonsStartStopNoise = new ButtonsStartStopViewModel();
             ButtonsStartStopNoise.TextStart = "Старт - шум";
             ButtonsStartStopNoise.StartAuto = StartNoise;
             ButtonsStartStopNoise.StopAuto = StopNoise;

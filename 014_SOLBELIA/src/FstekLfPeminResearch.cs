@@ -15,8 +15,8 @@ namespace SOLBELIA
 {
     public partial class FstekLfPeminResearch : BaseMethodLf
     {
-        [ObservableProperty] private ButtonControlProcessViewModel buttonsStartStopSignal;
-        [ObservableProperty] private ButtonControlProcessViewModel buttonsStartStopNoise;
+        [ObservableProperty] private ButtonsStartStopViewModel buttonsStartStopSignal;
+        [ObservableProperty] private ButtonsStartStopViewModel buttonsStartStopNoise;
         [ObservableProperty] private SpectrumChart spectrumChart;
         [ObservableProperty] private String visibleSignal = "";
         [ObservableProperty] private double span = 500;

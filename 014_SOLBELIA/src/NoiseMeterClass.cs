@@ -17,7 +17,7 @@ namespace SOLBELIA
     {
         #region PropertiesBinding
 
-        [ObservableProperty] private ButtonControlProcessViewModel buttonsStartStop = new();
+        [ObservableProperty] private ButtonsStartStopViewModel buttonsStartStop = new();
 
         [ObservableProperty] private BarsChart _barsChart = null!;
         [ObservableProperty] private SpectrumChart _spectrumChart = null!;

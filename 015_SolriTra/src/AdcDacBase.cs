@@ -88,6 +88,15 @@ namespace SolriTra
             await InputTypeMeasureChanged(TypeInputMeasure.Microphone);
             flag = false;
         }
+        public async Task SetTypeMeasureVibrationSensor()
+        {
+            if (InputTypeMeasure.Type == TypeInputMeasure.Types.VibrationSensor)
+                return;
+
+            flag = true;
+            await InputTypeMeasureChanged(TypeInputMeasure.VibrationSensor);
+            flag = false;
+        }
         #endregion
 
 
@@ -897,7 +906,7 @@ namespace SolriTra
 
 
         #region ивенты на изменение параметров
-        private void OnInputChannelChanged(ChannelInput value)
+        partial void OnInputChannelChanged(ChannelInput value)
         {
             Update();
         }
@@ -905,7 +914,7 @@ namespace SolriTra
         /// <summary>
         /// async void because the generated change hook cannot await the confirmation dialog.
         /// </summary>
-        private async void OnInputTypeMeasureChanged(TypeInputMeasure value)
+        async partial void OnInputTypeMeasureChanged(TypeInputMeasure value)
         {
             if (flag)
                 return;
@@ -913,32 +922,32 @@ namespace SolriTra
             await InputTypeMeasureChanged(value);
         }
 
-        private void OnInputTypeDifferentialChanged(TypeDifferential value)
+        partial void OnInputTypeDifferentialChanged(TypeDifferential value)
         {
             Update();
         }
 
-        private void OnInputTypeCouplingChanged(TypeCoupling value)
+        partial void OnInputTypeCouplingChanged(TypeCoupling value)
         {
             Update();
         }
 
-        private void OnInputLimitRangeChanged(LimitRange value)
+        partial void OnInputLimitRangeChanged(LimitRange value)
         {
             Update();
         }
 
-        private void OnInputUnitMeasureChanged(UnitMeasure value)
+        partial void OnInputUnitMeasureChanged(UnitMeasure value)
         {
             Update();
         }
 
-        private void OnIsInputUnitsRMSChanged(bool value)
+        partial void OnIsInputUnitsRMSChanged(bool value)
         {
             Update();
         }
 
-        private void OnInputResolutionChanged(Resolution value)
+        partial void OnInputResolutionChanged(Resolution value)
         {
             Update();
         }
@@ -946,13 +955,13 @@ namespace SolriTra
         /// <summary>
         /// Only a real change stops reading and marks the parameters stale.
         /// </summary>
-        private void OnIsAutoSampleRateChanged(bool oldValue, bool newValue)
+        partial void OnIsAutoSampleRateChanged(bool oldValue, bool newValue)
         {
             if (oldValue != newValue)
                 Update();
         }
 
-        private void OnSampleRateChanged(double oldValue, double newValue)
+        partial void OnSampleRateChanged(double oldValue, double newValue)
         {
             // In auto mode UpdateParametersAsync sets SampleRate itself, so only manual edits
             // trigger an update.
@@ -960,54 +969,54 @@ namespace SolriTra
                 Update();
         }
 
-        private void OnSampleRateMaximumChanged(double value)
+        partial void OnSampleRateMaximumChanged(double value)
         {
             // Keeps the spectrum limit at half the maximum rate, e.g. 216000 Hz gives 108000 Hz.
             MaximumRightRangeSpectrum = value / 2;
         }
 
-        private void OnRightRangeSpectrumChanged(double oldValue, double newValue)
+        partial void OnRightRangeSpectrumChanged(double oldValue, double newValue)
         {
             // The right spectrum limit feeds the rate calculation only in auto mode.
             if (IsAutoSampleRate && oldValue != newValue)
                 Update();
         }
 
-        private void OnOutputChannelChanged(ChannelOutput value)
+        partial void OnOutputChannelChanged(ChannelOutput value)
         {
             Update();
         }
 
-        private void OnOutputLimitRangeChanged(LimitRange value)
+        partial void OnOutputLimitRangeChanged(LimitRange value)
         {
             Update();
         }
 
-        private void OnOutputTypeDifferentialChanged(TypeDifferential value)
+        partial void OnOutputTypeDifferentialChanged(TypeDifferential value)
         {
             Update();
         }
 
-        private void OnOutputFrequencyChanged(double oldValue, double newValue)
+        partial void OnOutputFrequencyChanged(double oldValue, double newValue)
         {
             Update();
         }
 
-        private void OnOutputAmplitudeChanged(double oldValue, double newValue)
+        partial void OnOutputAmplitudeChanged(double oldValue, double newValue)
         {
             Update();
         }
 
-        private void OnOutputOffsetChanged(double oldValue, double newValue)
+        partial void OnOutputOffsetChanged(double oldValue, double newValue)
         {
             Update();
         }
-        private void OnOutputSignalChanged(TypeSignal value)
+        partial void OnOutputSignalChanged(TypeSignal value)
         {
             Update();
         }
 
-        private async void OnEnableWriteChanged(bool value)
+        async partial void OnEnableWriteChanged(bool value)
         {
             // Update runs before start or stop so reading pauses and the parameters are reapplied.
             Update();

@@ -1,7 +1,7 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using MathNet.Numerics.IntegralTransforms;
 using SyvaRa;
-using SyvaRa.UnitMeasure;
+using static SyvaRa.UnitMeasure;
 using System;
 
 namespace SolriTra;
@@ -11,6 +11,11 @@ namespace SolriTra;
 /// </summary>
 public static class AdcDacTools
 {
+    /// <summary>
+    /// Load the power units (mW, dB(mW)) are taken across, Ω.
+    /// </summary>
+    private const double ResistanceOhm = 50;
+
     /// <summary>
     /// Преобразует осциллограмму в спектр в мкВ
     /// </summary>
@@ -46,24 +51,28 @@ public static class AdcDacTools
 
             switch (typeUnits)
             {
-                case Types.Volt:
-                case Types.Decibel:
+                case Types.mkV:
                 case Types.mV:
-                case Types.dBmV:
-                    spectrum[index] = ConverterUnitMeasure.ConvertFromV(rvalue, typeUnits);
+                case Types.V:
+                case Types.dB_mkV:
+                case Types.dB_mV:
+                case Types.dB_V:
+                case Types.mW:
+                case Types.dB_mW:
+                    spectrum[index] = ConverterUnitMeasure.ConvertFromV(rvalue, typeUnits, ResistanceOhm);
                     break;
-                case Types.mV_Pa:
+                case Types.Pa:
                     // mV divided by mV/Pa gives Pa. A zero sensitivity yields infinity.
                     spectrum[index] = rvalue * 1000 / microphoneSensitivity_mV_Pa;
                     break;
-                case Types.dBPa:
+                case Types.dB_Pa:
                     // dB re 20 µPa, so 1 Pa gives about 94 dB.
                     spectrum[index] = 20 * Math.Log10(rvalue * 1000 / microphoneSensitivity_mV_Pa / (2 * Math.Pow(10, -5)));
                     break;
-                case Types.mV_ms2:
+                case Types.m_c2:
                     spectrum[index] = rvalue * 1000 / vibrationSensorSensitivity;
                     break;
-                case Types.dBmVms2:
+                case Types.dB_m_c2:
                     // dB re 1e-6 m/s² from mV divided by mV/(m/s²).
                     spectrum[index] = 20 * Math.Log10(rvalue * 1000 / vibrationSensorSensitivity / (1E-6));
                     break;

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using SolriTra.Api;
 using SyvaRa;
 using SyvaRa.MessageBox;
 using System;

@@ -11,11 +11,8 @@ using System.Collections.Concurrent;
 
 namespace SyvaRa
 {
-    public class AveragingView : UserControl
+    public partial class AveragingView : UserControl
     {
-        [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.1.0")]
-        internal Button buttonReset;
-
         /// <summary>
         /// Зависимое свойство <see cref="WidthLabel" />
         /// </summary>
@@ -83,23 +80,6 @@ namespace SyvaRa
         public void Button_Click(object sender, RoutedEventArgs e)
         {
             CountAveraging = 0;
-        }
-
-        /// <summary>
-        /// Initializes the <see cref="AveragingView" />.
-        /// </summary>
-        /// <param name="loadXaml">Whether the xaml file should be loaded.</param>
-        [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.1.0")]
-        [ExcludeFromCodeCoverage]
-        public void InitializeComponent(bool loadXaml = true)
-        {
-            if (loadXaml)
-                AvaloniaXamlLoader.Load(this);
-
-            // Names.
-
-            var nameScope = this.FindNameScope();
-            this.buttonReset = nameScope?.Find<Button>("buttonReset");
         }
     }
 }

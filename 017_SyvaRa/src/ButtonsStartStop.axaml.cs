@@ -6,7 +6,7 @@ public partial class ButtonsStartStop : UserControl
 {
     /// <summary>
     /// Bindings read IsAuto, commands and captions from a host-supplied
-    /// DataContextButtonsStartStop.
+    /// ButtonsStartStopViewModel.
     /// </summary>
     public ButtonsStartStop()
     {

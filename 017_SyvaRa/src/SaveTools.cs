@@ -188,5 +188,25 @@ namespace SyvaRa
             }
         }
 
+            /// <summary>
+        /// Writes the dock layout of the manager to the file, creating its folder.
+        /// </summary>
+        public static void SaveDock(Zenlavo.AvaloniaUI.Controls.Docking.DockManager dockManager, string path)
+        {
+            var folder = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
+            using var stream = File.Create(path);
+            dockManager.SaveLayout(stream);
+        }
+
+        /// <summary>
+        /// Restores the dock layout saved by SaveDock; without the file the layout stays as built.
+        /// </summary>
+        public static void LoadDock(Zenlavo.AvaloniaUI.Controls.Docking.DockManager dockManager, string path)
+        {
+            if (!File.Exists(path)) return;
+            using var stream = File.OpenRead(path);
+            dockManager.RestoreLayout(stream);
+        }
     }
 }

@@ -4,7 +4,6 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Styling;
-using ConfigParser;
 using System;
 using System.Collections.ObjectModel;
 

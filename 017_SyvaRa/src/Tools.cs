@@ -834,5 +834,41 @@ namespace SyvaRa
         }
 
         #endregion
+            /// <summary>
+        /// Normal values (mean mu, deviation sigma), num of them, made as GaussMethod fills an array.
+        /// </summary>
+        public static double[] GaussMethod(double mu, double sigma, int num)
+        {
+            double[] massive = new double[num];
+            GaussMethod(massive, mu, sigma, num);
+            return massive;
+        }
+
+        /// <summary>
+        /// Linear resampling of a double array to newSize points (see the List overload).
+        /// </summary>
+        public static double[] ArrayResizeUsingInterpolate(double[] array, int newSize, bool isScale = false)
+        {
+            return ArrayResizeUsingInterpolate(array.ToList(), newSize, isScale).Select(x => (double)x).ToArray();
+        }
+
+        /// <summary>
+        /// Asks for a name in a dialog; null when cancelled or left empty.
+        /// </summary>
+        public static async System.Threading.Tasks.Task<string?> GetNameTab(string title)
+        {
+            var textBox = new Avalonia.Controls.TextBox { Width = 250 };
+            var panel = new Avalonia.Controls.DockPanel
+            {
+                Children =
+                {
+                    new Avalonia.Controls.TextBlock { Text = "Название", Margin = new Avalonia.Thickness(0, 0, 5, 0), VerticalAlignment = Avalonia.Layout.VerticalAlignment.Center },
+                    textBox
+                }
+            };
+            if (!await SyvaRa.MessageBox.MessageBoxWindow.ShowPanel(panel, title, SyvaRa.MessageBox.TypeButtonsMessageBox.OkCancel))
+                return null;
+            return string.IsNullOrWhiteSpace(textBox.Text) ? null : textBox.Text.Trim();
+        }
     }
 }

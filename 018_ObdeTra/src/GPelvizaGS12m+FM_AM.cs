@@ -4,13 +4,6 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Messaging;
 using SyvaRa.MessageBox;
-using ObdeTra.Interfaces;
-using ObdeTra.Messenger;
-using ObdeTra.PeripheralDevices;
-using ObdeTra.PeripheralDevices.BaseDevices;
-using ObdeTra.PeripheralDevices.CommonParameters;
-using ObdeTra.Port;
-using ObdeTra.View;
 
 namespace ObdeTra;
 

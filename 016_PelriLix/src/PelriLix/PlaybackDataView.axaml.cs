@@ -6,7 +6,6 @@ using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Markup.Xaml;
 using Zenlavo.AvaloniaUI.Controls.Editors;
-using PelriLix.Models;
 
 namespace PelriLix
 {

@@ -3,7 +3,6 @@ using NPOI.OpenXmlFormats.Wordprocessing;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XWPF.UserModel;
-using Pelviza;
 
 namespace SyvaRa.Extensions
 {
@@ -547,7 +546,7 @@ namespace SyvaRa.Extensions
                 {
                     XWPFTableCell tableCell = columns[i];
                     string cellValue = tableCell.GetText();
-                    ICell excelDataCell = excelDataRow.CreateCell(excelColumn);
+                    NPOI.SS.UserModel.ICell excelDataCell = excelDataRow.CreateCell(excelColumn);
 
                     // Whole numbers are tried first; other numbers go through Tools.ValueToDouble,
                     // and anything else is kept as text.

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace SolriTra;
+
+public partial class SelectAdcDacView : UserControl
+{
+    public SelectAdcDacView()
+    {
+        InitializeComponent();
+    }
+}

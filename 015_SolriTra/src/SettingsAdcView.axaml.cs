@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace SolriTra;
+
+public partial class SettingsAdcView : UserControl
+{
+    public SettingsAdcView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+namespace PelriLix
+{
+    /// <summary>
+    /// Filter applied to data before it is played back.
+    /// </summary>
+    public enum TypeFilterPlaybackdData
+    {
+        None,
+        Butterworth,
+    }
+}

@@ -1,0 +1,51 @@
+using Xunit;
+using NPOI.XSSF.UserModel;
+using SyvaRa;
+
+namespace Solbelia.Tests;
+
+public class SyvaRaTests
+{
+    [Fact]
+    public void MainConfig_WritesConfigIni_AndReadsItBack()
+    {
+        var section = new MainConfig().AddSection("tests");
+        section.SetValue("value", "12.5");
+
+        Assert.True(File.Exists(Path.Combine(MainConfig.ConfigsDirectory, "config.ini")));
+        Assert.Equal("12.5", new MainConfig().AddSection("tests").GetValue("value"));
+        Assert.Null(new MainConfig().AddSection("other").GetValue("value"));
+    }
+
+    [Avalonia.Headless.XUnit.AvaloniaFact]
+    public void TableViewModel_SaveAsExcel_WritesWorkbookNpoiReads()
+    {
+        var table = new TableViewModel { Name = "Результаты" };
+        table.AddColumn("Частота", "frequency");
+        table.AddColumn("Уровень", "level");
+        table.DataTable.Rows.Add(1000.0, -20.5);
+        string path = Path.Combine(Path.GetTempPath(), $"table-{Guid.NewGuid()}.xlsx");
+
+        Assert.True(table.SaveAsExcel(path));
+
+        using (var stream = File.OpenRead(path))
+        {
+            var sheet = new XSSFWorkbook(stream).GetSheet("Результаты");
+            Assert.Equal("frequency", sheet.GetRow(0).GetCell(0).StringCellValue);
+            Assert.Equal("level", sheet.GetRow(0).GetCell(1).StringCellValue);
+            Assert.Equal(1000.0.ToString(), sheet.GetRow(1).GetCell(0).StringCellValue);
+            Assert.Equal((-20.5).ToString(), sheet.GetRow(1).GetCell(1).StringCellValue);
+        }
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void ControlKey_WithoutDongle_ReportsNoKey()
+    {
+        var key = new ControlKey();
+
+        Assert.False(key.IsFindKey);
+        Assert.False(key.IsInit);
+        Assert.Equal("", key.SerialNumber);
+    }
+}
