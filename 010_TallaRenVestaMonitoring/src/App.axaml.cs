@@ -16,7 +16,7 @@ using NLog;
 
 namespace TallaRen.Vesta.Monitoring;
 
-public sealed class App : Application
+public sealed partial class App : Application
 {
     public App()
     {

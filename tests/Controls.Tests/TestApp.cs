@@ -1,6 +1,7 @@
 using Avalonia;
 using Avalonia.Headless;
 using Avalonia.Themes.Fluent;
+using Zenlavo.AvaloniaUI.Themes.DeltaDesign;
 
 [assembly: AvaloniaTestApplication(typeof(Controls.Tests.TestApp))]
 
@@ -8,7 +9,10 @@ namespace Controls.Tests;
 
 public class TestApp : Application
 {
-    public override void Initialize() => Styles.Add(new FluentTheme());
+    public override void Initialize() {
+        Styles.Add(new FluentTheme());
+        Styles.Add(new DeltaDesignTheme());
+    }
 
     public static AppBuilder BuildAvaloniaApp() =>
         AppBuilder.Configure<TestApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions());

@@ -56,21 +56,22 @@ public sealed partial class Command : ObservableObject
     /// <summary>
     /// Initializes a new instance of the <see cref="Command" /> class.
     /// </summary>
-    /// <param name="tooltip">The tooltip of the command.</param>
-    /// <param name="description">The description of the command.</param>
-    /// <param name="glyph">The glyph of the command.</param>
-    /// <param name="commandExecute">The command to execute.</param>
-    /// <param name="commandType">The list of command types.</param>
-    /// <param name="commandKind">The kind of command.</param>
-    public Command(string tooltip, string description, IImage glyph, ICommand commandExecute, List<ECommandType> commandType, ECommandKind commandKind)
+    /// <param name="Of">The tooltip of the command.</param>
+    /// <param name="With">The description of the command.</param>
+    /// <param name="WithImage">The glyph of the command.</param>
+    /// <param name="Execute">The command to execute.</param>
+    /// <param name="AffectedStates">The list of command types.</param>
+    /// <param name="CommandKind">The kind of command.</param>
+    public Command(string Of, string With, IImage WithImage, ICommand Execute, List<ECommandType>? AffectedStates = null, ECommandKind CommandKind = ECommandKind.Action)
     {
-        Tooltip = tooltip;
-        Description = description;
+        Tooltip = Of;
+        Description = With;
         // A null glyph falls back to the AutoOff icon, so Glyph is never null after construction.
-        Glyph = glyph ?? Icons.Command.AutoOff;
-        CommandExecute = commandExecute;
-        // The list is stored by reference, so later changes by the caller show through here.
-        CommandType = commandType;
-        CommandKind = commandKind;
+        Glyph = WithImage ?? Icons.Command.AutoOff;
+        CommandExecute = Execute;
+        // The list is stored by reference, so later changes by the caller show through here; a
+        // command without one affects no state.
+        CommandType = AffectedStates ?? [];
+        this.CommandKind = CommandKind;
     }
 }

@@ -461,7 +461,7 @@ internal sealed partial class DeviceElement : VestaElement, IReset, IBlockToggle
         // no decodable signal a fixed message is shown instead of an empty box.
         Dispatcher.UIThread.Invoke(() => MxMessageBox.Show(null, messages.Any()
             ? string.Join(Environment.NewLine, messages)
-            : ResManager.NoAnalogSignal, style: MessageBoxButtons.Ok, icon: MessageBoxIcon.Information));
+            : ResManager.NoAnalogSignal, buttons: MessageBoxButtons.Ok, icon: MessageBoxIcon.Information));
     }
 
     public void GetVersion(IPanelSdk sdk, ISplashScreenService splashScreenService)
@@ -478,7 +478,7 @@ internal sealed partial class DeviceElement : VestaElement, IReset, IBlockToggle
 
         Dispatcher.UIThread.Invoke(() => MxMessageBox.Show(null, messages.Any()
             ? string.Join(Environment.NewLine, messages)
-            : ResManager.NoFirmware, style: MessageBoxButtons.Ok, icon: MessageBoxIcon.Information));
+            : ResManager.NoFirmware, buttons: MessageBoxButtons.Ok, icon: MessageBoxIcon.Information));
     }
 
     /// <summary>
@@ -490,7 +490,7 @@ internal sealed partial class DeviceElement : VestaElement, IReset, IBlockToggle
     public void UpdateName(IPanelSdk sdk) => sdk.UpdateNameDevice(PanelAddress, Address);
 
     public void GetDeviceType(IPanelSdk sdk) => sdk.GetDeviceType(PanelAddress, Address);
-    public override IImage? GetDeviceTypeGlyph => Command.GetDevicesType;
+    public override IImage? GetDeviceTypeGlyph => Icons.Command.GetDevicesType;
     public override string GetDeviceTypeText => ResManager.GetDeviceType;
 
     public void TurnOn(IPanelSdk sdk, ISplashScreenService screenService)
@@ -536,8 +536,8 @@ internal sealed partial class DeviceElement : VestaElement, IReset, IBlockToggle
         {
             EPollerDeviceType.TestEntryRs_NZ7_5V or EPollerDeviceType.TestEntryRto_700 or
                 EPollerDeviceType.TestEntryRk_200 or EPollerDeviceType.TestEntryEs40V or
-                EPollerDeviceType.TestEntryRdtos_IP107_4 => Command.StartTestEntry,
-            _ => Command.StartTestExit
+                EPollerDeviceType.TestEntryRdtos_IP107_4 => Icons.Command.StartTestEntry,
+            _ => Icons.Command.StartTestExit
         };
 
     internal static string GetTurnOnText(EPollerDeviceType? type)

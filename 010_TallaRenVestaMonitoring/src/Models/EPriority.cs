@@ -26,5 +26,24 @@ namespace TallaRen.Vesta.Monitoring.Models
         Violet,
 
         DarkViolet,
+
+        // The thresholds Event (event log) sorts by: alarm from orange up, defect from yellow up
+        // and the grey of a lost link.
+        Attention = Orange,
+        Search = Yellow,
+        ThirdService = Gray,
+
+        // The names ModbusMonitoring (009) ranks its register states by, one per colour.
+        Technological = White,
+        Common = Gray,
+        Low = Green,
+        Medium = LightBlue,
+        High = Blue,
+        Important = Yellow,
+        Misfunction = Brown,
+        Major = Orange,
+        Critical = Red,
+        Shutdown = Violet,
+        End = DarkViolet,
     }
 }

@@ -221,7 +221,7 @@ internal sealed partial class PanelElement : VestaElement, IDisableNotification,
         Dispatcher.UIThread.Invoke(() =>
         {
             return MxMessageBox.Show(null,
-                string.Format(ResManager.DeviceVersion, Name, Serial, version.First().Version));
+                string.Format(ResManager.DeviceVersion, Name, Serial, version.First().version));
         });
     }
 

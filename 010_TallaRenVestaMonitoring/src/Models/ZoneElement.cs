@@ -73,7 +73,7 @@ internal sealed partial class ZoneElement: VestaElement , IAutoToggle, IReset, I
     /// white, a defect raises anything below yellow to yellow, and an unlisted enum value throws
     /// instead of falling back.
     /// </summary>
-    public static EPriority GetPriority(EZoneState? state, bool isDefect)
+    public static EPriority GetPriority(EZoneState? state, bool isDefect = false)
     {
         var result = state switch
         {
@@ -115,7 +115,7 @@ internal sealed partial class ZoneElement: VestaElement , IAutoToggle, IReset, I
     /// StatusFireReset or StatusStartWait add nothing, so the result can be empty. For NotActive
     /// the OK text is dropped when a defect is present, so the two never contradict each other.
     /// </summary>
-    public static string GetStatusString(EZoneState? state, bool isDefect)
+    public static string GetStatusString(EZoneState? state, bool isDefect = false)
     {
         var stateAndStatus = new List<string>();
         if (isDefect)

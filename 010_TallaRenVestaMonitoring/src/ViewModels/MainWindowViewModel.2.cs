@@ -1,3 +1,23 @@
+using System.Collections.Concurrent;
+using System.Reflection;
+using Avalonia.Media;
+using Avalonia.Styling;
+using Avalonia.Threading;
+using CommunityToolkit.Mvvm.Input;
+using TallaRen.Vesta.Common.Extensions;
+using TallaRen.Vesta.Common.UI.Services;
+using TallaRen.Vesta.Common.UI.Services.Interfaces;
+using TallaRen.Vesta.Common.UI.Settings;
+using TallaRen.Vesta.Monitoring.Models;
+using TallaRen.Vesta.Monitoring.Models.Base;
+using TallaRen.Vesta.Monitoring.Service;
+using TallaRen.Vesta.VestaSdk.Elements.State;
+using TallaRen.Vesta.VestaSdk.Event;
+using TallaRen.Vesta.VestaSdk.Messages;
+using Zenlavo.AvaloniaUI.Icons;
+using Event = TallaRen.Vesta.Monitoring.Models.Event;
+using EMessageType = TallaRen.Vesta.VestaSdk.Messages.EMessageType;
+
 namespace TallaRen.Vesta.Monitoring.ViewModels;
 
 internal sealed partial class MainWindowViewModel : ViewModelBase
@@ -219,9 +239,11 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
         streamCts = new CancellationTokenSource();
         var ct = streamCts.Token;
 
-        eventReaderTask   = ReadEventStream(ct);
-        messageReaderTask = ReadMessageStream(ct);
-        flushTask         = FlushBuffers(ct);
+        // Off the UI thread: StopStreamReaders waits for these on the UI thread, so their
+        // continuations must not need it.
+        eventReaderTask   = Task.Run(() => ReadEventStream(ct));
+        messageReaderTask = Task.Run(() => ReadMessageStream(ct));
+        flushTask         = Task.Run(() => FlushBuffers(ct));
     }
 
     /// <summary>
@@ -352,7 +374,7 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
                                                           }
 
                                                           UpdateCounters();
-                                                      });
+                                                      }, DispatcherPriority.Normal, token);
             }
         }
         catch (OperationCanceledException)

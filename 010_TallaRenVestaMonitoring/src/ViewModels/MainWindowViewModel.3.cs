@@ -15,12 +15,11 @@ using TallaRen.Vesta.Monitoring.Models;
 using TallaRen.Vesta.Monitoring.Models.Base;
 using Zenlavo.AvaloniaUI.Controls.Common;
 using NLog;
-using TallaRen.Vesta.Monitoring.Commands;
-using TallaRen.Vesta.Monitoring.Extensions;
 using TallaRen.Vesta.VestaSdk.Elements.State;
 using TallaRen.Vesta.VestaSdk.Event;
 using Command = TallaRen.Vesta.Monitoring.Models.Command;
 using IconCommand = TallaRen.Vesta.Common.UI.Icons.Command;
+using Event = TallaRen.Vesta.VestaSdk.Event.Event;
 
 namespace TallaRen.Vesta.Monitoring.ViewModels;
 

@@ -17,11 +17,7 @@ using Newtonsoft.Json;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Extensions;
-using TallaRen.Vesta.Common.UI.Controls;
-using TallaRen.Vesta.Common.UI.Extensions.ViewModelExtensions;
-using TallaRen.Vesta.Common.UI.Icons;
 using TallaRen.Vesta.Common.UI.Managers;
-using TallaRen.Vesta.Common.UI.Messages;
 using TallaRen.Vesta.Common.UI.Services;
 using TallaRen.Vesta.Common.UI.Settings;
 using TallaRen.Vesta.Monitoring.Models;
@@ -284,7 +280,7 @@ namespace TallaRen.Vesta.Monitoring.ViewModels
             SplashScreenService.ShowSplashScreen();
             // The dialog's view model is built on the thread pool so the splash screen can render
             // while it loads from the SDK.
-            var dataContext = await Task.Run(() => new SameAddressViewModel(SDK));
+            var dataContext = await Task.Run(() => new SameAddressViewModel(SDK, Elements.OfType<PanelElement>().ToList(), manyPanelsOneAddress));
             await ActionManager.ExecuteAndResult<SameAddressWindow>(EActionManager.ShowDialog, new SameAddressWindow
             {
                 DataContext = dataContext

@@ -1,7 +1,6 @@
 using Avalonia;
 using Avalonia.Styling;
 using TallaRen.Vesta.Common;
-using TallaRen.Vesta.Common.UI.ViewModels;
 using TallaRen.Vesta.VestaSdk.Elements.State;
 using CommunityToolkit.Mvvm.ComponentModel;
 

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using TallaRen.Vesta.Monitoring.Models;
-using TallaRen.Vesta.Monitoring.Models.AutoFilterEvents;
 using TallaRen.Vesta.Monitoring.Models.Base;
-using TallaRen.Vesta.Monitoring.Models.FilterEvents;
-using VestaSdk;
 using CommunityToolkit.Mvvm.ComponentModel;
 using NLog;
 using Avalonia;
@@ -23,29 +20,22 @@ using System.Linq;
 using Newtonsoft.Json;
 using CsvHelper;
 using System.Text;
-using TallaRen.Vesta.Monitoring.Models.Archive;
 using Avalonia.Styling;
-using Monitoring.Utils;
 using System.IO;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
-using Common;
-using Common.UI.Mvvm.MessageBoxes;
-using Zenlavo.Avalonia.Controls.Dialog.MessageBox;
-using Zenlavo.Avalonia.Controls.Editors;
-using Monitoring.Services;
-using Monitoring.Views;
 
 namespace TallaRen.Vesta.Monitoring.ViewModels;
 
 internal sealed partial class MainWindowViewModel : ViewModelBase
 {
-    private static readonly IPanelSdk SDK = new PanelSdk();
+    private readonly IPanelSdk SDK = new PanelSdk();
 
     private static readonly SolidColorBrush NoConnectStatus = new SolidColorBrush(Color.FromRgb(255, 0, 0), 1);
     private static readonly SolidColorBrush InitConnectStatus = new SolidColorBrush(Color.FromRgb(255, 255, 0), 1);
-    private static readonly SolidColorBrush ConnectStatus = new SolidColorBrush(Color.FromRgb(0, 255, 0), 1);
+    private readonly SolidColorBrush ConnectStatus = new SolidColorBrush(Color.FromRgb(0, 255, 0), 1);
     private static readonly SolidColorBrush UnknownStatus = new SolidColorBrush(Color.FromRgb(255, 255, 255), 1);
 
+#if ALTERNATE_VERSION // issue 8: another version of the view model (README: files left out)
     [RelayCommand]
     private void WindowClosing()
     {
@@ -247,6 +237,7 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
         }
     }
     private bool CanExportFilter() => true;
+#endif
 
     [RelayCommand(CanExecute = nameof(CanImportFilter))]
     private async Task OnImportFilter()
@@ -297,6 +288,7 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
             }
         }
     }
+#if ALTERNATE_VERSION // issue 8: another version of the view model (README: files left out)
     private bool CanImportFilter() => true;
 
     [RelayCommand]
@@ -320,4 +312,5 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
         }
     }
 
+#endif
 }

@@ -12,16 +12,10 @@ using System.Threading.Tasks;
 using TallaRen.Vesta.Common.Extensions;
 using TallaRen.Vesta.Monitoring.Models;
 using TallaRen.Vesta.Monitoring.Models.Base;
-using TallaRen.Vesta.Monitoring.Models.Device;
-using TallaRen.Vesta.Monitoring.Models.Logs;
-using TallaRen.Vesta.VestaSdk.Addresses;
-using TallaRen.Vesta.VestaSdk.Common;
 using TallaRen.Vesta.VestaSdk.Elements;
 using TallaRen.Vesta.VestaSdk.Elements.State;
 using TallaRen.Vesta.VestaSdk.Event;
-using TallaRen.Vesta.VestaSdk.Logs;
 using TallaRen.Vesta.VestaSdk.Messages;
-using TallaRen.Vesta.VestaSdk.Vesta;
 
 using Avalonia.Collections;
 using Avalonia.Controls;
@@ -35,6 +29,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 
 using Zenlavo.AvaloniaUI.Controls.TreeList;
+using EMessageType = TallaRen.Vesta.VestaSdk.Messages.EMessageType;
 
 namespace TallaRen.Vesta.Monitoring.ViewModels
 {
@@ -193,6 +188,7 @@ namespace TallaRen.Vesta.Monitoring.ViewModels
         [ObservableProperty, NotifyPropertyChangedFor(nameof(HideGlyph))]
         private bool hideVisible = false;
 
+#if ALTERNATE_VERSION // issue 8: repeated with their docs in MainWindowViewModel.7.cs
         [ObservableProperty, NotifyPropertyChangedFor(nameof(HideElementGlyph)),
             NotifyPropertyChangedFor(nameof(HideElementContent))]
         private bool hideElement = false;
@@ -215,19 +211,23 @@ namespace TallaRen.Vesta.Monitoring.ViewModels
 
         [ObservableProperty]
         private bool showCommand;
+#endif
 
         private bool getElementsNamesOnConnection = false;
         private bool getElementsTypesOnConnection = false;
 
+#if ALTERNATE_VERSION // issue 8: repeated with their docs in MainWindowViewModel.7.cs
         [ObservableProperty, NotifyCanExecuteChangedFor(nameof(CollectEventsCommand)), NotifyPropertyChangedFor(nameof(CollectEventContent)),
             NotifyPropertyChangedFor(nameof(CollectEventsGlyph))]
         private bool isCollectEvent = false;
 
         [ObservableProperty, NotifyPropertyChangedFor(nameof(VisibleCollectDeviceType)), NotifyCanExecuteChangedFor(nameof(CollectDeviceTypeCommand))]
         private bool isCollectDeviceType = false;
+#endif
 
         #endregion
 
+#if ALTERNATE_VERSION // issue 8: the rest of this file is another version of the view model (README: files left out)
         #region Команды
 
         [RelayCommand(CanExecute = nameof(CanConnect))]
@@ -901,5 +901,6 @@ namespace TallaRen.Vesta.Monitoring.ViewModels
         public double SuspendCountFill => 14.0d * SuspendLaunchCount;
 
         #endregion
+#endif
     }
 }

@@ -35,15 +35,18 @@ public sealed partial class SystemsStatesViewModel : ViewModelBase
 
         // Zone states that are transitional or undefined are left out of the legend; every other
         // value gets one entry.
-        Enum.GetValues<EZoneState>()
-            .Where(item => item is not (EZoneState.Init or EZoneState.RebootRequired or EZoneState.RebootForbidden or EZoneState.Reboot or EZoneState.Offline or EZoneState.NotDefined))
+        // Distinct: the enums carry second names for the same values.
+        Enum.GetValues<EZoneState>().Distinct()
+            .Where(item => item is not (EZoneState.Init or EZoneState.RebootRequired or EZoneState.RebootForbidden or EZoneState.Reboot or EZoneState.Offline or EZoneState.NotDefined
+                or EZoneState.StatusAttentionReset or EZoneState.StatusCloseValve or EZoneState.StatusElementDefect or EZoneState.StatusFireReset
+                or EZoneState.StatusStartWait or EZoneState.StatusStartWaitBO or EZoneState.StatusStartWaitDelay or EZoneState.StatusStartWaitFire))
             .ForEachM(item => ZoneStates.Add(new ElementState(ZoneElement.GetStatusString(item), ZoneElement.GetPriority(item))));
 
         // The defect entry has no value in the zone enum, so it is added by hand with yellow
         // priority.
         ZoneStates.Add(new ElementState(ResManager.DefectStateZone, EPriority.Yellow));
 
-        Enum.GetValues<EDeviceState>()
+        Enum.GetValues<EDeviceState>().Distinct()
             .ForEachM(item => DeviceStates.Add(new ElementState(DeviceElement.GetStatusString(item, EDeviceFlag.None), DeviceElement.GetPriority(item, EDeviceFlag.None).First())));
         // Flag-only states use NotDefined as the base state, and only the first priority returned
         // is shown.
@@ -51,7 +54,7 @@ public sealed partial class SystemsStatesViewModel : ViewModelBase
         DeviceStates.Add(new ElementState(DeviceElement.GetStatusString(EDeviceState.NotDefined, EDeviceFlag.TCOpen), DeviceElement.GetPriority(EDeviceState.NotDefined, EDeviceFlag.TCOpen).First()));
         DeviceStates.Add(new ElementState(DeviceElement.GetStatusString(EDeviceState.NotDefined, EDeviceFlag.Unknown), DeviceElement.GetPriority(EDeviceState.NotDefined, EDeviceFlag.Unknown).First()));
 
-        Enum.GetValues<EPanelState>().ForEachM(item => RootDeviceStates.Add(new ElementState(PanelElement.GetStateString(item), PanelElement.GetPriority(item))));
+        Enum.GetValues<EPanelState>().Distinct().ForEachM(item => RootDeviceStates.Add(new ElementState(PanelElement.GetStateString(item), PanelElement.GetPriority(item))));
 
         // Reassigning sorted copies is what notifies the view; adding items earlier raises no
         // notification because List does not report changes.

@@ -1,24 +1,26 @@
 using System.Diagnostics.CodeAnalysis;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using Common.UI;
 using Zenlavo.AvaloniaUI.Controls.Common;
 
 namespace TallaRen.Vesta.Monitoring.Views;
 
-sealed class CollectEventWindow : MxWindow
+sealed partial class CollectEventWindow : MxWindow
 {
+#if HAND_WRITTEN_INITIALIZE // issue 8: the XAML name generator writes this field and InitializeComponent
     /// <summary>
     /// Named window itself; the XAML passes it as CollectCommand's parameter via
     /// ElementName=CollectEvent.
     /// </summary>
     internal MxWindow CollectEvent;
 
+#endif
     public CollectEventWindow()
     {
         InitializeComponent();
     }
 
+#if HAND_WRITTEN_INITIALIZE // issue 8: the XAML name generator writes this field and InitializeComponent
     /// <summary>
     /// Promises CollectEvent is set after this call; loadXaml false skips loading XAML.
     /// </summary>
@@ -31,4 +33,5 @@ sealed class CollectEventWindow : MxWindow
 
         CollectEvent = this.FindControl<MxWindow>("CollectEvent");
     }
+#endif
 }

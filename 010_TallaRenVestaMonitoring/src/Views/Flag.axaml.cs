@@ -27,8 +27,8 @@ namespace TallaRen.Vesta.Monitoring.Views
 
         static Flag()
         {
-            NumberProperty.AffectsMeasure<Flag>();
-            FlagsProperty.AffectsMeasure<Flag>();
+            AffectsMeasure<Flag>(NumberProperty);
+            AffectsMeasure<Flag>(FlagsProperty);
         }
 
         public Flag()

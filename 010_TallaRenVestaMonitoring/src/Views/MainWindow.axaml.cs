@@ -4,12 +4,16 @@ using System.Globalization;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.UI.Converters;
 using TallaRen.Vesta.Common.UI.Services;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.UI.Managers;
 using TallaRen.Vesta.Monitoring.Service;
+using TallaRen.Vesta.Monitoring.ViewModels;
 
 using AnimatedImage.Avalonia;
 
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
@@ -35,6 +39,72 @@ internal sealed partial class MainWindow : MxWindow
     /// </summary>
     private const string StatusMarkerGeometry =
         "M16968.05 2793.47c117.34,0 212.5,95.16 212.5,212.5 0,117.34 -95.16,212.5 -212.5,212.5 -117.34,0 -212.5,-95.16 -212.5,-212.5 0,-117.34 95.16,-212.5 212.5,-212.5z";
+
+    public MainWindow()
+    {
+        InitializeComponent();
+
+        ElementsTree.NodeImageSelector = CreateNodeImageSelector();
+        HideColumn.CellTemplate = new FuncDataTemplate<object>((_, _) => CreateHideEditor());
+        DeviceTypeColumn.CellTemplate = new FuncDataTemplate<object>((_, _) => CreateEnumNameEditor());
+        StatusColumn.CellTemplate = new FuncDataTemplate<object>((_, _) => CreateStatusEditor());
+        EventTypeColumn.CellTemplate = new FuncDataTemplate<object>((_, _) => CreateEnumNameEditor());
+        ArchiveTypeColumn.CellTemplate = new FuncDataTemplate<object>((_, _) => CreateEnumNameEditor());
+        EventElementColumn.CellTemplate = new FuncDataTemplate<object>((_, _) => CreateLoadedTextLabel());
+        ArchiveElementColumn.CellTemplate = new FuncDataTemplate<object>((_, _) => CreateLoadedTextLabel());
+
+        StatusHeaderHost.Content = CreateStatusHeaderLabel();
+        StatusMarkerHost.Content = CreateStatusMarker();
+        TextProgressHost.Content = CreateTextProgressPanel();
+        EventsProgressHost.Content = CreateEventsProgressPanel();
+        DeviceInfoProgressHost.Content = CreateDeviceInfoProgressPanel();
+
+        // The 32 flags of the line, lit from the view model's Flags word.
+        for (var number = 1; number <= 32; number++)
+        {
+            var flag = new Flag { Number = number };
+            flag.Bind(Flag.FlagsProperty, new Binding(nameof(MainWindowViewModel.Flags)));
+            FlagsPanel.Children.Add(flag);
+        }
+
+        // ShowDialog: a window shown modal, true when it closes with true. MessageBox: a window
+        // shown modal that hands back whatever it closes with (a bool, or the tuple of the auto
+        // request options).
+        ActionManager.Register(EActionManager.ShowDialog, new Func<Window, Task<bool>>(ShowDialog));
+        ActionManager.Register(EActionManager.MessageBox, new Func<Window, Type, Task<object?>>(ShowDialogWithResult));
+    }
+
+    private async Task<bool> ShowDialog(Window dialog) => await dialog.ShowDialog<bool>(this);
+
+    private async Task<object?> ShowDialogWithResult(Window dialog, Type resultType)
+    {
+        var result = await dialog.ShowDialog<object?>(this);
+        // Like ShowDialog<T>: a window closed without a result gives the type's default.
+        return result ?? (resultType.IsValueType ? Activator.CreateInstance(resultType) : null);
+    }
+
+    /// <summary>
+    /// A mark in the Hide column: the marked element's panel is marked with it (so the filter that
+    /// shows only marked elements keeps the path to it), and the commands that depend on marks are
+    /// re-evaluated.
+    /// </summary>
+    private void BaseEditor_OnEditorValueChanged(object? sender, EditorValueChangedEventArgs e)
+    {
+        if (DataContext is not MainWindowViewModel viewModel)
+        {
+            return;
+        }
+
+        if (e.NewValue is true)
+        {
+            viewModel.UpdateHideParent();
+            viewModel.CheckChildren();
+        }
+
+        viewModel.HideCommand.NotifyCanExecuteChanged();
+        viewModel.ClearSelectionsCommand.NotifyCanExecuteChanged();
+        viewModel.ExportFilterCommand.NotifyCanExecuteChanged();
+    }
 
     private static NodeImageSelector CreateNodeImageSelector() => new();
 

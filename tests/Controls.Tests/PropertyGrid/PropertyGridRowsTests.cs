@@ -1,7 +1,9 @@
 using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using Xunit;
+using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid;
 
 namespace Controls.Tests.PropertyGrid;
@@ -22,5 +24,21 @@ public class PropertyGridRowsTests {
         var rows = grid.Rows.OfType<PropertyGridCategoryRow>().SelectMany(c => c.Rows).OfType<PropertyGridRow>().ToList();
         Assert.Equal(new[] { "Count", "Name" }, rows.Select(r => r.FieldName).OrderBy(x => x));
         Assert.Equal(3, rows.Single(r => r.FieldName == "Count").RowValue);
+    }
+
+    // Editing a row's value in its in-place editor and posting it writes the new value into the
+    // object's property.
+    [AvaloniaFact]
+    public void PostedEditorValue_IsWrittenToTheProperty() {
+        var grid = new PropertyGridControl();
+        var sample = new Sample();
+        new Window { Content = grid }.Show();
+        grid.SelectedObject = sample;
+        Dispatcher.UIThread.RunJobs();
+        grid.FocusedRow = grid.Rows.OfType<PropertyGridCategoryRow>().SelectMany(c => c.Rows).OfType<PropertyGridRow>().Single(r => r.FieldName == "Name");
+        Assert.True(grid.ShowEditor());
+        ((BaseEditor)grid.ActiveEditor!).EditorValue = "valve";
+        Assert.True(grid.PostEditor());
+        Assert.Equal("valve", sample.Name);
     }
 }

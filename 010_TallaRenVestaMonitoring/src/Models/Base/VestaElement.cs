@@ -33,12 +33,12 @@ internal abstract partial class VestaElement : ObservableObject, Common.UI.Inter
 
     [ObservableProperty] private IImage svg = Element.Module;
 
-    [ObservableProperty] private IImage turnOnGlyph = Command.StartTestEntry;
+    [ObservableProperty] private IImage turnOnGlyph = Icons.Command.StartTestEntry;
     public abstract EElementState ElementState { get; }
     public abstract int StateCount { get; set; }
 
     public virtual string GetDeviceTypeText { get; set; } = string.Empty;
-    public virtual IImage GetDeviceTypeGlyph { get; set; } = Command.GetDevicesType;
+    public virtual IImage GetDeviceTypeGlyph { get; set; } = Icons.Command.GetDevicesType;
 
     public void RefreshStatus()
     {

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Linq;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Xunit;
+using Zenlavo.AvaloniaUI.Controls.TreeList;
+
+namespace Controls.Tests.TreeList;
+
+public class TreeListNodesTests {
+    public class Item {
+        public string Name { get; set; } = "";
+        public List<Item> Children { get; set; } = new();
+    }
+
+    internal static TreeListControl ShowTree() {
+        var tree = new TreeListControl {
+            ChildrenFieldName = "Children",
+            ItemsSource = new List<Item> {
+                new() { Name = "plant", Children = { new() { Name = "pump", Children = { new() { Name = "valve" } } }, new() { Name = "tank" } } },
+                new() { Name = "office" },
+            },
+        };
+        tree.Columns.Add(new TreeListColumn { FieldName = "Name" });
+        new Window { Content = tree }.Show();
+        return tree;
+    }
+
+    internal static string[] Visible(TreeListControl tree) =>
+        Enumerable.Range(0, tree.VisibleNodeCount).Select(i => (string)tree.GetCellValue(tree.GetNodeByVisibleIndex(i), "Name")!).ToArray();
+
+    // The tree shows its root nodes; expanding all shows every level in order; a filter keeps only the
+    // matches (FilterMode's default, ShowMatches) or the matches with their ancestors.
+    [AvaloniaFact]
+    public void ExpandAllAndFilter_ChangeTheVisibleNodes() {
+        var tree = ShowTree();
+        Assert.Equal(new[] { "plant", "office" }, Visible(tree));
+        tree.ExpandAllNodes();
+        Assert.Equal(new[] { "plant", "pump", "valve", "tank", "office" }, Visible(tree));
+        tree.FilterString = "[Name] = 'valve'";
+        Assert.Equal(new[] { "valve" }, Visible(tree));
+        tree.FilterMode = FilterMode.ShowMatchesWithAncestors;
+        Assert.Equal(new[] { "plant", "pump", "valve" }, Visible(tree));
+    }
+}

@@ -1,0 +1,193 @@
+using System.Globalization;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Headless.XUnit;
+using Avalonia.Media;
+using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.UI.Managers;
+using TallaRen.Vesta.Common.UI.Settings;
+using TallaRen.Vesta.Monitoring.Models;
+using TallaRen.Vesta.Monitoring.Service;
+using TallaRen.Vesta.Monitoring.ViewModels;
+using TallaRen.Vesta.VestaSdk.Elements.State;
+using TallaRen.Vesta.VestaSdk.Messages;
+using Xunit;
+using Event = TallaRen.Vesta.Monitoring.Models.Event;
+using SdkMessageType = TallaRen.Vesta.VestaSdk.Messages.EMessageType;
+using EMessageType = TallaRen.Vesta.Monitoring.Models.EMessageType;
+
+namespace Monitoring.Tests;
+
+/// <summary>
+/// The jobs of the main window's view model against the panel stand-in (one panel, address 1,
+/// with 4 devices and 2 zones), on the headless platform.
+/// </summary>
+public sealed class MonitoringTests : IClassFixture<StandIn>
+{
+    private readonly StandIn standIn;
+
+    internal static void AnswerDialogs()
+    {
+        // The collect-events dialog, answered as the user would: by count, 3 records.
+        ActionManager.Register(EActionManager.MessageBox, new Func<Window, Type, Task<object?>>((window, _) =>
+        {
+            if (window.DataContext is CollectEventViewModel collect)
+            {
+                collect.IsCollectCount = true;
+                collect.Count = 3;
+            }
+
+            return Task.FromResult<object?>(true);
+        }));
+    }
+
+    public MonitoringTests(StandIn standIn) => this.standIn = standIn;
+
+    private async Task<MainWindowViewModel> Connect()
+    {
+        var vm = new MainWindowViewModel(new Option())
+        {
+            EConnect = EConnect.Ethernet,
+            Ip = "127.0.0.1",
+            Port = standIn.Port
+        };
+        vm.ConnectCommand.Execute(null);
+        Assert.True(await WaitFor(() => vm.Elements!.OfType<DeviceElement>().Count() == 4 && vm.Elements!.OfType<ZoneElement>().Count() == 2
+                                        && vm.State == EMonitoringState.Connect));
+        return vm;
+    }
+
+    private static async Task<bool> WaitFor(Func<bool> condition, int seconds = 30)
+    {
+        var until = DateTime.UtcNow.AddSeconds(seconds);
+        while (DateTime.UtcNow < until)
+        {
+            if (condition()) return true;
+            await Task.Delay(100);
+        }
+
+        return condition();
+    }
+
+    [AvaloniaFact]
+    public async Task Connect_PollFillsTreeAndStatus_DisconnectClears()
+    {
+        var vm = await Connect();
+
+        var panel = Assert.Single(vm.Elements!.OfType<PanelElement>());
+        Assert.Equal("10300101", panel.Serial);
+        Assert.All(vm.Elements!.Where(item => item is not PanelElement), item => Assert.Equal(panel.Id, item.ParentId));
+        Assert.Equal(Color.FromRgb(0, 255, 0), vm.MonitoringStatus.Color);
+
+        vm.DisconnectCommand.Execute(null);
+        Assert.Empty(vm.Elements!);
+        Assert.False(vm.IsConnect);
+    }
+
+    [AvaloniaFact]
+    public async Task BlockDevice_ShowsBlockedStateCounterAndEventInLog()
+    {
+        var vm = await Connect();
+        var device = vm.Elements!.OfType<DeviceElement>().First(item => item.Address == 2);
+        vm.SelectedElement = device;
+        vm.SelectedElements!.Add(device);
+
+        vm.BlockCommand.Execute(null);
+        Assert.True(await WaitFor(() => device.State == EDeviceState.BlockState && vm.DisableCount == 1));
+        Assert.Equal(EPriority.LightBlue, device.StatusPriority);
+        Assert.True(vm.CanUnblock);
+        Assert.True(await WaitFor(() => vm.Events.Any(item => item.Message.Contains($"{device.PanelAddress}.{device.Address}"))));
+
+        vm.UnblockCommand.Execute(null);
+        Assert.True(await WaitFor(() => device.State == EDeviceState.FireState && vm.DisableCount == 0));
+        vm.DisconnectCommand.Execute(null);
+    }
+
+    [AvaloniaFact]
+    public async Task CollectEventsByCount_FillsArchive()
+    {
+        var vm = await Connect();
+        vm.SelectedElement = vm.Elements!.OfType<PanelElement>().Single();
+
+        await vm.CollectEventsCommand.ExecuteAsync(null);
+        Assert.True(await WaitFor(() => vm.ArchiveEvents.Count >= 3));
+        await Task.Delay(1500);
+        Assert.Equal(3, vm.ArchiveEvents.Count);
+        vm.DisconnectCommand.Execute(null);
+    }
+
+    [AvaloniaFact]
+    public async Task ExportArchiveEvents_WritesCsvOfTheArchive()
+    {
+        var vm = await Connect();
+        vm.SelectedElement = vm.Elements!.OfType<PanelElement>().Single();
+        await vm.CollectEventsCommand.ExecuteAsync(null);
+        Assert.True(await WaitFor(() => vm.ArchiveEvents.Count >= 3));
+        await Task.Delay(1500);
+
+        var path = Path.Combine(Path.GetTempPath(), $"archive-{Guid.NewGuid():N}.csv");
+        Picker.Path = path;
+        TestApp.UseDesktopLifetime();
+        await vm.ExportArchiveEventsCommand.ExecuteAsync(null);
+
+        var lines = File.ReadAllLines(path);
+        File.Delete(path);
+        Assert.Contains(ResManager.Message, lines[0]);
+        Assert.Equal(vm.ArchiveEvents.Count + 1, lines.Length);
+        Assert.Contains(vm.ArchiveEvents[0].Message.Split(' ')[0], lines[1]);
+        vm.DisconnectCommand.Execute(null);
+    }
+
+    [AvaloniaFact]
+    public async Task ImportFilter_BadFileLeavesMarksAsTheyWere()
+    {
+        var vm = await Connect();
+        var zone = vm.Elements!.OfType<ZoneElement>().First();
+        zone.Hide = true;
+
+        var path = Path.Combine(Path.GetTempPath(), $"filter-{Guid.NewGuid():N}.pol");
+        File.WriteAllText(path, "{ not a filter");
+        Picker.Path = path;
+        TestApp.UseDesktopLifetime();
+        Assert.True(await WaitFor(() => vm.ImportFilterCommand.CanExecute(null)));
+        await vm.ImportFilterCommand.ExecuteAsync(null);
+        File.Delete(path);
+
+        Assert.True(zone.Hide);
+        Assert.All(vm.Elements!.Where(item => item != zone), item => Assert.False(item.Hide));
+        vm.DisconnectCommand.Execute(null);
+    }
+
+    [AvaloniaFact]
+    public void StatePriorities_DecideColours()
+    {
+        Assert.Equal(EPriority.Red, ZoneElement.GetPriority(EZoneState.StatusFire));
+        Assert.Equal(EPriority.Yellow, ZoneElement.GetPriority(EZoneState.NotActive, isDefect: true));
+        Assert.Equal(EPriority.LightBlue, ZoneElement.GetPriority(EZoneState.Blocked));
+        Assert.Equal([EPriority.DarkViolet, EPriority.Red], DeviceElement.GetPriority(EDeviceState.ExitActiveState, EDeviceFlag.Alarm));
+        Assert.Equal([EPriority.Orange], DeviceElement.GetPriority(EDeviceState.FireState, EDeviceFlag.Atten));
+        Assert.Equal(EPriority.Violet, PanelElement.GetPriority(EPanelState.Start | EPanelState.Fire));
+        Assert.Equal(EPriority.Yellow, PanelElement.GetPriority(EPanelState.BreakLine));
+        Assert.Equal(Color.FromRgb(244, 58, 61),
+            ((SolidColorBrush)new StatusColorConverter().Convert(EPriority.Red, typeof(IBrush), null, CultureInfo.InvariantCulture)!).Color);
+    }
+
+    [AvaloniaFact]
+    public void EventMessages_PlaceAddressAndKindByMessageType()
+    {
+        var time = new DateTime(2024, 5, 1, 10, 0, 0);
+
+        var resetAll = new Event((SdkMessageType.SystemMessage, new SystemMessage(time, 1, ESystemMessageType.ResetCommand, string.Empty)), null);
+        Assert.Equal($"{ResManager.ResetAllCommand} {ResManager.CentralUnit} 1", resetAll.Message);
+        Assert.Equal(EMessageType.Command, resetAll.Type);
+
+        var resetZone = new Event((SdkMessageType.SystemMessage, new SystemMessage(time, 1, ESystemMessageType.ResetCommand, "1.2")), null);
+        Assert.Equal($"{ResManager.Reset} {ResManager.CentralUnit} 1, {ResManager.CentralUnit} 1 {ResManager.Zone} 1.2", resetZone.Message);
+
+        var powerOff = new Event((SdkMessageType.SystemMessage, new SystemMessage(time, 1, ESystemMessageType.PowerOff, string.Empty)), null);
+        Assert.Equal($"{ResManager.CentralUnit} 1, {ResManager.PowerOffState}", powerOff.Message);
+        Assert.Equal(EMessageType.Defect, powerOff.Type);
+    }
+}
