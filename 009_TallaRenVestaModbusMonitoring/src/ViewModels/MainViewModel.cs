@@ -26,7 +26,7 @@ using TallaRen.Vesta.Monitoring.ViewModels;
 using TallaRen.Vesta.Monitoring.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Zenlavo.AvaloniaUI.Icons.Basic;
+using Zenlavo.AvaloniaUI.Icons;
 using ModbusProtocol;
 using Newtonsoft.Json;
 using CommandIcon = TallaRen.Vesta.Common.UI.Icons.Command;
@@ -126,7 +126,7 @@ internal sealed partial class MainViewModel : ViewModelBase
             .Select(item => new Register(item)));
 
         ConnectionSetting = new ConnectionSetting();
-        ComPorts = new ObservableCollection<string>(SerialPort.GetPortNames().ToList());
+        ComPorts = new ObservableCollection<string>(ModbusSDK.GetPortNames().ToList());
         SelectedRegister = Registers.First();
 
         SelectedThemeVariant = option.Theme == "Dark" ? ThemeVariant.Dark : ThemeVariant.Light;
@@ -505,7 +505,7 @@ internal sealed partial class MainViewModel : ViewModelBase
     private void UpdateComports()
     {
         ComPorts.Clear();
-        ComPorts.AddRange(SerialPort.GetPortNames().ToList());
+        ComPorts.AddRange(ModbusSDK.GetPortNames().ToList());
     }
 
     [RelayCommand(CanExecute = nameof(IsConnect))]

@@ -1,0 +1,16 @@
+using Avalonia;
+using Zenlavo.AvaloniaUI.Controls;
+
+namespace TallaRen.Vesta.ModbusMonitoring;
+
+internal static class Program
+{
+    [STAThread]
+    public static void Main(string[] args) => BuildAvaloniaApp().StartWithClassicDesktopLifetime(args);
+
+    public static AppBuilder BuildAvaloniaApp() =>
+        AppBuilder.Configure<App>()
+            .UsePlatformDetect()
+            .UseNORBETRAServices()
+            .LogToTrace();
+}
