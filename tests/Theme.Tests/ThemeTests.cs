@@ -8,6 +8,8 @@ using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Xunit;
+using Zenlavo.AvaloniaUI.Charts;
+using Zenlavo.AvaloniaUI.Charts.Native;
 using Zenlavo.AvaloniaUI.Controls;
 using Zenlavo.AvaloniaUI.Controls.Bars;
 using Zenlavo.AvaloniaUI.Controls.Common;
@@ -39,11 +41,13 @@ public class ThemeTests
         return window;
     }
 
-    /// <summary>The named element of the control's template, checked present and laid out with a size.</summary>
+    /// <summary>The named element of the control's template (or of a template part's own template, as the data
+    /// controls' headers in PART_ScrollViewer), checked present and laid out with a size.</summary>
     static T Part<T>(TemplatedControl control, string name) where T : Control
     {
         var part = control.GetVisualDescendants().OfType<T>().FirstOrDefault(x => x.Name == name
-                   && (x.TemplatedParent == control || x.FindAncestorOfType<TemplatedControl>() == control));
+                   && (x.TemplatedParent == control || x.FindAncestorOfType<TemplatedControl>() == control
+                       || (x.TemplatedParent as Control)?.TemplatedParent == control));
         Assert.True(part != null, $"{control.GetType().Name} has no {name}");
         Assert.True(part!.Bounds.Width > 0 && part.Bounds.Height > 0, $"{control.GetType().Name}.{name} has no size");
         return part;
@@ -101,7 +105,7 @@ public class ThemeTests
 
         Part<ContentPresenter>(toolbar, "PART_ItemsPresenter");
         Assert.True(item.Bounds.Width > 0 && item.Bounds.Height > 0);
-        menu.IsOpen = true;
+        item.OpenDropDown();
         Dispatcher.UIThread.RunJobs();
         Part<ContentPresenter>(menu, "PART_ItemsPresenter");
     }
@@ -171,5 +175,19 @@ public class ThemeTests
         Part<Button>(window, "PART_CloseButton").RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         Dispatcher.UIThread.RunJobs();
         Assert.True(closed);
+    }
+
+    [AvaloniaFact]
+    public void CartesianChart_Draws_Its_View_Data_In_A_Drawing_Area()
+    {
+        var chart = new CartesianChart { Height = 200 };
+        chart.AxesX.Add(new AxisX());
+        chart.AxesY.Add(new AxisY());
+        chart.Series.Add(new CartesianSeries { DataAdapter = new SortedNumericDataAdapter([0, 5, 10], [0, 50, 100]), View = new CartesianLineSeriesView() });
+        Show(chart);
+
+        var area = chart.GetVisualDescendants().OfType<CartesianDrawingAreaContainer>().Single();
+        Assert.Same(chart.GetValue(ChartControl.ViewDataProperty), area.DataContext);
+        Assert.True(area.Bounds.Width > 0 && area.Bounds.Height > 0);
     }
 }

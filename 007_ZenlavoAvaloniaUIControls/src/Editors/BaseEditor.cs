@@ -1026,8 +1026,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
         {
             if (RealEditor == null)
                 return;
-            RealEditor.Classes.Set(errorBlink, false);
-            RealEditor.Classes.Set(errorBlink, true);
+            ((IPseudoClasses)RealEditor.Classes).Set(errorBlink, false);
+            ((IPseudoClasses)RealEditor.Classes).Set(errorBlink, true);
         }
         #endregion
     }

@@ -171,42 +171,19 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
             return Avalonia.VisualTree.VisualExtensions.GetVisualRoot(visual) as Visual;
         }
 
-        /// <summary>
-        /// Cached after the first successful lookup. A failed lookup throws and is tried again on
-        /// the next call.
-        /// </summary>
-        static MethodInfo setShowAccessKeysMethod;
-        internal static void InitSetShowAccessKeys() {
-            if (setShowAccessKeysMethod != null) return;
-
-            var accessKeyHandlerType = typeof(InputElement).Assembly.GetType("Avalonia.Input.AccessKeyHandler");
-            if (accessKeyHandlerType == null) 
-                throw new InvalidOperationException("Avalonia.Input.AccessKeyHandler not found");
-
-            setShowAccessKeysMethod = accessKeyHandlerType.GetMethod("SetShowAccessKeys", BindingFlags.Static | BindingFlags.NonPublic);
-            if (setShowAccessKeysMethod == null)
-                throw new InvalidOperationException("SetShowAccessKeys method not found");
-        }
         static AttachedProperty<bool> showAccessKeysProperty;
 
         internal static void InitShowAccessKeys() {
             if (showAccessKeysProperty != null) return;
 
-            var accessKeyHandlerType = typeof(InputElement).Assembly.GetType("Avalonia.Input.AccessKeyHandler");
-            if (accessKeyHandlerType == null)
-                throw new InvalidOperationException("Avalonia.Input.AccessKeyHandler not found");
-
-            // The cast throws if the field is not an AttachedProperty<bool>.
-            showAccessKeysProperty = (AttachedProperty<bool>)accessKeyHandlerType.GetField("ShowAccessKeyProperty", BindingFlags.Static | BindingFlags.Public)?.GetValue(null);
-            if (showAccessKeysProperty == null)
-                throw new InvalidOperationException("ShowAccessKeyProperty not found");
+            // Avalonia 11: the top level sets the inherited AccessText.ShowAccessKey property.
+            showAccessKeysProperty = AccessText.ShowAccessKeyProperty;
         }
 
         public static void SetShowAccessKeys(this IInputElement element, bool value)
         {
-            InitSetShowAccessKeys();
-            // Static method, so the target is null. The arguments go in the order element, value.
-            setShowAccessKeysMethod.Invoke(null, new object[] { element, value });
+            // Avalonia 11: the input root (the top level) shows and hides the access keys itself.
+            ((IInputRoot)element).ShowAccessKeys = value;
         }
 
         public static bool GetShowAccessKeys(this IInputElement element) {

@@ -116,13 +116,13 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
             UpdatePseudoClasses(ClassPressed, IsPressed);
         }
         /// <summary>
-        /// Mirrors the pseudo-class onto the hosted content as a plain class so its styles can
+        /// Mirrors the pseudo-class onto the hosted content so its styles can
         /// follow the border state.
         /// </summary>
         protected internal void UpdatePseudoClasses(string name, bool value) {
             PseudoClasses?.Set(name, value);
             if (Content != null)
-                Content.Classes.Set(name, value);
+                ((IPseudoClasses)Content.Classes).Set(name, value);
         }
         protected override void OnPointerEntered(PointerEventArgs e) {
             base.OnPointerEntered(e);

@@ -1251,7 +1251,7 @@ public class ToolbarItemLayoutPanel : Panel {
 					SafeAddClass(ElementGlyph, Item.Palette);
 					SafeAddClass(ElementGlyphDecorator, Item.Palette);
 				}
-				ElementGlyph.Classes.Set(":selected", Item.IsSelected);
+				((IPseudoClasses)ElementGlyph.Classes).Set(":selected", Item.IsSelected);
 			}
 		}
 	}
@@ -1262,7 +1262,7 @@ public class ToolbarItemLayoutPanel : Panel {
 				if(Item.Palette != null) {
 					SafeAddClass(ElementItemShortcut, Item.Palette);
 				}
-				ElementItemShortcut.Classes.Set(":selected", Item.IsSelected);
+				((IPseudoClasses)ElementItemShortcut.Classes).Set(":selected", Item.IsSelected);
 			}
 		}
 	}
@@ -1293,7 +1293,7 @@ public class ToolbarItemLayoutPanel : Panel {
 		else {
 			SafeAddClass(ElementDropDownArrow, Item.DockClass);
 		}
-		ElementDropDownArrow.Classes.Set(":selected", Item.IsSelected);
+		((IPseudoClasses)ElementDropDownArrow.Classes).Set(":selected", Item.IsSelected);
 	}
 	string ContentLayoutClass { get; set; }
 	protected virtual void UpdateContentClass() {
@@ -1320,7 +1320,7 @@ public class ToolbarItemLayoutPanel : Panel {
 		else {
 			SafeRemoveClass(ElementContent, "Custom");
 		}
-		ElementContent.Classes.Set(":selected", Item.IsSelected);
+		((IPseudoClasses)ElementContent.Classes).Set(":selected", Item.IsSelected);
 	}
 	protected virtual void SafeAddClass(Control? element, string className) {
 		if(element != null) element.Classes.Add(className);
@@ -1329,7 +1329,7 @@ public class ToolbarItemLayoutPanel : Panel {
 		if(element != null) element.Classes.Remove(className);
 	}
 	protected virtual void SafeSetPseudoClass(Control? element, string name, bool value) {
-		if(element != null) element.Classes.Set(name, value);
+		if(element != null) ((IPseudoClasses)element.Classes).Set(name, value);
 	}
 	/// <summary>
 	/// Holder types follow the same mapping as UpdatePartsVisibility. Any other holder gets an

@@ -18,7 +18,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal {
             // constructor, before a subclass constructor body runs, so they must not rely on
             // subclass fields.
             DragElementControl = new DragElementControl() { Content = CreateDragElementContent(dragStartElement) };
-            DragElementControl.Classes.Set(ColumnHeaderClass, IsColumnHeader);
+            ((IPseudoClasses)DragElementControl.Classes).Set(ColumnHeaderClass, IsColumnHeader);
             DragElementControl.LayoutUpdated += DragElementControl_LayoutUpdated;
             Popup = new Popup() {
                 Child = DragElementControl,
