@@ -23,7 +23,7 @@ internal static class ExportXML
     /// Returns true in the first item when the user declines to write the configuration and the
     /// export should stop; false means continue with the returned, possibly trimmed, lists.
     /// </summary>
-    public static async Task<(bool, List<Panel> panels, List<Device> keyboards)> IsNeedReturn(List<Panel> panels, List<Device> keyboards,
+    public static async Task<(bool returnExport, List<Panel> panels, List<Device> keyboards)> IsNeedReturn(List<Panel> panels, List<Device> keyboards,
         IDialogService dialogService)
     {
         var vm = new CheckConfigurationViewModel(panels, keyboards);
@@ -71,7 +71,7 @@ internal static class ExportXML
     /// followed by panels, devices and zones sorted by numeric id, then buttons, links, common
     /// rooms, external devices, aux data and an optional script.
     /// </summary>
-    public static (XmlElement, PanelConfig) AddPanelConfig(XmlDocument doc, Device panel, uint format,
+    public static (XmlElement Node, PanelConfig) AddPanelConfig(XmlDocument doc, Device panel, uint format,
         List<Device> rootDevices, ObservableCollection<Tactic> globalTactics, IRepositoryManager manager)
     {
         // The "as Panel" cast gives null if the device is not a Panel, and the builder then
@@ -162,7 +162,7 @@ internal static class ExportXML
     /// Keyboards are written under the same PanelConfig root tag as panels; only the attribute set
     /// and child elements differ.
     /// </summary>
-    public static (XmlElement, KeyboardConfig) AddKeyboardConfig(XmlDocument doc, Keyboard keyboard, uint format, List<Device> rootDevices, IRepositoryManager manager)
+    public static (XmlElement Node, KeyboardConfig) AddKeyboardConfig(XmlDocument doc, Keyboard keyboard, uint format, List<Device> rootDevices, IRepositoryManager manager)
     {
         var keyboardConfig = BuilderKeyboardConfig.BuildKeyboardConfig(keyboard, format, rootDevices, manager);
 

@@ -2,6 +2,7 @@ using Avalonia.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System.Windows.Input;
 using TallaRen.Vesta.Common.UI;
+using Icons = TallaRen.Vesta.Common.UI.Icons;
 
 namespace TallaRen.Vesta.Configurator.Models;
 

@@ -15,7 +15,7 @@ internal static class CustomSortDeviceGrid
     public static void CustomSort(TreeListCustomColumnSortEventArgs e)
     {
         var columnName = e.Column.FieldName;
-        if (columnName == nameof(IAddress.AddressString) || columnName == nameof(IAddress.Address))
+        if (columnName == nameof(IAddress.AddressString) || columnName == "Address")
         {
             if (e.Node1.Content is not IAddress block1 ||
                 e.Node2.Content is not IAddress block2)

@@ -50,7 +50,7 @@ namespace TallaRen.Vesta.Configurator.Services
                     {
                         ParentId = item.ParentPanelGuid,
                         ItemId = item.ParentGuid is null
-                            ? item.ElementGuid
+                            ? (Guid?)item.ElementGuid
                             : null,
                         Type = item.Type,
                         Number = item.BusyAddressCount,

@@ -249,6 +249,19 @@ internal sealed partial class RayDragAndDropService : ZoneDragAndDropService
                || dragDevice?.TypeSignal == EEntryTypeSignal.Alarm;
     }
 
+    /// <summary>
+    /// Moves a dragged element of the same fire-zone tree under <paramref name="element"/>; its device
+    /// takes the alarm state of the new fire zone.
+    /// </summary>
+    private static void HandlerLogicalElement(LogicalElement item, LogicalElement element)
+    {
+        item.Parent?.Children.Remove(item);
+        item.Parent = element;
+        element.Children.Add(item);
+        item.Device?.UpdateAlarmStateDevice(element.Ray);
+        element.Validate();
+    }
+
     private void AnyHandlerDevice(LogicalElement element, List<Entity> dragElements)
     {
         var panel = element.GetMainLogicalElement().Device as Panel;

@@ -44,7 +44,7 @@ sealed partial class LogicalElementPropertyGrid : UserControl
         treeList.Bind(TreeListControlBase.NodeImageSelectorProperty, treeList.GetResourceObservable("ImageSelector"));
 
         var customSortTrigger = new EventTriggerBehavior();
-        customSortTrigger.SetValue(EventTriggerBase.EventNameProperty, "CustomColumnSort", BindingPriority.Template);
+        customSortTrigger.SetValue(EventTriggerBehavior.EventNameProperty, "CustomColumnSort", BindingPriority.Template);
         var customSortAction = new InvokeCommandAction();
         // The command is looked up through the element named "Property", so that element must
         // exist in the enclosing name scope or custom sorting does nothing.
@@ -106,7 +106,7 @@ sealed partial class LogicalElementPropertyGrid : UserControl
         editor.IsTextEditable = false;
         editor.PopupMaxWidth = 600;
         editor.SelectionMode = ItemSelectionMode.Multiple;
-        editor.NullValueButtonPosition = ComponentPlacement.Left;
+        editor.NullValueButtonPosition = ComponentPlacement.EditorBox;
         editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.FireDevices") { ElementName = "Property" });
 
         var popup = new GridComboBoxPopupControl();
@@ -114,7 +114,7 @@ sealed partial class LogicalElementPropertyGrid : UserControl
         popup.SelectionMode = ItemSelectionMode.Multiple;
         // Only rows where IsNoFakeAndNoPanelZone is true get a working check box in the popup.
         popup.CheckBoxFieldName = "IsNoFakeAndNoPanelZone";
-        popup.Template = new FuncControlTemplate((_, _) => (Control)Build_22(serviceProvider));
+        popup.Template = new FuncControlTemplate((_, scope) => CreateItemsSelector(scope));
 
         return editor;
     }

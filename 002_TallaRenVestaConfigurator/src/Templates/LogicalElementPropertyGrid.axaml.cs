@@ -298,7 +298,7 @@ namespace TallaRen.Vesta.Configurator.Templates
         /// Combines bool bindings with a logical AND; a row bound to it is visible only when every
         /// condition holds.
         /// </summary>
-        private static MultiBinding AllOf(params BindingBase[] bindings)
+        private static MultiBinding AllOf(params IBinding[] bindings)
         {
             var multiBinding = new MultiBinding { Converter = BoolConverters.And };
             foreach (var binding in bindings)

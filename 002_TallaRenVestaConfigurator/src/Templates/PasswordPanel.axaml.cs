@@ -63,9 +63,9 @@ sealed partial class PasswordPanel : UserControl
     {
         // When IsPassword2 is false this control edits the third code.
         if (IsPassword2)
-            Panel.Password2 = Array.Empty<EPassword>();
+            Panel.Password2 = new List<EPassword>();
         else
-            Panel.Password3 = Array.Empty<EPassword>();
+            Panel.Password3 = new List<EPassword>();
     }
 
     private void ButtonSettings_OnClick(object sender, RoutedEventArgs e)
@@ -125,10 +125,10 @@ sealed partial class PasswordPanel : UserControl
             return;
         }
         
-        // The stored array is a new copy, not the dialog's list.
+        // The stored list is a new copy, not the dialog's list.
         if (IsPassword2)
-            Panel.Password2 = passwords.ToArray();
+            Panel.Password2 = passwords.ToList();
         else
-            Panel.Password3 = passwords.ToArray();
+            Panel.Password3 = passwords.ToList();
     }
 }

@@ -90,7 +90,12 @@ internal sealed partial class SectionPropertyGrid : UserControl
                 popup.HierarchicalSelectionMode = true;
             // The template builds a fresh control from the service provider each time it is
             // applied, so each popup gets its own content.
-            popup.Template = new FuncControlTemplate((_, _) => (Control)buildTemplate(serviceProvider));
+            popup.Template = new FuncControlTemplate((_, scope) =>
+            {
+                var selector = (Control)buildTemplate(serviceProvider);
+                scope.Register(selector.Name!, selector);
+                return selector;
+            });
             return popup;
         }
 

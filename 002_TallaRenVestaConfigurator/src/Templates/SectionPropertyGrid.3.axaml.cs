@@ -7,6 +7,7 @@ using Avalonia.Xaml.Interactivity;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
+using TallaRen.Vesta.Configurator.Controls.Editors;
 
 namespace TallaRen.Vesta.Configurator.Templates;
 

@@ -9,7 +9,8 @@ internal sealed partial class SectionPropertyGrid : UserControl
 {
     public SectionPropertyGrid()
     {
-        // Loads the markup layout; named controls stay unset until this runs.
-        InitializeComponent();
+        // The layout is built in code (SectionPropertyGrid.2); the closure passed as service
+        // provider gives its popup builders this control.
+        PopulateLayout(new XamlClosure_14(this), this);
     }
 }

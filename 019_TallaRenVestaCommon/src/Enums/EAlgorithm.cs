@@ -19,6 +19,11 @@ namespace TallaRen.Vesta.Common.Enums
         // Names the Configurator (002) uses, appended so earlier members keep their numbers.
         HighPriority = 3,
         OR = 4,
-        SecondRayWithTestZone = 5
+        SecondRayWithTestZone = 5,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        Standard = 6,
+        Reask = 7,
+        Forced = 8,
+        AlarmZone = 9
     }
 }

@@ -77,6 +77,8 @@ namespace TallaRen.Vesta.Common.Enums
         Tactic = 34,
         TacticState = 35,
         Variable = 36,
-        Zone = 37
+        Zone = 37,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        MutingArea = 38
     }
 }

@@ -106,6 +106,23 @@ namespace TallaRen.Vesta.Common.Enums
         EntryAndExit = EntryExit,
         POO = Poo,
         keyboard = Keyboard,
-        panel = Panel
+        panel = Panel,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        Center = 92,
+        Committable = 93,
+        Complex = 94,
+        Controller = 95,
+        Door = 96,
+        Event = 97,
+        GlobalComplex = 98,
+        Indication = 99,
+        Input = 100,
+        Module = 101,
+        Nds = 102,
+        Switch = 103,
+        Visitors = 104,
+        Wireless = 105,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        Normal = 106
     }
 }

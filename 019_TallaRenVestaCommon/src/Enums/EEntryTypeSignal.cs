@@ -62,5 +62,8 @@ public enum EEntryTypeSignal
     Invert = 20,
     OkDoneSignal = 21,
     SpeedLimitState = 22,
-    StateTechnologicalEntry = 23
+    StateTechnologicalEntry = 23,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    Normal = 24,
+    StartSuccess = SuccessStart
 }

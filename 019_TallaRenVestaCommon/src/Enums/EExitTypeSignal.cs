@@ -47,7 +47,15 @@ public enum EExitTypeSignal
     Siren = 23,
     Strobe = 24,
     Warring = 25,
-    Ztu = 26
+    Ztu = 26,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    OpenCollector = 27,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    Control = 28,
+    Indication = 29,
+    Power = 30,
+    Service = 31,
+    StagedAlarm = 32
 }
 
 /// <summary>

@@ -18,5 +18,7 @@ public enum EFailType
     Away = 3,
     AwayUse = 4,
     General = 5,
-    Local = 6
+    Local = 6,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    Disable = 7
 }

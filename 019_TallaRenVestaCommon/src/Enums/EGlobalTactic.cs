@@ -18,5 +18,8 @@ public enum EGlobalTactic
     Local = 4,
     None = 5,
     Глобальная = 6,
-    НеГлобальная = 7
+    НеГлобальная = 7,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    Global = Глобальная,
+    GlobalTactic = Глобальная
 }

@@ -27,5 +27,7 @@ public enum EGroupDevice
     Input = Entry,
     Output = Exit,
     ВходУстройства = Entry,
-    ВыходУстройства = Exit
+    ВыходУстройства = Exit,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    StartDone = 15
 }

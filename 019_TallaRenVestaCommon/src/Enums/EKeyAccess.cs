@@ -17,5 +17,8 @@ public enum EKeyAccess
 
     // Names the Configurator (002) uses, appended so earlier members keep their numbers.
     Enable = 3,
-    NoAccess = 4
+    NoAccess = 4,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    None = 5,
+    ByAccessKeys = 6
 }

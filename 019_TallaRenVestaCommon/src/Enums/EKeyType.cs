@@ -28,5 +28,16 @@ public enum EKeyType
     Start = 17,
     Stop = 18,
     User = 19,
-    UserFKey = 20
+    UserFKey = 20,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    Key = 21,
+    KeyLock = 22,
+    KeyReset = 23,
+    KeyTest = 24,
+    ShortKeyboard = 25,
+    ShortKeyboardTest = 26,
+    SpecialKeyboard = 27,
+    SpecialKeyboardTest = 28,
+    StaticKey = 29,
+    Unused = 30
 }

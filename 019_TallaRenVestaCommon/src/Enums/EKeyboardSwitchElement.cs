@@ -20,5 +20,8 @@ public enum EKeyboardSwitchElement
     RingingExitFromMenu,
     RingingRay,
     UnlockedExit,
-    UnlockedManager
+    UnlockedManager,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    EntryExit = 14,
+    RayGroup = 15
 }

@@ -159,7 +159,17 @@ public enum ELedMode
     UnlockedEntry = 51,
     UnlockedExit = 52,
     UnlockedManager = 53,
-    YellowMoving = 54
+    YellowMoving = 54,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    DeviceOtl = 55,
+    PowerPu = 56,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    AlwaysOn = 57,
+    Blinking = 58,
+    ExitOutput = 59,
+    Manual = 60,
+    ManualBlink = 61,
+    ManualFastBlink = 62
 }
 
 /// <summary>

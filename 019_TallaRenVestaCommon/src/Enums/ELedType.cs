@@ -60,5 +60,7 @@ public enum ELedType
     StartLed = Start,
     StartStopLed = StartStop,
     UndeliverableMessage = 21,
-    X1XLoopBreakIsAlarm = 22
+    X1XLoopBreakIsAlarm = 22,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    LedType = 23
 }

@@ -13,5 +13,8 @@ public enum EOrientation
     Left = 1,
 
     // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-    Right = 2
+    Right = 2,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    Horizontal = 3,
+    Vertical = 4
 }

@@ -12,5 +12,8 @@ public enum EPooNetMode
     [Display(Name = nameof(ResManager.PooNetMode2), ResourceType = typeof(ResManager))]
     Mode2 = 1,
     [Display(Name = nameof(ResManager.PooNetMode3), ResourceType = typeof(ResManager))]
-    Mode3 = 2
+    Mode3 = 2,
+    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    Main = 3,
+    MainWithReserve = 4
 }

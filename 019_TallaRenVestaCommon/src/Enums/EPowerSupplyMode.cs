@@ -18,6 +18,13 @@ namespace TallaRen.Vesta.Common.Enums
         // Names the Configurator (002) uses, appended so earlier members keep their numbers.
         R12,
         R24,
-        R24Reserve
+        R24Reserve,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        MainWithoutBackupDevice = 6,
+        MainWithBackupDevice = 7,
+        BackupDevice = 8,
+        PowerSupplyMode_2P2H = 9,
+        PowerSupplyMode_3P1H = 10,
+        PowerSupplyMode_2P1H = 11
     }
 }

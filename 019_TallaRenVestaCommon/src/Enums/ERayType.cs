@@ -45,6 +45,9 @@ namespace TallaRen.Vesta.Common.Enums
         SimpleOutput,
         Tree,
         X,
-        ZoneRay
+        ZoneRay,
+        Fire,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        Standard = 23
     }
 }

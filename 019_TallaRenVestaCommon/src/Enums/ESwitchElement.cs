@@ -37,6 +37,12 @@ namespace TallaRen.Vesta.Common.Enums
         Keyboard,
         Section,
         Tactic,
-        ZoneWithoutFire
+        ZoneWithoutFire,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        Devices = Device,
+        Zones = Zone,
+        Unified = 10,
+        GroupOnly = 11,
+        EntriesExits = 12
     }
 }

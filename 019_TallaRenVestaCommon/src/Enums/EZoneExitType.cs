@@ -47,6 +47,11 @@ namespace TallaRen.Vesta.Common.Enums
         UOO,
         Zone,
         Apt = APT,
-        OnOff = ON_OFF
+        OnOff = ON_OFF,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        Onoff = OnOff,
+        Extinguishing = 30,
+        Security = 31,
+        SmokeRemoval = 32
     }
 }

@@ -11,8 +11,8 @@ public partial class Group : Entity
 {
     [ObservableProperty] private int? address;
     [ObservableProperty] private string addressString = string.Empty;
-    [ObservableProperty] private EZoneExitType? type;
-    [ObservableProperty] private bool? isGeneralGroup;
+    [ObservableProperty] private EZoneExitType type;
+    [ObservableProperty] private bool isGeneralGroup;
     [ObservableProperty] private EGeneralGroupType generalGroupType;
     [ObservableProperty] private EStateBlocked blocked;
     [ObservableProperty] private EAutoOnInit autoOnInit;
@@ -52,6 +52,31 @@ public partial class Group : Entity
 
     /// <summary>Number of start steps: one per start delay that is set.</summary>
     public int CalcStartStepCount() => new[] { StartDelay, StartDelay2, StartDelay3 }.Count(item => item > 0);
+
+    /// <summary>Takes the settings (not name, address, type or links) of another zone.</summary>
+    public void CopySetting(Group source)
+    {
+        Blocked = source.Blocked;
+        AutoOnInit = source.AutoOnInit;
+        InitOn = source.InitOn;
+        ResumeStartRestart = source.ResumeStartRestart;
+        StopIfNoStart = source.StopIfNoStart;
+        FailureIfAuxFailure = source.FailureIfAuxFailure;
+        FailureIfReserveFailure = source.FailureIfReserveFailure;
+        IgnoreLackDevices = source.IgnoreLackDevices;
+        IgnoreReset = source.IgnoreReset;
+        IsSoundZone = source.IsSoundZone;
+        RestoreAutoOnDoor = source.RestoreAutoOnDoor;
+        SkipStartMsg = source.SkipStartMsg;
+        StartDelay = source.StartDelay;
+        StartDelay2 = source.StartDelay2;
+        StartDelay3 = source.StartDelay3;
+        StartReserveIfSuccessOff = source.StartReserveIfSuccessOff;
+        StartStepTime = source.StartStepTime;
+        StartSuccessTime = source.StartSuccessTime;
+        StopDelay = source.StopDelay;
+        StopIfStartReserve = source.StopIfStartReserve;
+    }
 
     /// <summary>Tells bound views that the restore settings may have changed.</summary>
     public void NotifyRestoreChanged()

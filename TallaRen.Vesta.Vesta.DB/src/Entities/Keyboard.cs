@@ -35,6 +35,15 @@ public partial class Keyboard : KeyboardElement
     [NotMapped] [JsonIgnore] public string ElementId => ElementGuid.ToString();
     [NotMapped] [JsonIgnore] public override string ParentElementId => Device?.ElementGuid.ToString() ?? string.Empty;
 
+    /// <summary>A keyboard needs a name.</summary>
+    public void Validate()
+    {
+        if (string.IsNullOrWhiteSpace(Name))
+            SetError(nameof(Name), TallaRen.Vesta.Common.ResManager.Empty, DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical);
+        else
+            ClearError(nameof(Name));
+    }
+
     /// <summary>True when the configuration built now equals the one last written to the device.</summary>
     public bool CompareConfig() => OldConfig == NewConfig;
 

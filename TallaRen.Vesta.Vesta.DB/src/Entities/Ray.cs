@@ -36,6 +36,16 @@ public partial class Ray : Entity
 
     public int GetDevicesInZone() => DevicesInZone.Count();
 
+    /// <summary>Takes the settings (not name, address or links) of another fire zone.</summary>
+    public void CopySetting(Ray source)
+    {
+        Algorithm = source.Algorithm;
+        ERayType = source.ERayType;
+        Reask = source.Reask;
+        ReaskTime = source.ReaskTime;
+        Blocked = source.Blocked;
+    }
+
     private static IEnumerable<LogicalElement> Flatten(LogicalElement element) =>
         element.Children.SelectMany(item => Flatten(item).Prepend(item));
 }

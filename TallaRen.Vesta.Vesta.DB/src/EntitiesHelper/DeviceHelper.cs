@@ -51,11 +51,11 @@ public static class DeviceHelper
     }
 
     /// <summary>Parts of a multi-input module (its Entry/Exit models); with <paramref name="withRoot"/> the module first.</summary>
-    public static List<EDeviceType> GetMultiModulesList(EDeviceType type, bool withRoot)
+    public static List<EDeviceType> GetMultiModulesList(EDeviceType type, bool withRoot = false)
     {
         var name = type.ToString();
         var parts = Enum.GetValues<EDeviceType>()
-            .Where(item => item != type && DeviceTypeHelper.GetParentModule(item) == type && item.ToString().StartsWith(name))
+            .Where(item => item != type && DeviceTypeHelper.ParentModuleOf(item) == type && item.ToString().StartsWith(name))
             .ToList();
         if (withRoot && parts.Count > 0) parts.Insert(0, type);
         return parts;
@@ -81,7 +81,7 @@ public static class DeviceHelper
         }
         if (device is ExitDevice exit)
         {
-            exit.Signal = setting.TypeExitSignal ?? device.DeviceType?.DefaultExitTypeSignal;
+            exit.Signal = setting.TypeExitSignal ?? device.DeviceType?.DefaultExitTypeSignal ?? default;
             exit.PowerOff = setting.PowerOff;
         }
         device.ChangeAddressString();

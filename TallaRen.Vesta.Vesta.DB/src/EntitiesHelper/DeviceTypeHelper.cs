@@ -56,8 +56,11 @@ public static class DeviceTypeHelper
     public static EDeviceType GetDeviceType(uint serialNumber, byte mark) =>
         Enum.IsDefined(typeof(EDeviceType), (int)mark) ? (EDeviceType)mark : default;
 
+    /// <summary>Module models the given model can be a part of (the aux data byte of an imported device picks one); the model itself otherwise.</summary>
+    public static List<EDeviceType> GetParentModule(EDeviceType type) => [ParentModuleOf(type)];
+
     /// <summary>Module whose part the given model is (e.g. an input of a multi-input module); the model itself otherwise.</summary>
-    public static EDeviceType GetParentModule(EDeviceType type)
+    internal static EDeviceType ParentModuleOf(EDeviceType type)
     {
         var name = type.ToString();
         foreach (var part in new[] { "Entry", "Exit" })
@@ -68,6 +71,24 @@ public static class DeviceTypeHelper
         }
         return type;
     }
+
+    /// <summary>Next channel of a numbered chain (…Entry1 → …Entry2); null at the end of the chain or for unnumbered models.</summary>
+    public static EDeviceType? GetNextDevice(this EDeviceType type) => Neighbour(type, 1);
+
+    /// <summary>Previous channel of a numbered chain (…Entry2 → …Entry1); null at its start or for unnumbered models.</summary>
+    public static EDeviceType? GetPreviousDevice(this EDeviceType type) => Neighbour(type, -1);
+
+    private static EDeviceType? Neighbour(EDeviceType type, int step)
+    {
+        var name = type.ToString();
+        var digits = name.Length - name.TrimEnd("0123456789".ToCharArray()).Length;
+        if (digits == 0 || ParentModuleOf(type) == type) return null;
+        var number = int.Parse(name[^digits..]) + step;
+        return number > 0 && Enum.TryParse<EDeviceType>(name[..^digits] + number, out var result) ? result : null;
+    }
+
+    /// <summary>Models whose make-up (their channels) is set in the add-device dialog, not in the settings form.</summary>
+    public static bool IsEditDeviceConfig(this EDeviceType type) => type.IsMultiInputModule();
 
     public static bool IsAMPC(this EDeviceType type) => type.ToString().StartsWith("AM_PC");
     public static bool IsAMPC(this EDeviceType? type) => type is { } value && value.IsAMPC();

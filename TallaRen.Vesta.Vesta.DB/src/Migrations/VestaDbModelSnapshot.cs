@@ -529,7 +529,7 @@ namespace TallaRen.Vesta.Vesta.DB.Migrations
                     b.Property<string>("TextForLoading")
                         .HasColumnType("TEXT");
 
-                    b.Property<int?>("Type")
+                    b.Property<int>("Type")
                         .HasColumnType("INTEGER");
 
                     b.Property<int?>("TypeSignal")
@@ -678,7 +678,7 @@ namespace TallaRen.Vesta.Vesta.DB.Migrations
                     b.Property<int>("InitOn")
                         .HasColumnType("INTEGER");
 
-                    b.Property<bool?>("IsGeneralGroup")
+                    b.Property<bool>("IsGeneralGroup")
                         .HasColumnType("INTEGER");
 
                     b.Property<bool>("IsSoundZone")
@@ -727,7 +727,7 @@ namespace TallaRen.Vesta.Vesta.DB.Migrations
                     b.Property<bool>("StopIfStartReserve")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int?>("Type")
+                    b.Property<int>("Type")
                         .HasColumnType("INTEGER");
 
                     b.HasKey("Id");
@@ -1211,7 +1211,7 @@ namespace TallaRen.Vesta.Vesta.DB.Migrations
                     b.Property<int?>("PowerOn")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int?>("Signal")
+                    b.Property<int>("Signal")
                         .HasColumnType("INTEGER");
 
                     b.Property<int>("StartStage")

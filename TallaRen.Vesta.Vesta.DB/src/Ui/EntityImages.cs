@@ -1,11 +1,10 @@
-// issue 6 / issue 4: needs 001 (ISvgImage, Icons) and 007 (TreeListNode); left out of the build until they compile.
 using System.ComponentModel.DataAnnotations.Schema;
 using Avalonia.Media;
 using Newtonsoft.Json;
 using TallaRen.Vesta.Common.UI.Interfaces;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
-using Zenlavo.Avalonia.Controls;
+using Zenlavo.AvaloniaUI.Controls.TreeList;
 using Icons = TallaRen.Vesta.Common.UI.Icons.Element;
 
 namespace TallaRen.Vesta.Vesta.DB.Entities.Devices

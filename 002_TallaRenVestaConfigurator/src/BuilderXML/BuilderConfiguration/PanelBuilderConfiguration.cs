@@ -139,8 +139,8 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
         rootDevice.CheckConnectRs2 = panelConfig.CheckConnectRs2 == "1";
         rootDevice.CheckLoopRs = panelConfig.CheckLoopRs == "1";
 
-        rootDevice.Password2 = EPasswordConverter.GetPasswordsEnumArray(panelConfig.Password2);
-        rootDevice.Password3 = EPasswordConverter.GetPasswordsEnumArray(panelConfig.Password3);
+        rootDevice.Password2 = EPasswordConverter.GetPasswordsEnumArray(panelConfig.Password2).ToList();
+        rootDevice.Password3 = EPasswordConverter.GetPasswordsEnumArray(panelConfig.Password3).ToList();
 
         // DataVersion is a day count from LineRootConfig.StartDate. Example: "10" gives StartDate
         // plus 10 days.

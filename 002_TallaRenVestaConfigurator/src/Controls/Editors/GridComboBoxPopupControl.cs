@@ -93,10 +93,12 @@ namespace TallaRen.Vesta.Configurator.Controls.Editors
                 Template = new ControlTemplate
                 {
                     TargetType = typeof(Control),
-                    Content = new Func<IServiceProvider, object>(_ => new TemplateResult<Control>(treeListControl, new NameScope
+                    Content = new Func<IServiceProvider, object>(_ =>
                     {
-                        { "PART_ItemsSelector", treeListControl }
-                    }))
+                        var nameScope = new NameScope();
+                        nameScope.Register("PART_ItemsSelector", treeListControl);
+                        return new TemplateResult<Control>(treeListControl, nameScope);
+                    })
                 }
             };
         }

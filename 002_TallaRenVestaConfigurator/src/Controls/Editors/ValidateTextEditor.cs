@@ -106,7 +106,7 @@ public sealed class ValidateTextEditor : TextEditor
     {
         if (image is CachedSvgImage c)
         {
-            c.Css = Svg.GetCss(this);
+            c.Css = global::Avalonia.Svg.Skia.Svg.GetCss(this);
         }
     }
 }

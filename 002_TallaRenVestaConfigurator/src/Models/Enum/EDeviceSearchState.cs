@@ -18,6 +18,8 @@ namespace TallaRen.Vesta.Configurator.Models.Enum
         /// <summary>
         /// Потерянное устройство
         /// </summary>
-        LostDevices
+        LostDevices,
+        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        DuplicateAddresses = 3
     }
 }

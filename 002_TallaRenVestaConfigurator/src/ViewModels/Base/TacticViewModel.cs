@@ -401,7 +401,7 @@ namespace TallaRen.Vesta.Configurator.ViewModels.Base
                     Command = RemoveElementTacticCommand,
                     Visible = true,
                     HeaderName = ResManager.Remove,
-                    Glyph = UI.Icons.Command.Remove
+                    Glyph = TallaRen.Vesta.Common.UI.Icons.Command.Remove
                 }
             };
         }
@@ -484,7 +484,7 @@ namespace TallaRen.Vesta.Configurator.ViewModels.Base
                 // whose mode is counted. In every other case the command is enabled.
                 return !IsLight && SelectedTactic is null ? SelectedLogicalElement is not null
                             && (SelectedLogicalElement.Group is { IsGeneralGroup: false } || SelectedLogicalElement.Ray is not null
-                            || SelectedLogicalElement.Device is { DeviceType.Mode: not DeviceModes.NotCount }) : true;
+                            || SelectedLogicalElement.Device is { DeviceType.Mode: not EDeviceMode.None }) : true;
             }
         }
 

@@ -109,6 +109,27 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
         /// </summary>
         public ObservableCollection<Device> Devices => _repositoryManager.AllDevices;
 
+        public DeviceGridTreeUserControlViewModel(IRepositoryManager repositoryManager, IElementService elementService,
+            ICopyPasteDeviceService copyPasteService, IConfigurationService configurationService,
+            GetVersionViewModel getVersionViewModel, IDeviceService deviceService, IOptions<WindowSettings> settings)
+            : base(repositoryManager, elementService)
+        {
+            _repositoryManager = repositoryManager;
+            _elementService = elementService;
+            _copyPasteService = copyPasteService;
+            _configurationService = configurationService;
+            _getVersionViewModel = getVersionViewModel;
+            _deviceService = deviceService;
+            _settings = settings;
+            freeAddress = [];
+            rootDevices = [];
+            panels = [];
+            floors = [];
+            AutoHideGroupService = new AutoHideGroupService();
+            DockLayoutManagerService = new DockLayoutManagerService();
+            Name = ResManager.Systems;
+        }
+
         /// <summary>
         /// Ширина колонки с описанием выбранного устройства.
         /// </summary>

@@ -45,6 +45,14 @@ public sealed partial class EntriesGridTreeUserControlViewModel : DeviceViewMode
 
     public ObservableCollection<Panel> Devices => manager.Panels;
 
+    public EntriesGridTreeUserControlViewModel(IRepositoryManager manager, Services.Interfaces.IElementService elementService,
+        IOptions<WindowSettings> settings) : base(manager, elementService)
+    {
+        this.manager = manager;
+        this.settings = settings;
+        Name = ResManager.Entry;
+    }
+
     /// <summary>
     /// Clears the multi-selection first. Only when IsLight is set does it expand the tree and
     /// select the first highlighted element that is one of these panels' devices.

@@ -40,6 +40,14 @@ public sealed partial class ExitsGridTreeUserControlViewModel : DeviceViewModel
 
     public ObservableCollection<Panel> Devices => manager.Panels;
 
+    public ExitsGridTreeUserControlViewModel(IRepositoryManager manager, Services.Interfaces.IElementService elementService,
+        IOptions<WindowSettings> settings) : base(manager, elementService)
+    {
+        this.manager = manager;
+        this.settings = settings;
+        Name = ResManager.Exits;
+    }
+
     /// <summary>
     /// Clears the multi-selection first. Only when IsLight is set does it expand the tree and
     /// select the first highlighted element that belongs to these panels.

@@ -1,5 +1,6 @@
 #region
 
+using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
 using TallaRen.Vesta.Configurator.ViewModels.Base;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;

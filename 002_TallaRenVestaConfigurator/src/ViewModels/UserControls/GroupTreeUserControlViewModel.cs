@@ -31,6 +31,12 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
 
         public override string Name { get; set; } = "group";
 
+        public GroupTreeUserControlViewModel(IElementService elementService, IRepositoryManager manager,
+            IOptions<WindowSettings> windowSettings) : base(elementService, manager)
+        {
+            _windowSettings = windowSettings;
+        }
+
         protected override IZoneDragAndDropService ZoneDragAndDropService { get; } = App.Host.Services.GetRequiredService<IZoneDragAndDropService>();
 
         /// <summary>

@@ -82,7 +82,7 @@ public sealed partial class AddDeviceWindowViewModel : DeviceSettingsViewModel, 
             MaxDeviceCount = maxCount > parent.DeviceType.MaxChildrenDevice
                 ? parent.ChildrenDetectorBusyAddressCount!.Value
                 : parent.ChildrenDetectorBusyAddressCount > maxCount
-                    ? parent.ChildrenDetectorBusyAddressCount
+                    ? parent.ChildrenDetectorBusyAddressCount!.Value
                     : maxCount;
         }
         else if (parent.Type is EDeviceType.Xs2000)

@@ -140,7 +140,7 @@ public sealed partial class AddGroupWindowViewModel : AddZoneWindowViewModelBase
 				.Any(subGroup => subGroup.Children.Any(deviceLogElement => deviceLogElement.Device == item)));
 	}
 
-	private int GetZoneAddress()
+	private int? GetZoneAddress()
 	{
 		return LogicalElementHelper.GetAddress(Parent, Groups);
 	}

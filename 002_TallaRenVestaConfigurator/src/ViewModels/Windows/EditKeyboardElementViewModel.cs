@@ -23,7 +23,7 @@ internal sealed partial class EditKeyboardElementViewModel : ViewModelBase
     [Obsolete("Только для дизанера")]
     public EditKeyboardElementViewModel()
     {
-        Keyboard = new DC3232();
+        Keyboard = TallaRen.Vesta.Vesta.DB.EntitiesHelper.KeyboardHelper.AddKeyboard(TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.CreateDevice(EDeviceType.DC3232));
         MaxLed = Keyboard.Leds.Count;
         // MaxKey counts only BlockOpening keys, the only kind Apply assigns.
         MaxKey = Keyboard.Keys.Count(item => item.Type == EKeyType.BlockOpening);

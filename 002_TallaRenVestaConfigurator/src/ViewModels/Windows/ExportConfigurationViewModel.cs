@@ -1,3 +1,4 @@
+using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 using System.Collections.ObjectModel;
 using TallaRen.Vesta.Common.Extensions;
 using TallaRen.Vesta.Configurator.BuilderXML;

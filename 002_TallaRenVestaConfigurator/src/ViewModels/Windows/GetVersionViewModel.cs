@@ -1,3 +1,4 @@
+using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -85,7 +85,7 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
             {
                 // A non-empty second value from GetConfig means the file is password-protected,
                 // and it is handed to the password dialog.
-                var pas = new PasswordWindowViewModel(config.lun);
+                var pas = new PasswordWindowViewModel(config.lun, false);
                 var res = await _dialogService.ShowDialog(new PasswordWindow { DataContext = pas }, window);
                 // Declining the password ends the whole import without closing the window. Files
                 // handled earlier in the loop stay imported.

@@ -241,9 +241,9 @@ public sealed partial class MainWindowViewModel : ViewModelBase
 
     [RelayCommand]
     private void SimplifyRibbon(RibbonControl ribbonControl)
-        => ribbonControl.CommandLayout = ribbonControl.CommandLayout == RibbonCommandLayout.Normal
+        => ribbonControl.CommandLayout = ribbonControl.CommandLayout == RibbonCommandLayout.Classic
             ? RibbonCommandLayout.Simplified
-            : RibbonCommandLayout.Normal;
+            : RibbonCommandLayout.Classic;
 
     [RelayCommand]
     private void EnableDevMod()

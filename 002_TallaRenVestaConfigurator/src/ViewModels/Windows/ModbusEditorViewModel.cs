@@ -318,7 +318,7 @@ internal sealed partial class ModbusEditorViewModel : ViewModelBase
                     manager.RemoveRegister(item);
                 });
 
-                modbus.ModbusRegisters.RemoveRange(itemsToRemove);
+                modbus.ModbusRegisters.RemoveAll(itemsToRemove.Contains);
             }
 
             ModbusElements.ForEach(item =>

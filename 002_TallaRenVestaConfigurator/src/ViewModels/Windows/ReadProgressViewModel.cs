@@ -176,7 +176,7 @@ internal sealed class ReadProgressViewModel : ProgressViewModel
                     {
                         try
                         {
-                            var vm = new PasswordWindowViewModel(config.PasswordDevice, writePassword: false);
+                            var vm = new PasswordWindowViewModel(config.PasswordDevice, isChangePassword: false);
                             var flag = await dialogService.ShowDialog(
                                 new PasswordWindow { DataContext = vm });
                             if (flag)
@@ -212,7 +212,7 @@ internal sealed class ReadProgressViewModel : ProgressViewModel
             // warning, the configuration is saved without asking. Otherwise the user compares it
             // first.
             if (root == null || (root.DeviceType.Mode == EDeviceMode.keyboard && root.Keyboard == null) ||
-                root.Errors["Name"].ErrorType == DXErrorProvider.ErrorType.Warning)
+                root.Errors["Name"].ErrorType == DevExpress.XtraEditors.DXErrorProvider.ErrorType.Warning)
             {
                 Avalonia.Threading.Dispatcher.UIThread.Invoke(delegate
                 {
@@ -292,22 +292,22 @@ internal sealed class ReadProgressViewModel : ProgressViewModel
             case EDeviceMode.panel:
             {
                 var tuple = ImportXML.GetPanelConfig(xElement);
-                return ((RootConfig)tuple.PanelConfig, tuple.PasswordDevice);
+                return ((RootConfig)tuple.config, tuple.DeviceVersion);
             }
             case EDeviceMode.keyboard:
             {
                 var tuple = ImportXML.GetKeyboardConfig(xElement);
-                return ((RootConfig)tuple.KeyboardConfig, tuple.PasswordDevice);
+                return ((RootConfig)tuple.config, tuple.existFirmware);
             }
             case EDeviceMode.Modbus:
             {
                 var tuple = ImportXML.GetModbusConfig(xElement);
-                return ((RootConfig)tuple.ModbusConfig, tuple.PasswordDevice);
+                return ((RootConfig)tuple.config, tuple.existFirmware);
             }
             case EDeviceMode.POO:
             {
                 var tuple = ImportXML.GetPooConfig(xElement);
-                return ((RootConfig)tuple.PooConfig, tuple.PasswordDevice);
+                return ((RootConfig)tuple.config, tuple.existFirmware);
             }
             default:
                 return (null, null);

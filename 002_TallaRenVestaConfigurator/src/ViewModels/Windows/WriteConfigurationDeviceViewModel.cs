@@ -1,3 +1,4 @@
+using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 using System.Collections.ObjectModel;
 using System.Xml;
 using TallaRen.Vesta.Common;

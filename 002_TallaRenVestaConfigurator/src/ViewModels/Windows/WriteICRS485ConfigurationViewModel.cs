@@ -62,7 +62,7 @@ namespace TallaRen.Vesta.Configurator.ViewModels.Windows
                 sem.WaitOne();
                 Modbus rootDevice = new Modbus { SerialNumber = SerialNumber.ToString(), Type = EDeviceType.ICR_RS_485 };
                 var filepath = _buildXMLService.GetWriteFileName(SerialNumber.ToString(), AppDomain.CurrentDomain.BaseDirectory);
-                var xmldoc = _buildXMLService.CreateModbusConfig(rootDevice, AppDomain.CurrentDomain.BaseDirectory, isWrite: true);
+                var xmldoc = _buildXMLService.CreateModbusConfig(rootDevice, AppDomain.CurrentDomain.BaseDirectory, shouldSetRS: true);
 
                 // The list is replaced, not appended to, so the shared progress view model only
                 // ever runs this one device per write.

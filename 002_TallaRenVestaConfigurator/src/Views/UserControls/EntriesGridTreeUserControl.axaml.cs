@@ -5,12 +5,11 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
     internal sealed partial class EntriesGridTreeUserControl : UserControl
     {
         /// <summary>
-        /// The grid tree layout comes from the paired AXAML file.
+        /// The grid tree layout is built in code (EntriesGridTreeUserControl.cs).
         /// </summary>
         public EntriesGridTreeUserControl()
         {
-            // Must run first so controls named in the markup exist.
-            InitializeComponent();
+            InitializeLayout();
         }
     }
 }

@@ -97,7 +97,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                 ChildrenFieldName = "ChildrenDevices",
                 ShowAutoFilterRow = true,
                 ShowConditionInAutoFilterRow = true,
-                FilterMode = FilterMode.ParentBranch,
+                FilterMode = FilterMode.ShowMatchesWithAncestors,
                 AllowImmediateEditorValuePosting = true,
                 ShowNodeImages = true
             };

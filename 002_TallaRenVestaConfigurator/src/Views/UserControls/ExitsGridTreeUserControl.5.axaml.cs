@@ -8,7 +8,6 @@ using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
 using Avalonia.Layout;
-using Avalonia.Markup.Xaml.MarkupExtensions;
 
 using TallaRen.Vesta.Common.UI.Converters;
 using Zenlavo.AvaloniaUI.Controls.Editors;
@@ -30,9 +29,9 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
             // The command lives on the data context of the element named "ExitGrid", not on the
             // row, so the binding reaches it by element name.
             button.Bind(Button.CommandProperty,
-                new ReflectionBindingExtension("DataContext.EditExitSettingCommand") { ElementName = "ExitGrid" }.ProvideValue(provider));
+                new Binding("DataContext.EditExitSettingCommand") { ElementName = "ExitGrid" });
             button.Bind(Button.CommandParameterProperty,
-                new ReflectionBindingExtension { ElementName = "AMKSettings" }.ProvideValue(provider));
+                new Binding { ElementName = "AMKSettings" });
             // The button is shown only when both row flags are true; if either is false or
             // missing, the And converter hides it.
             button.Bind(Visual.IsVisibleProperty, new MultiBinding
@@ -40,8 +39,8 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
                 Converter = BoolConverters.And,
                 Bindings =
                 {
-                    new ReflectionBindingExtension { Path = "Row.VisibleExitDisableSettings" }.ProvideValue(provider),
-                    new ReflectionBindingExtension { Path = "Row.DeviceType.VisibleNoFailureIfZoneAlarm" }.ProvideValue(provider)
+                    new Binding { Path = "Row.VisibleExitDisableSettings" },
+                    new Binding { Path = "Row.DeviceType.VisibleNoFailureIfZoneAlarm" }
                 }
             });
 
@@ -53,11 +52,11 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
             // OneWay because the editor must never write the flag back itself; the command is the
             // only path that changes it.
             checkEditor.Bind(CheckEditor.IsCheckedProperty,
-                new ReflectionBindingExtension("Row.NoFailureIfZoneAlarm")
+                new Binding("Row.NoFailureIfZoneAlarm")
                 {
                     Mode = BindingMode.OneWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
-                }.ProvideValue(provider));
+                });
             return button;
         }
 
@@ -69,14 +68,14 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         {
             var checkEditor = new CheckEditor();
             checkEditor.Bind(CheckEditor.IsCheckedProperty,
-                new ReflectionBindingExtension("Row.NoBadToZone")
+                new Binding("Row.NoBadToZone")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
-                }.ProvideValue(provider));
+                });
             checkEditor.HorizontalAlignment = HorizontalAlignment.Center;
             checkEditor.Bind(Visual.IsVisibleProperty,
-                new ReflectionBindingExtension("Row.VisibleExitDisableSettings").ProvideValue(provider));
+                new Binding("Row.VisibleExitDisableSettings"));
             return checkEditor;
         }
 
@@ -88,14 +87,14 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         {
             var checkEditor = new CheckEditor();
             checkEditor.Bind(CheckEditor.IsCheckedProperty,
-                new ReflectionBindingExtension("Row.AutoOffIfBad")
+                new Binding("Row.AutoOffIfBad")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
-                }.ProvideValue(provider));
+                });
             checkEditor.HorizontalAlignment = HorizontalAlignment.Center;
             checkEditor.Bind(Visual.IsVisibleProperty,
-                new ReflectionBindingExtension("Row.VisibleExitDisableSettings").ProvideValue(provider));
+                new Binding("Row.VisibleExitDisableSettings"));
             return checkEditor;
         }
 
@@ -106,27 +105,27 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         public static object Build_18(IServiceProvider provider)
         {
             var comboBoxEditor = new ComboBoxEditor { Name = "PART_Editor" };
-            (provider.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", comboBoxEditor);
+            (provider?.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", comboBoxEditor);
             comboBoxEditor.Bind(BaseEditor.EditorValueProperty,
-                new ReflectionBindingExtension("Row.PassiveMode")
+                new Binding("Row.PassiveMode")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
-                }.ProvideValue(provider));
+                });
             // The choices come from the row's device type, so each device type offers its own list
             // of exit modes.
             comboBoxEditor.Bind(ComboBoxEditor.ItemsSourceProperty,
-                new ReflectionBindingExtension("Row.DeviceType.ExitModes").ProvideValue(provider));
+                new Binding("Row.DeviceType.ExitModes"));
             comboBoxEditor.HorizontalAlignment = HorizontalAlignment.Center;
             // The closed editor and the open list items both pass values through
             // EnumNameConverter, so both show the same readable name for a mode.
-            comboBoxEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter().ProvideValue(provider));
+            comboBoxEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter());
             comboBoxEditor.Bind(Visual.IsVisibleProperty,
-                new ReflectionBindingExtension("Row.IsExitDevice").ProvideValue(provider));
+                new Binding("Row.IsExitDevice"));
             // The device type decides whether the passive mode can be edited; the drop-down stays
             // visible but disabled when it cannot.
             comboBoxEditor.Bind(InputElement.IsEnabledProperty,
-                new ReflectionBindingExtension("Row.DeviceType.EditPassiveMode").ProvideValue(provider));
+                new Binding("Row.DeviceType.EditPassiveMode"));
             // Each list item gets a new TextBlock from Build_19.
             comboBoxEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_19(provider));
             return comboBoxEditor;
@@ -139,10 +138,10 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         {
             var textBlock = new TextBlock();
             textBlock.Bind(TextBlock.TextProperty,
-                new ReflectionBindingExtension
+                new Binding
                 {
-                    Converter = (IValueConverter)new EnumNameConverter().ProvideValue(provider)
-                }.ProvideValue(provider));
+                    Converter = new EnumNameConverter()
+                });
             return textBlock;
         }
 
@@ -152,21 +151,21 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         public static object Build_20(IServiceProvider provider)
         {
             var comboBoxEditor = new ComboBoxEditor { Name = "PART_Editor" };
-            (provider.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", comboBoxEditor);
+            (provider?.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", comboBoxEditor);
             comboBoxEditor.Bind(BaseEditor.EditorValueProperty,
-                new ReflectionBindingExtension("Row.ActiveMode")
+                new Binding("Row.ActiveMode")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
-                }.ProvideValue(provider));
+                });
             comboBoxEditor.Bind(ComboBoxEditor.ItemsSourceProperty,
-                new ReflectionBindingExtension("Row.DeviceType.ExitModes").ProvideValue(provider));
+                new Binding("Row.DeviceType.ExitModes"));
             comboBoxEditor.HorizontalAlignment = HorizontalAlignment.Center;
-            comboBoxEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter().ProvideValue(provider));
+            comboBoxEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter());
             comboBoxEditor.Bind(Visual.IsVisibleProperty,
-                new ReflectionBindingExtension("Row.IsExitDevice").ProvideValue(provider));
+                new Binding("Row.IsExitDevice"));
             comboBoxEditor.Bind(InputElement.IsEnabledProperty,
-                new ReflectionBindingExtension("Row.DeviceType.EditActiveMode").ProvideValue(provider));
+                new Binding("Row.DeviceType.EditActiveMode"));
             comboBoxEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_21(provider));
             return comboBoxEditor;
         }
@@ -175,10 +174,10 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         {
             var textBlock = new TextBlock();
             textBlock.Bind(TextBlock.TextProperty,
-                new ReflectionBindingExtension
+                new Binding
                 {
-                    Converter = (IValueConverter)new EnumNameConverter().ProvideValue(provider)
-                }.ProvideValue(provider));
+                    Converter = new EnumNameConverter()
+                });
             return textBlock;
         }
     }

@@ -49,13 +49,13 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             {
                 Name = "DeviceTreeList",
                 Classes = { "searchableTreeList" },
-                [!DataControlBase.ItemsSourceProperty] = new ReflectionBindingExtension("Devices"),
-                [!!DataControlBase.FocusedItemProperty] = new ReflectionBindingExtension("SelectedDevice")
+                [!DataControlBase.ItemsSourceProperty] = new Binding("Devices"),
+                [!!DataControlBase.FocusedItemProperty] = new Binding("SelectedDevice")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 },
-                [!DataControlBase.SelectedItemsProperty] = new ReflectionBindingExtension("SelectedDevices")
+                [!DataControlBase.SelectedItemsProperty] = new Binding("SelectedDevices")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
@@ -65,9 +65,9 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                 SelectionMode = global::Zenlavo.AvaloniaUI.Controls.DataControl.RowSelectionMode.Multiple,
                 ShowAutoFilterRow = true,
                 ShowConditionInAutoFilterRow = true,
-                FilterMode = global::Zenlavo.AvaloniaUI.Controls.TreeList.FilterMode.Ancestor,
+                FilterMode = global::Zenlavo.AvaloniaUI.Controls.TreeList.FilterMode.ShowMatchesWithAncestors,
                 ShowNodeImages = true,
-                EditorShowMode = global::Zenlavo.AvaloniaUI.Controls.DataControl.EditorShowMode.MouseDownFocused,
+                EditorShowMode = global::Zenlavo.AvaloniaUI.Controls.DataControl.EditorShowMode.PointerPressedInFocusedCell,
                 AllowDragDrop = true,
                 [TreeListControlBase.NodeImageSelectorProperty] = FindStaticResource(rootInstance, "ImageSelector"),
                 Columns =
@@ -151,8 +151,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             var deviceBehaviors = Interaction.GetBehaviors(deviceTreeList);
             deviceBehaviors.Add(new TreeListControlBehavior
             {
-                [!TreeListControlBehavior.ServiceProperty] = new ReflectionBindingExtension("DeviceGridUpdateService"),
-                [!TreeListControlBehavior.CommandsForUpdateProperty] = new ReflectionBindingExtension("TreeListControlCommandsList")
+                [!TreeListControlBehavior.ServiceProperty] = new Binding("DeviceGridUpdateService"),
+                [!TreeListControlBehavior.CommandsForUpdateProperty] = new Binding("TreeListControlCommandsList")
             });
             // Sorting and filtering both go through commands. Since the Custom sort mode relies on
             // this trigger, removing it leaves those columns without a defined order.
@@ -170,12 +170,12 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             // group tree uses MenuItems.
             ToolbarManager.SetContextPopup(deviceTreeList, new PopupMenu
             {
-                [!PopupMenu.ItemsSourceProperty] = new ReflectionBindingExtension("MenuItemsDevice"),
+                [!PopupMenu.ItemsSourceProperty] = new Binding("MenuItemsDevice"),
                 DataTemplates =
                 {
                     new FuncDataTemplate<Models.MenuItem>((_, _) => new Label
                     {
-                        [!ContentControl.ContentProperty] = new ReflectionBindingExtension("Header")
+                        [!ContentControl.ContentProperty] = new Binding("Header")
                     })
                 }
             });
@@ -188,13 +188,13 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             {
                 Name = "LogicTreeList",
                 Classes = { "searchableTreeList" },
-                [!DataControlBase.ItemsSourceProperty] = new ReflectionBindingExtension("LogicalElementsCollection"),
-                [!!DataControlBase.FocusedItemProperty] = new ReflectionBindingExtension("SelectedLogicalElement")
+                [!DataControlBase.ItemsSourceProperty] = new Binding("LogicalElementsCollection"),
+                [!!DataControlBase.FocusedItemProperty] = new Binding("SelectedLogicalElement")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
                 },
-                [!DataControlBase.SelectedItemsProperty] = new ReflectionBindingExtension("SelectedLogicalElements")
+                [!DataControlBase.SelectedItemsProperty] = new Binding("SelectedLogicalElements")
                 {
                     Mode = BindingMode.TwoWay,
                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
@@ -204,11 +204,11 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                 SelectionMode = global::Zenlavo.AvaloniaUI.Controls.DataControl.RowSelectionMode.Multiple,
                 ShowAutoFilterRow = true,
                 ShowConditionInAutoFilterRow = true,
-                FilterMode = global::Zenlavo.AvaloniaUI.Controls.TreeList.FilterMode.Ancestor,
+                FilterMode = global::Zenlavo.AvaloniaUI.Controls.TreeList.FilterMode.ShowMatchesWithAncestors,
                 ShowNodeImages = true,
                 [TreeListControlBase.NodeImageSelectorProperty] = FindStaticResource(rootInstance, "ImageSelector"),
                 AllowDragDrop = true,
-                EditorShowMode = global::Zenlavo.AvaloniaUI.Controls.DataControl.EditorShowMode.MouseDownFocused,
+                EditorShowMode = global::Zenlavo.AvaloniaUI.Controls.DataControl.EditorShowMode.PointerPressedInFocusedCell,
                 AllowImmediateEditorValuePosting = true,
                 AllowDragDropSortedNodes = true,
                 Styles =
@@ -220,7 +220,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                         // null and the raw bool is bound directly.
                         Setters =
                         {
-                            new Setter(TemplatedControl.FontWeightProperty, new ReflectionBindingExtension("IsZone")
+                            new Setter(TemplatedControl.FontWeightProperty, new Binding("IsZone")
                             {
                                 Converter = FindStaticResource(rootInstance, "FontWeightConverter") as IValueConverter
                             })
@@ -282,8 +282,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             var logicBehaviors = Interaction.GetBehaviors(logicTreeList);
             logicBehaviors.Add(new TreeListControlBehavior
             {
-                [!TreeListControlBehavior.ServiceProperty] = new ReflectionBindingExtension("ZoneGridUpdateService"),
-                [!TreeListControlBehavior.CommandsForUpdateProperty] = new ReflectionBindingExtension("TreeListControlCommandsList")
+                [!TreeListControlBehavior.ServiceProperty] = new Binding("ZoneGridUpdateService"),
+                [!TreeListControlBehavior.CommandsForUpdateProperty] = new Binding("TreeListControlCommandsList")
             });
             logicBehaviors.Add(CommandTrigger("CustomColumnSort", "CustomSortCommand", true));
             logicBehaviors.Add(CommandTrigger("CustomNodeFilter", "CustomNodeFilterCommand", true));
@@ -295,12 +295,12 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
 
             ToolbarManager.SetContextPopup(logicTreeList, new PopupMenu
             {
-                [!PopupMenu.ItemsSourceProperty] = new ReflectionBindingExtension("MenuItems"),
+                [!PopupMenu.ItemsSourceProperty] = new Binding("MenuItems"),
                 DataTemplates =
                 {
                     new FuncDataTemplate<Models.MenuItem>((_, _) => new Label
                     {
-                        [!ContentControl.ContentProperty] = new ReflectionBindingExtension("Header")
+                        [!ContentControl.ContentProperty] = new Binding("Header")
                     })
                 }
             });
@@ -311,7 +311,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             var settingsPane = new DocumentPane
             {
                 AllowClose = false,
-                [!DockPane.HeaderProperty] = new ReflectionBindingExtension("SelectedLogicalElement")
+                [!DockPane.HeaderProperty] = new Binding("SelectedLogicalElement")
                 {
                     Converter = new SettingsNameConverter()
                 },
@@ -328,7 +328,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                             {
                                 HorizontalAlignment = HorizontalAlignment.Stretch,
                                 VerticalAlignment = VerticalAlignment.Stretch,
-                                [!Visual.IsVisibleProperty] = new ReflectionBindingExtension("SelectedLogicalElement.Device")
+                                [!Visual.IsVisibleProperty] = new Binding("SelectedLogicalElement.Device")
                                 {
                                     Converter = ObjectConverters.IsNotNull
                                 },
@@ -338,11 +338,11 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                                     {
                                         // Both grids bind to the same Device, so they show the
                                         // entry and exit sides of a single device.
-                                        [!EntryPropertyGrid.DeviceProperty] = new ReflectionBindingExtension("SelectedLogicalElement.Device")
+                                        [!EntryPropertyGrid.DeviceProperty] = new Binding("SelectedLogicalElement.Device")
                                     },
                                     new ExitPropertyGrid
                                     {
-                                        [!ExitPropertyGrid.DeviceProperty] = new ReflectionBindingExtension("SelectedLogicalElement.Device")
+                                        [!ExitPropertyGrid.DeviceProperty] = new Binding("SelectedLogicalElement.Device")
                                     }
                                 }
                             },
@@ -421,22 +421,22 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             var hintListBox = new ListBox
             {
                 [Grid.RowProperty] = 0,
-                [!ItemsControl.ItemsSourceProperty] = new ReflectionBindingExtension("DragElements"),
+                [!ItemsControl.ItemsSourceProperty] = new Binding("DragElements"),
                 CornerRadius = new CornerRadius(5, 5, 5, 5),
                 Padding = new Thickness(10, 10, 10, 10),
                 BorderBrush = new ImmutableSolidColorBrush(Avalonia.Media.Color.FromRgb(0, 0, 0)),
-                [!Visual.RenderTransformProperty] = new ReflectionBindingExtension("RenderTransform"),
-                [!Visual.IsVisibleProperty] = new ReflectionBindingExtension("HintVisible"),
-                [!Visual.BoundsProperty] = new ReflectionBindingExtension("Bounds"),
+                [!Visual.RenderTransformProperty] = new Binding("RenderTransform"),
+                [!Visual.IsVisibleProperty] = new Binding("HintVisible"),
+                [!Visual.BoundsProperty] = new Binding("Bounds"),
                 BorderThickness = new Thickness(1.5, 1.5, 1.5, 1.5),
                 MaxWidth = 400,
-                [!Layoutable.HeightProperty] = new ReflectionBindingExtension("HintHeight"),
+                [!Layoutable.HeightProperty] = new Binding("HintHeight"),
                 DataTemplates =
                 {
                     new FuncDataTemplate<Models.DragInfos>((_, _) => new ListBoxItem
                     {
-                        [!ListBoxItem.ContentProperty] = new ReflectionBindingExtension("Text"),
-                        [!ListBoxItem.BackgroundProperty] = new ReflectionBindingExtension("Background"),
+                        [!ListBoxItem.ContentProperty] = new Binding("Text"),
+                        [!ListBoxItem.BackgroundProperty] = new Binding("Background"),
                         CornerRadius = new CornerRadius(0)
                     })
                 }
@@ -478,7 +478,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                         [Grid.ColumnProperty] = 1,
                         [Grid.RowProperty] = 0,
                         Orientation = Avalonia.Layout.Orientation.Vertical,
-                        [!Visual.IsVisibleProperty] = new ReflectionBindingExtension("IsVisibleExternalDevicesCount"),
+                        [!Visual.IsVisibleProperty] = new Binding("IsVisibleExternalDevicesCount"),
                         Children =
                         {
                             new TextBlock
@@ -496,7 +496,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                         [Grid.ColumnProperty] = 1,
                         [Grid.RowProperty] = 1,
                         Orientation = Avalonia.Layout.Orientation.Horizontal,
-                        [!Visual.IsVisibleProperty] = new ReflectionBindingExtension("IsVisibleExternalDevicesCount"),
+                        [!Visual.IsVisibleProperty] = new Binding("IsVisibleExternalDevicesCount"),
                         Children =
                         {
                             new TextBlock
@@ -510,7 +510,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                             new ProgressBar
                             {
                                 Margin = new Thickness(5, 5, 5, 5),
-                                [!RangeBase.ValueProperty] = new ReflectionBindingExtension("CurrentPanel.Link")
+                                [!RangeBase.ValueProperty] = new Binding("CurrentPanel.Link")
                                 {
                                     Mode = BindingMode.OneWay,
                                     UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
@@ -570,7 +570,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                 {
                     new InvokeCommandAction
                     {
-                        [!InvokeCommandAction.CommandProperty] = new ReflectionBindingExtension(commandPath),
+                        [!InvokeCommandAction.CommandProperty] = new Binding(commandPath),
                         PassEventArgsToCommand = passEventArgsToCommand
                     }
                 }
@@ -587,7 +587,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
         {
             return new FuncDataTemplate<object>((_, _) => new TextBlock
             {
-                [!TextBlock.TextProperty] = new ReflectionBindingExtension(path)
+                [!TextBlock.TextProperty] = new Binding(path)
             });
         }
 

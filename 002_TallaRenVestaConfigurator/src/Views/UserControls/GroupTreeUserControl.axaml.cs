@@ -8,5 +8,6 @@ internal sealed partial class GroupTreeUserControl : UserControl
     public GroupTreeUserControl()
     {
         InitializeComponent();
+        Populate(null, this);
     }
 }

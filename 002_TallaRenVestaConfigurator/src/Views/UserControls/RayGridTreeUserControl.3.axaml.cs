@@ -2,7 +2,7 @@ using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data.Converters;
-using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Data;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 using Zenlavo.AvaloniaUI.Controls.Editors;
@@ -32,13 +32,13 @@ internal sealed partial class RayGridTreeUserControl : UserControl
         RegisterEditorName(editor);
 
         // Shown only for rows whose IsEditAddress is true.
-        editor.Bind(Visual.IsVisibleProperty, new ReflectionBindingExtension("Row.IsEditAddress").ProvideValue(serviceProvider));
+        editor.Bind(Visual.IsVisibleProperty, new Binding("Row.IsEditAddress"));
         // Free addresses come from the grid's DataContext, not the row, so the binding reaches the
         // element named "RayGridView" instead of the cell context.
-        editor.Bind(ComboBoxEditor.ItemsSourceProperty, new ReflectionBindingExtension("DataContext.FreeAddress")
+        editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.FreeAddress")
         {
             ElementName = "RayGridView"
-        }.ProvideValue(serviceProvider));
+        });
 
         return editor;
     }
@@ -52,7 +52,7 @@ internal sealed partial class RayGridTreeUserControl : UserControl
         };
         RegisterEditorName(editor);
 
-        editor.Bind(Visual.IsVisibleProperty, new ReflectionBindingExtension("Row.IsEditAddress").ProvideValue(serviceProvider));
+        editor.Bind(Visual.IsVisibleProperty, new Binding("Row.IsEditAddress"));
 
         return editor;
     }
@@ -66,10 +66,10 @@ internal sealed partial class RayGridTreeUserControl : UserControl
         RegisterEditorName(editor);
 
         // Hidden when the row has no device, so rows without a device show an empty cell.
-        editor.Bind(Visual.IsVisibleProperty, new ReflectionBindingExtension("Row.Device")
+        editor.Bind(Visual.IsVisibleProperty, new Binding("Row.Device")
         {
             Converter = ObjectConverters.IsNotNull
-        }.ProvideValue(serviceProvider));
+        });
 
         return editor;
     }
@@ -84,11 +84,11 @@ internal sealed partial class RayGridTreeUserControl : UserControl
 
         // Shows the device's loading text; the visibility binding below hides the editor when
         // Row.Device is null.
-        editor.Bind(BaseEditor.EditorValueProperty, new ReflectionBindingExtension("Row.Device.TextForLoading").ProvideValue(serviceProvider));
-        editor.Bind(Visual.IsVisibleProperty, new ReflectionBindingExtension("Row.Device")
+        editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row.Device.TextForLoading"));
+        editor.Bind(Visual.IsVisibleProperty, new Binding("Row.Device")
         {
             Converter = ObjectConverters.IsNotNull
-        }.ProvideValue(serviceProvider));
+        });
 
         return editor;
     }
@@ -100,14 +100,14 @@ internal sealed partial class RayGridTreeUserControl : UserControl
     {
         var panel = new StackPanel();
         // The popup background follows the bound Color.
-        panel.Bind(Panel.BackgroundProperty, new ReflectionBindingExtension("Color").ProvideValue(serviceProvider));
+        panel.Bind(Panel.BackgroundProperty, new Binding("Color"));
 
         var nameTextBlock = new TextBlock
         {
             Padding = new Thickness(12, 5, 12, 5),
             FontWeight = FontWeight.Bold
         };
-        nameTextBlock.Bind(TextBlock.TextProperty, new ReflectionBindingExtension("DragName").ProvideValue(serviceProvider));
+        nameTextBlock.Bind(TextBlock.TextProperty, new Binding("DragName"));
         panel.Children.Add(nameTextBlock);
 
         var messageTextBlock = new TextBlock
@@ -116,10 +116,10 @@ internal sealed partial class RayGridTreeUserControl : UserControl
             Foreground = new ImmutableSolidColorBrush(Colors.DarkOrange),
             TextWrapping = TextWrapping.Wrap
         };
-        messageTextBlock.Bind(TextBlock.TextProperty, new ReflectionBindingExtension("Message").ProvideValue(serviceProvider));
+        messageTextBlock.Bind(TextBlock.TextProperty, new Binding("Message"));
         // The warning line is hidden unless MessageVisible is set, so an empty message takes no
         // space under the name.
-        messageTextBlock.Bind(Visual.IsVisibleProperty, new ReflectionBindingExtension("MessageVisible").ProvideValue(serviceProvider));
+        messageTextBlock.Bind(Visual.IsVisibleProperty, new Binding("MessageVisible"));
         panel.Children.Add(messageTextBlock);
 
         return panel;

@@ -10,6 +10,7 @@ using Zenlavo.AvaloniaUI.Controls.DataControl;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 using Zenlavo.AvaloniaUI.Controls.TreeList.Visuals;
+using TallaRen.Vesta.Configurator.Controls.Editors;
 
 namespace TallaRen.Vesta.Configurator.Views.UserControls;
 

@@ -4,6 +4,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
+using Avalonia.Input;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Styling;
@@ -160,9 +161,8 @@ namespace TallaRen.Vesta.Configurator.Views.Windows
             };
             scope.Register("PART_Editor", editor);
 
-            // The regular-expression mask comes from each device's info, so the allowed text
-            // differs from one device type to another.
-            editor.MaskType = MaskType.RegEx;
+            // The device's info holds a regular-expression mask; 007's editors have no such mask
+            // type, so the text stays free and the view model checks the serials.
             editor.EditorValueType = typeof(string);
             // An empty field is allowed and shows the device's NullMask as a watermark.
             editor.AllowNullInput = true;

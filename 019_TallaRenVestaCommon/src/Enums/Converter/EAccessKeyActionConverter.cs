@@ -5,7 +5,7 @@ public static class EAccessKeyActionConverter
     /// <summary>
     /// Any text not listed, including a different case, maps to None.
     /// </summary>
-    public static EAccessKeyAction GetActionEnum(string action)
+    public static EAccessKeyAction GetActionEnum(this string action)
     {
         // The panel's code for ResetZoneAll contains a space, so match the text exactly.
         return action switch

@@ -19,7 +19,7 @@ public static class EAlgorithmConverter
     /// <summary>
     /// Only A, B and C have codes; any other value gives null.
     /// </summary>
-    public static string? GetStateString(EAlgorithm state)
+    public static string? GetStateString(this EAlgorithm state)
     {
         return state switch
         {

@@ -24,7 +24,7 @@ public static class EStateWhileReaskConverter
     /// <summary>
     /// Returns null for values outside the three named states.
     /// </summary>
-    public static string GetStateString(EStateWhileReask state) =>
+    public static string GetStateString(this EStateWhileReask state) =>
         state switch
         {
             EStateWhileReask.Ok => Ok,

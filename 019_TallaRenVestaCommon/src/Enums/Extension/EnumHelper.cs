@@ -98,7 +98,7 @@ public static class EnumHelper
     /// </summary>
     /// <param name="current">Enum Value</param>
     /// <returns>Display Component Description or ToString()</returns>
-    public static string GetDisplayDescriptionValue(object? current)
+    public static string GetDisplayDescriptionValue(this object? current)
     {
         if (current == null)
         {
@@ -166,7 +166,7 @@ public static class EnumHelper
         return attribute?.Description ?? value.ToString();
     }
 
-    public static T? GetValueByDescription<T>(string description, T defaultValue = default) where T : Enum
+    public static T? GetValueByDescription<T>(this string description, T defaultValue = default) where T : Enum
     {
         // Compares descriptions exactly, including case. Members without a DescriptionAttribute
         // never match, so null or absent descriptions find nothing.

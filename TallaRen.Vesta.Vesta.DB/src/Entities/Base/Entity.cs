@@ -39,6 +39,34 @@ public abstract partial class Entity : ObservableObject, IEntity
 
     public static List<Entity> GetLightElements() => LightElements.ToList();
 
+    /// <summary>True when the last validation left a warning or a critical error.</summary>
+    [NotMapped] [JsonIgnore]
+    public bool HasErrors => Errors.Values.Any(item => item.ErrorType != DevExpress.XtraEditors.DXErrorProvider.ErrorType.None);
+
+    /// <summary>
+    /// CRC-32 of the element's own stored values (names, numbers, flags, modes), leaving out keys,
+    /// links and GUIDs, so an element read back from the device compares equal to the stored one.
+    /// </summary>
+    public uint GetCRC()
+    {
+        var text = string.Join("|", GetType().GetProperties()
+            .Where(item => item.CanRead && item.CanWrite && item.GetIndexParameters().Length == 0
+                           && item.Name != nameof(Id) && item.Name != nameof(ElementGuid) && !item.Name.EndsWith("Id")
+                           && !Attribute.IsDefined(item, typeof(NotMappedAttribute)) && !Attribute.IsDefined(item, typeof(JsonIgnoreAttribute)))
+            .Where(item => (Nullable.GetUnderlyingType(item.PropertyType) ?? item.PropertyType) is var type
+                           && (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)))
+            .OrderBy(item => item.Name, StringComparer.Ordinal)
+            .Select(item => $"{item.Name}={item.GetValue(this)}"));
+        var crc = 0xFFFFFFFFu;
+        foreach (var b in System.Text.Encoding.UTF8.GetBytes(text))
+        {
+            crc ^= b;
+            for (var bit = 0; bit < 8; bit++)
+                crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+        }
+        return ~crc;
+    }
+
     /// <summary>Sets one error entry and notifies bound views.</summary>
     protected void SetError(string property, string text, DevExpress.XtraEditors.DXErrorProvider.ErrorType type)
     {

@@ -19,7 +19,7 @@ namespace TallaRen.Vesta.Vesta.DB.Entities.Devices;
 public partial class Device : Entity, IAddress, ISortPriority
 {
     [ObservableProperty] private bool active = true;
-    [ObservableProperty] [NotifyPropertyChangedFor(nameof(DeviceType))] private EDeviceType? type;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(DeviceType))] private EDeviceType type;
     [ObservableProperty] private int? address;
     [ObservableProperty] private string addressString = string.Empty;
     [ObservableProperty] private string serialNumber = string.Empty;
@@ -69,7 +69,7 @@ public partial class Device : Entity, IAddress, ISortPriority
     [NotMapped] public Guid? ParentPanelGuid => ParentPanel?.ElementGuid;
     [NotMapped] public bool HasChildren => Children.Count > 0;
     [NotMapped] public int? AddressPriority => Address;
-    [NotMapped] public int Priority => DeviceHelper.GetDevicePriority(Type ?? default);
+    [NotMapped] public int Priority => DeviceHelper.GetDevicePriority(Type);
 
     /// <summary>Addresses taken by this device: itself plus its unaddressed companions.</summary>
     [NotMapped] public int BusyAddressCount => (Address.HasValue ? 1 : 0) + CountNoAddressDevice;

@@ -7,7 +7,7 @@ namespace TallaRen.Vesta.Vesta.DB.Entities.Devices;
 /// <summary>Exit (output): relays, sirens, start modules.</summary>
 public partial class ExitDevice : Device
 {
-    [ObservableProperty] private EExitTypeSignal? signal;
+    [ObservableProperty] private EExitTypeSignal signal;
     [ObservableProperty] private EExitMode? activeMode;
     [ObservableProperty] private EExitMode? passiveMode;
     [ObservableProperty] private int activeTime;

@@ -13,4 +13,12 @@ public partial class ConditionScriptElement : ScriptElement
 
     /// <summary>A condition on devices or zones with none chosen says nothing.</summary>
     public bool IsEmpty() => ConditionElement.Is("Device", "Zone", "ClosedZone", "ClosingZone") && Elements.Count == 0;
+
+    /// <summary>Tells bound views to read the condition again (after the developer mode changed what they show).</summary>
+    public void UpdateConditionScripts()
+    {
+        OnPropertyChanged(nameof(ConditionElement));
+        OnPropertyChanged(nameof(ConditionType));
+        OnPropertyChanged(nameof(ElementsName));
+    }
 }

@@ -6,7 +6,7 @@ internal sealed partial class DCWFUserControl : UserControl
 {
     public DCWFUserControl()
     {
-        // Loads the markup layout; named controls exist only after this call.
-        InitializeComponent();
+        // The layout is built in code (DCWFUserControl.2); there is no markup.
+        BuildLayout();
     }
 }

@@ -114,9 +114,9 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             treeList.SelectionMode = RowSelectionMode.Multiple;
             treeList.ShowAutoFilterRow = true;
             treeList.ShowConditionInAutoFilterRow = true;
-            treeList.FilterMode = FilterMode.EntireBranch;
+            treeList.FilterMode = FilterMode.ShowBranchesWithMatches;
             treeList.ShowNodeImages = true;
-            treeList.EditorShowMode = EditorShowMode.MouseUp;
+            treeList.EditorShowMode = EditorShowMode.PointerReleased;
             treeList.AllowDragDrop = true;
             // The image selector is looked up in the control's resources first and then in the
             // application's; if neither has it, the property is set to null.
@@ -219,8 +219,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             treeList.ShowNodeImages = true;
             treeList.SetValue(TreeListControlBase.NodeImageSelectorProperty, FindStaticResource("ImageSelector"));
             treeList.AllowDragDrop = true;
-            treeList.FilterMode = FilterMode.EntireBranch;
-            treeList.EditorShowMode = EditorShowMode.MouseUp;
+            treeList.FilterMode = FilterMode.ShowBranchesWithMatches;
+            treeList.EditorShowMode = EditorShowMode.PointerReleased;
             // Editor values are posted as soon as they change, without waiting for the editor to
             // close.
             treeList.AllowImmediateEditorValuePosting = true;
