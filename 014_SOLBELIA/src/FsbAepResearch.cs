@@ -17,12 +17,7 @@ using ParnasCharts;
 using SyvaRa;
 using ParnasData;
 using ObdeTra;
-using SOLBELIA.Pages;
 using System.Collections.ObjectModel;
-using SolriTra.ManagerDevice;
-using SolriTra.ManagerPeripheralDevice;
-using SolriTra.MeasureDevices.Bk733;
-using SolriTra.MeasureDevices.Bk74;
 using SyvaRa.MessageBox;
 
 namespace SOLBELIA
@@ -579,7 +574,7 @@ namespace SOLBELIA
 
             // The list is replaced and saved only when the dialog is confirmed. The signal's
             // frequencies are refreshed in both cases.
-            if (await MessageBoxWindow.ShowPanel(panel, "Список частот", maxHeight: 500, maxWidth: 700))
+            if (await MessageBoxWindow.ShowPanel(panel, "Список частот", height: 500, width: 700))
             {
                 CustomFrequencies.Clear();
                 foreach (var s in panel.ListFrequencies) CustomFrequencies.Add(s);

@@ -372,7 +372,6 @@ namespace SOLBELIA
             // The row index is the count of points collected so far. The DataTable only gets an
             // extra row when it is shorter, so a noise run that already added rows is not
             // duplicated. Row i holds frequency i for both columns.
-            SelectedSignal.Table.Rows.Add();
             var rowIndex = SelectedSignal.ChartSignal.Count - 1;
             if (SelectedSignal.Table.DataTable.Rows.Count < SelectedSignal.ChartSignal.Count)
             {
@@ -388,7 +387,6 @@ namespace SOLBELIA
             SelectedSignal.ChartNoise.Add((frequency, noise));
             // Noise fills the same rows as the signal run, by position in the frequency list. Row
             // counts are kept the same way as in SetChartSignal.
-            SelectedSignal.Table.Rows.Add();
             var rowIndex = SelectedSignal.ChartNoise.Count - 1;
             if (SelectedSignal.Table.DataTable.Rows.Count < SelectedSignal.ChartNoise.Count)
             {

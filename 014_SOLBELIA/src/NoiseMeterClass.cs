@@ -3,7 +3,7 @@ using SolriTra;
 using SyvaRa;
 using ParnasCharts;
 using ParnasData;
-using SOLBELIA.ToolsMethodLF;
+using static SOLBELIA.ToolsMethodLF;
 using Avalonia.Media;
 using System;
 using System.Collections.Generic;

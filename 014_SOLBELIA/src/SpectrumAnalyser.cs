@@ -1,13 +1,8 @@
 using Avalonia.Controls;
 using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
-using PelriLix.Generator;
-using SyvaRa.Data;
-using SyvaRa.UserControls.Methods.SpectrumAnalyser;
 using ParnasCharts;
-using ParnasData.VerificationMatrix;
 using ObdeTra;
-using ObdeTra.Devices.AnalogToDigital_DigitalToAnalog.SolriTra1;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

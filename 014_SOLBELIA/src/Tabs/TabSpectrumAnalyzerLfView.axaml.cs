@@ -3,7 +3,6 @@ using Avalonia.Interactivity;
 using Zenlavo.AvaloniaUI.Controls.Docking;
 using Zenlavo.AvaloniaUI.Icons;
 using SolriTra;
-using SolriTra.Models;
 using PelriLix;
 using SyvaRa;
 using static SyvaRa.SaveTools;
