@@ -4,7 +4,8 @@
 // 80+A 02 F CS (F bit 1 = data waiting); read 80+A 06 CS gets one frame 80+A 01 P E 00 [L C data]… CS
 // of at most 131 bytes; a write 80+A 01 M E 00 [L C data]… CS gets the acknowledgement 80+A 08 CS and
 // its answer is queued for the following reads; a reader command 80 s0 s1 s2 s3|78 (type and version
-// by serial) gets 80 type version(LE24) format(LE16) CS.
+// by serial) gets 80 type version(LE24) format(LE16) CS. Memory area 2 (read with 32, written with 35)
+// holds the configuration the programming tools D2_read/D2_write read and write.
 namespace PanelStandIn;
 
 public sealed class PanelLine
@@ -182,6 +183,10 @@ public sealed class PanelLine
 
     private PanelModel? Panel(byte address) => panels.FirstOrDefault(p => p.Address == address);
 
+    /// <summary>The panel with this serial; for area 2 (configuration) also the panel holding a device with it.</summary>
+    private PanelModel? Owner(uint serial, byte area) =>
+        panels.FirstOrDefault(p => p.Serial == serial) ?? (area == 2 ? panels.FirstOrDefault(p => p.Devices.Any(d => d.Serial == serial)) : null);
+
     /// <summary>(element, panel) pairs of a request, grouped by panel.</summary>
     private IEnumerable<(PanelModel panel, List<byte> elements)> Pairs(List<byte> data) =>
         data.Skip(1).Chunk(2).Where(p => p.Length == 2).GroupBy(p => p[1])
@@ -314,13 +319,25 @@ public sealed class PanelLine
 
                 break;
             case 32: // memory block: serial (4), area, offset (LE16), length
-                var mp = panels.FirstOrDefault(p => p.Serial == SerialOf(packet, 1));
+                var mp = Owner(SerialOf(packet, 1), packet[5]);
                 if (mp != null)
                 {
-                    var memory = mp.Memory(packet[5]);
+                    var memory = mp.Memory(packet[5], SerialOf(packet, 1));
                     var offset = packet[6] | packet[7] << 8;
                     var length = Math.Min(packet[8], Math.Max(0, memory.Length - offset));
                     Enqueue(mp.Address, [32, .. packet.GetRange(1, 4), packet[6], packet[7], .. memory.Skip(offset).Take(length)]);
+                }
+
+                break;
+            case 35: // memory write (the programming tool): serial (4), area 2, offset (LE16), data; offset 0 starts anew
+                var serial = SerialOf(packet, 1);
+                if (Owner(serial, packet[5]) is { } wp && packet[5] == 2)
+                {
+                    var at = packet[6] | packet[7] << 8;
+                    var blob = wp.Memory(2, serial).Take(at).Concat(packet.Skip(8)).ToArray();
+                    if (wp.Serial == serial) wp.Configuration = blob;
+                    else wp.Devices.First(d => d.Serial == serial).Configuration = blob;
+                    Enqueue(wp.Address, [35, .. packet.GetRange(1, 4), packet[6], packet[7]]);
                 }
 
                 break;
@@ -367,7 +384,7 @@ public sealed class PanelLine
         switch (opcode)
         {
             case 0x00:
-                SetZones(z => z.State switch { 5 => 1, 3 or 4 or 6 or 7 or 9 or 12 or 13 or 15 or 18 or 19 => 0, _ => null }, 2);
+                SetZones(z => z.State switch { 5 => 1, 3 or 4 => 0, 6 or 7 or 9 or 12 or 13 or 15 or 18 or 19 => 2, _ => null }, 2);
                 if (element == 0)
                 {
                     foreach (var d in panel.Devices.Where(d => (d.Flags & 0xC0) != 0 || d.State is 15 or 16))
@@ -382,7 +399,7 @@ public sealed class PanelLine
                 break;
             case 0x03: SetZones(_ => 2, 34); break;
             case 0x04: SetZones(_ => 1, 35); break;
-            case 0x05: SetZones(_ => 7, 36); break;
+            case 0x05: SetZones(_ => 6, 36); break;
             case 0x06: SetZones(_ => 9, 37); break;
             case 0x07: SetZones(_ => 18, 38); break;
             case 0x08:

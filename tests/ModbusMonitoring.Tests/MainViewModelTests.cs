@@ -95,14 +95,15 @@ public sealed class MainViewModelTests : IClassFixture<StandIn>
         var zone = vm.Registers[2];
         vm.SelectedRegister = zone;
         Assert.False(vm.UnblockCommand.CanExecute(null));
+        var unblockChanged = false;
+        vm.UnblockCommand.CanExecuteChanged += (_, _) => unblockChanged = true;
         vm.BlockCommand.Execute(null);
 
         Until(() => zone.ReadValue == 10);
         Assert.True(zone.IsBlocked);
         Assert.Equal(ResManager.BlockZoneState, zone.State);
-        vm.SelectedRegister = vm.Registers[0];
-        vm.SelectedRegister = zone;
-        Assert.True(vm.UnblockCommand.CanExecute(null));
+        // The Unblock button re-evaluates when a poll changes the selected register's state.
+        Assert.True(unblockChanged && vm.UnblockCommand.CanExecute(null));
         vm.UnblockCommand.Execute(null);
         Until(() => zone.ReadValue == 32);
         vm.DisconnectCommand.Execute(null);

@@ -84,6 +84,11 @@ public sealed class MonitoringTests : IClassFixture<StandIn>
         vm.DisconnectCommand.Execute(null);
         Assert.Empty(vm.Elements!);
         Assert.False(vm.IsConnect);
+
+        // A second connect shows the link again.
+        vm.ConnectCommand.Execute(null);
+        Assert.True(await WaitFor(() => vm.MonitoringStatus.Color == Color.FromRgb(0, 255, 0)));
+        vm.DisconnectCommand.Execute(null);
     }
 
     [AvaloniaFact]

@@ -127,7 +127,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
         }
         private void UpdateEditBoxComponents() {
             if (editBoxContentContainer != null) {
-                editBoxPanel = editBoxContentContainer.FindInLogicalTree<DockPanel>(panel => panel.Name == "PART_NonEditablePanel");
+                // Before the presenter has made its content its logical child, the panel is found as that content.
+                editBoxPanel = editBoxContentContainer.FindInLogicalTree<DockPanel>(panel => panel.Name == "PART_NonEditablePanel")
+                    ?? editBoxContentContainer.Content as DockPanel;
             }
             if (editBoxPanel != null) {
                 editBoxContentPresenter = editBoxPanel.FindInLogicalTree<ContentPresenter>(panel => panel.Name == "PART_NonEditablePresenter");

@@ -1311,6 +1311,8 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList
             SortAndFilterNodes(Nodes);
             ProcessDataChange();
             UpdateVisibleNodesAndLayout(true);
+            // Item changes made while updates were locked reached no row, so the visible rows read their cells again.
+            UpdateVisibleRows(row => row.UpdateCellsData());
         }
         /// <summary>
         /// Summaries are recomputed before the footer cells refresh, so the footers read current

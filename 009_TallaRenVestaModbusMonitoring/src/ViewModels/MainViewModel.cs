@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.IO.Ports;
@@ -238,6 +239,25 @@ internal sealed partial class MainViewModel : ViewModelBase
             ResManager.BlockDescription,
             CommandIcon.Unblock, UnblockCommand,
             [ECommandType.IsZoneOrDevice]);
+
+    /// <summary>
+    /// The commands' CanExecute also read the selected register's type and state, which edits and
+    /// each poll change, so the buttons re-evaluate on those changes too.
+    /// </summary>
+    partial void OnSelectedRegisterChanged(Register? oldValue, Register newValue)
+    {
+        if (oldValue != null)
+        {
+            oldValue.PropertyChanged -= OnSelectedRegisterPropertyChanged;
+        }
+
+        newValue.PropertyChanged += OnSelectedRegisterPropertyChanged;
+    }
+
+    private void OnSelectedRegisterPropertyChanged(object? sender, PropertyChangedEventArgs e)
+    {
+        Commands.ForEachM(item => ((IRelayCommand)item.CommandExecute).NotifyCanExecuteChanged());
+    }
 
     partial void OnSelectedThemeVariantChanged(ThemeVariant value)
     {

@@ -153,6 +153,8 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
         
         MonitoringStatus = UnknownStatus;
         MonitoringStatusText = string.Empty;
+        // The poll is stopped, so the state is set here: the next connect then changes it again.
+        State = EMonitoringState.UnInit;
     }
 
     /// <summary>
