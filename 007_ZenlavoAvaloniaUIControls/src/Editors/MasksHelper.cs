@@ -43,8 +43,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
 				return;
 			TextBox = textBox;
 			// These subscriptions must stay in step with UnassignFromTextBox.
-			TextBox.AddHandler<TextInputEventArgs>(InputElement.TextInputEvent, OnTextInput, RoutingStrategies.Bubble);
-			TextBox.AddHandler<KeyEventArgs>(InputElement.KeyDownEvent, OnKeyDown, RoutingStrategies.Bubble);
+			TextBox.AddHandler<TextInputEventArgs>(InputElement.TextInputEvent, OnTextInput, RoutingStrategies.Tunnel);
+			TextBox.AddHandler<KeyEventArgs>(InputElement.KeyDownEvent, OnKeyDown, RoutingStrategies.Tunnel);
 			TextBox.AddHandler<PointerPressedEventArgs>(InputElement.PointerPressedEvent, OnPointerPressed, RoutingStrategies.Bubble);
 			TextBox.AddHandler<PointerReleasedEventArgs>(InputElement.PointerReleasedEvent, OnPointerReleased, RoutingStrategies.Bubble);
 			TextBox.AddHandler<PointerWheelEventArgs>(InputElement.PointerWheelChangedEvent, OnPointerWheelChanged, RoutingStrategies.Bubble);
