@@ -10,6 +10,8 @@ using Zenlavo.AvaloniaUI.Charts.Native;
 
 [assembly: AvaloniaTestApplication(typeof(Charts.Tests.TestApp))]
 
+// Avalonia's headless platform is one per process: its tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 namespace Charts.Tests;
 
 public sealed class TestApp : Application

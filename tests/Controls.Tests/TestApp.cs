@@ -5,6 +5,9 @@ using Zenlavo.AvaloniaUI.Themes.DeltaDesign;
 
 [assembly: AvaloniaTestApplication(typeof(Controls.Tests.TestApp))]
 
+// Avalonia's headless platform is one per process: its tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Controls.Tests;
 
 public class TestApp : Application

@@ -16,6 +16,8 @@ using Xunit;
 
 [assembly: AvaloniaTestApplication(typeof(ModbusMonitoring.Tests.TestApp))]
 
+// Avalonia's headless platform is one per process: its tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 namespace ModbusMonitoring.Tests;
 
 public static class TestApp

@@ -11,6 +11,8 @@ using Zenlavo.AvaloniaUI.Controls;
 
 [assembly: AvaloniaTestApplication(typeof(TestApp))]
 
+// Avalonia's headless platform is one per process: its tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 namespace Monitoring.Tests;
 
 /// <summary>

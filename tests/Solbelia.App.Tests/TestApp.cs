@@ -8,6 +8,8 @@ using SyvaRa.MessageBox;
 
 [assembly: AvaloniaTestApplication(typeof(Solbelia.App.Tests.TestApp))]
 
+// Avalonia's headless platform is one per process: its tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 namespace Solbelia.App.Tests;
 
 public class TestApp : Application

@@ -4,6 +4,8 @@ using Zenlavo.AvaloniaUI.Themes.DeltaDesign;
 
 [assembly: AvaloniaTestApplication(typeof(Theme.Tests.TestApp))]
 
+// Avalonia's headless platform is one per process: its tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 namespace Theme.Tests;
 
 public class TestApp : Application

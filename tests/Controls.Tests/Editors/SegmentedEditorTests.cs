@@ -48,5 +48,7 @@ public class SegmentedEditorTests {
         Dispatcher.UIThread.RunJobs();
         Assert.True(dark.IsSelected);
         Assert.Equal(2, model.Selected);
+        // Its toolbar manager would otherwise go on taking the session's keys in later tests.
+        window.Close();
     }
 }

@@ -6,7 +6,7 @@ using Avalonia.Threading;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Bars;
 
-namespace Controls.Tests.Bars;
+namespace Bars.Tests;
 
 public class ToolbarHotKeyTests {
     sealed class CountingCommand : System.Windows.Input.ICommand {
@@ -23,8 +23,11 @@ public class ToolbarHotKeyTests {
         var save = new CountingCommand();
         var toolbar = new Toolbar { ToolbarName = "File" };
         toolbar.Items.Add(new ToolbarButtonItem { Header = "Save", Command = save, HotKey = new MxKeyGesture(Key.S, KeyModifiers.Control) });
-        var window = new Window { Content = new ToolbarManager { Child = new ToolbarContainerControl { Items = { toolbar } } } };
+        var manager = new ToolbarManager { Focusable = true, Child = new ToolbarContainerControl { Items = { toolbar } } };
+        var window = new Window { Content = manager };
         window.Show();
+        // Focus is one for the whole headless session: it is put inside this window, where the key goes.
+        manager.Focus();
         Dispatcher.UIThread.RunJobs();
         window.KeyPress(Key.D, RawInputModifiers.Control, PhysicalKey.D, "d");
         Assert.Equal(0, save.Runs);
