@@ -32,7 +32,8 @@ public class PropertyGridRowsTests {
     public void PostedEditorValue_IsWrittenToTheProperty() {
         var grid = new PropertyGridControl();
         var sample = new Sample();
-        new Window { Content = grid }.Show();
+        var window = new Window { Content = grid };
+        window.Show();
         grid.SelectedObject = sample;
         Dispatcher.UIThread.RunJobs();
         grid.FocusedRow = grid.Rows.OfType<PropertyGridCategoryRow>().SelectMany(c => c.Rows).OfType<PropertyGridRow>().Single(r => r.FieldName == "Name");
@@ -40,5 +41,6 @@ public class PropertyGridRowsTests {
         ((BaseEditor)grid.ActiveEditor!).EditorValue = "valve";
         Assert.True(grid.PostEditor());
         Assert.Equal("valve", sample.Name);
+        window.Close();
     }
 }
