@@ -293,6 +293,7 @@ namespace SOLBELIA
                 if (result != null)
                 {
                     Add(frequencyHf, result.value, result.snr, token);
+                    CurrentProgress++;
                 }
                 else return;
 

@@ -73,7 +73,9 @@ public class SimulatorAdc : AdcDacBase
         if (count <= 0 || sampleRate <= 0) return null;
 
         // A block of count samples lasts count / sampleRate seconds; a stop cuts the wait short
-        // and the block is dropped.
+        // and the block is dropped. A stop asked for before the block began (the output restarted
+        // after a parameter update) ends no block.
+        stopRead.Reset();
         var now = DateTime.UtcNow;
         var blockTime = TimeSpan.FromSeconds(count / sampleRate);
         if (nextBlockTime < now) nextBlockTime = now;

@@ -24,8 +24,8 @@ public partial class ButtonsStartStopViewModel : ObservableObject
 
 
     /// <summary>
-    /// These handlers run behind the commands below. Assigning one replaces the default, including
-    /// its IsAuto update, so a replacement must set IsAuto itself if anything relies on it.
+    /// These handlers run behind the commands below. Start shows Stop (IsAuto) while its handler
+    /// runs, so a replacement that awaits its whole run can be stopped from the button.
     /// </summary>
     [ObservableProperty] public Func<Task> startAuto;
 
@@ -39,7 +39,9 @@ public partial class ButtonsStartStopViewModel : ObservableObject
     private async Task Start()
     {
         // A null handler makes this await throw NullReferenceException.
+        IsAuto = true;
         await StartAuto();
+        IsAuto = false;
     }
 
     [RelayCommand]

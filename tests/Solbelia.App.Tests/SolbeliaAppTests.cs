@@ -77,4 +77,30 @@ public class SolbeliaAppTests
         Assert.All(bars.Values.Where((_, i) => i != 3), v => Assert.True(v < bars.Values[3] / 100));
         Assert.Equal(bars.Values[3], table.GetValueCellDouble(table.Columns[2], 3)!.Value, 6);
     }
+    [AvaloniaFact]
+    public async Task FsbAepFind_RunOnSimulatedCard_FillsSignalAndSnrPerFrequencyFromTheGeneratorTone()
+    {
+        var viewModel = new MainViewModel();
+        viewModel.ManagerAdcDac.DeviceInit<SimulatorAdc>(true);
+        viewModel.SetMethodsInLicense(Enum.GetValues<TypeMethodLF>());
+        await viewModel.TabFsbAepFindOpenCommand.ExecuteAsync(null);
+        var method = viewModel.FsbAepFind;
+        Assert.Same(method, viewModel.SelectedTab!.DataContext);
+        method.SelectedSignal.SelectedTypeListFrequencies = TypeListFreqsLF.FSTEK;
+
+        // The LF generator plays each frequency of the list into the simulated card in turn.
+        using (new MessageBoxAnswers("ОК"))
+        {
+            try { await method.ButtonsStartStop.StartCommand.ExecuteAsync(null); }
+            finally { await method.StopLoopAsync(); }
+        }
+
+        var signal = method.SelectedSignal;
+        Assert.Equal(new double[] { 250, 500, 1000, 2000, 4000 }, signal.ChartSignal.Select(p => p.X));
+        Assert.Equal(5, signal.Table.Count);
+        // The tone stands far above the card's noise at every frequency.
+        Assert.All(signal.ChartSnr, p => Assert.True(p.Y > 40, $"S/N {p.Y} dB at {p.X} Hz"));
+        Assert.Equal(signal.ChartSignal[2].Y, signal.Table.GetValueCellDouble(signal.ColumnSignalNoise, 2)!.Value, 6);
+        Assert.False(method.ButtonsStartStop.IsAuto);
+    }
 }
