@@ -125,7 +125,8 @@ namespace SOLBELIA.ViewModels
             var settingsInterfaceView = new SettingsInterfaceView();
             settingsInterfaceView.SetConfig(MainConfig);
             settingsView = new MainSettingsView();
-            settingsView.AllSettings = new() { new SettingsViewModel { Header = "Интерфейс", View = settingsInterfaceView } };
+            settingsView.AllSettings = new() { new SettingsViewModel { Header = "Интерфейс", View = settingsInterfaceView },
+                new SettingsViewModel { Header = "Подключение", View = new SettingsConncetingView { DataContext = ManagerPeripheralDevice } } };
             settingsView.SelectedSetting = settingsView.AllSettings[0];
 
             // The simulated card hears only generators that announce their signal.
