@@ -20,6 +20,8 @@ public sealed class DeviceModel
     public string Name { get; set; } = string.Empty;
     /// <summary>Analog signal code (EAnalogType) to value.</summary>
     public Dictionary<string, byte> Analog { get; set; } = new();
+    /// <summary>The configuration the programming tools (D2_write/D2_read) wrote and read, as the file's bytes.</summary>
+    public byte[] Configuration { get; set; } = [];
     [JsonIgnore] public byte? SavedState { get; set; }
 
     public byte StateByte => (byte)((State & 0x1F) | (Flags & 0xE0));
@@ -51,6 +53,8 @@ public sealed class PanelModel
     public string Name { get; set; } = string.Empty;
     /// <summary>Key of the user at access level 2, 16 hex digits.</summary>
     public string AccessKey { get; set; } = "0000000000000000";
+    /// <summary>The configuration the programming tools (D2_write/D2_read) wrote and read, as the file's bytes.</summary>
+    public byte[] Configuration { get; set; } = [];
     public List<DeviceModel> Devices { get; set; } = new();
     public List<ZoneModel> Zones { get; set; } = new();
 
@@ -138,12 +142,20 @@ public sealed class PanelModel
         return bytes;
     }
 
-    /// <summary>Module table: serial (LE24) and address of each device, 4 bytes each.</summary>
-    public byte[] Memory(byte area)
+    /// <summary>
+    /// Area 0: module table, serial (LE24) and address of each device, 4 bytes each; area 1: access key;
+    /// area 2: the configuration of the panel or of its device with that serial.
+    /// </summary>
+    public byte[] Memory(byte area, uint serial)
     {
         if (area == 1)
         {
             return Convert.FromHexString(AccessKey.PadLeft(16, '0')[..16]);
+        }
+
+        if (area == 2)
+        {
+            return serial == Serial ? Configuration : Devices.First(d => d.Serial == serial).Configuration;
         }
 
         var data = new byte[1024];
@@ -168,11 +180,12 @@ public sealed class PanelModel
 
     /// <summary>
     /// A panel made from counts: devices alternate smoke detector (IPD), manual call point (AMNO),
-    /// linear detector (IPDL) and output module (AMR); zone 1 is in automatic mode.
+    /// linear detector (IPDL) and exit-test device (0x44, 013's TestExitR01_1_3000, which 010 turns on/off for test);
+    /// zone 1 is in automatic mode.
     /// </summary>
     public static PanelModel Make(byte address, int devices, int zones)
     {
-        byte[] types = [0x19, 0x01, 0x20, 0x05];
+        byte[] types = [0x19, 0x01, 0x20, 0x44];
         var panel = new PanelModel { Address = address, Serial = 10300100u + address, Name = $"ППК {address}", AccessKey = $"00000A1B2C3D4E{address:X2}" };
         for (var d = 1; d <= devices; d++)
         {

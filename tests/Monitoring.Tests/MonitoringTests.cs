@@ -111,6 +111,22 @@ public sealed class MonitoringTests : IClassFixture<StandIn>
     }
 
     [AvaloniaFact]
+    public async Task CollectDeviceType_OffersTheTestToggleForTheTestExitDevice()
+    {
+        var vm = await Connect();
+        var panel = vm.Elements!.OfType<PanelElement>().Single();
+        vm.SelectedElement = panel;
+        vm.SelectedElements!.Add(panel);
+        var device = vm.Elements!.OfType<DeviceElement>().First(item => item.Address == 4);
+
+        await vm.CollectDeviceTypeCommand.ExecuteAsync(null);
+        Assert.True(await WaitFor(() => device.DeviceType == EPollerDeviceType.TestExitR01_1_3000));
+        vm.SelectedElement = device;
+        Assert.True(vm.VisibleTurnButton);
+        vm.DisconnectCommand.Execute(null);
+    }
+
+    [AvaloniaFact]
     public async Task CollectEventsByCount_FillsArchive()
     {
         var vm = await Connect();
@@ -120,6 +136,8 @@ public sealed class MonitoringTests : IClassFixture<StandIn>
         Assert.True(await WaitFor(() => vm.ArchiveEvents.Count >= 3));
         await Task.Delay(1500);
         Assert.Equal(3, vm.ArchiveEvents.Count);
+        // The button leaves its stop form once the load is over, however short it was.
+        Assert.True(await WaitFor(() => !vm.IsCollectEvent, 5));
         vm.DisconnectCommand.Execute(null);
     }
 

@@ -202,7 +202,7 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
             this.SDK.StartLoadEvent(this.SelectedElement.Address, this.collectEvent.DateTime.Date);
         }
 
-        this.IsCollectEvent = true;
+        this.State = EMonitoringState.AlarmCleaning;
     }
 
     private bool CanCollectEvents()
