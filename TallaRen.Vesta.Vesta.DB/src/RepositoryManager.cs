@@ -70,6 +70,8 @@ public class RepositoryManager : IRepositoryManager
 
     public void AddDevice(Device device)
     {
+        // Every device carries the project's general setting (a panel built from XML or read from the panel has none yet).
+        device.Setting ??= GeneralSetting;
         Track(device);
         if (!AllDevices.Contains(device))
             AllDevices.Add(device);

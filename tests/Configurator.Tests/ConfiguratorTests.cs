@@ -9,6 +9,7 @@ using TallaRen.Vesta.Configurator;
 using TallaRen.Vesta.Configurator.Data;
 using TallaRen.Vesta.Configurator.ViewModels.UserControls;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
+using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Context;
 using Xunit;
@@ -76,15 +77,21 @@ public sealed class ConfiguratorTests
         Assert.Equal(4, host.Services.GetRequiredService<IRepositoryManager>().GeneralGroups.Count);
         Assert.IsType<GeneralUserControlViewModel>(vm.CurrentViewModel);
 
+        // The main window as App shows it; each page is laid out in it as the user opens it.
+        var window = new MainWindow { DataContext = vm };
+        window.Show();
         var pages = vm.Headers.OfType<HeaderViewModel>().SelectMany(header => header.Children).ToList();
         Assert.Equal(14, pages.Count);
         foreach (var page in pages)
         {
             vm.CurrentViewModel = page;
+            window.UpdateLayout();
             Assert.NotNull(vm.CurrentUserControl);
             Assert.Same(page, vm.CurrentUserControl!.DataContext);
+            Assert.True(vm.CurrentUserControl.IsArrangeValid, page.Name);
             Assert.False(string.IsNullOrEmpty(page.Name));
         }
+        window.Close();
     }
 
     [AvaloniaFact]

@@ -49,6 +49,12 @@ public sealed class SearchService : ISearchService
 
     public event PropertyChangedEventHandler UpdateSearchPanels;
 
+    public SearchService(IDialogService dialogService)
+    {
+        _dialogService = dialogService;
+        Panels = new ObservableCollection<ReadPanel>();
+    }
+
     /// <summary>
     /// Errors are ignored, for example when the mutex is not held at this point.
     /// </summary>
@@ -195,7 +201,7 @@ public sealed class SearchService : ISearchService
         // The mutex name is system-wide and built from the port, so any process using the same
         // name on the same port waits here until it is released in CloseMutex or after
         // OnReadConfiguration with selected panels.
-        sem = new Mutex(false, "LockComPort" + ComPort);
+        sem = new Mutex(false, "LockComPort" + ComPort.Replace('/', '_'));
         sem.WaitOne();
         _cancelTokenSource = new CancellationTokenSource();
         // The search stops by itself after 120 000 ms, which is 2 minutes, even if Cancel is never

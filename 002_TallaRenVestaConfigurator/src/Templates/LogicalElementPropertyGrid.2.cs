@@ -47,8 +47,8 @@ sealed partial class LogicalElementPropertyGrid : UserControl
         customSortTrigger.SetValue(EventTriggerBehavior.EventNameProperty, "CustomColumnSort", BindingPriority.Template);
         var customSortAction = new InvokeCommandAction();
         // The command is looked up through the element named "Property", so that element must
-        // exist in the enclosing name scope or custom sorting does nothing.
-        customSortAction.Bind(InvokeCommandActionBase.CommandProperty, new Binding("DataContext.CustomSortCommand") { ElementName = "Property" });
+        // be a logical ancestor of the popup or custom sorting does nothing.
+        customSortAction.Bind(InvokeCommandActionBase.CommandProperty, new Binding("DataContext.CustomSortCommand") { RelativeSource = PropertyElement(TreeType.Logical) });
         customSortAction.PassEventArgsToCommand = true;
         customSortTrigger.Actions.Add(customSortAction);
         Interaction.GetBehaviors(treeList).Add(customSortTrigger);
@@ -107,7 +107,7 @@ sealed partial class LogicalElementPropertyGrid : UserControl
         editor.PopupMaxWidth = 600;
         editor.SelectionMode = ItemSelectionMode.Multiple;
         editor.NullValueButtonPosition = ComponentPlacement.EditorBox;
-        editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.FireDevices") { ElementName = "Property" });
+        editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.FireDevices") { RelativeSource = PropertyElement() });
 
         var popup = new GridComboBoxPopupControl();
         editor.PopupContent = popup;

@@ -21,6 +21,14 @@ internal sealed partial class LogicalElementPropertyGrid
         InitializeLayout();
     }
 
+    /// <summary>
+    /// The element named "Property" (this control, see InitializeLayout). A binding made in code
+    /// has no name scope to find it by name in Avalonia 11, so it is found up the tree; from a
+    /// popup only the logical tree leads back to it.
+    /// </summary>
+    private static RelativeSource PropertyElement(TreeType tree = TreeType.Visual) =>
+        new(RelativeSourceMode.FindAncestor) { AncestorType = typeof(LogicalElementPropertyGrid), Tree = tree };
+
     private static IDataTemplate EditorTemplate(Func<Control> build) =>
         new FuncDataTemplate(_ => true, (_, scope) =>
         {
@@ -56,7 +64,7 @@ internal sealed partial class LogicalElementPropertyGrid
         var editor = new ComboBoxEditor { Name = "PART_Editor", IsTextEditable = false, DisplayTextConverter = new EnumNameConverter() };
         editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.SelectedLogicalElement")
         {
-            ElementName = "Property",
+            RelativeSource = PropertyElement(),
             Converter = new RayAlgorithmConverter()
         });
         editor.ItemTemplate = CreateComboBoxItemTemplate();
@@ -66,7 +74,7 @@ internal sealed partial class LogicalElementPropertyGrid
     private static Control CreateReaskEditor()
     {
         var editor = new ComboBoxEditor { Name = "PART_Editor", IsTextEditable = false, DisplayTextConverter = new EnumNameConverter() };
-        editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.SelectedLogicalElement.Ray.Reasks") { ElementName = "Property" });
+        editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.SelectedLogicalElement.Ray.Reasks") { RelativeSource = PropertyElement() });
         editor.ItemTemplate = CreateComboBoxItemTemplate();
         return editor;
     }
@@ -99,7 +107,7 @@ internal sealed partial class LogicalElementPropertyGrid
             SelectionMode = ItemSelectionMode.Multiple,
             NullValueButtonPosition = ComponentPlacement.EditorBox
         };
-        editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new Binding(itemsPath) { ElementName = "Property" });
+        editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new Binding(itemsPath) { RelativeSource = PropertyElement() });
         editor.PopupContent = new GridComboBoxPopupControl
         {
             SelectionMode = ItemSelectionMode.Multiple,

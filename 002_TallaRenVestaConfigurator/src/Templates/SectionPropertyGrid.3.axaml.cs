@@ -64,7 +64,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
         // The CustomColumnSort event arguments are passed to CustomSortCommand on the DataContext
         // of the element named SectionSettings, which orders the rows.
         var sortAction = new InvokeCommandAction { PassEventArgsToCommand = true };
-        sortAction.Bind(InvokeCommandActionBase.CommandProperty, new Binding("DataContext.CustomSortCommand") { ElementName = "SectionSettings" });
+        sortAction.Bind(InvokeCommandActionBase.CommandProperty, new Binding("DataContext.CustomSortCommand") { Source = this });
         var sortTrigger = new EventTriggerBehavior { EventName = "CustomColumnSort" };
         sortTrigger.Actions.Add(sortAction);
         Interaction.GetBehaviors(treeList).Add(sortTrigger);

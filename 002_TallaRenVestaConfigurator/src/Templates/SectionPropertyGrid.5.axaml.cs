@@ -30,7 +30,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
         // Resolved by element name, so the command comes from the DataContext of the element named
         // "SectionSettings", not from this tree list's own DataContext.
         customSortAction.Bind(InvokeCommandActionBase.CommandProperty,
-            new Binding("DataContext.CustomSortCommand") { ElementName = "SectionSettings" });
+            new Binding("DataContext.CustomSortCommand") { Source = this });
         var customSortTrigger = new EventTriggerBehavior { EventName = "CustomColumnSort" };
         customSortTrigger.Actions.Add(customSortAction);
         Interaction.GetBehaviors(treeList).Add(customSortTrigger);

@@ -20,8 +20,9 @@ namespace TallaRen.Vesta.Common.Enums
         Fire2 = 1,
 
         // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-        Double = 2,
-        Fire = 3,
-        ManFire = 4
+        // (the XML export writes double triggering as Double, the import reads it as ManFire, single as Fire)
+        Double = Fire2,
+        Fire = None,
+        ManFire = Fire2
     }
 }

@@ -13,7 +13,8 @@ public enum EGeneralGroupType
     Failure = 3,
 
     // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-    GOT = 4,
+    // The general zone an imported entry or an unsorted exit goes to: the failure zone, the only one holding entries.
+    GOT = Failure,
     Security = 5,
     StartDevices = Start,
     StartOrFireDevices = StartOrFire,

@@ -26,28 +26,15 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.GlobalPartition), ResourceType = typeof(ResManager))]
         GlobalPartition,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-        CentralizedAE,
-        CentralizedAU,
-        Common,
-        Device,
-        Driver,
-        Global,
-        Group,
-        GuardedZone,
-        InputZone,
-        Local,
-        LogicalOutput,
-        Object,
-        OutputZone,
-        Protect,
-        Radial,
-        SimpleOutput,
-        Tree,
-        X,
-        ZoneRay,
-        Fire,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
-        Standard = 23
+        // Other names the Configurator (002) gives the same three kinds: a ray is made as X (add ray) or
+        // Protect (XML import, panel read), read as Common (XML export), Group (panel read), Fire (report),
+        // ZoneRay/Driver (Modbus), Radial (zone count), Standard (property grid); a local partition is made
+        // as Local or Device and read as Partition; a global one as Global and counted as Object.
+        X = Zone, Protect = Zone, Common = Zone, Group = Zone, Fire = Zone, ZoneRay = Zone, Driver = Zone, Radial = Zone, Standard = Zone,
+        Local = Partition, Device = Partition,
+        Global = GlobalPartition, Object = GlobalPartition,
+
+        // Names of loop kinds nothing in the program makes (global tactics, drag and drop, exit loops).
+        CentralizedAE = 3, CentralizedAU, GuardedZone, InputZone, LogicalOutput, OutputZone, SimpleOutput, Tree
     }
 }

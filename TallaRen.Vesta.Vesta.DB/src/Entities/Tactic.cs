@@ -12,7 +12,7 @@ public partial class Tactic : Entity
     /// <summary>Most output zones one tactic may hold.</summary>
     public static int MaxCountOutputZone => 32;
 
-    [ObservableProperty] [NotifyPropertyChangedFor(nameof(FlagNumberForView))] private int flagNumber;
+    [ObservableProperty] private int flagNumber;
     [ObservableProperty] private EGlobalTactic globalTactic;
     [ObservableProperty] private ETacticType type;
 
@@ -21,6 +21,5 @@ public partial class Tactic : Entity
 
     public List<TacticElement> TacticElements { get; set; } = [];
 
-    [NotMapped] public string FlagNumberForView => FlagNumber > 0 ? FlagNumber.ToString() : string.Empty;
     [NotMapped] public string LocalName => ParentPanel == null ? Name : $"{ParentPanel.AddressString} {Name}";
 }

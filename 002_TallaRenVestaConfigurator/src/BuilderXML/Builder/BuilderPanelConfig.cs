@@ -106,12 +106,11 @@ internal static class BuilderPanelConfig
         // Devices must be added before the common zones are built, because BuildZKPS adds zone
         // numbers to entries already in panelConfig.Devices.
         all
-            .Where(item => item.DeviceType.Mode is EDeviceMode.ExitSirena or EDeviceMode.STUZ or EDeviceMode.ExitAMK
-                or EDeviceMode.Terminal)
+            .Where(item => item.DeviceType.Mode is EDeviceMode.Entry or EDeviceMode.Detector)
             .ForEach(item => { panelConfig.Devices.Add(BuildDeviceEntry(item, logicalElements, panelConfig)); });
 
         all
-            .Where(item => item.DeviceType.Mode == EDeviceMode.Fog)
+            .Where(item => item.DeviceType.Mode == EDeviceMode.Exit)
             .ForEach(item => { panelConfig.Devices.Add(BuildDeviceExit(item, logicalElements, panelConfig)); });
 
         // Common zones must exist before the partition, tactic and link steps run. Those steps
@@ -263,9 +262,9 @@ internal static class BuilderPanelConfig
             NoAnswerDelay = (device as EntryDevice)?.NoAnswerDelay.ToString() ?? "0",
             EnableAlarmAfterBad = (device as EntryDevice)?.EnableAlarmAfterBad == true ? "1" : "0",
             EnableAutoRearm = (device as EntryDevice)?.EnableAutoRearm == true ? "1" : "0",
-            BreakIsOk = (device as EntryDevice)?.EBreak == EBreak.Failure ? "1" : "0",
+            BreakIsOk = (device as EntryDevice)?.EBreak == EBreak.Ok ? "1" : "0",
             BreakIsAlarm = (device as EntryDevice)?.EBreak == EBreak.Alarm ? "1" : "0",
-            ShortIsOk = (device as EntryDevice)?.EShort == EShort.Fault ? "1" : "0",
+            ShortIsOk = (device as EntryDevice)?.EShort == EShort.Ok ? "1" : "0",
             ShortIsAlarm = (device as EntryDevice)?.EShort == EShort.Alarm ? "1" : "0",
             Fire2IfAlarm = (device as EntryDevice)?.EAlarm == EAlarm.Double ? "1" : "0",
             InvertAlarm = (device as EntryDevice)?.InvertAlarm == true ? "1" : "0",

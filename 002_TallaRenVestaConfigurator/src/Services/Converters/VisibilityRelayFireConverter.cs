@@ -21,7 +21,6 @@ internal sealed class VisibilityRelayFireConverter : MarkupExtension, IValueConv
 		// guarded zones never do.
 		return logicalElement.Ray.ERayType switch
 		{
-			Common.Enums.ERayType.Common => true,
 			Common.Enums.ERayType.Zone when logicalElement.Children.Count <= 4 => true,
 			Common.Enums.ERayType.Zone => false,
 			Common.Enums.ERayType.GuardedZone => false,

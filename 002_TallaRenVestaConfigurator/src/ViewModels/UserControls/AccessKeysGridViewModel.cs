@@ -54,6 +54,14 @@ public sealed partial class AccessKeysGridViewModel : ElementNavBarViewModel, IA
         _searchService = searchService;
         _windowSettings = windowSettings;
         Name = ResManager.AccessKeys;
+        SelectedAccessKeys = new ObservableCollection<AccessKey>();
+        GridUpdateService = new GridUpdateService();
+        EntryDevices = new SilentObservableCollection<LogicalElement>();
+        ExitDevices = new SilentObservableCollection<LogicalElement>();
+        RaysElements = new SilentObservableCollection<LogicalElement>();
+        KeyboardElements = new SilentObservableCollection<KeyboardElement>();
+        GroupsElements = new SilentObservableCollection<LogicalElement>();
+        Panels = new SilentObservableCollection<Panel>();
     }
 
     public async Task OnShowAddElementCommandExecuted()

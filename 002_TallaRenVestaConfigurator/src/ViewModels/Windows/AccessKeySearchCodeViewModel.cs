@@ -95,9 +95,9 @@ namespace TallaRen.Vesta.Configurator.ViewModels.Windows
             // this for the command.
             var code = await searchService.GetAccessKey(SelectedPanel.SerialNumber);
             
-            // A key made only of '0' characters counts as a failed read. All is evaluated first
-            // and throws on a null code before the empty check runs.
-            if (code.All(s => s == '0') || string.IsNullOrEmpty(code))
+            // No key (the panel did not answer) or a key made only of '0' characters counts as a
+            // failed read.
+            if (string.IsNullOrEmpty(code) || code.All(s => s == '0'))
             {
                 switch (Ask.InfoYesNo(ResManager.Error, ResManager.AccessKeyReadingError))
                 {

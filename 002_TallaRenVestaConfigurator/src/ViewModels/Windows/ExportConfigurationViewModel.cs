@@ -46,7 +46,7 @@ public sealed partial class ExportConfigurationViewModel : ViewModelBase
     {
         RootElements.Clear();
         // Only enabled top-level devices are listed, and keypads only when they carry a keyboard.
-        RootElements.AddRange(_manager.AllLogicalElements.Where(item => item.Parent is null && item.Device?.State == true && (item.Device.DeviceType.Mode != Common.Enums.EDeviceMode.Panel || item.Device.Keyboard != null)));
+        RootElements.AddRange(_manager.AllLogicalElements.Where(item => item.Parent is null && item.Device?.State == true && (item.Device.DeviceType.Mode != Common.Enums.EDeviceMode.Keyboard || item.Device.Keyboard != null)));
     }
 
     [RelayCommand]
@@ -70,10 +70,10 @@ public sealed partial class ExportConfigurationViewModel : ViewModelBase
     [RelayCommand(CanExecute = nameof(CanSaveConfiguration))]
     private async Task SaveConfiguration(Window window)
     {
-        // Every selected item is taken to be a LogicalElement with a device; center-mode devices
+        // Every selected item is taken to be a LogicalElement with a device; panel-mode devices
         // are taken to be Panel instances.
-        var panels = SelectedElements.Select(item => ((LogicalElement)item).Device).Where(item => item.DeviceType.Mode == Common.Enums.EDeviceMode.Center).Select(item => (Panel)item).ToList();
-        var kbds = SelectedElements.Select(item => ((LogicalElement)item).Device).Where(item => item.DeviceType.Mode == Common.Enums.EDeviceMode.Panel).ToList();
+        var panels = SelectedElements.Select(item => ((LogicalElement)item).Device).Where(item => item.DeviceType.Mode == Common.Enums.EDeviceMode.Panel).Select(item => (Panel)item).ToList();
+        var kbds = SelectedElements.Select(item => ((LogicalElement)item).Device).Where(item => item.DeviceType.Mode == Common.Enums.EDeviceMode.Keyboard).ToList();
         var modbuses = SelectedElements.Select(item => ((LogicalElement)item).Device).Where(item => item.DeviceType.Mode == Common.Enums.EDeviceMode.Modbus).ToList();
         var pooDevices = SelectedElements.Select(item => ((LogicalElement)item).Device).Where(item => item.DeviceType.Mode == Common.Enums.EDeviceMode.POO).ToList();
         // The panel and keypad lists are checked first, and Item1 set to true stops the whole

@@ -168,7 +168,7 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
     }
 
     /// <summary>
-    /// Returns the root config and the password value. Device modes other than controller, keyboard
+    /// Returns the root config and the password value. Device modes other than panel, keyboard
     /// and poo yield (null, null).
     /// </summary>
     private static (RootConfig? config, string? lun) GetConfig(string path)
@@ -177,13 +177,13 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
 
         switch (ImportXML.GetTypeConfig(element))
         {
-            case Common.Enums.EDeviceMode.Controller:
+            case Common.Enums.EDeviceMode.Panel:
                 var panel = ImportXML.GetPanelConfig(element);
                 return (panel.Item1, panel.Item2);
             case Common.Enums.EDeviceMode.Keyboard:
                 var keyboard = ImportXML.GetKeyboardConfig(element);
                 return (keyboard.Item1, keyboard.Item2);
-            case Common.Enums.EDeviceMode.PooDevice:
+            case Common.Enums.EDeviceMode.Poo:
                 var poo = ImportXML.GetPooConfig(element);
                 return (poo.Item1, poo.Item2);
         }

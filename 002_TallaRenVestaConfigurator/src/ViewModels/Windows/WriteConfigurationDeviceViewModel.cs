@@ -247,7 +247,7 @@ namespace TallaRen.Vesta.Configurator.ViewModels.Windows
         {
             // A named mutex per COM port name serialises writes to the same port. It is released
             // in the finally block, so every path after WaitOne must run through it.
-            var sem = new Mutex(false, "LockComPort" + ComPort);
+            var sem = new Mutex(false, "LockComPort" + ComPort.Replace('/', '_'));
             try
             {
                 sem.WaitOne();

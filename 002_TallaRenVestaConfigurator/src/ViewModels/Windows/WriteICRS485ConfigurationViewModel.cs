@@ -42,9 +42,9 @@ namespace TallaRen.Vesta.Configurator.ViewModels.Windows
         /// Address limits come from the device table for this reader type, so the command's range
         /// check follows that table.
         /// </summary>
-        public static int MinAddress => DeviceInfoHelper.DeviceInfos[EDeviceType.ICR_RS_485].MinSerialNumber;
+        public static int MinAddress => DeviceInfoHelper.DeviceInfos[EDeviceType.IC_MB].MinSerialNumber;
 
-        public static int MaxAddress => DeviceInfoHelper.DeviceInfos[EDeviceType.ICR_RS_485].MaxSerialNumber;
+        public static int MaxAddress => DeviceInfoHelper.DeviceInfos[EDeviceType.IC_MB].MaxSerialNumber;
 
         /// <summary>
         /// Запись конфигурации.
@@ -56,11 +56,11 @@ namespace TallaRen.Vesta.Configurator.ViewModels.Windows
         {
             // A named system mutex is per port name, so two windows or processes writing to the
             // same port wait for each other instead of opening it together.
-            var sem = new Mutex(false, "LockComPort" + ComPort);
+            var sem = new Mutex(false, "LockComPort" + ComPort.Replace('/', '_'));
             try
             {
                 sem.WaitOne();
-                Modbus rootDevice = new Modbus { SerialNumber = SerialNumber.ToString(), Type = EDeviceType.ICR_RS_485 };
+                Modbus rootDevice = new Modbus { SerialNumber = SerialNumber.ToString(), Type = EDeviceType.IC_MB };
                 var filepath = _buildXMLService.GetWriteFileName(SerialNumber.ToString(), AppDomain.CurrentDomain.BaseDirectory);
                 var xmldoc = _buildXMLService.CreateModbusConfig(rootDevice, AppDomain.CurrentDomain.BaseDirectory, shouldSetRS: true);
 

@@ -181,8 +181,8 @@ internal sealed partial class EntriesGridTreeUserControl : UserControl
         var treeListBehaviors = Interaction.GetBehaviors(treeList);
 
         var updateBehavior = new TreeListControlBehavior();
-        updateBehavior.Bind(TreeListControlBehavior.ServiceProperty, new Binding("GridUpdateService"));
-        updateBehavior.Bind(TreeListControlBehavior.CommandsForUpdateProperty, new Binding("TreeListControlCommandsList"));
+        updateBehavior.Bind(TreeListControlBehavior.ServiceProperty, new Binding("DataContext.GridUpdateService") { Source = treeList });
+        updateBehavior.Bind(TreeListControlBehavior.CommandsForUpdateProperty, new Binding("DataContext.TreeListControlCommandsList") { Source = treeList });
         treeListBehaviors.Add(updateBehavior);
 
         // Passing the event args lets the view model read and set the sort result, filter result

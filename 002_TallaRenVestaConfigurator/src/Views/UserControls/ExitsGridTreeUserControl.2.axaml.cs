@@ -152,8 +152,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             });
 
             var updateBehavior = new TreeListControlBehavior();
-            updateBehavior.Bind(TreeListControlBehavior.ServiceProperty, new Binding("GridUpdateService"));
-            updateBehavior.Bind(TreeListControlBehavior.CommandsForUpdateProperty, new Binding("TreeListControlCommandsList"));
+            updateBehavior.Bind(TreeListControlBehavior.ServiceProperty, new Binding("DataContext.GridUpdateService") { Source = deviceTreeList });
+            updateBehavior.Bind(TreeListControlBehavior.CommandsForUpdateProperty, new Binding("DataContext.TreeListControlCommandsList") { Source = deviceTreeList });
             Interaction.GetBehaviors(deviceTreeList).Add(updateBehavior);
             AddCommandTrigger(deviceTreeList, "CustomColumnSort", "CustomSortCommand", true);
             AddCommandTrigger(deviceTreeList, "CustomNodeFilter", "CustomNodeFilterCommand", true);

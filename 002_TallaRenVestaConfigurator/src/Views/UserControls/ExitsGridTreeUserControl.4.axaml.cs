@@ -29,10 +29,14 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
     /// view model that holds the command.
     /// </summary>
     private static Binding EditExitSettingCommandBinding() =>
-        new("DataContext.EditExitSettingCommand") { ElementName = "ExitGrid" };
+        new("DataContext.EditExitSettingCommand") { RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ExitsGridTreeUserControl) } };
 
+    /// <summary>
+    /// No element is named AMKSettings (and the command takes no parameter): the name itself is
+    /// passed, as a binding made in code has no name scope to look a name up in Avalonia 11.
+    /// </summary>
     private static Binding SettingsParameterBinding() =>
-        new() { ElementName = "AMKSettings" };
+        new() { Source = "AMKSettings" };
 
     private static Control BuildFailureOffDelayEditor(INameScope nameScope)
     {
@@ -67,7 +71,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         button.Bind(Visual.IsVisibleProperty, new Binding("Row.DeviceType.VisibleNoFailureIfOff"));
 
         // The inner check is display-only: with hit testing off, clicks go to the button, whose
-        // command receives the AMKSettings element as its parameter, and the box follows
+        // command receives "AMKSettings" as its parameter, and the box follows
         // NoFailureIfOff one way.
         var checkEditor = new CheckEditor();
         button.Content = checkEditor;

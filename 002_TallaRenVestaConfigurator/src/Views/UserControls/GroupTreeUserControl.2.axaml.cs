@@ -151,8 +151,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             var deviceBehaviors = Interaction.GetBehaviors(deviceTreeList);
             deviceBehaviors.Add(new TreeListControlBehavior
             {
-                [!TreeListControlBehavior.ServiceProperty] = new Binding("DeviceGridUpdateService"),
-                [!TreeListControlBehavior.CommandsForUpdateProperty] = new Binding("TreeListControlCommandsList")
+                [!TreeListControlBehavior.ServiceProperty] = new Binding("DataContext.DeviceGridUpdateService") { Source = deviceTreeList },
+                [!TreeListControlBehavior.CommandsForUpdateProperty] = new Binding("DataContext.TreeListControlCommandsList") { Source = deviceTreeList }
             });
             // Sorting and filtering both go through commands. Since the Custom sort mode relies on
             // this trigger, removing it leaves those columns without a defined order.
@@ -282,8 +282,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             var logicBehaviors = Interaction.GetBehaviors(logicTreeList);
             logicBehaviors.Add(new TreeListControlBehavior
             {
-                [!TreeListControlBehavior.ServiceProperty] = new Binding("ZoneGridUpdateService"),
-                [!TreeListControlBehavior.CommandsForUpdateProperty] = new Binding("TreeListControlCommandsList")
+                [!TreeListControlBehavior.ServiceProperty] = new Binding("DataContext.ZoneGridUpdateService") { Source = logicTreeList },
+                [!TreeListControlBehavior.CommandsForUpdateProperty] = new Binding("DataContext.TreeListControlCommandsList") { Source = logicTreeList }
             });
             logicBehaviors.Add(CommandTrigger("CustomColumnSort", "CustomSortCommand", true));
             logicBehaviors.Add(CommandTrigger("CustomNodeFilter", "CustomNodeFilterCommand", true));
@@ -587,7 +587,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
         {
             return new FuncDataTemplate<object>((_, _) => new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding(path)
+                [!TextBlock.TextProperty] = new Binding("Row." + path)
             });
         }
 

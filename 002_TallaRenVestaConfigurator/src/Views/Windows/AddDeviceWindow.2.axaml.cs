@@ -105,7 +105,7 @@ namespace TallaRen.Vesta.Configurator.Views.Windows
             // context, so the selector always lists the window's FullDeviceTypes.
             treeList.Bind(DataControlBase.ItemsSourceProperty, new Binding("DataContext.FullDeviceTypes")
             {
-                ElementName = "AddDevice"
+                Source = this
             });
 
             var rowStyle = new Style(x => x.OfType<TreeListRowControl>());

@@ -44,7 +44,7 @@ public sealed partial class AddDeviceWindow : MxWindow
 		editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.TypeEntries")
 		{
 			UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
-			ElementName = "AddDevice"
+			RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(AddDeviceWindow) }
 		});
 		// Items are built from CreateEnumNameText, so the open list shows the same readable names
 		// as the closed editor.

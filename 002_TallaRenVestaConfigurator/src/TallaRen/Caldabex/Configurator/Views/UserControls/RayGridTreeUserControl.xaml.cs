@@ -478,8 +478,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
         private static void AddUpdateBehavior(AvaloniaObject target, string servicePath)
         {
             var behavior = new TreeListControlBehavior();
-            behavior.Bind(TreeListControlBehavior.ServiceProperty, new Binding(servicePath));
-            behavior.Bind(TreeListControlBehavior.CommandsForUpdateProperty, new Binding("TreeListControlCommandsList"));
+            behavior.Bind(TreeListControlBehavior.ServiceProperty, new Binding("DataContext." + servicePath) { Source = target });
+            behavior.Bind(TreeListControlBehavior.CommandsForUpdateProperty, new Binding("DataContext.TreeListControlCommandsList") { Source = target });
             Interaction.GetBehaviors(target).Add(behavior);
         }
 
