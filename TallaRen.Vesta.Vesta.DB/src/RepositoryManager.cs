@@ -72,6 +72,10 @@ public class RepositoryManager : IRepositoryManager
     {
         // Every device carries the project's general setting (a panel built from XML or read from the panel has none yet).
         device.Setting ??= GeneralSetting;
+        // A new device gets its own row for the zone pages (device.LogicalElements.First()), under its parent's row,
+        // as the XML builder's AddLogicalDevice gives it.
+        if (device.LogicalElements.Count == 0)
+            device.LogicalElements.Add(new LogicalElement { Device = device, Name = device.Name, Parent = device.Parent?.LogicalElements.FirstOrDefault() });
         Track(device);
         if (!AllDevices.Contains(device))
             AllDevices.Add(device);

@@ -61,6 +61,8 @@ public sealed class ConfiguratorTests
     {
         var svc = NewSvcPath();
         WriteSettings(svc);
+        // Other tests may have built App's host from earlier settings; the program builds it once, after writing them.
+        typeof(App).GetField("host", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
 
         var host = App.Host;
         await Initialize(host.Services);

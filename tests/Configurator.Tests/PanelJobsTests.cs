@@ -32,9 +32,9 @@ namespace Configurator.Tests;
 /// <summary>
 /// Ribbon jobs of issue 12 through the view models and services as App joins them (App.ConfigureServices on a
 /// .svc made here): XML export and import, the configuration check, and the panel jobs against the panel
-/// stand-in on its pseudo-terminal (write through the D2_write stand-in, versions, access key). Message boxes are answered (closed) as they open; their texts are kept.
+/// stand-in on its pseudo-terminal (write through the D2_write stand-in, device search, read through D2_read, versions, access key). Message boxes are answered (closed) as they open; their texts are kept.
 /// </summary>
-public sealed class PanelJobsTests : IDisposable
+public sealed partial class PanelJobsTests : IDisposable
 {
     private const string Serial = "10300101";
 
@@ -159,9 +159,9 @@ public sealed class PanelJobsTests : IDisposable
     }
 
     /// <summary>The panel stand-in (panel 1, serial 10300101) on a pseudo-terminal; its path is the COM port.</summary>
-    private async Task<string> StartPanel()
+    private async Task<string> StartPanel(string more = "")
     {
-        standIn = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "PanelStandIn.dll")}\" --port 0 --pty")
+        standIn = Process.Start(new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "PanelStandIn.dll")}\" --port 0 --pty{more}")
         {
             RedirectStandardOutput = true,
             RedirectStandardError = true,
@@ -253,6 +253,51 @@ public sealed class PanelJobsTests : IDisposable
         };
         await key.GetAccessKeyCommand.ExecuteAsync(window);
         Assert.Equal("00000A1B2C3D4E01", key.Code);
+    }
+
+    [AvaloniaFact]
+    public async Task Device_search_lists_the_panel_on_the_line()
+    {
+        var port = await StartPanel();
+        var services = await Open("search");
+
+        // The ribbon's search window (SearchDeviceViewModel) on the shared search service.
+        var search = new SearchDeviceViewModel(services.GetRequiredService<IRepositoryManager>(), services.GetRequiredService<ISearchService>()) { ComPort = port };
+        var running = search.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => search.Panels.Count > 0, "the panel in the search list");
+        search.Cancel();
+        await running;
+
+        var found = Assert.Single(search.Panels);
+        Assert.Equal((Serial, ResManager.Panel, EDeviceMode.Panel), (found.SerialNumber, found.Type, found.Mode));
+        search.CloseMutex();
+    }
+
+    [AvaloniaFact]
+    public async Task Configuration_read_from_the_panel_lands_in_another_project()
+    {
+        var port = await StartPanel();
+        var first = await Open("source");
+        var panel = Seed(first.GetRequiredService<IRepositoryManager>());
+        var write = first.GetRequiredService<WriteProgressViewModel>();
+        write.WriteElements = new ObservableCollection<WriteElement>(
+            first.GetRequiredService<IBuildXMLService>().CreateConfigs([panel], port, false).Select(item => item.write));
+        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
+        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+
+        // The ribbon's read window: search the line, tick the panel found, read (D2_read) into this project.
+        var second = await Open("target");
+        var read = second.GetRequiredService<ReadConfigurationDeviceViewModel>();
+        read.ComPort = port;
+        _ = read.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => read.Panels.Count > 0, "the panel in the read window");
+        read.Panels[0].IsNeedRead = true;
+        var window = new Window();
+        window.Show();
+        await read.ReadConfigurationCommand.ExecuteAsync(window);
+
+        Assert.Contains(ResManager.ReadSuccess, messages);
+        Assert.Equal(["01900101", "01900102", Serial], second.GetRequiredService<IRepositoryManager>().AllDevices.Select(item => item.SerialNumber).Order());
     }
 
     /// <summary>

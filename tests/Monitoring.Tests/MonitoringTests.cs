@@ -1,9 +1,12 @@
 using System.Globalization;
+using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
+using Avalonia.VisualTree;
+using Avalonia.Headless;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.UI.Managers;
@@ -181,6 +184,41 @@ public sealed class MonitoringTests : IClassFixture<StandIn>
         Assert.True(zone.Hide);
         Assert.All(vm.Elements!.Where(item => item != zone), item => Assert.False(item.Hide));
         vm.DisconnectCommand.Execute(null);
+    }
+
+    // With the filter column shown, the tick boxes sit in it beside the tree's indent, and a click
+    // on one marks its element for hide/show.
+    [AvaloniaFact]
+    public async Task FilterColumnTickBox_MarksTheElement()
+    {
+        var vm = await Connect();
+        var window = new TallaRen.Vesta.Monitoring.Views.MainWindow { DataContext = vm };
+        window.Show();
+        vm.HideVisibleCommand.Execute(null);
+        vm.ExpandAllNodesCommand.Execute(null);
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+
+        // A device's box, one level under its panel.
+        var device = vm.Elements!.OfType<DeviceElement>().First();
+        var box = window.GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.Editors.CheckEditor>()
+            .Single(item => (item.DataContext as Zenlavo.AvaloniaUI.Controls.DataControl.Visuals.CellData)?.Row == device);
+        var center = box.TranslatePoint(new Point(box.Bounds.Width / 2, box.Bounds.Height / 2), window)!.Value;
+        window.MouseDown(center, Avalonia.Input.MouseButton.Left);
+        window.MouseUp(center, Avalonia.Input.MouseButton.Left);
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        Assert.True(device.Hide);
+
+        vm.DisconnectCommand.Execute(null);
+        window.Close();
+        AnswerDialogs();
+    }
+
+    // The RS-485 port watch names its mutex after the port; a pseudo-terminal path is a port too.
+    [AvaloniaFact]
+    public void PortMutex_TakesAPseudoTerminalPath()
+    {
+        var vm = new MainWindowViewModel(new Option()) { EConnect = EConnect.RS485, ComPort = "/dev/pts/7", IsConnect = true };
+        typeof(MainWindowViewModel).GetMethod("CheckMutex", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(vm, null);
     }
 
     [AvaloniaFact]

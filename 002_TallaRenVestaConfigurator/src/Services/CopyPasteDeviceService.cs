@@ -251,7 +251,7 @@ namespace TallaRen.Vesta.Configurator.Services
             var currentDevices = new Device[255];
             var parent = selectedDevice.DeviceType.Mode == EDeviceMode.Bus
                 ? selectedDevice
-                : selectedDevice.ParentPanel;
+                : selectedDevice.ParentPanel ?? selectedDevice;
 
             // Walks the whole subtree under the parent, skipping bus nodes, and counts only
             // positive addresses.

@@ -18,11 +18,9 @@ namespace TallaRen.Vesta.Configurator.Services
         /// Offered when no parent is chosen or the parent's type has no rule of its own; it also
         /// doubles as the list when a panel is full.
         /// </summary>
-        private static readonly List<EDeviceType> EmptyAddDeviceList = [EDeviceType.Setting, EDeviceType.Panel, EDeviceType.RadioPanel, EDeviceType.GsmPanel, EDeviceType.EthernetPanel, EDeviceType.WirelessPanel, EDeviceType.ShockConDetector, EDeviceType.TemperatureDetector];
-        private static readonly List<EDeviceType> PanelAddDeviceList = [EDeviceType.Setting, EDeviceType.Panel, EDeviceType.RadioPanel, EDeviceType.GsmPanel, EDeviceType.EthernetPanel, EDeviceType.WirelessPanel, EDeviceType.ShockConDetector, EDeviceType.TemperatureDetector, EDeviceType.MCPSDetector, EDeviceType.ShockDetector, EDeviceType.InterfaceModule, EDeviceType.SmokeDetector, EDeviceType.HeatDetector, EDeviceType.FlameDetector, EDeviceType.CombinedDetector, EDeviceType.GasDetector, EDeviceType.Relay, EDeviceType.Siren, EDeviceType.StrobeLight, EDeviceType.LinearDetector, EDeviceType.MotionDetector, EDeviceType.Detector, EDeviceType.MirrorDetector, EDeviceType.MagneticDoorSensor, EDeviceType.IndicatorDetector, EDeviceType.OutputModule, EDeviceType.InputModule, EDeviceType.String, EDeviceType.Keypad, EDeviceType.CardReader, EDeviceType.WirelessKeypad, EDeviceType.WirelessCardReader, EDeviceType.RelayModule, EDeviceType.WirelessRelayModule, EDeviceType.PowerSupply, EDeviceType.Battery, EDeviceType.Valve, EDeviceType.Pump, EDeviceType.WirelessSiren, EDeviceType.FireDamper, EDeviceType.Fan, EDeviceType.Annunciator, EDeviceType.KeyController, EDeviceType.SecurityLightsDC, EDeviceType.LeakageWaterSensor, EDeviceType.RecIndDetector, EDeviceType.VirtualMagneticDoorSensor, EDeviceType.RemoteButton, EDeviceType.VirtualOutput, EDeviceType.WirelessRepeater, EDeviceType.Camera, EDeviceType.ShuCan];
-        private static readonly List<EDeviceType> ShuDeviceList = [EDeviceType.ShuLoop, EDeviceType.IndoorSiren];
-        private static readonly List<EDeviceType> InterfaceModuleAddDeviceList = [EDeviceType.Gemini, EDeviceType.PortGemini, EDeviceType.LineGemini,EDeviceType.Bleep];
-        private static readonly List<EDeviceType> AspirationAddDeviceList = [EDeviceType.SmokeDetector, EDeviceType.HeatDetector, EDeviceType.FlameDetector, EDeviceType.CombinedDetector, EDeviceType.GasDetector, EDeviceType.LinearDetector, EDeviceType.Detector, EDeviceType.MirrorDetector, EDeviceType.MagneticDoorSensor, EDeviceType.IndicatorDetector];
+        private static readonly List<EDeviceType> EmptyAddDeviceList = DeviceInfoHelper.DeviceInfos.Where(item => item.Value.IsRootDevice).Select(item => item.Key).ToList();
+        // A panel takes the root types and every type that sits directly under a panel.
+        private static readonly List<EDeviceType> PanelAddDeviceList = EmptyAddDeviceList.Concat(DeviceInfoHelper.DeviceInfos.Where(item => item.Value.IsChildrenPanel).Select(item => item.Key)).ToList();
         /// <summary>
         /// Each device type gets a node carrying its mask from DeviceInfoHelper, and each distinct
         /// group of those types gets one node after them, so a type missing from DeviceInfos throws
@@ -59,30 +57,13 @@ namespace TallaRen.Vesta.Configurator.Services
             if (parent == null)
                 return EmptyAddDeviceList;
 
-            switch (parent.Type)
+            switch (parent.DeviceType.Mode)
             {
-                case EDeviceType.Setting:
-                case EDeviceType.Panel:
-                    // The "as Panel" cast yields null for a Setting parent that is not a Panel,
-                    // and GetPanelDeviceList then dereferences it.
+                case EDeviceMode.Panel:
                     return GetPanelDeviceList(PanelAddDeviceList, parent as Panel);
-                case EDeviceType.InterfaceModule:
-                    return InterfaceModuleAddDeviceList;
-                case EDeviceType.Detector:
-                case EDeviceType.MirrorDetector:
-                case EDeviceType.MagneticDoorSensor:
-                case EDeviceType.IndicatorDetector:
-                case EDeviceType.String:
-                case EDeviceType.Annunciator:
-                case EDeviceType.KeyController:
-                case EDeviceType.SecurityLightsDC:
-                case EDeviceType.LeakageWaterSensor:
+                case EDeviceMode.Detector:
+                case EDeviceMode.Aspiration:
                     return GetDeviceList(parent);
-                case EDeviceType.AspirationSmokeDetector:
-                case EDeviceType.AspirationAnalogSystem:
-                    return AspirationAddDeviceList;
-                case EDeviceType.ShuCan:
-                    return ShuDeviceList;
                 default:
                     return EmptyAddDeviceList;
             }

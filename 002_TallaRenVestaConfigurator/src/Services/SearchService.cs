@@ -240,8 +240,8 @@ public sealed class SearchService : ISearchService
         // The port is freed when the stream ends, on timeout, on Cancel, or on any error.
         using var sdk = new PanelSdk();
         sdk.Initialize(ComPort, logger: new NLogLogger(App.Logger));
-        var panelInfo = DeviceInfoHelper.DeviceInfos[EDeviceType.Panel];
-        var keyboardInfo = DeviceInfoHelper.DeviceInfos[EDeviceType.Keyboard];
+        var panelInfo = DeviceInfoHelper.DeviceInfos[EDeviceType.FP_01];
+        var keyboardInfo = DeviceInfoHelper.DeviceInfos[EDeviceType.DC3232]; // the keyboards (DC3232, D64, DCF, DCWF) share one serial range
         try
         {
             await foreach (var (type, ev) in sdk.GetEventStream(_cancelTokenSource.Token))

@@ -143,6 +143,8 @@ public class MxVirtualizingControl : Control, ILogicalScrollable
                 {
                     Control result = focusedContainer.Container;
                     focusedContainer = null;
+                    // Parked by index: after a data change another item may hold that index.
+                    PrepareContainer(result, itemIndex);
                     return result;
                 }
 

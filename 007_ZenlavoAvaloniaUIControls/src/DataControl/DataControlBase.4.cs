@@ -626,7 +626,11 @@ public abstract partial class DataControlBase : TemplatedControl, ISortedInfoCol
         return value - HeaderDropIndicatorWidthCore / 2;
     }
     internal IDragElement CreateDragElement(ColumnHeaderControl columnHeaderControl, Point initialOffset) {
-        return new ColumnHeaderDragElement(this, columnHeaderControl, initialOffset);
+        // The popup shows a copy of the header (the header itself stays in its panel), sized alike.
+        var header = CreateColumnHeaderControl();
+        header.Initialize(columnHeaderControl.Column!);
+        (header.Width, header.Height) = (columnHeaderControl.Bounds.Width, columnHeaderControl.Bounds.Height);
+        return new ColumnHeaderDragElement(this, header, initialOffset);
     }
     internal DragElementBase CreateRowDragElement(RowControlBase rowControl, Point initialOffset) {
         return new RowDragElement(this, rowControl, initialOffset);

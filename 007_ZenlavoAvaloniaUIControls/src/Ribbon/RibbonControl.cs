@@ -573,6 +573,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon
     private void OnManagerChanged() {
       _quickAccessToolbar.Manager = Manager;
       _pageHeaderItemsControl.Manager = Manager;
+      _pagesControl.ApplicationButton.Manager = Manager;
       // Every page's groups receive the manager, not only the selected page's groups. A later page
       // switch then finds them ready.
       foreach (RibbonPage page in Pages) {

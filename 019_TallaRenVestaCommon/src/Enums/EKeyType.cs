@@ -15,29 +15,30 @@ public enum EKeyType
     AutoOffSection,
     AutoOnSection,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-    AutoOff = 8,
-    AutoOn = 9,
-    BlockOpening = 10,
-    Character = 11,
+    // Names the Configurator (002) uses for the keys above (its pieces come from several versions): a numbered
+    // key (key_N) is None, the keyboard's reset and test buttons are Reset and Test, a section's start, stop and
+    // automatics keys are the *Section ones; StaticKey is the last key that sits on the keyboard, not on a section.
+    AutoOff = AutoOffSection,
+    AutoOn = AutoOnSection,
+    BlockOpening = None,
+    Character = None,
     EnableDevice = 12,
     OneDevice = 13,
-    Panel = 14,
-    ResetAll = 15,
-    Selector = 16,
-    Start = 17,
-    Stop = 18,
-    User = 19,
-    UserFKey = 20,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
-    Key = 21,
+    Panel = None,
+    ResetAll = Reset,
+    Selector = None,
+    Start = StartSection,
+    Stop = StopSection,
+    User = None,
+    UserFKey = None,
+    Key = None,
     KeyLock = 22,
-    KeyReset = 23,
-    KeyTest = 24,
+    KeyReset = Reset,
+    KeyTest = Test,
     ShortKeyboard = 25,
     ShortKeyboardTest = 26,
     SpecialKeyboard = 27,
     SpecialKeyboardTest = 28,
-    StaticKey = 29,
+    StaticKey = Test,
     Unused = 30
 }

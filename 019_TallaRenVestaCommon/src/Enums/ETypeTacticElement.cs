@@ -9,14 +9,15 @@ namespace TallaRen.Vesta.Common.Enums
         Output,
         Block,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-        Blocked,
-        BlockedState,
-        InputState,
-        Locked,
-        OutputState,
-        Zone,
-        Зона,
+        // Names the Configurator (002) uses for the same three kinds (its tactic containers, grids and XML
+        // builders meet on these values).
+        Blocked = Block,
+        BlockedState = Block,
+        InputState = Input,
+        Locked = Block,
+        OutputState = Output,
+        Zone = Input,
+        Зона = Input,
         Выход = Output
     }
 }

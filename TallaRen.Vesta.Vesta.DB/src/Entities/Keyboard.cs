@@ -56,7 +56,7 @@ public partial class Keyboard : KeyboardElement
         PublicLeds.ForEach(item => item.ClearSettings());
     }
 
-    // Selection moves among elements of the same kind, in address order; at either end it stays put.
+    // Selection moves among elements of the same kind (keys of the same type), in address order; at either end it stays put.
     public T LeftMove<T>(T element) where T : KeyboardElement => Step(element, -1);
     public T RightMove<T>(T element) where T : KeyboardElement => Step(element, 1);
     public T UpMove<T>(T element) where T : KeyboardElement => Step(element, -1);
@@ -64,7 +64,7 @@ public partial class Keyboard : KeyboardElement
 
     private T Step<T>(T element, int step) where T : KeyboardElement
     {
-        var list = Elements.Where(item => item.GetType() == element.GetType()).OrderBy(item => item.Address).ToList();
+        var list = Elements.Where(item => item.GetType() == element.GetType() && (item as Key)?.Type == (element as Key)?.Type).OrderBy(item => item.Address).ToList();
         var index = list.IndexOf(element) + step;
         return index >= 0 && index < list.Count ? (T)list[index] : element;
     }

@@ -52,9 +52,15 @@ public static class DeviceTypeHelper
         return device;
     }
 
-    /// <summary>The model of a found device: the catalogue type whose name or number matches its mark.</summary>
-    public static EDeviceType GetDeviceType(uint serialNumber, byte mark) =>
-        Enum.IsDefined(typeof(EDeviceType), (int)mark) ? (EDeviceType)mark : default;
+    /// <summary>
+    /// The model of a found device: the catalogue type whose serial range holds its serial; where several share
+    /// the range (PS/PS12, BC_07 kinds) the one whose sub-type is its mark, else the first.
+    /// </summary>
+    public static EDeviceType GetDeviceType(uint serialNumber, byte mark)
+    {
+        var inRange = DeviceInfoHelper.DeviceInfos.Where(item => serialNumber >= item.Value.MinSerialNumber && serialNumber <= item.Value.MaxSerialNumber).ToList();
+        return inRange.FirstOrDefault(item => item.Value.SubType == mark, inRange.FirstOrDefault()).Key;
+    }
 
     /// <summary>Module models the given model can be a part of (the aux data byte of an imported device picks one); the model itself otherwise.</summary>
     public static List<EDeviceType> GetParentModule(EDeviceType type) => [ParentModuleOf(type)];

@@ -459,7 +459,7 @@ internal sealed class KeyboardBuilderConfiguration(IRepositoryManager manager) :
                         return;
                     }
 
-                    if (FindAndAddKey(accessKey, keyboard, key, "reset", EKeyType.Reset))
+                    if (FindAndAddKey(accessKey, keyboard, key, "reset", EKeyType.ResetSection))
                     {
                         return;
                     }
@@ -516,7 +516,7 @@ internal sealed class KeyboardBuilderConfiguration(IRepositoryManager manager) :
 
     /// <summary>
     /// Strips keyString and accepts the rest only if it parses as an integer. For example, "key_5"
-    /// with "key_" gives Panel key 5, and "reset3" with "reset" gives Reset key 3. First throws
+    /// with "key_" gives Panel key 5, and "reset3" with "reset" gives the ResetSection key 3. First throws
     /// when the keyboard has no key with that address and type.
     /// </summary>
     private static bool FindAndAddKey(AccessKey accessKey, Keyboard keyboard, string key, string keyString, EKeyType eKeyType)

@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using Avalonia;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 
@@ -25,4 +28,42 @@ public class GridComboBoxEditor : ComboBoxEditor
     }
 
     protected override Type StyleKeyOverride => typeof(ComboBoxEditor);
+
+    /// <summary>
+    /// The drop-down grid opens on the current selection.
+    /// </summary>
+    protected override void OnPopupOpened()
+    {
+        base.OnPopupOpened();
+        if (PopupContent is not GridComboBoxPopupControl grid)
+            return;
+        if (SelectionMode == ItemSelectionMode.Single)
+            grid.InitSelectedItem(SelectedItem);
+        else
+            grid.InitSelectedItems(SelectedItems);
+    }
+
+    /// <summary>
+    /// An applied close (a row picked, Enter) takes the grid's focused row, or its checked rows,
+    /// as the selection; the combo box editor's own commit reads only its list popup.
+    /// </summary>
+    protected override void OnPopupClosed(ClosingPopupEventArgs? args)
+    {
+        base.OnPopupClosed(args);
+        if (args?.CloseMode != PopupCloseMode.Apply || ReadOnly || PopupContent is not GridComboBoxPopupControl grid)
+            return;
+        if (SelectionMode == ItemSelectionMode.Single)
+            SelectedItem = grid.GetSelectedItem();
+        else
+        {
+            // A new list of the bound list's own kind (e.g. a view model's ObservableCollection<Device>),
+            // raised, as the setter does not, so a two-way binding hands it to the view model.
+            var old = SelectedItems!;
+            var items = old.GetType().GetConstructor(Type.EmptyTypes) is null ? new List<object>() : (IList)Activator.CreateInstance(old.GetType())!;
+            foreach (var item in grid.GetSelectedItems())
+                items.Add(item);
+            SelectedItems = items;
+            RaisePropertyChanged(SelectedItemsProperty, old, items);
+        }
+    }
 }

@@ -221,7 +221,7 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
     {
         Settings = string.Empty;
 
-        // Led addresses must be 38–64; any other address finds no property and the null-forgiving
+        // Led addresses must be 1–64; any other address finds no property and the null-forgiving
         // access throws.
         Keyboard?.Leds.ForEachM(item => GetType().GetProperty($"Led{item.Address}")!.SetValue(this, item));
 
@@ -238,7 +238,13 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
                 case EKeyType.KeyTest:
                     KeyTest = item;
                     break;
-                // These key types have no slot and are skipped; any unlisted type throws.
+                // These key types have no slot and are skipped (a section's keys are drawn by the
+                // section); any unlisted type throws.
+                case EKeyType.ResetSection:
+                case EKeyType.StartSection:
+                case EKeyType.StopSection:
+                case EKeyType.AutoOffSection:
+                case EKeyType.AutoOnSection:
                 case EKeyType.ShortKeyboard:
                 case EKeyType.ShortKeyboardTest:
                 case EKeyType.SpecialKeyboard:

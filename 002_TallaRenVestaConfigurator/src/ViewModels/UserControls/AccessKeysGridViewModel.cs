@@ -183,7 +183,7 @@ public sealed partial class AccessKeysGridViewModel : ElementNavBarViewModel, IA
         // sees an empty layout and skips RestoreLayout, so the rebuilt control starts with the
         // default grid layout.
         settings.AccessKeyLayout = _windowSettings.Value.AccessKeyLayout = string.Empty;
-        return new EntriesGridTreeUserControl { DataContext = this };
+        return new AccessKeysGridUserControl { DataContext = this };
     }
 
     [RelayCommand]

@@ -101,7 +101,7 @@ public sealed partial class ExitsGridTreeUserControlViewModel : DeviceViewModel
         settings.ExitDeviceGridLayout = this.settings.Value.ExitDeviceGridLayout = string.Empty;
         settings.ExitsOptionalColumnsShown = this.settings.Value.ExitsOptionalColumnsShown = IsShown = false;
 
-        return new EntriesGridTreeUserControl
+        return new ExitsGridTreeUserControl
         {
             DataContext = this
         };

@@ -260,7 +260,7 @@ public sealed partial class GlobalTacticsUserControlViewModel : TacticViewModel
         // layout.
         settings.GlobalTacticLayout = windowSettings.Value.GlobalTacticLayout = string.Empty;
 
-        return new RayGridTreeUserControl
+        return new GlobalTacticsUserControl
         {
             DataContext = this
         };

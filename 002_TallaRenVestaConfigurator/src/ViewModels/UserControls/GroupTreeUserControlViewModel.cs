@@ -75,8 +75,8 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
         }
 
         /// <summary>
-        /// Element-tree filter: a device element is shown for mixing devices, hidden for nodes, and
-        /// otherwise only under an alarm-command or guard parent.
+        /// Element-tree filter: a device element is shown for mixing devices and a panel's own row,
+        /// hidden for nodes, and otherwise only under an alarm-command or guard parent.
         /// </summary>
         public override bool IsNeedLogicalElement(LogicalElement logicalElement)
         {
@@ -86,6 +86,8 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
                 {
                     EDeviceMode.Mixing => true,
                     EDeviceMode.Node => false,
+                    // The panel's row is where a zone is added (GetLogicalPanelParent), so it shows even with no zones yet.
+                    EDeviceMode.Panel => logicalElement.Parent is null,
                     _ => logicalElement.Parent?.GroupDevice is EGroupDevice.AlarmCmd or EGroupDevice.Guard
                 };
             }
@@ -136,7 +138,7 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
         {
             settings.GroupDeviceGridLayout = _windowSettings.Value.GroupDeviceGridLayout = string.Empty;
             settings.GroupLogicGridLayout = _windowSettings.Value.GroupLogicGridLayout = string.Empty;
-            return new RayGridTreeUserControl() { DataContext = this };
+            return new GroupTreeUserControl() { DataContext = this };
         }
 
         /// <summary>

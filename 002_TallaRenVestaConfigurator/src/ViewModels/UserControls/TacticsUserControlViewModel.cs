@@ -207,7 +207,7 @@ public sealed partial class TacticsUserControlViewModel : TacticViewModel
         // Clears both the live settings and the stored options, so a later WindowLoaded finds an
         // empty layout and keeps the default grid.
         settings.TacticGridLayout = windowSettings.Value.TacticGridLayout = string.Empty;
-        return new RayGridTreeUserControl { DataContext = this };
+        return new TacticsUserControl { DataContext = this };
     }
 
     protected override void OnDrag(object? item)
@@ -325,6 +325,19 @@ public sealed partial class TacticsUserControlViewModel : TacticViewModel
             App.Logger.Error(e);
             return false;
         }
+    }
+
+    protected override void OnDropElement(Entity dragElement, TacticContainer container)
+    {
+        // A dropped ray or zone joins the selected tactic in the container it was dropped on.
+        if (dragElement is not LogicalElement logicalElement)
+            return;
+
+        var tacticElement = new TacticElement { Type = container.Type, LogicalElement = logicalElement, Tactic = SelectedTactic };
+        manager.AddTacticElement(tacticElement);
+        RefreshTacticContainers();
+        SelectedElementsTactic.Add(tacticElement);
+        SelectedTacticPart = tacticElement;
     }
 
     partial void OnSelectedEntityChanged(Entity value)

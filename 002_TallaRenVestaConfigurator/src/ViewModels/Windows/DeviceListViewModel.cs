@@ -61,9 +61,9 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 		// Build MultiInput
 		BuildModules();
 		// Build HK (Root 145) 5/registers 22
-		BuildPowerSupply(EDeviceType.HKW2, 5);
+		BuildPowerSupply(EDeviceType.PS, 5);
 		// Build HK (Root 106) 3/registers 11
-		BuildPowerSupply(EDeviceType.HKW, 3);
+		BuildPowerSupply(EDeviceType.AM_PC, 3);
 	}
 
 	private void BuildModules()
@@ -107,8 +107,8 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 		// Serials in either power supply range are left out here because BuildPowerSupply handles
 		// them after this pass.
 		serials.Where(item =>
-				(item.serialNumber < DeviceInfoHelper.DeviceInfos[EDeviceType.HKW].MinSerialNumber || item.serialNumber > DeviceInfoHelper.DeviceInfos[EDeviceType.HKW].MaxSerialNumber) // ignore HK
-				&& (item.serialNumber < DeviceInfoHelper.DeviceInfos[EDeviceType.HKW2].MinSerialNumber || item.serialNumber > DeviceInfoHelper.DeviceInfos[EDeviceType.HKW2].MaxSerialNumber)) // ignore HK2
+				(item.serialNumber < DeviceInfoHelper.DeviceInfos[EDeviceType.AM_PC].MinSerialNumber || item.serialNumber > DeviceInfoHelper.DeviceInfos[EDeviceType.AM_PC].MaxSerialNumber) // ignore HK
+				&& (item.serialNumber < DeviceInfoHelper.DeviceInfos[EDeviceType.PS].MinSerialNumber || item.serialNumber > DeviceInfoHelper.DeviceInfos[EDeviceType.PS].MaxSerialNumber)) // ignore HK2
 			.ForEach(item =>
 			{
 				var existDevice = Items.FirstOrDefault(di => di.SerialNumber == item.serialNumber);
@@ -283,7 +283,7 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 		if (panel == null)
 		{
 			var viewModel = new AddDeviceWindowViewModel(null, manager);
-			viewModel.SelectedDeviceType = viewModel.DeviceTypes.First(it => it.Type == EDeviceType.Panel);
+			viewModel.SelectedDeviceType = viewModel.DeviceTypes.First(it => it.Type == EDeviceType.FP_01);
 			viewModel.DeviceSettings.ForEach(it => it.Serial = rootSerial);
 			viewModel.SaveDevicesSettingsCommand.Execute(null);
 			manager.AddNewDevices(viewModel.Devices);
@@ -335,15 +335,15 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 			var viewModel = new AddDeviceWindowViewModel(panel, manager);
 			viewModel.SelectedDeviceType = viewModel.DeviceTypes.FirstOrDefault(it => it.Type == dev.DeviceType);
 
-			if (dev.DeviceType is EDeviceType.HKW or EDeviceType.HKW2)
+			if (dev.DeviceType is EDeviceType.AM_PC or EDeviceType.PS)
 			{
 				viewModel.DeviceSettings.ForEach(item =>
 				{
-					item.PsCaseOpening = dev.Children.Any(i => i is { IsAdded: true } && i.DeviceType == EDeviceType.IOSWITCHESV2);
+					item.PsCaseOpening = dev.Children.Any(i => i is { IsAdded: true } && i.DeviceType == EDeviceType.PS_Vzlom);
 
 					// The number of confirmed modules, the switch module excluded, selects the
 					// mode: 3 gives 2P2H, 4 gives 3P1H, any other count 2P1H.
-					item.PowerSupplyMode = dev.Children.Count(it => it.DeviceType != EDeviceType.IOSWITCHESV2 && it.IsAdded == true) switch
+					item.PowerSupplyMode = dev.Children.Count(it => it.DeviceType != EDeviceType.PS_Vzlom && it.IsAdded == true) switch
 					{
 						3 => EPowerSupplyMode.PowerSupplyMode_2P2H,
 						4 => EPowerSupplyMode.PowerSupplyMode_3P1H,

@@ -38,7 +38,7 @@ internal sealed partial class PooClientsEditorViewModel : ViewModelBase
     [ObservableProperty]
     private bool isCopyElement;
 
-    private ObservableCollection<PooClientElement> PooClientElements { get; } = new();
+    public ObservableCollection<PooClientElement> PooClientElements { get; } = new();
     private SplashScreenService                    SplashScreenService { get; } = new();
 
     public PooClientsEditorViewModel(PooDevice poo, IRepositoryManager manager)

@@ -29,6 +29,21 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
     internal sealed partial class GroupTreeUserControl : global::Avalonia.Controls.UserControl
     {
         /// <summary>
+        /// A context-menu entry as the other pages build it: a toolbar button bound to the item's
+        /// header, glyph, visibility, command and hot key.
+        /// </summary>
+        private static Control MenuItemContent()
+        {
+            var item = new ToolbarButtonItem();
+            item.Bind(ToolbarItem.HeaderProperty, new Binding("HeaderName"));
+            item.Bind(ToolbarItem.GlyphProperty, new Binding("Glyph"));
+            item.Bind(Visual.IsVisibleProperty, new Binding("Visible"));
+            item.Bind(ToolbarItem.CommandProperty, new Binding("Command"));
+            item.Bind(ToolbarItem.HotKeyProperty, new Binding("KeyGesture"));
+            return item;
+        }
+
+        /// <summary>
         /// Builds the whole visual tree in code and registers named parts in a fresh name scope.
         /// The scope is attached and completed only at the end, after every Register call, because
         /// a completed NameScope rejects further registrations.
@@ -173,10 +188,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                 [!PopupMenu.ItemsSourceProperty] = new Binding("MenuItemsDevice"),
                 DataTemplates =
                 {
-                    new FuncDataTemplate<Models.MenuItem>((_, _) => new Label
-                    {
-                        [!ContentControl.ContentProperty] = new Binding("Header")
-                    })
+                    new FuncDataTemplate<Models.MenuItem>((_, _) => MenuItemContent())
                 }
             });
 
@@ -298,10 +310,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                 [!PopupMenu.ItemsSourceProperty] = new Binding("MenuItems"),
                 DataTemplates =
                 {
-                    new FuncDataTemplate<Models.MenuItem>((_, _) => new Label
-                    {
-                        [!ContentControl.ContentProperty] = new Binding("Header")
-                    })
+                    new FuncDataTemplate<Models.MenuItem>((_, _) => MenuItemContent())
                 }
             });
 

@@ -33,11 +33,12 @@ internal sealed partial class RayGridTreeUserControl : UserControl
 
         // Shown only for rows whose IsEditAddress is true.
         editor.Bind(Visual.IsVisibleProperty, new Binding("Row.IsEditAddress"));
-        // Free addresses come from the grid's DataContext, not the row, so the binding reaches the
-        // element named "RayGridView" instead of the cell context.
+        // Free addresses come from the page's DataContext, not the row, so the binding reaches the
+        // page control ("RayGridView") instead of the cell context; a code-built binding has no name
+        // scope to look an element name up in.
         editor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("DataContext.FreeAddress")
         {
-            ElementName = "RayGridView"
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(RayGridTreeUserControl) }
         });
 
         return editor;

@@ -20,8 +20,12 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal {
             this.isReadOnly = isReadOnly;
         }
 
+        // A hierarchical list may hold contents of another type than the one its descriptor was read
+        // from (containers with their elements): those are looked up by name as in unbound mode.
         PropertyDescriptor? GetDescriptor(object component) =>
-            descriptor ?? (component == null ? null : TypeDescriptor.GetProperties(component)[Name]);
+            descriptor != null && (component == null || descriptor.ComponentType.IsInstanceOfType(component))
+                ? descriptor
+                : component == null ? null : TypeDescriptor.GetProperties(component)[Name];
 
         public override Type ComponentType => descriptor?.ComponentType ?? typeof(object);
         public override bool IsReadOnly => isReadOnly;

@@ -1,0 +1,482 @@
+using System.Reflection;
+using System.Windows.Input;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Configurator;
+using TallaRen.Vesta.Configurator.Data;
+using TallaRen.Vesta.Configurator.Models;
+using TallaRen.Vesta.Configurator.Services.Interfaces;
+using TallaRen.Vesta.Configurator.ViewModels;
+using TallaRen.Vesta.Configurator.ViewModels.Base;
+using TallaRen.Vesta.Configurator.ViewModels.UserControls;
+using TallaRen.Vesta.Configurator.ViewModels.Windows;
+using TallaRen.Vesta.Configurator.Views.UserControls;
+using TallaRen.Vesta.Configurator.Views.Windows;
+using TallaRen.Vesta.Vesta.DB;
+using TallaRen.Vesta.Vesta.DB.Entities;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+using Xunit;
+using Zenlavo.AvaloniaUI.Controls;
+using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
+
+namespace Configurator.Tests;
+
+/// <summary>
+/// Page jobs of issue 12 (general, devices, entries, rays, exits, zones) through the main window's view model and
+/// its pages as App joins them (App.ConfigureServices on a .svc made here), with the main window shown. Dialogs
+/// open over it and are answered through their own view models; message boxes are answered "Yes".
+/// </summary>
+public sealed class PagesATests : IDisposable
+{
+    private static PagesATests? current;
+
+    private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-a").FullName;
+    private readonly Dialogs dialogs = new();
+    private IHost host = null!;
+    private MainWindow window = null!;
+
+    static PagesATests() =>
+        Control.LoadedEvent.AddClassHandler<Window>((window, _) =>
+        {
+            if (current is null || window.GetType().Name != "MessageWindow")
+            {
+                return;
+            }
+
+            var box = (MxMessageBox)window.GetType().GetProperty("MessageBox", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(window)!;
+            var command = (ICommand)typeof(MxMessageBox).GetProperty("Command", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(box)!;
+            Dispatcher.UIThread.Post(() => command.Execute(MessageBoxResult.Yes));
+        });
+
+    public PagesATests() => current = this;
+
+    public void Dispose()
+    {
+        current = null;
+        if (window is not null)
+        {
+            Vm.SaveChangesCommand.Execute(null);
+            Activate(window);
+            window.Close();
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        host?.Dispose();
+        SqliteConnection.ClearAllPools();
+        Directory.Delete(dir, true);
+    }
+
+    private IRepositoryManager Manager => host.Services.GetRequiredService<IRepositoryManager>();
+    private MainWindowViewModel Vm => (MainWindowViewModel)window.DataContext!;
+
+    /// <summary>A project file opened as App opens it, seeded, and its main window shown.</summary>
+    private async Task<Panel> Open()
+    {
+        host = Host.CreateDefaultBuilder()
+            .UseContentRoot(AppContext.BaseDirectory)
+            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(new Dictionary<string, string?>
+            {
+                ["Database:ConnectionStrings"] = "Data Source=" + Path.Combine(dir, "project.svc")
+            }))
+            .ConfigureServices(App.ConfigureServices)
+            .ConfigureServices(services => services.AddSingleton<IDialogService>(dialogs))
+            .Build();
+        // App's own host too: the zones page takes its drag-and-drop service from it.
+        foreach (var services in new[] { host.Services, App.Host.Services })
+        {
+            using var scope = services.CreateScope();
+            await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
+        }
+
+        var panel = Seed(Manager);
+        window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
+        window.Show();
+        dialogs.Owner = window;
+        Activate(window);
+        return panel;
+    }
+
+    /// <summary>
+    /// Makes the main window the owner message boxes take (headless windows get no activation from a window
+    /// manager, so the control library's window manager would still name a closed window).
+    /// </summary>
+    private static void Activate(Window window) =>
+        typeof(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager).GetField("activeWindow", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager.Default, window);
+
+    private T Page<T>() where T : ElementNavBarViewModel
+    {
+        var page = Vm.Headers.OfType<HeaderViewModel>().SelectMany(header => header.Children).OfType<T>().Single();
+        Vm.CurrentViewModel = page;
+        window.UpdateLayout();
+        return page;
+    }
+
+    private static Device Add(Panel panel, EDeviceType type, int address, string name)
+    {
+        var device = DeviceTypeHelper.CreateDevice(type);
+        device.Address = address;
+        device.Name = name;
+        device.Parent = panel;
+        device.ParentPanel = panel;
+        panel.Children.Add(device);
+        panel.ChildrenDevices.Add(device);
+        return device;
+    }
+
+    /// <summary>A panel with two detectors, two AMK exits, an IC and a POO, and a fire zone.</summary>
+    private static Panel Seed(IRepositoryManager manager)
+    {
+        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        panel.Name = "Panel";
+        panel.Address = 1;
+        panel.Setting = manager.GeneralSetting;
+        var devices = new[]
+        {
+            Add(panel, EDeviceType.AM_NC, 1, "Detector 1"), Add(panel, EDeviceType.AM_NC, 2, "Detector 2"),
+            Add(panel, EDeviceType.AMK_DC, 3, "Exit 1"), Add(panel, EDeviceType.AMK_DC, 4, "Exit 2"),
+            Add(panel, EDeviceType.IC_MB, 5, "IC"), Add(panel, EDeviceType.POO_SPI, 6, "POO")
+        };
+        manager.AddNewDevices([panel]);
+        panel.ChangeAddressString();
+        var ray = new Ray { Name = "Fire zone 1", Address = 1, AddressString = "1.1", ERayType = ERayType.Fire, ParentPanel = panel };
+        panel.Rays.Add(ray);
+        manager.AddRays([ray], [new LogicalElement { Ray = ray, Name = ray.Name }]);
+        manager.Save();
+        return panel;
+    }
+
+    private Device Device(string name) => Manager.AllDevices.Single(item => item.Name == name);
+
+    private LogicalElement Element(string name) => Manager.AllLogicalElements.Single(item => item.Name == name);
+
+    private static async Task Run(ICommand command, object? parameter = null)
+    {
+        Assert.True(command.CanExecute(parameter));
+        if (command is CommunityToolkit.Mvvm.Input.IAsyncRelayCommand asyncCommand)
+        {
+            await asyncCommand.ExecuteAsync(parameter);
+        }
+        else
+        {
+            command.Execute(parameter);
+        }
+
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    // ---------------------------------------------------------------- General
+
+    [AvaloniaFact]
+    public async Task General_ChangePassword_ThenClearPassword()
+    {
+        await Open();
+        var page = Page<GeneralUserControlViewModel>();
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<PasswordWindowViewModel>(w.DataContext);
+            vm.PasswordValue = "1234";
+            vm.SavePwdAndCloseWindowCommand.Execute(w);
+        };
+        await Run(page.ChangePasswordCommand);
+        Assert.Equal(nameof(PasswordWindow), dialogs.Opened.Last());
+        Assert.Equal("1234", page.GeneralSetting.PasswordConfig);
+
+        await Run(page.ClearPasswordCommand);
+        Assert.Equal(string.Empty, page.GeneralSetting.PasswordConfig);
+    }
+
+    // ---------------------------------------------------------------- Devices
+
+    [AvaloniaFact]
+    public async Task Devices_AddDevice_UnderThePanel_ThroughTheTypeList()
+    {
+        var panel = await Open();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = panel;
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddDeviceWindowViewModel>(w.DataContext);
+            vm.SelectedDeviceType = vm.DeviceTypes.First(item => item.Type == EDeviceType.AM_NO);
+            vm.SaveDevicesSettingsCommand.Execute(w);
+        };
+        await Run(page.AddElementCommand);
+
+        Assert.Equal(nameof(AddDeviceWindow), dialogs.Opened.Last());
+        Assert.Contains(panel.Children, item => item.Type == EDeviceType.AM_NO);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_CopyPaste_CancelCopy_AndHideInactive()
+    {
+        var panel = await Open();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        var count = panel.Children.Count;
+
+        page.SelectedDevice = Device("Detector 1");
+        await Run(page.CopyElementCommand);
+        page.SelectedDevice = panel;
+        await Run(page.PasteElementCommand);
+        Assert.Equal(count + 1, panel.Children.Count);
+        Assert.Equal(2, panel.Children.Count(item => item.Name == "Detector 1"));
+
+        await Run(page.CancelCopyingElementCommand);
+        Assert.False(page.PasteElementCommand.CanExecute(null));
+
+        Device("Detector 2").Active = false;
+        await Run(page.HideElementCommand);
+        Assert.True(page.IsHidden);
+        Assert.False(page.IsNeedDevice(Device("Detector 2")));
+        Assert.True(page.IsNeedDevice(Device("Exit 1")));
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_EditSettings_AndSystemComposition()
+    {
+        var panel = await Open();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        var detector = Device("Detector 1");
+        page.SelectedDevice = detector;
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditDeviceSettingsViewModel>(w.DataContext);
+            vm.TextForLoading = "Hall";
+            vm.ApplyCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+        Assert.Equal(nameof(EditDeviceSettingsWindow), dialogs.Opened.Last());
+        Assert.Equal("Hall", detector.TextForLoading);
+
+        page.SelectedDevice = panel;
+        DeviceTypeReportViewModel? report = null;
+        dialogs.Answer = w =>
+        {
+            report = Assert.IsType<DeviceTypeReportViewModel>(w.DataContext);
+            w.Close(true);
+        };
+        await Run(page.SystemDevicesCommand);
+        Assert.Equal(nameof(DeviceTypeReportWindow), dialogs.Opened.Last());
+        Assert.NotNull(report);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_PooClients_AreSavedOnTheDevice()
+    {
+        await Open();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        var poo = (PooDevice)Device("POO");
+        page.SelectedDevice = poo;
+
+        PooClientsEditorViewModel vm = null!;
+        dialogs.Answer = w =>
+        {
+            vm = Assert.IsType<PooClientsEditorViewModel>(w.DataContext);
+            vm.AddPooElementCommand.Execute(null);
+            var client = vm.PooClientElements.Single();
+            client.IpAddress = "192.168.0.10";
+            client.PortUDP = 5000;
+            w.Close(true);
+        };
+        await Run(page.EditPooClientsCommand);
+        await Run(vm.SaveCommand);
+
+        Assert.Equal(nameof(PooClientsEditorWindow), dialogs.Opened.Last());
+        Assert.Equal("192.168.0.10", Assert.Single(poo.PooClients).IpClient);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_ExitExtraSettings_AreWrittenToTheExit()
+    {
+        await Open();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        var exit = (AMKDevice)Device("Exit 1");
+        page.SelectedDevice = exit;
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditAdditionalSettingsExitViewModel>(w.DataContext);
+            vm.NetCheckModeOn = !exit.NetCheckModeOn;
+            vm.CloseCommand.Execute(w);
+        };
+        var before = exit.NetCheckModeOn;
+        await Run(page.EditExitSettingCommand);
+
+        Assert.Equal(nameof(EditAdditionalSettingsExit), dialogs.Opened.Last());
+        Assert.NotEqual(before, exit.NetCheckModeOn);
+    }
+
+    // ---------------------------------------------------------------- Entries, Exits
+
+    [AvaloniaFact]
+    public async Task Entries_CopySettings_PasteOntoAnotherDetector()
+    {
+        await Open();
+        var page = Page<EntriesGridTreeUserControlViewModel>();
+        var source = (EntryDevice)Device("Detector 1");
+        var target = (EntryDevice)Device("Detector 2");
+        source.AlarmDelay = 17;
+
+        page.SelectedDevice = source;
+        await Run(page.CopySettingsElementCommand);
+        page.SelectedDevice = target;
+        page.SelectedDevices.Add(target);
+        await Run(page.PasteSettingsElementCommand);
+
+        Assert.Equal(17, target.AlarmDelay);
+    }
+
+    [AvaloniaFact]
+    public async Task Exits_CopySettings_PasteOntoAnotherExit()
+    {
+        await Open();
+        var page = Page<ExitsGridTreeUserControlViewModel>();
+        var source = (ExitDevice)Device("Exit 1");
+        var target = (ExitDevice)Device("Exit 2");
+        source.ActiveTime = 23;
+
+        page.SelectedDevice = source;
+        await Run(page.CopySettingsElementCommand);
+        page.SelectedDevice = target;
+        page.SelectedDevices.Add(target);
+        await Run(page.PasteSettingsElementCommand);
+
+        Assert.Equal(23, target.ActiveTime);
+    }
+
+    // ---------------------------------------------------------------- Rays, Zones
+
+    [AvaloniaFact]
+    public async Task Rays_AddRay_AddPartition_EditRay()
+    {
+        var panel = await Open();
+        var page = Page<RayGridTreeUserControlViewModel>();
+        page.SelectedLogicalElement = Element("Panel");
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddRayWindowViewModel>(w.DataContext);
+            vm.Name = "Fire zone 2";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(page.AddElementCommand);
+        Assert.Equal(nameof(AddRayWindow), dialogs.Opened.Last());
+        Assert.Contains(panel.Rays, item => item.Name == "Fire zone 2");
+
+        page.SelectedLogicalElement = Element("Panel");
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddPartitionWindowViewModel>(w.DataContext);
+            vm.Name = "Partition 1";
+            vm.PartitionType = EPartitionType.Local;
+            vm.AddPartitionCommand.Execute(w);
+        };
+        await Run(page.AddGroupElementCommand);
+        Assert.Equal(nameof(AddPartitionWindow), dialogs.Opened.Last());
+        Assert.Contains(Manager.AllLogicalElements, item => item.Ray is { ERayType: ERayType.Local, Name: "Partition 1" });
+
+        page.SelectedLogicalElement = Element("Fire zone 1");
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditRaySettingsViewModel>(w.DataContext);
+            vm.Name = "Renamed zone";
+            vm.ApplyCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+        Assert.Equal(nameof(EditRaySettingsWindow), dialogs.Opened.Last());
+        Assert.NotNull(Element("Renamed zone").Ray);
+    }
+
+    [AvaloniaFact]
+    public async Task Zones_AddZone_EditZone()
+    {
+        var panel = await Open();
+        var page = Page<GroupTreeUserControlViewModel>();
+        page.SelectedLogicalElement = Element("Panel");
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+            vm.Name = "Guarded zone";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(page.AddElementCommand);
+        Assert.Equal(nameof(AddGroupWindow), dialogs.Opened.Last());
+        Assert.Contains(panel.Groups, item => item.Name == "Guarded zone");
+
+        page.SelectedLogicalElement = Element("Guarded zone");
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditGroupSettingsViewModel>(w.DataContext);
+            vm.Name = "Renamed guarded zone";
+            vm.ApplyCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+        Assert.Equal(nameof(EditGroupSettingsWindow), dialogs.Opened.Last());
+        Assert.NotNull(Element("Renamed guarded zone").Group);
+    }
+
+    // ---------------------------------------------------------------- Restore layout
+
+    [AvaloniaFact]
+    public async Task RestoreControl_GivesEachPageAFreshViewOfItsOwnKind()
+    {
+        await Open();
+        var pages = new (ElementNavBarViewModel Page, Type View)[]
+        {
+            (Page<ExitsGridTreeUserControlViewModel>(), typeof(ExitsGridTreeUserControl)),
+            (Page<GroupTreeUserControlViewModel>(), typeof(GroupTreeUserControl)),
+            (Page<AccessKeysGridViewModel>(), typeof(AccessKeysGridUserControl)),
+            (Page<TacticsUserControlViewModel>(), typeof(TacticsUserControl)),
+            (Page<GlobalTacticsUserControlViewModel>(), typeof(GlobalTacticsUserControl))
+        };
+        foreach (var (page, view) in pages)
+        {
+            Vm.CurrentViewModel = page;
+            var before = Vm.CurrentUserControl;
+            await Run(Vm.RestoreControlCommand);
+            Assert.IsType(view, Vm.CurrentUserControl);
+            Assert.NotSame(before, Vm.CurrentUserControl);
+            Assert.Same(page, Vm.CurrentUserControl!.DataContext);
+        }
+    }
+
+    /// <summary>The dialogs as a user answers them: shown over the main window, then answered once open.</summary>
+    private sealed class Dialogs : IDialogService
+    {
+        public Window Owner { get; set; } = null!;
+        public Action<Window> Answer { get; set; } = w => w.Close(false);
+        public List<string> Opened { get; } = [];
+
+        public async Task<bool> ShowDialog(Window window, Window? owner = null)
+        {
+            Opened.Add(window.GetType().Name);
+            var answer = Answer;
+            Answer = w => w.Close(false);
+            window.Opened += (_, _) => Dispatcher.UIThread.Post(() => answer(window));
+            var result = await window.ShowDialog<bool>(Owner);
+            Activate(Owner);
+            return result;
+        }
+
+        public Task<T> ShowDialogWithResult<T>(Window window, Window? owner = null) => throw new NotSupportedException();
+
+        public Task<IStorageFile?> SaveDialog(FilePickerSaveOptions filePickerSaveOptions, TopLevel window) => throw new NotSupportedException();
+
+        public Task<IReadOnlyList<IStorageFile>> OpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
+
+        public Task<IReadOnlyList<IStorageFolder>> OpenFolderDialog(TopLevel window) => throw new NotSupportedException();
+
+        public Task<IReadOnlyList<IStorageFile>> MultiOpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
+    }
+}

@@ -1,0 +1,255 @@
+using System.Reflection;
+using System.Windows.Input;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Configurator;
+using TallaRen.Vesta.Configurator.Data;
+using TallaRen.Vesta.Configurator.Services.Interfaces;
+using TallaRen.Vesta.Configurator.ViewModels.Base;
+using TallaRen.Vesta.Configurator.ViewModels.UserControls;
+using TallaRen.Vesta.Configurator.ViewModels.Windows;
+using TallaRen.Vesta.Configurator.Views.Windows;
+using TallaRen.Vesta.Vesta.DB;
+using TallaRen.Vesta.Vesta.DB.Entities;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+using Xunit;
+using Zenlavo.AvaloniaUI.Controls;
+using Zenlavo.AvaloniaUI.Controls.Bars;
+using Zenlavo.AvaloniaUI.Controls.DataControl;
+using Zenlavo.AvaloniaUI.Controls.TreeList;
+using MenuItem = TallaRen.Vesta.Configurator.Models.MenuItem;
+using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
+
+namespace Configurator.Tests;
+
+/// <summary>
+/// Page jobs of issue 12 left open by PagesATests: a panel added on the Devices page reaching the zone pages,
+/// the Zones page's context menu, the Modbus editor closing cleanly. Same set-up as PagesATests: App's services
+/// on a .svc made here, the main window shown, dialogs answered through their view models.
+/// </summary>
+public sealed class PagesCTests : IDisposable
+{
+    private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-c").FullName;
+    private readonly Dialogs dialogs = new();
+    private IHost host = null!;
+    private MainWindow window = null!;
+
+    public void Dispose()
+    {
+        if (window is not null)
+        {
+            Vm.SaveChangesCommand.Execute(null);
+            Activate(window);
+            window.Close();
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        host?.Dispose();
+        SqliteConnection.ClearAllPools();
+        Directory.Delete(dir, true);
+    }
+
+    private IRepositoryManager Manager => host.Services.GetRequiredService<IRepositoryManager>();
+    private MainWindowViewModel Vm => (MainWindowViewModel)window.DataContext!;
+
+    /// <summary>A new project (only what DbInitializer seeds) opened as App opens it, its main window shown.</summary>
+    private async Task Open()
+    {
+        host = Host.CreateDefaultBuilder()
+            .UseContentRoot(AppContext.BaseDirectory)
+            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(new Dictionary<string, string?>
+            {
+                ["Database:ConnectionStrings"] = "Data Source=" + Path.Combine(dir, "project.svc")
+            }))
+            .ConfigureServices(App.ConfigureServices)
+            .ConfigureServices(services => services.AddSingleton<IDialogService>(dialogs))
+            .Build();
+        foreach (var services in new[] { host.Services, App.Host.Services })
+        {
+            using var scope = services.CreateScope();
+            await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
+        }
+
+        window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
+        window.Show();
+        dialogs.Owner = window;
+        Activate(window);
+    }
+
+    private static void Activate(Window window) =>
+        typeof(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager).GetField("activeWindow", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager.Default, window);
+
+    private T Page<T>() where T : ElementNavBarViewModel
+    {
+        var page = Vm.Headers.OfType<HeaderViewModel>().SelectMany(header => header.Children).OfType<T>().Single();
+        Vm.CurrentViewModel = page;
+        window.UpdateLayout();
+        return page;
+    }
+
+    private static async Task Run(ICommand command, object? parameter = null)
+    {
+        Assert.True(command.CanExecute(parameter));
+        if (command is CommunityToolkit.Mvvm.Input.IAsyncRelayCommand asyncCommand)
+        {
+            await asyncCommand.ExecuteAsync(parameter);
+        }
+        else
+        {
+            command.Execute(parameter);
+        }
+
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    /// <summary>Adds a device of the type from the Devices page's add window, under the selected device (none: at the top).</summary>
+    private async Task<Device> AddDevice(Device? parent, EDeviceType type)
+    {
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = parent;
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddDeviceWindowViewModel>(w.DataContext);
+            vm.SelectedDeviceType = vm.DeviceTypes.First(item => item.Type == type);
+            vm.SaveDevicesSettingsCommand.Execute(w);
+        };
+        await Run(page.AddElementCommand);
+        return Manager.AllDevices.Single(item => item.Type == type);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_NewPanel_GetsItsRowOnTheZonePages_WhereRayAndZoneAreAdded()
+    {
+        await Open();
+        var panel = (Panel)await AddDevice(null, EDeviceType.FP_01);
+
+        // The panel's own row, under which the zone pages add.
+        var row = Assert.Single(panel.LogicalElements);
+        Assert.Contains(row, Manager.AllLogicalElements);
+
+        var rays = Page<RayGridTreeUserControlViewModel>();
+        rays.SelectedLogicalElement = row;
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddRayWindowViewModel>(w.DataContext);
+            vm.Name = "Fire zone 1";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(rays.AddElementCommand);
+        Assert.Contains(panel.Rays, item => item.Name == "Fire zone 1");
+
+        var zones = Page<GroupTreeUserControlViewModel>();
+        Assert.True(zones.IsNeedLogicalElement(row));
+        zones.SelectedLogicalElement = row;
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+            vm.Name = "Guarded zone";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(zones.AddElementCommand);
+        Assert.Contains(panel.Groups, item => item.Name == "Guarded zone");
+    }
+
+    [AvaloniaFact]
+    public async Task Zones_ContextMenuEntries_AreButtonsRunningThePageCommands()
+    {
+        await Open();
+        var zones = Page<GroupTreeUserControlViewModel>();
+        var tree = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>()
+            .Single(item => ReferenceEquals(item.ItemsSource, zones.LogicalElementsCollection));
+        var menu = Assert.IsType<PopupMenu>(ToolbarManager.GetContextPopup(tree));
+        var entry = zones.MenuItems.First();
+
+        var button = Assert.IsAssignableFrom<ToolbarItem>(menu.DataTemplates.Single().Build(entry));
+        button.DataContext = entry;
+
+        Assert.Equal(entry.HeaderName, button.Header);
+        Assert.Same(entry.Command, button.Command);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_ModbusEditor_SaveAndIcReport_ThenClosesLeavingNothingOpen()
+    {
+        await Open();
+        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        panel.Name = "Panel";
+        panel.Address = 1;
+        var ic = (Modbus)DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
+        ic.Name = "IC";
+        ic.Address = 2;
+        Manager.AddNewDevices([panel, ic]);
+        var ray = new Ray { Name = "Fire zone 1", Address = 1, AddressString = "1.1", ERayType = ERayType.Fire, ParentPanel = panel };
+        panel.Rays.Add(ray);
+        Manager.AddRays([ray], [new LogicalElement { Ray = ray, Name = ray.Name, Parent = panel.LogicalElements.First() }]);
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = ic;
+        var pdf = Path.Combine(dir, "ic.pdf");
+        dialogs.SavePath = pdf;
+        // The report service opens the saved file with the desktop's opener (xdg-open); without one it shows an
+        // error box that waits for an answer. Here the opener is a no-op script, as in ReportTests.
+        var opener = Path.Combine(dir, "xdg-open");
+        File.WriteAllText(opener, "#!/bin/sh\nexit 0\n");
+        File.SetUnixFileMode(opener, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        var path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+
+        ModbusEditorWindow editor = null!;
+        dialogs.Answer = w => editor = (ModbusEditorWindow)w;
+        var shown = page.EditModbusRegistersCommand.ExecuteAsync(null);
+        Dispatcher.UIThread.RunJobs();
+        var vm = Assert.IsType<ModbusEditorViewModel>(editor.DataContext);
+        await Run(vm.AddModbusElementCommand);
+        vm.ModbusElements.Single().LogicalElement = vm.ZoneLogicalElements.Single();
+        await Run(vm.SaveCommand);
+        await Run(vm.CreateICReportPdfCommand, editor);
+        await Run(vm.CloseCommand, editor);
+        await shown;
+        Environment.SetEnvironmentVariable("PATH", path);
+
+        Assert.Equal(ray.LogicalElement, Assert.Single(ic.ModbusRegisters).LogicalElement);
+        Assert.True(new FileInfo(pdf).Length > 0);
+        Assert.False(editor.IsVisible);
+        Assert.Empty(window.OwnedWindows);
+    }
+
+    /// <summary>The dialogs as a user answers them: shown over the main window, then answered once open.</summary>
+    private sealed class Dialogs : IDialogService
+    {
+        public Window Owner { get; set; } = null!;
+        public Action<Window> Answer { get; set; } = w => w.Close(false);
+
+        public async Task<bool> ShowDialog(Window window, Window? owner = null)
+        {
+            var answer = Answer;
+            Answer = w => w.Close(false);
+            window.Opened += (_, _) => Dispatcher.UIThread.Post(() => answer(window));
+            var result = await window.ShowDialog<bool>(Owner);
+            Activate(Owner);
+            return result;
+        }
+
+        public Task<T> ShowDialogWithResult<T>(Window window, Window? owner = null) => throw new NotSupportedException();
+
+        public string SavePath { get; set; } = null!;
+
+        public Task<IStorageFile?> SaveDialog(FilePickerSaveOptions filePickerSaveOptions, TopLevel window) =>
+            Task.FromResult<IStorageFile?>(ReportTests.StorageFile.For(SavePath));
+
+        public Task<IReadOnlyList<IStorageFile>> OpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
+
+        public Task<IReadOnlyList<IStorageFolder>> OpenFolderDialog(TopLevel window) => throw new NotSupportedException();
+
+        public Task<IReadOnlyList<IStorageFile>> MultiOpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
+    }
+}

@@ -1,0 +1,67 @@
+using System.Reflection;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using SolriTra;
+using SOLBELIA.ViewModels;
+using Xunit;
+using Zenlavo.AvaloniaUI.Controls.Docking;
+using Zenlavo.AvaloniaUI.Controls.Docking.Internal;
+using Zenlavo.AvaloniaUI.Themes.DeltaDesign;
+
+namespace Solbelia.App.Tests;
+
+public class LayoutTests
+{
+    /// <summary>
+    /// The spectrum analyser's tab shown in a window, as the program shows it (with its theme).
+    /// </summary>
+    static async Task<(MainViewModel, Window, DockPane)> OpenSpectrumAnalyser()
+    {
+        var viewModel = new MainViewModel();
+        viewModel.ManagerAdcDac.DeviceInit<SimulatorAdc>(true);
+        await viewModel.TabSpectrumAnalyserOpenCommand.ExecuteAsync(null);
+        await viewModel.SpectrumAnalyser.StopLoopAsync();
+        var window = new Window { Width = 1600, Height = 1000, Content = viewModel.SelectedTab };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        var pane = viewModel.SelectedTab!.FindControl<DockPane>("DockPaneAveragingView")!;
+        return (viewModel, window, pane);
+    }
+
+    [AvaloniaFact]
+    public async Task Layout_FloatedPane_IsSavedOnCloseAndFloatsAgainOnNextStart()
+    {
+        var theme = new DeltaDesignTheme();
+        Application.Current!.Styles.Add(theme);
+        // The program runs with the desktop lifetime, where panes may float; the headless one has none.
+        var desktop = typeof(DockManager).Assembly.GetType("Zenlavo.AvaloniaUI.Controls.Utils.PlatformHelper")!
+            .GetField("isDesktopOverride", BindingFlags.NonPublic | BindingFlags.Static)!;
+        desktop.SetValue(null, true);
+        var path = Path.Combine(Directory.CreateDirectory(MainViewModel.LayoutsDirectory).FullName, "TabSpectrumAnalyzerLfView.xml");
+        File.Delete(path);
+        try
+        {
+            var (viewModel, window, pane) = await OpenSpectrumAnalyser();
+            // Floated (as its header's drag does), the pane shows in a window of its own.
+            Assert.True(viewModel.SelectedTab!.FindControl<DockManager>("DockManager")!.Float(pane));
+            Dispatcher.UIThread.RunJobs();
+            Assert.IsType<FloatWindow>(TopLevel.GetTopLevel(pane));
+
+            viewModel.SaveTabsLayoutDockManager();
+            window.Close();
+
+            (viewModel, window, pane) = await OpenSpectrumAnalyser();
+            var floatWindow = Assert.IsType<FloatWindow>(TopLevel.GetTopLevel(pane));
+            Assert.True(floatWindow.IsVisible);
+            window.Close();
+        }
+        finally
+        {
+            File.Delete(path);
+            Application.Current.Styles.Remove(theme);
+            desktop.SetValue(null, null);
+        }
+    }
+}

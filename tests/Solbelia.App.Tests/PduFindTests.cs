@@ -1,0 +1,68 @@
+using System.Net;
+using System.Net.Sockets;
+using ObdeTra;
+using SolriTra;
+using SOLBELIA;
+using SOLBELIA.ViewModels;
+using Avalonia.Headless.XUnit;
+using Xunit;
+
+namespace Solbelia.App.Tests;
+
+public class PduFindTests
+{
+    /// <summary>
+    /// The SCPI stand-in's SG384 answering on a free local port.
+    /// </summary>
+    static async Task Serve(TcpListener listener, ScpiDevice device)
+    {
+        using var client = await listener.AcceptTcpClientAsync();
+        var stream = client.GetStream();
+        var reader = new StreamReader(stream);
+        var writer = new StreamWriter(stream) { AutoFlush = true, NewLine = "\n" };
+        string? line;
+        while ((line = await reader.ReadLineAsync()) != null)
+            foreach (var reply in device.Handle(line))
+                await writer.WriteLineAsync(reply);
+    }
+
+    [AvaloniaFact]
+    public async Task FsbPduFind_SweepsTheSg384StandIn_OnePointPerStepWithModulationOn()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var sg384 = new ScpiDevice("SG384", "1");
+        _ = Task.Run(() => Serve(listener, sg384));
+        try
+        {
+            // Devices registered and connected as App does at start.
+            var viewModel = new MainViewModel();
+            viewModel.ManagerAdcDac.DeviceInit<SimulatorAdc>(true);
+            viewModel.SetMethodsInLicense(Enum.GetValues<TypeMethodLF>());
+            viewModel.ManagerPeripheralDevice.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            viewModel.ManagerPeripheralDevice.RegisterDeviceTypeMonitoring<SG384>();
+            viewModel.ManagerGenerators.RegisterDeviceTypeMonitoring<GSG384>();
+            Assert.True(viewModel.ManagerPeripheralDevice.TryConnect());
+
+            await viewModel.TabFsbPduFindOpenCommand.ExecuteAsync(null);
+            var method = viewModel.FsbPduFind;
+            method.SelectedSignal.StartFrequency = 100e6;
+            method.SelectedSignal.StopFrequency = 102.5e6;
+            using (new MessageBoxAnswers("ОК"))
+            {
+                try { await method.ButtonsStartStop.StartCommand.ExecuteAsync(null); }
+                finally { await method.StopLoopAsync(); }
+            }
+
+            // Auto step is 1 % of the frequency: 100, 101, 102.01 MHz, each tuned on the generator.
+            Assert.Equal(new[] { 100, 101, 102.01 }, method.SelectedSignal.ChartSignal.Select(p => Math.Round(p.X, 6)));
+            Assert.Equal(3, method.SelectedSignal.Table.Count);
+            Assert.Equal(102.01e6, double.Parse(sg384.Handle("FREQ?").Single(), System.Globalization.CultureInfo.InvariantCulture), 1);
+            Assert.Equal("1", sg384.Handle("MODL?").Single());
+        }
+        finally
+        {
+            listener.Stop();
+        }
+    }
+}
