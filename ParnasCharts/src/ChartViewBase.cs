@@ -77,13 +77,16 @@ public abstract class ChartViewBase : UserControl
         }
     }
 
-    /// <summary>A range whose visual limits, when the user scrolls the chart, go back to Start/Stop.</summary>
+    /// <summary>
+    /// A range whose visual limits, when the user scrolls the chart, go back to Start/Stop. Only an axis
+    /// the user may scroll writes back: the chart's own fitting (an empty chart's 0..1) must not reach the model.
+    /// </summary>
     T NewRange<T>() where T : AxisRange, new()
     {
         var range = new T();
         range.PropertyChanged += (_, e) =>
         {
-            if (applyingRange || !rangeModels.TryGetValue(range, out var model) || model.IsAutoScale || e.NewValue is not double value)
+            if (applyingRange || !rangeModels.TryGetValue(range, out var model) || model.IsAutoScale || !model.AllowScrolling || e.NewValue is not double value)
                 return;
             if (e.Property == AxisRange.VisualMinProperty)
                 model.Start = value;

@@ -250,5 +250,11 @@ public sealed class MonitoringTests : IClassFixture<StandIn>
         var powerOff = new Event((SdkMessageType.SystemMessage, new SystemMessage(time, 1, ESystemMessageType.PowerOff, string.Empty)), null);
         Assert.Equal($"{ResManager.CentralUnit} 1, {ResManager.PowerOffState}", powerOff.Message);
         Assert.Equal(EMessageType.Defect, powerOff.Type);
+
+        var raw = new byte[11];
+        raw[8] = 3;
+        raw[10] = (byte)EDeviceState.Block;
+        var blocked = new Event((SdkMessageType.DeviceState, new DeviceMessage(time, 1, raw)), null);
+        Assert.Contains("1.3", blocked.Message);
     }
 }

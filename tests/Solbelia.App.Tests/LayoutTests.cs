@@ -64,4 +64,26 @@ public class LayoutTests
             desktop.SetValue(null, null);
         }
     }
+
+    [AvaloniaFact]
+    public void SpectrumAnalyser_OscillogramDrawnBeforeFirstFrame_KeepsItsTimeWindow()
+    {
+        var theme = new DeltaDesignTheme();
+        Application.Current!.Styles.Add(theme);
+        try
+        {
+            // The oscillogram's window is 0..1000 ms from the method's start; the chart is drawn empty first.
+            var oscillogram = new MainViewModel().SpectrumAnalyser.OscillogrammChart;
+            var window = new Window { Width = 800, Height = 400, Content = new ParnasCharts.SpectrumChartView { DataContext = oscillogram } };
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+            Assert.Equal(0.0, oscillogram.AxisX.Start);
+            Assert.Equal(1000.0, oscillogram.AxisX.Stop);
+            window.Close();
+        }
+        finally
+        {
+            Application.Current.Styles.Remove(theme);
+        }
+    }
 }

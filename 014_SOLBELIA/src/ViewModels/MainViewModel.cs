@@ -303,7 +303,8 @@ namespace SOLBELIA.ViewModels
         private void ResetVisual()
         {
             foreach (var dock in views.Values.OfType<IDockManagerSave>())
-                File.Delete(LayoutPath(dock));
+                if (File.Exists(LayoutPath(dock)))
+                    File.Delete(LayoutPath(dock));
             views.Clear();
             if (SelectedMethod != null)
                 SelectedTab = GetView(SelectedMethod);

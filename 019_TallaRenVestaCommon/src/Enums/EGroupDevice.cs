@@ -10,11 +10,9 @@ public enum EGroupDevice
     Exit,
 
     // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-    AlarmCmd,
     ControlInverted,
     FireZone,
     FireZoneExit,
-    Guard,
     Level,
     Main,
     OutputA,
@@ -26,6 +24,8 @@ public enum EGroupDevice
     ExitDevices = Exit,
     Input = Entry,
     Output = Exit,
+    AlarmCmd = Entry,
+    Guard = Exit,
     ВходУстройства = Entry,
     ВыходУстройства = Exit,
     // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.

@@ -13,7 +13,7 @@ public partial class Script : Entity
 
     public LogicOperatorScriptElement? OperatorScriptElement { get; set; }
 
-    public List<ActionScriptElement> Actions { get; set; } = [];
+    public System.Collections.ObjectModel.ObservableCollection<ActionScriptElement> Actions { get; set; } = [];
 
     /// <summary>Every condition in the script's tree.</summary>
     public IEnumerable<ConditionScriptElement> GetConditionScriptElements() =>

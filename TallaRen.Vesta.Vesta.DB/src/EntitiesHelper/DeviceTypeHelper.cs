@@ -96,7 +96,7 @@ public static class DeviceTypeHelper
     /// <summary>Models whose make-up (their channels) is set in the add-device dialog, not in the settings form.</summary>
     public static bool IsEditDeviceConfig(this EDeviceType type) => type.IsMultiInputModule();
 
-    public static bool IsAMPC(this EDeviceType type) => type.ToString().StartsWith("AM_PC");
+    public static bool IsAMPC(this EDeviceType type) => type == EDeviceType.AM_PC || type.ToString().StartsWith("AM_PC");
     public static bool IsAMPC(this EDeviceType? type) => type is { } value && value.IsAMPC();
 
     /// <summary>Models whose inputs/outputs are separate devices in the tree.</summary>

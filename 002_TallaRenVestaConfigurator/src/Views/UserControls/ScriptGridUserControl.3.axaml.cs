@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.UI.Converters;
+#if SCRIPT_VIEWMODEL_PAGE
 using TallaRen.Vesta.Common.ViewModels;
+#endif
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
@@ -20,6 +22,10 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls;
 
 public sealed partial class ScriptGridUserControl : UserControl
 {
+// The handlers below belong to another version's page (ScriptViewModel, ConditionElementViewModel,
+// DragDropType exist nowhere); this page adds, changes and removes elements through ScriptGridViewModel's
+// commands, which BuildScriptOperatorElement binds, and drags conditions with ScriptDragDropBehavior.
+#if SCRIPT_VIEWMODEL_PAGE
     public IDataTemplate? ConditionTemplate
     {
         get => GetValue(ConditionTemplateProperty);
@@ -207,6 +213,8 @@ public sealed partial class ScriptGridUserControl : UserControl
         }
     }
 
+#endif
+
     private Control BuildScriptOperatorElement()
     {
         var operatorBorder = new Border()
@@ -318,7 +326,7 @@ public sealed partial class ScriptGridUserControl : UserControl
         operatorButton.Bind(Button.BackgroundProperty, new Binding("OperatorColor"));
         // Commands resolve through the element named "Scripts", not this item. These buttons
         // therefore need an ancestor with that name whose DataContext exposes the commands.
-        operatorButton.Bind(Button.CommandProperty, new Binding("DataContext.ChangeLogicOperatorScriptElementCommand") { ElementName = "Scripts" });
+        operatorButton.Bind(Button.CommandProperty, new Binding("DataContext.ChangeLogicOperatorScriptElementCommand") { ElementName = "Scripts", NameScope = new WeakReference<INameScope>(NameScope.GetNameScope(this)) });
         operatorButton.Bind(Button.CommandParameterProperty, new Binding());
         dropGrid.Children.Add(operatorButton);
 
@@ -338,7 +346,7 @@ public sealed partial class ScriptGridUserControl : UserControl
         };
 
         ToolTip.SetTip(addConditionButton, ResManager.AddConditionScriptElement);
-        addConditionButton.Bind(Button.CommandProperty, new Binding("DataContext.AddConditionScriptElementCommand") { ElementName = "Scripts" });
+        addConditionButton.Bind(Button.CommandProperty, new Binding("DataContext.AddConditionScriptElementCommand") { ElementName = "Scripts", NameScope = new WeakReference<INameScope>(NameScope.GetNameScope(this)) });
         addConditionButton.Bind(Button.CommandParameterProperty, new Binding());
         buttonsPanel.Children.Add(addConditionButton);
 
@@ -353,7 +361,7 @@ public sealed partial class ScriptGridUserControl : UserControl
         // Shown only when the item reports CanAddLogicOperator, and the remove button below
         // depends on CanRemove the same way.
         addLogicOperatorButton.Bind(IsVisibleProperty, new Binding("CanAddLogicOperator"));
-        addLogicOperatorButton.Bind(Button.CommandProperty, new Binding("DataContext.AddLogicOperatorScriptElementCommand") { ElementName = "Scripts" });
+        addLogicOperatorButton.Bind(Button.CommandProperty, new Binding("DataContext.AddLogicOperatorScriptElementCommand") { ElementName = "Scripts", NameScope = new WeakReference<INameScope>(NameScope.GetNameScope(this)) });
         addLogicOperatorButton.Bind(Button.CommandParameterProperty, new Binding());
         buttonsPanel.Children.Add(addLogicOperatorButton);
 
@@ -366,7 +374,7 @@ public sealed partial class ScriptGridUserControl : UserControl
 
         ToolTip.SetTip(removeButton, ResManager.Remove);
         removeButton.Bind(IsVisibleProperty, new Binding("CanRemove"));
-        removeButton.Bind(Button.CommandProperty, new Binding("DataContext.RemoveLogicOperatorScriptElementCommand") { ElementName = "Scripts" });
+        removeButton.Bind(Button.CommandProperty, new Binding("DataContext.RemoveLogicOperatorScriptElementCommand") { ElementName = "Scripts", NameScope = new WeakReference<INameScope>(NameScope.GetNameScope(this)) });
         removeButton.Bind(Button.CommandParameterProperty, new Binding());
         buttonsPanel.Children.Add(removeButton);
 

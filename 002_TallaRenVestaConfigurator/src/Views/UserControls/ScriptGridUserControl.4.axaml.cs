@@ -83,6 +83,9 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 return editor;
             }
 
+            // The code cell's memo popup (Build_13, Build_14) needs a Build_15 and a MemoEditorScrollBarVisibilityConverter
+            // that exist nowhere; the page shows the code as a plain column.
+#if SCRIPT_CODE_MEMO_CELL
             public static object Build_13(IServiceProvider serviceProvider)
             {
                 var editor = new MemoEditor { Name = "PART_Editor" };
@@ -147,6 +150,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
 
                 return textBlock;
             }
+
+#endif
 
             /// <summary>
             /// Every popup setting is read from the nearest MemoEditor up the logical tree, so the

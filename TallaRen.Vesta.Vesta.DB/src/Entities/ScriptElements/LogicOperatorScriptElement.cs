@@ -12,5 +12,5 @@ public partial class LogicOperatorScriptElement : ScriptElement
     public int? ScriptId { get; set; }
     public Script? Script { get; set; }
 
-    public List<ScriptElement> ScriptElements { get; set; } = [];
+    public System.Collections.ObjectModel.ObservableCollection<ScriptElement> ScriptElements { get; set; } = [];
 }
