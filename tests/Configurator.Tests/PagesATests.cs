@@ -39,7 +39,7 @@ public sealed class PagesATests : IDisposable
     private static PagesATests? current;
 
     private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-a").FullName;
-    private readonly Dialogs dialogs = new();
+    private readonly PageDialogs dialogs = new();
     private IHost host = null!;
     private MainWindow window = null!;
 
@@ -64,7 +64,7 @@ public sealed class PagesATests : IDisposable
         if (window is not null)
         {
             Vm.SaveChangesCommand.Execute(null);
-            Activate(window);
+            PageDialogs.Activate(window);
             window.Close();
             Dispatcher.UIThread.RunJobs();
         }
@@ -100,17 +100,9 @@ public sealed class PagesATests : IDisposable
         window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
         window.Show();
         dialogs.Owner = window;
-        Activate(window);
+        PageDialogs.Activate(window);
         return panel;
     }
-
-    /// <summary>
-    /// Makes the main window the owner message boxes take (headless windows get no activation from a window
-    /// manager, so the control library's window manager would still name a closed window).
-    /// </summary>
-    private static void Activate(Window window) =>
-        typeof(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager).GetField("activeWindow", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager.Default, window);
 
     private T Page<T>() where T : ElementNavBarViewModel
     {
@@ -449,34 +441,5 @@ public sealed class PagesATests : IDisposable
             Assert.NotSame(before, Vm.CurrentUserControl);
             Assert.Same(page, Vm.CurrentUserControl!.DataContext);
         }
-    }
-
-    /// <summary>The dialogs as a user answers them: shown over the main window, then answered once open.</summary>
-    private sealed class Dialogs : IDialogService
-    {
-        public Window Owner { get; set; } = null!;
-        public Action<Window> Answer { get; set; } = w => w.Close(false);
-        public List<string> Opened { get; } = [];
-
-        public async Task<bool> ShowDialog(Window window, Window? owner = null)
-        {
-            Opened.Add(window.GetType().Name);
-            var answer = Answer;
-            Answer = w => w.Close(false);
-            window.Opened += (_, _) => Dispatcher.UIThread.Post(() => answer(window));
-            var result = await window.ShowDialog<bool>(Owner);
-            Activate(Owner);
-            return result;
-        }
-
-        public Task<T> ShowDialogWithResult<T>(Window window, Window? owner = null) => throw new NotSupportedException();
-
-        public Task<IStorageFile?> SaveDialog(FilePickerSaveOptions filePickerSaveOptions, TopLevel window) => throw new NotSupportedException();
-
-        public Task<IReadOnlyList<IStorageFile>> OpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
-
-        public Task<IReadOnlyList<IStorageFolder>> OpenFolderDialog(TopLevel window) => throw new NotSupportedException();
-
-        public Task<IReadOnlyList<IStorageFile>> MultiOpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
     }
 }

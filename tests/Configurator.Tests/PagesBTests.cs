@@ -52,7 +52,7 @@ public sealed class PagesBTests : IDisposable
     private static PagesBTests? current;
 
     private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages").FullName;
-    private readonly Dialogs dialogs = new();
+    private readonly PageDialogs dialogs = new();
     private readonly Restarts restarts = new();
     private readonly List<string> messages = [];
     private IHost host = null!;
@@ -128,17 +128,9 @@ public sealed class PagesBTests : IDisposable
         window = new MainWindow { DataContext = Services.GetRequiredService<MainWindowViewModel>() };
         window.Show();
         dialogs.Owner = window;
-        Activate(window);
+        PageDialogs.Activate(window);
         return panel;
     }
-
-    /// <summary>
-    /// Makes the main window the one message boxes take as their owner (headless windows get no activation
-    /// from a window manager, so the control library's window manager would still name a closed window).
-    /// </summary>
-    internal static void Activate(Window window) =>
-        typeof(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager).GetField("activeWindow", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager.Default, window);
 
     /// <summary>The page of type <typeparamref name="T"/>, opened in the main window.</summary>
     private T Page<T>() where T : ElementNavBarViewModel
@@ -212,7 +204,7 @@ public sealed class PagesBTests : IDisposable
 
     private async Task Run(System.Windows.Input.ICommand command, object? parameter = null)
     {
-        Activate(window);
+        PageDialogs.Activate(window);
         Assert.True(command.CanExecute(parameter));
         if (command is CommunityToolkit.Mvvm.Input.IAsyncRelayCommand asyncCommand)
         {
@@ -680,41 +672,6 @@ public sealed class PagesBTests : IDisposable
         window.Closed += (_, _) => closed = true;
         await Run(Vm.ExitCommand, window);
         Assert.True(closed);
-    }
-
-    /// <summary>The program's dialogs, opened over the main window and answered through <see cref="Answer"/>.</summary>
-    private sealed class Dialogs : IDialogService
-    {
-        public Window Owner { get; set; } = null!;
-        public Action<Window> Answer { get; set; } = w => w.Close(false);
-        public List<string> Opened { get; } = [];
-        public Window? LastWindow { get; private set; }
-        public string SavePath { get; set; } = "";
-        public string OpenPath { get; set; } = "";
-
-        public async Task<bool> ShowDialog(Window window, Window? owner = null)
-        {
-            Opened.Add(window.GetType().Name);
-            LastWindow = window;
-            var answer = Answer;
-            Answer = w => w.Close(false);
-            window.Opened += (_, _) => Dispatcher.UIThread.Post(() => answer(window));
-            var result = await window.ShowDialog<bool>(Owner);
-            Activate(Owner);
-            return result;
-        }
-
-        public Task<T> ShowDialogWithResult<T>(Window window, Window? owner = null) => throw new NotSupportedException();
-
-        public Task<IStorageFile?> SaveDialog(FilePickerSaveOptions filePickerSaveOptions, TopLevel window) =>
-            Task.FromResult<IStorageFile?>(ReportTests.StorageFile.For(SavePath));
-
-        public Task<IReadOnlyList<IStorageFile>> OpenDialog(FilePickerOpenOptions options, TopLevel window) =>
-            Task.FromResult<IReadOnlyList<IStorageFile>>([ReportTests.StorageFile.For(OpenPath)]);
-
-        public Task<IReadOnlyList<IStorageFolder>> OpenFolderDialog(TopLevel window) => throw new NotSupportedException();
-
-        public Task<IReadOnlyList<IStorageFile>> MultiOpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
     }
 
     /// <summary>Where New/Open would restart the program (the restart itself starts a new process).</summary>

@@ -33,13 +33,13 @@ namespace Configurator.Tests;
 
 /// <summary>
 /// Page jobs of issue 12 left open by PagesATests: a panel added on the Devices page reaching the zone pages,
-/// the Zones page's context menu, the Modbus editor closing cleanly. Same set-up as PagesATests: App's services
+/// the Zones page's context menu and a zone's entry/exit rows, the Modbus editor closing cleanly. Same set-up as PagesATests: App's services
 /// on a .svc made here, the main window shown, dialogs answered through their view models.
 /// </summary>
 public sealed class PagesCTests : IDisposable
 {
     private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-c").FullName;
-    private readonly Dialogs dialogs = new();
+    private readonly PageDialogs dialogs = new();
     private IHost host = null!;
     private MainWindow window = null!;
 
@@ -48,7 +48,7 @@ public sealed class PagesCTests : IDisposable
         if (window is not null)
         {
             Vm.SaveChangesCommand.Execute(null);
-            Activate(window);
+            PageDialogs.Activate(window);
             window.Close();
             Dispatcher.UIThread.RunJobs();
         }
@@ -82,12 +82,8 @@ public sealed class PagesCTests : IDisposable
         window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
         window.Show();
         dialogs.Owner = window;
-        Activate(window);
+        PageDialogs.Activate(window);
     }
-
-    private static void Activate(Window window) =>
-        typeof(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager).GetField("activeWindow", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(Zenlavo.AvaloniaUI.Controls.Internal.WindowManager.Default, window);
 
     private T Page<T>() where T : ElementNavBarViewModel
     {
@@ -223,33 +219,29 @@ public sealed class PagesCTests : IDisposable
         Assert.Empty(window.OwnedWindows);
     }
 
-    /// <summary>The dialogs as a user answers them: shown over the main window, then answered once open.</summary>
-    private sealed class Dialogs : IDialogService
+    [AvaloniaFact]
+    public async Task Zones_AddedZone_ShowsItsEntryExitRows_AndADevicePlacedInIt()
     {
-        public Window Owner { get; set; } = null!;
-        public Action<Window> Answer { get; set; } = w => w.Close(false);
-
-        public async Task<bool> ShowDialog(Window window, Window? owner = null)
+        await Open();
+        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        panel.Name = "Panel";
+        panel.Address = 1;
+        Manager.AddNewDevices([panel]);
+        var zones = Page<GroupTreeUserControlViewModel>();
+        zones.SelectedLogicalElement = panel.LogicalElements.First();
+        dialogs.Answer = w =>
         {
-            var answer = Answer;
-            Answer = w => w.Close(false);
-            window.Opened += (_, _) => Dispatcher.UIThread.Post(() => answer(window));
-            var result = await window.ShowDialog<bool>(Owner);
-            Activate(Owner);
-            return result;
-        }
+            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+            vm.Name = "Guarded zone";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(zones.AddElementCommand);
+        var zone = Manager.AllLogicalElements.Single(item => item.Group?.Name == "Guarded zone");
 
-        public Task<T> ShowDialogWithResult<T>(Window window, Window? owner = null) => throw new NotSupportedException();
-
-        public string SavePath { get; set; } = null!;
-
-        public Task<IStorageFile?> SaveDialog(FilePickerSaveOptions filePickerSaveOptions, TopLevel window) =>
-            Task.FromResult<IStorageFile?>(ReportTests.StorageFile.For(SavePath));
-
-        public Task<IReadOnlyList<IStorageFile>> OpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
-
-        public Task<IReadOnlyList<IStorageFolder>> OpenFolderDialog(TopLevel window) => throw new NotSupportedException();
-
-        public Task<IReadOnlyList<IStorageFile>> MultiOpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
+        // The zone's two rows (entries, exits) pass the page's filter, and so does a device placed under either.
+        Assert.Equal(2, zone.Children.Count);
+        Assert.All(zone.Children, row => Assert.True(zones.IsNeedLogicalElement(row)));
+        var device = DeviceTypeHelper.CreateDevice(TallaRen.Vesta.Common.Helpers.DeviceInfoHelper.DeviceInfos.First(item => item.Value.Mode == EDeviceMode.Entry).Key);
+        Assert.All(zone.Children, row => Assert.True(zones.IsNeedLogicalElement(new LogicalElement { Device = device, Parent = row })));
     }
 }
