@@ -11,6 +11,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Configurator;
+using TallaRen.Vesta.Configurator.Controls.Editors;
 using TallaRen.Vesta.Configurator.Data;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
 using TallaRen.Vesta.Configurator.ViewModels.Base;
@@ -25,6 +26,7 @@ using Xunit;
 using Zenlavo.AvaloniaUI.Controls;
 using Zenlavo.AvaloniaUI.Controls.Bars;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
+using Zenlavo.AvaloniaUI.Controls.Editors.Visuals;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 using MenuItem = TallaRen.Vesta.Configurator.Models.MenuItem;
 using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
@@ -243,5 +245,27 @@ public sealed class PagesCTests : IDisposable
         Assert.All(zone.Children, row => Assert.True(zones.IsNeedLogicalElement(row)));
         var device = DeviceTypeHelper.CreateDevice(TallaRen.Vesta.Common.Helpers.DeviceInfoHelper.DeviceInfos.First(item => item.Value.Mode == EDeviceMode.Entry).Key);
         Assert.All(zone.Children, row => Assert.True(zones.IsNeedLogicalElement(new LogicalElement { Device = device, Parent = row })));
+    }
+
+    /// <summary>
+    /// The Rays page as drawn: its name cells are ValidateTextEditors, which must get the text editor's template
+    /// (the theme has none of their own) so the row's name shows.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Rays_DeviceTreeNameCell_ShowsThePanelsName()
+    {
+        await Open();
+        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        panel.Name = "Panel A";
+        panel.Address = 1;
+        Manager.AddNewDevices([panel]);
+        Page<RayGridTreeUserControlViewModel>();
+        Dispatcher.UIThread.RunJobs();
+        window.UpdateLayout();
+
+        var tree = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().Single(item => item.Name == "DeviceTreeList");
+        var cell = tree.GetVisualDescendants().OfType<ValidateTextEditor>().First(editor => Equals(editor.DisplayText, "Panel A"));
+
+        Assert.Contains(cell.GetVisualDescendants(), visual => visual is MxTextBlock { Text: "Panel A" } or TextBox { Text: "Panel A" });
     }
 }

@@ -1,5 +1,6 @@
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Media;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
@@ -90,5 +91,30 @@ public sealed class PagesETests : IDisposable
         window.MouseUp(center, MouseButton.Left);
         Dispatcher.UIThread.RunJobs();
         window.UpdateLayout();
+    }
+
+    /// <summary>
+    /// A new condition (element Device, the enum's first member) draws the element picker's link, not the red
+    /// "Unknown element" text, and still counts as an empty device condition (Device keeps its own name).
+    /// </summary>
+    [AvaloniaFact]
+    public void Scripts_NewCondition_DrawsElementPickerLink()
+    {
+        using var db = new VestaDb(new DbContextOptionsBuilder<VestaDb>().UseSqlite("Data Source=" + Path.Combine(dir, "project.svc")).Options);
+        db.Database.Migrate();
+        var vm = new ScriptGridViewModel(new RepositoryManager(db), null!, Options.Create(new WindowSettings()), null!);
+        var page = new ScriptGridUserControl { DataContext = vm };
+        var window = new Window { Width = 1200, Height = 900, Content = new ToolbarManager { Child = page } };
+        window.Show();
+        vm.AddElementCommand.Execute(null);
+        vm.AddConditionScriptElementCommand.Execute(vm.SelectedScript.OperatorScriptElement);
+        Dispatcher.UIThread.RunJobs();
+        window.UpdateLayout();
+
+        var condition = vm.SelectedScript.OperatorScriptElement!.ScriptElements.OfType<ConditionScriptElement>().Single();
+        Assert.True(condition.IsEmpty());
+        Assert.Contains(page.GetVisualDescendants().OfType<HyperlinkButton>(), item => item.Command == vm.EditScriptElementCommand && item.CommandParameter == condition);
+        Assert.DoesNotContain(page.GetVisualDescendants().OfType<TextBlock>(), item => item.Foreground == Brushes.Red);
+        window.Close();
     }
 }

@@ -62,23 +62,24 @@ namespace TallaRen.Vesta.Common.Enums
         DeviceState = 19,
         Fake = 20,
         Gate = 21,
-        Groups = 22,
         GroupsAlarms = 23,
         LogicModule = 24,
         MotionSensors = 25,
-        Outputs = 26,
         RestoreZone = 27,
         SaveZone = 28,
         Schedule = 29,
-        ScriptFlags = 30,
         Sensors = 31,
         Sgd = 32,
-        State = 33,
         Tactic = 34,
         TacticState = 35,
         Variable = 36,
         Zone = 37,
         // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
-        MutingArea = 38
+        MutingArea = 38,
+        // The script selectors' words for members above (ToString may print either name of a value).
+        Outputs = Device,
+        Groups = Group,
+        ScriptFlags = ScriptFlag,
+        State = GlobalTactic
     }
 }

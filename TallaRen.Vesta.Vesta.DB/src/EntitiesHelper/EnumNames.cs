@@ -8,7 +8,9 @@ namespace TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 internal static class EnumNames
 {
     internal static bool Is<T>(this T? value, params string[] names) where T : struct, Enum =>
-        value is { } v && names.Contains(v.ToString());
+        value is { } v && v.Is(names);
 
-    internal static bool Is<T>(this T value, params string[] names) where T : struct, Enum => names.Contains(value.ToString());
+    // By value, not ToString: a member with aliases may print under any of its names.
+    internal static bool Is<T>(this T value, params string[] names) where T : struct, Enum =>
+        names.Any(name => Enum.TryParse<T>(name, out var member) && member.Equals(value));
 }

@@ -28,6 +28,9 @@ public sealed class ValidateTextEditor : TextEditor
         set => SetValue(ValidateFieldNameProperty, value);
     }
 
+    // The theme has no ControlTheme of its own for this editor: it takes the text editor's (template and styles).
+    protected override Type StyleKeyOverride => typeof(TextEditor);
+
     /// <summary>
     /// Chooses the indicator icon from the validation state of the bound row's field named by
     /// ValidateFieldName, and shows it beside the text.
