@@ -95,6 +95,8 @@ public class RepositoryManager : IRepositoryManager
         foreach (var device in devices.ToList())
         {
             AddDevice(device);
+            // Devices built from a read or imported configuration come without their dotted address.
+            device.ChangeAddressString();
             AddNewDevices(device.Children);
         }
     }

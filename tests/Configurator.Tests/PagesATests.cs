@@ -112,7 +112,7 @@ public sealed class PagesATests : IDisposable
         return page;
     }
 
-    private static Device Add(Panel panel, EDeviceType type, int address, string name)
+    internal static Device Add(Panel panel, EDeviceType type, int address, string name)
     {
         var device = DeviceTypeHelper.CreateDevice(type);
         device.Address = address;
@@ -125,7 +125,7 @@ public sealed class PagesATests : IDisposable
     }
 
     /// <summary>A panel with two detectors, two AMK exits, an IC and a POO, and a fire zone.</summary>
-    private static Panel Seed(IRepositoryManager manager)
+    internal static Panel Seed(IRepositoryManager manager)
     {
         var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
         panel.Name = "Panel";

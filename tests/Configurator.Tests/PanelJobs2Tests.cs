@@ -1,18 +1,25 @@
 using System.Collections.ObjectModel;
 using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
 using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Microsoft.Extensions.DependencyInjection;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.Enums.Extension;
 using TallaRen.Vesta.Configurator.Controls.Editors;
+using TallaRen.Vesta.Configurator.Models;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
+using TallaRen.Vesta.Configurator.Templates;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
 using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Editors;
+using Zenlavo.AvaloniaUI.Controls.PropertyGrid;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 
 namespace Configurator.Tests;
@@ -54,6 +61,84 @@ public sealed partial class PanelJobsTests
     }
 
     [AvaloniaFact]
+    public async Task A_found_power_supply_gets_its_parts_and_an_IC_MB_is_added_as_a_root_device_on_apply()
+    {
+        var config = Path.Combine(dir, "ps.json");
+        File.WriteAllText(config, """
+            {"panels":[{"address":1,"serial":10300101,"devices":[
+              {"address":1,"type":11,"serial":11412340},{"address":2,"type":11,"serial":11412341},{"address":3,"type":11,"serial":11412342},
+              {"address":4,"type":11,"serial":11412343},{"address":5,"type":11,"serial":11412344},{"address":6,"type":30,"serial":10100001}]}]}
+            """);
+        var port = await StartPanel($" --config \"{config}\"");
+        var services = await Open("ps");
+        var manager = services.GetRequiredService<IRepositoryManager>();
+        var search = new SearchDeviceViewModel(manager, services.GetRequiredService<ISearchService>()) { ComPort = port };
+        Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) => ((DeviceListViewModel)window.DataContext!).ApplyCommand.Execute(window));
+
+        // Step 1 finds the panel, step 2 lists its modules, Применить adds them.
+        _ = search.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => search.Panels.Count > 0, "the panel in the search list");
+        search.Panels[0].IsNeedRead = true;
+        var window = new Window();
+        window.Show();
+        await search.ReadConfigurationCommand.ExecuteAsync(window);
+        search.CloseMutex();
+
+        var panel = manager.Panels.Single();
+        var ps = panel.Children.Single(item => item.Type == EDeviceType.PS);
+        Assert.Equal([EDeviceType.PS_220, EDeviceType.PS_AKB, EDeviceType.PS_Out, EDeviceType.PS_General, EDeviceType.PS_Vzlom], ps.Children.Select(item => item.Type));
+        // The IC-MB is a station of its own on the line (as Monitoring lists it): a root device, not the panel's child.
+        Assert.Null(Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.IC_MB).Parent);
+    }
+
+    [AvaloniaFact]
+    public async Task A_configuration_read_from_the_panel_gives_its_devices_names_and_addresses()
+    {
+        var port = await StartPanel();
+        var first = await Open("named");
+        var panel = Seed(first.GetRequiredService<IRepositoryManager>());
+        var write = first.GetRequiredService<WriteProgressViewModel>();
+        write.WriteElements = new ObservableCollection<WriteElement>(
+            first.GetRequiredService<IBuildXMLService>().CreateConfigs([panel], port, false).Select(item => item.write));
+        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
+        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+
+        var second = await Open("read");
+        var read = second.GetRequiredService<ReadConfigurationDeviceViewModel>();
+        read.ComPort = port;
+        _ = read.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => read.Panels.Count > 0, "the panel in the read window");
+        read.Panels[0].IsNeedRead = true;
+        var window = new Window();
+        window.Show();
+        await read.ReadConfigurationCommand.ExecuteAsync(window);
+
+        // The configuration carries no names: each device is named after its model, and gets its dotted address.
+        var devices = second.GetRequiredService<IRepositoryManager>().AllDevices.OrderBy(item => item.AddressString).ToList();
+        Assert.Equal(["1", "1.1", "1.2"], devices.Select(item => item.AddressString));
+        Assert.All(devices, item => Assert.Equal(item.Type.GetDisplayValue(), item.Name));
+        Assert.DoesNotContain(devices, item => string.IsNullOrEmpty(item.Name) || item.Name == item.Type.ToString());
+    }
+
+    [AvaloniaFact]
+    public async Task The_panel_settings_grid_and_its_password_rows_show_for_a_panel()
+    {
+        var services = await Open("settings");
+        var panel = Seed(services.GetRequiredService<IRepositoryManager>());
+        var grid = new PanelPropertyGrid { DataContext = new SelectedDeviceHolder(panel) };
+        var window = new Window { Content = grid };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.True(grid.IsVisible);
+        Assert.True(grid.GetLogicalDescendants().OfType<PropertyGridRow>().Single(row => row.FieldName == "Password2").IsVisible);
+        window.Close();
+    }
+
+    /// <summary>The devices page as the panel's settings grid sees it (its SelectedDevice).</summary>
+    private sealed record SelectedDeviceHolder(TallaRen.Vesta.Vesta.DB.Entities.Devices.Device SelectedDevice);
+
+    [AvaloniaFact]
     public async Task A_panel_ticked_in_the_get_version_window_becomes_its_selection()
     {
         var services = await Open("pick");
@@ -74,6 +159,31 @@ public sealed partial class PanelJobsTests
 
         Assert.Equal([panel], versions.SelectedElements);
         Assert.True(versions.GetVersionsCommand.CanExecute(window));
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task The_multi_select_drop_downs_OK_button_commits_the_ticked_rows()
+    {
+        var services = await Open("ok");
+        var panel = Seed(services.GetRequiredService<IRepositoryManager>());
+        var versions = services.GetRequiredService<GetVersionViewModel>();
+        var window = new GetVersionWindow { DataContext = versions };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+
+        var devices = window.GetVisualDescendants().OfType<GridComboBoxEditor>().Single();
+        devices.IsPopupOpen = true;
+        Dispatcher.UIThread.RunJobs();
+        ((GridComboBoxPopupControl)devices.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single()
+            .Nodes.Single(node => node.Content == panel).IsChecked = true;
+        var popup = devices.GetVisualDescendants().OfType<Popup>().Single(item => item.Name == "PART_EditorPopup");
+        var ok = popup.Child!.GetVisualDescendants().OfType<Button>().Single(item => item.Name == "PART_PopupOkButton");
+        Assert.True(ok.IsEffectivelyVisible);
+        ok.Command!.Execute(ok.CommandParameter);
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal([panel], versions.SelectedElements);
         window.Close();
     }
 

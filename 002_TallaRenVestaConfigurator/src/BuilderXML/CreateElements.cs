@@ -257,6 +257,7 @@ internal static class CreateElements
 		var group = new Group
 		{
 			Address = int.Parse(apt.Id),
+			AddressString = $"{rootDevice.Address}.{apt.Id}",
 			Name = apt.Name,
 			Type = apt.Type switch
 			{
@@ -299,6 +300,7 @@ internal static class CreateElements
 		var ray = new Ray
 		{
 			Address = int.Parse(zkps.Id),
+			AddressString = $"{rootDevice.Address}.{zkps.Id}",
 			ERayType = ERayType.Protect,
 			ParentPanel = rootDevice,
 			Name = zkps.Name,
@@ -320,6 +322,7 @@ internal static class CreateElements
 		var group = new Group
 		{
 			Address = int.Parse(onoff.Id),
+			AddressString = $"{rootDevice.Address}.{onoff.Id}",
 			Name = onoff.Name,
 			Type = EZoneExitType.OnOff,
 			ParentPanel = rootDevice,
@@ -343,6 +346,7 @@ internal static class CreateElements
 		var group = new Group
 		{
 			Address = int.Parse(mgn.Id),
+			AddressString = $"{rootDevice.Address}.{mgn.Id}",
 			Name = mgn.Name,
 			Type = EZoneExitType.Mgn,
 			ParentPanel = rootDevice,

@@ -614,9 +614,8 @@ internal static class ExportXML
         // an error.
         try
         {
-            // Lines are split on CRLF only; a script with bare LF line breaks reaches the parser
-            // as a single string holding several elements.
-            rootConfig.Script.Split("\r\n").ForEach(s =>
+            // Lines are split on the line break BuilderPanelConfig joins them with.
+            rootConfig.Script.Split(Environment.NewLine).ForEach(s =>
             {
                 if(string.IsNullOrEmpty(s))
                     return;

@@ -50,11 +50,9 @@ namespace TallaRen.Vesta.Common.Enums
         Timer = 5,
 
         // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-        Attempts = 10,
         BlockLogicPanel = 11,
         ClosedZone = 12,
         ClosingZone = 13,
-        Code = 14,
         CommonRoom = 15,
         DbTime = 16,
         DeviceLogicPanel = 17,
@@ -62,13 +60,10 @@ namespace TallaRen.Vesta.Common.Enums
         DeviceState = 19,
         Fake = 20,
         Gate = 21,
-        GroupsAlarms = 23,
         LogicModule = 24,
-        MotionSensors = 25,
         RestoreZone = 27,
         SaveZone = 28,
         Schedule = 29,
-        Sensors = 31,
         Sgd = 32,
         Tactic = 34,
         TacticState = 35,
@@ -76,10 +71,26 @@ namespace TallaRen.Vesta.Common.Enums
         Zone = 37,
         // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
         MutingArea = 38,
-        // The script selectors' words for members above (ToString may print either name of a value).
+        // The script selectors' words for members above, with the same Display (ToString may print either name of a value).
+        // The selectors list them in the order the first ten members are declared: Outputs, Sensors, Groups,
+        // GroupsAlarms, MotionSensors, Code, Attempts, State, ScriptFlags, Timer.
+        [Display(ResourceType = typeof(ResManager), Name = "DeviceConditionElement")]
         Outputs = Device,
+        [Display(ResourceType = typeof(ResManager), Name = "RayConditionElement")]
+        Sensors = Ray,
+        [Display(ResourceType = typeof(ResManager), Name = "GroupConditionElement")]
         Groups = Group,
+        [Display(ResourceType = typeof(ResManager), Name = "OnOffConditionElement")]
+        GroupsAlarms = OnOff,
+        [Display(ResourceType = typeof(ResManager), Name = "PanelConditionElement")]
+        MotionSensors = Panel,
+        [Display(ResourceType = typeof(ResManager), Name = "KeyboardConditionElement")]
+        Code = Keyboard,
+        [Display(ResourceType = typeof(ResManager), Name = "ICConditionElement")]
+        Attempts = IC,
+        [Display(ResourceType = typeof(ResManager), Name = "ScriptFlagConditionElement")]
         ScriptFlags = ScriptFlag,
+        [Display(ResourceType = typeof(ResManager), Name = "GlobalTacticConditionElement")]
         State = GlobalTactic
     }
 }

@@ -18,10 +18,11 @@ public enum EGroupDevice
     OutputA,
     OutputB,
     ResetInverted,
-    SIRS,
-    UOO,
     EntryDevices = Entry,
     ExitDevices = Exit,
+    // A zone's entry and exit folders, as the zones page's drag and drop names them.
+    SIRS = Entry,
+    UOO = Exit,
     Input = Entry,
     Output = Exit,
     AlarmCmd = Entry,

@@ -12,7 +12,8 @@ public enum EOperatorScript
     [Display(Name = "ИЛИ")]
     Or = 1,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-    If = 2,
-    Then = 3
+    // The Configurator's (002) XML import words for the two: a chain of conditions each skipping past the
+    // actions (И), and conditions each followed by a skip to the actions (ИЛИ).
+    If = And,
+    Then = Or
 }

@@ -35,6 +35,8 @@ namespace TallaRen.Vesta.Common.Enums
         Global = GlobalPartition, Object = GlobalPartition,
 
         // Names of loop kinds nothing in the program makes (global tactics, drag and drop, exit loops).
-        CentralizedAE = 3, CentralizedAU, GuardedZone, InputZone, LogicalOutput, OutputZone, SimpleOutput, Tree
+        CentralizedAE = 3, CentralizedAU, GuardedZone, LogicalOutput = 7, SimpleOutput = 9,
+        // As the rays page's drag and drop names them: a zone takes devices, a partition takes zones.
+        Tree = Zone, InputZone = Partition, OutputZone = Partition
     }
 }

@@ -50,15 +50,20 @@ public static class DeviceHelper
         return free == 0 ? null : free;
     }
 
-    /// <summary>Parts of a multi-input module (its Entry/Exit models); with <paramref name="withRoot"/> the module first.</summary>
+    /// <summary>
+    /// Parts of a multi-input module: its Entry/Exit models, and the catalogue's parts of a power supply or AM_PC
+    /// (PS_220…PS_Vzlom): same shown serial range as the module, their serial an offset within it. The search's
+    /// power-supply pass asks <paramref name="withRoot"/> and takes the list as the parts alone (5 for PS, 3 for AM_PC).
+    /// </summary>
     public static List<EDeviceType> GetMultiModulesList(EDeviceType type, bool withRoot = false)
     {
         var name = type.ToString();
-        var parts = Enum.GetValues<EDeviceType>()
-            .Where(item => item != type && DeviceTypeHelper.ParentModuleOf(item) == type && item.ToString().StartsWith(name))
+        DeviceInfoHelper.DeviceInfos.TryGetValue(type, out var module);
+        return Enum.GetValues<EDeviceType>()
+            .Where(item => item != type && item.ToString().StartsWith(name) && (DeviceTypeHelper.ParentModuleOf(item) == type
+                || module != null && DeviceInfoHelper.DeviceInfos.TryGetValue(item, out var part)
+                    && part.ViewMinSerialNumber == module.ViewMinSerialNumber && part.MaxSerialNumber < module.MinSerialNumber))
             .ToList();
-        if (withRoot && parts.Count > 0) parts.Insert(0, type);
-        return parts;
     }
 
     /// <summary>Serial of a fake (part) device: its parent's serial.</summary>
@@ -67,7 +72,6 @@ public static class DeviceHelper
     private static Device Create(DeviceSetting setting, EDeviceType type, Device? parent)
     {
         var device = DeviceTypeHelper.CreateDevice(setting.DeviceType ?? type);
-        device.Name = device.DeviceType?.TypeString ?? type.ToString();
         device.SerialNumber = setting.Serial;
         device.Address = setting.Address;
         device.Active = setting.Active ?? true;

@@ -1,6 +1,7 @@
 using System.Reflection;
 using TallaRen.Vesta.Common.Attribute;
 using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.Enums.Extension;
 using TallaRen.Vesta.Common.Helpers;
 using TallaRen.Vesta.Common.Interfaces;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
@@ -18,7 +19,7 @@ public static class DeviceTypeHelper
     private static EDeviceGroup? Group(EDeviceType? type) =>
         type is { } value ? typeof(EDeviceType).GetField(value.ToString())?.GetCustomAttribute<DeviceGroupAttribute>()?.Group : null;
 
-    /// <summary>New, empty device of the entity class that fits the model.</summary>
+    /// <summary>New, empty device of the entity class that fits the model, named after the model.</summary>
     public static Device CreateDevice(EDeviceType type)
     {
         var name = type.ToString();
@@ -48,6 +49,8 @@ public static class DeviceTypeHelper
             _ => new Device()
         };
         device.Type = type;
+        // A new device is named after its model (the name the devices page shows in its Type column).
+        device.Name = type.GetDisplayValue();
         device.Active = Info(type)?.DefaultDeviceActive ?? true;
         return device;
     }

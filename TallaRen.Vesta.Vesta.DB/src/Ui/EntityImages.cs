@@ -24,9 +24,12 @@ namespace TallaRen.Vesta.Vesta.DB.Entities.Devices
 
 namespace TallaRen.Vesta.Vesta.DB.Entities
 {
-    public partial class LogicalElement : ISvgImage
+    public partial class LogicalElement : ISvgImage, TallaRen.Vesta.Common.Interfaces.ITreeNodeFilter
     {
         [NotMapped] public IImage Svg => Device?.Svg ?? (Ray != null ? Icons.Zone : Icons.Group);
+
+        /// <summary>Devices and zones are what the filtered pickers choose; a node standing for neither is only a parent.</summary>
+        [NotMapped] [JsonIgnore] public bool IsFinalTarget => Device != null || IsZone;
     }
 
     public partial class AccessKey : ISvgImage { [NotMapped] public IImage Svg => Icons.AccessKey; }
@@ -45,7 +48,7 @@ namespace TallaRen.Vesta.Vesta.DB.Entities.Base
         /// <summary>Tree filter of the element picker: device kinds show device rows, zone kinds zone rows.</summary>
         public bool NodeFilter(TreeListNode node) => node.Content is LogicalElement element && (
             ConditionElement.Is("Device", "DeviceState") ? element.Device != null
-            : ConditionElement.Is("Zone", "ClosedZone", "ClosingZone", "Ray", "Group") ? element.IsZone
+            : ConditionElement.Is("Zone", "ClosedZone", "ClosingZone", "Ray", "Group", "OnOff") ? element.IsZone
             : true);
     }
 }

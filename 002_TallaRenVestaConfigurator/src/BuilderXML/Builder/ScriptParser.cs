@@ -349,6 +349,9 @@ internal static class ScriptParser
                 case EConditionElement.Zone:
                 case EConditionElement.ClosedZone:
                 case EConditionElement.ClosingZone:
+                case EConditionElement.Ray:
+                case EConditionElement.Group:
+                case EConditionElement.OnOff:
                     list.AddRange(item.Elements.Where(element =>
                             element.Address.Split(".").First() == panel.AddressString)
                         .Select(it => new XmlZoneScriptElement { Type = type, Zone = it.Address.Split('.').Last() }));
@@ -357,11 +360,13 @@ internal static class ScriptParser
                     list.Add(new XmlPanelScriptElement { Type = type });
                     break;
                 case EConditionElement.Tactic:
+                case EConditionElement.GlobalTactic:
                     // The flag number is the tactic's position in the tactics list; IndexOf
                     // returns -1 when the tactic is not in the list.
                     list.Add(new XmlTacticScriptElement { Type = type, FlagNum = tactics.IndexOf(item.Tactic) });
                     break;
                 case EConditionElement.TacticState:
+                case EConditionElement.ScriptFlag:
                     // The user-facing number is 1-based and the panel's index is 0-based, so 1
                     // becomes 0.
                     list.Add(new XmlTacticScriptElement { Type = type, FlagNum = item.Number - 1 });
@@ -421,6 +426,9 @@ internal static class ScriptParser
             case EConditionElement.Zone:
             case EConditionElement.ClosedZone:
             case EConditionElement.ClosingZone:
+            case EConditionElement.Ray:
+            case EConditionElement.Group:
+            case EConditionElement.OnOff:
                 foreach (var item in conditionScript.Elements)
                 {
                     var isLocalElement = item.Address.Split(".").First() == panel.AddressString;
@@ -450,6 +458,7 @@ internal static class ScriptParser
                     }));
                 break;
             case EConditionElement.Tactic:
+            case EConditionElement.GlobalTactic:
                 conditionScriptElements.Add(new XmlTacticScriptElement
                 {
                     Type = conditionTypeString.Item1,
@@ -457,6 +466,7 @@ internal static class ScriptParser
                 });
                 break;
             case EConditionElement.TacticState:
+            case EConditionElement.ScriptFlag:
                 conditionScriptElements.Add(new XmlTacticScriptElement
                 {
                     Type = conditionTypeString.Item1,

@@ -201,6 +201,8 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
         if (!isCompare)
             BuildExtDevice(panelConfig);
         
+        // The new devices get their dotted addresses (parents come first in Devices), which buttons and scripts look up.
+        Devices.ForEach(item => item.ChangeAddressString());
         // Union removes duplicate references, so a logical element that is both stored and new
         // appears once. Each new device contributes only its first logical element.
         var devices = Manager.AllLogicalElements
@@ -1452,7 +1454,7 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
                 EActionScript.TimerMsgLv => EConditionElement.Zone,
                 EActionScript.DelTimerAndStartSelfVr => EConditionElement.DeviceLogicZone,
                 EActionScript.ClearAllFaultsDkpzVr => EConditionElement.Tactic,
-                _ => throw new ArgumentOutOfRangeException()
+                _ => ActionScriptElement.KindOf(eActionScript.Value) ?? throw new ArgumentOutOfRangeException()
             },
             EActionScript = eActionScript.Value
         };
@@ -1634,7 +1636,8 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
         conditionElement switch
         {
             EConditionElement.Device => devices.FirstOrDefault(item => item.Address == fullAddress),
-            EConditionElement.Zone or EConditionElement.Tactic or EConditionElement.DeviceLogicZone => zones.FirstOrDefault(item => item.Address == fullAddress),
+            EConditionElement.Zone or EConditionElement.Tactic or EConditionElement.DeviceLogicZone or EConditionElement.Ray
+                or EConditionElement.Group or EConditionElement.OnOff => zones.FirstOrDefault(item => item.Address == fullAddress),
             EConditionElement.Panel => devices.FirstOrDefault(item => item.Address == fullAddress),
             _ => null
         };

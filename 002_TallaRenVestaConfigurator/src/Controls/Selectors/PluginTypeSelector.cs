@@ -1,3 +1,4 @@
+using System;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
@@ -11,32 +12,27 @@ namespace TallaRen.Vesta.Configurator.Controls.Selectors;
 /// <summary>
 /// The popup of a script condition's type picker (ScriptGridUserControl.axaml): the list of the
 /// condition types of the GridComboBoxEditor it sits in, as a tree of groups (Id/ParentId).
-/// ConditionType is the condition's current type, kept focused in the list.
+/// It is the popup template's PART_ItemsSelector tree list itself, so the popup reads the picked
+/// row from it. ConditionType is the condition's current type, kept focused in the list.
 /// </summary>
-internal sealed class PluginTypeSelector : ContentControl
+internal sealed class PluginTypeSelector : TreeListControl
 {
     public static readonly StyledProperty<object?> ConditionTypeProperty =
         AvaloniaProperty.Register<PluginTypeSelector, object?>(nameof(ConditionType));
 
-    private readonly TreeListControl itemsSelector;
-
     public PluginTypeSelector()
     {
-        itemsSelector = new TreeListControl
+        AllowColumnMoving = false;
+        ShowColumnHeaders = false;
+        KeyFieldName = "Id";
+        ParentFieldName = "ParentId";
+        AutoExpandAllNodes = true;
+        ShowExpandButtons = false;
+        Bind(DataControlBase.ItemsSourceProperty, new Binding("ItemsSource")
         {
-            Name = "PART_ItemsSelector",
-            AllowColumnMoving = false,
-            ShowColumnHeaders = false,
-            KeyFieldName = "Id",
-            ParentFieldName = "ParentId",
-            AutoExpandAllNodes = true,
-            ShowExpandButtons = false
-        };
-        itemsSelector.Bind(DataControlBase.ItemsSourceProperty, new Binding("ItemsSource")
-        {
-            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(GridComboBoxEditor) }
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(GridComboBoxEditor), Tree = TreeType.Logical }
         });
-        itemsSelector.Columns.Add(new TreeListColumn
+        Columns.Add(new TreeListColumn
         {
             Header = ResManager.Name,
             FieldName = "Name",
@@ -45,19 +41,11 @@ internal sealed class PluginTypeSelector : ContentControl
         });
     }
 
+    protected override Type StyleKeyOverride => typeof(TreeListControl);
+
     public object? ConditionType
     {
         get => GetValue(ConditionTypeProperty);
         set => SetValue(ConditionTypeProperty, value);
-    }
-
-    /// <summary>
-    /// Whatever the template hands in as Content (the popup itself), the list is what shows.
-    /// </summary>
-    protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change)
-    {
-        base.OnPropertyChanged(change);
-        if (change.Property == ContentProperty && !ReferenceEquals(change.NewValue, itemsSelector))
-            SetCurrentValue(ContentProperty, itemsSelector);
     }
 }

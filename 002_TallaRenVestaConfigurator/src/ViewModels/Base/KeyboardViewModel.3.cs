@@ -600,13 +600,13 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
     }
 
     /// <summary>
-    /// True for a Panel instance, or for a device typed Panel or RemotePanel that has a Siren or
+    /// True for a Panel instance, or for a panel-mode device or a RemotePanel that has a Siren or
     /// AudioSiren child. A RemotePanel whose only children are keypads gives false.
     /// </summary>
     static bool IsEmptyParentVisible(LogicalElement element)
     {
         return element.Device is Panel
-            || ((element.Device.Type == EDeviceType.Panel
+            || ((element.Device.DeviceType?.Mode == EDeviceMode.Panel
             || element.Device.Type == EDeviceType.RemotePanel)
             && element.Device.Children.Any(it => it.Type == EDeviceType.Siren
             || it.Type == EDeviceType.AudioSiren));

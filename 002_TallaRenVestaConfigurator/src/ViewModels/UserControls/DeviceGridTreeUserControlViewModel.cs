@@ -1,4 +1,4 @@
-using Avalonia.Controls;
+﻿using Avalonia.Controls;
 using Avalonia.Interactivity;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -492,7 +492,8 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
 
             // The panel must have a free address, and a detector or storage must also have room
             // for another child; detector children are checked against their detector's limit.
-            return SelectedDevice.ParentPanel.BusyAddressCount < SelectedDevice.ParentPanel.DeviceType.MaxChildrenDevice
+            // A root device with no panel (an IC-MB) takes no children here.
+            return SelectedDevice.ParentPanel?.BusyAddressCount < SelectedDevice.ParentPanel.DeviceType.MaxChildrenDevice
                    && (SelectedDevice.Type is EDeviceType.VestaDetector or EDeviceType.VestaStorage
                        ? SelectedDevice.Children.Count < SelectedDevice.DeviceType.MaxChildrenDevice
                        : !SelectedDevice.Type.IsVestaDetectorChild() ||

@@ -84,6 +84,8 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
                     EDeviceMode.InputHangingAdr => false,
                     EDeviceMode.AnalogInput => false,
                     EDeviceMode.AnalogOutput => false,
+                    // The panel's row is where a ray is added (GetLogicalPanelParent), so it shows even with no rays yet.
+                    EDeviceMode.Panel => logicalElement.Parent is null,
                     _ => logicalElement.Parent!.Ray != null,
                 };
             }

@@ -97,6 +97,8 @@ public sealed partial class EditScriptElementItemsViewModel : ViewModelBase
                                      {
                                          EConditionElement.Device => item.IsNoFakeAndNoPanelDevice,
                                          EConditionElement.Zone => item.IsNoFakeAndNoPanelZone,
+                                         EConditionElement.Ray or EConditionElement.Group or EConditionElement.OnOff =>
+                                             item.IsNoFakeAndNoPanelZone,
                                          EConditionElement.SaveZone => item.IsNoFakeAndNoPanelZone,
                                          EConditionElement.RestoreZone => item.IsNoFakeAndNoPanelZone,
                                          _ => true
@@ -194,6 +196,38 @@ public sealed partial class EditScriptElementItemsViewModel : ViewModelBase
                 // Panels and elements on a ray are offered as zones.
                 Items.AddRange(manager.AllLogicalElements.Where(item => item.Device is Panel || item.Ray != null));
                 IsZones = true;
+                break;
+            case EConditionElement.Ray:
+                // Panels and the rays under them.
+                Items.AddRange(manager.AllLogicalElements.Where(item => item.Device is Panel || item.Ray != null));
+                IsZones = true;
+                break;
+            case EConditionElement.Group:
+                // Panels and their zones; the general zones belong to no panel.
+                Items.AddRange(manager.AllLogicalElements.Where(item =>
+                    item.Device is Panel || item.Group is { IsGeneralGroup: false }));
+                IsZones = true;
+                break;
+            case EConditionElement.OnOff:
+                // Mirrors Group but keeps only on/off zones.
+                Items.AddRange(manager.AllLogicalElements.Where(item =>
+                    item.Device is Panel || item.Group is { IsGeneralGroup: false, Type: EZoneExitType.ON_OFF }));
+                IsZones = true;
+                break;
+            case EConditionElement.Panel:
+                Items.AddRange(manager.AllDevices.Where(item => item is Panel)
+                                      .Select(item => item.LogicalElements.First()));
+                IsDevices = true;
+                break;
+            case EConditionElement.Keyboard:
+                Items.AddRange(manager.AllDevices.Where(item => item.Keyboard != null)
+                                      .Select(item => item.LogicalElements.First()));
+                IsDevices = true;
+                break;
+            case EConditionElement.IC:
+                Items.AddRange(manager.AllDevices.Where(item => item is Modbus)
+                                      .Select(item => item.LogicalElements.First()));
+                IsDevices = true;
                 break;
             case EConditionElement.SaveZone:
                 Items.AddRange(manager.AllLogicalElements.Where(item =>

@@ -157,6 +157,8 @@ internal sealed partial class EntriesGridTreeUserControl : UserControl
             AutoGenerateColumns = false,
             HasChildrenFieldName = "HasChildren",
             ChildrenFieldName = "ChildrenDevices",
+            // All nodes built at once: the page's node filter hides the panel, which only shows as an entry's ancestor
+            AllowDynamicDataLoading = false,
             SelectionMode = RowSelectionMode.Multiple,
             ShowAutoFilterRow = true,
             ShowConditionInAutoFilterRow = true,

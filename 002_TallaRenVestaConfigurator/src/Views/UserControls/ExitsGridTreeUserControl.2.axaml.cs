@@ -93,6 +93,8 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                 Name = "DeviceTreeList",
                 AutoGenerateColumns = false,
                 HasChildrenFieldName = "HasChildren",
+                // All nodes built at once: the page's node filter hides the panel, which only shows as an exit's ancestor
+                AllowDynamicDataLoading = false,
                 SelectionMode = RowSelectionMode.Multiple,
                 ChildrenFieldName = "ChildrenDevices",
                 ShowAutoFilterRow = true,

@@ -26,12 +26,9 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         {
             var button = new Button();
             button.Classes.Add("checkBoxButton");
-            // The command lives on the data context of the element named "ExitGrid", not on the
-            // row, so the binding reaches it by element name.
-            button.Bind(Button.CommandProperty,
-                new Binding("DataContext.EditExitSettingCommand") { ElementName = "ExitGrid" });
-            button.Bind(Button.CommandParameterProperty,
-                new Binding { ElementName = "AMKSettings" });
+            // The command lives on the page's data context, not on the row (see EditExitSettingCommandBinding).
+            button.Bind(Button.CommandProperty, EditExitSettingCommandBinding());
+            button.Bind(Button.CommandParameterProperty, SettingsParameterBinding());
             // The button is shown only when both row flags are true; if either is false or
             // missing, the And converter hides it.
             button.Bind(Visual.IsVisibleProperty, new MultiBinding

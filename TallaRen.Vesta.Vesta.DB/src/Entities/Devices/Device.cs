@@ -66,6 +66,8 @@ public partial class Device : Entity, IAddress, ISortPriority
     [NotMapped] public bool IsCut { get; set; }
 
     [NotMapped] public Guid? ParentGuid => Parent?.ElementGuid;
+    /// <summary>The parent the device trees of the zone pages hang a device under.</summary>
+    [NotMapped] public Guid? ParentViewGuid => Parent?.ElementGuid;
     [NotMapped] public Guid? ParentPanelGuid => ParentPanel?.ElementGuid;
     [NotMapped] public bool HasChildren => Children.Count > 0;
     [NotMapped] public int? AddressPriority => Address;

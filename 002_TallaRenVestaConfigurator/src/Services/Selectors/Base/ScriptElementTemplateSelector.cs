@@ -63,7 +63,7 @@ public abstract class ScriptElementTemplateSelector : IDataTemplate
             TextDecorations = TextDecorations.Underline,
             MaxWidth = 300,
             TextTrimming = TextTrimming.CharacterEllipsis,
-            Foreground = Application.Current?.FindResource("Graphics/Blue High") as SolidColorBrush ??
+            Foreground = Application.Current?.FindResource(Application.Current.ActualThemeVariant, "Graphics/Blue High") as SolidColorBrush ??
                          new SolidColorBrush(),
         };
 

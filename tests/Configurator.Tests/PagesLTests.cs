@@ -1,0 +1,259 @@
+using System.Reflection;
+using System.Windows.Input;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.Headless.XUnit;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Configurator;
+using TallaRen.Vesta.Configurator.Controls.Editors;
+using TallaRen.Vesta.Configurator.Data;
+using TallaRen.Vesta.Configurator.Services;
+using TallaRen.Vesta.Configurator.Services.Interfaces;
+using TallaRen.Vesta.Configurator.ViewModels.Base;
+using TallaRen.Vesta.Configurator.ViewModels.UserControls;
+using TallaRen.Vesta.Configurator.ViewModels.Windows;
+using TallaRen.Vesta.Configurator.Views.Windows;
+using TallaRen.Vesta.Vesta.DB;
+using TallaRen.Vesta.Vesta.DB.Entities;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+using Xunit;
+using Zenlavo.AvaloniaUI.Controls;
+using Zenlavo.AvaloniaUI.Controls.Bars;
+using Zenlavo.AvaloniaUI.Controls.DataControl;
+using Zenlavo.AvaloniaUI.Controls.Editors.Visuals;
+using Zenlavo.AvaloniaUI.Controls.TreeList;
+using MenuItem = TallaRen.Vesta.Configurator.Models.MenuItem;
+using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
+
+namespace Configurator.Tests;
+
+/// <summary>
+/// Page jobs of issue 12: highlight related, drag and drop on the zone pages, the Rays page's tree column.
+/// Same set-up as PagesCTests: App's services on a .svc made here, the main window shown.
+/// </summary>
+public sealed class PagesLTests : IDisposable
+{
+    private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-l").FullName;
+    private readonly PageDialogs dialogs = new();
+    private IHost host = null!;
+    private MainWindow window = null!;
+
+    public void Dispose()
+    {
+        if (window is not null)
+        {
+            Vm.SaveChangesCommand.Execute(null);
+            PageDialogs.Activate(window);
+            window.Close();
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        host?.Dispose();
+        SqliteConnection.ClearAllPools();
+        Directory.Delete(dir, true);
+    }
+
+    private IRepositoryManager Manager => host.Services.GetRequiredService<IRepositoryManager>();
+    private MainWindowViewModel Vm => (MainWindowViewModel)window.DataContext!;
+
+    /// <summary>A new project (only what DbInitializer seeds) opened as App opens it, its main window shown.</summary>
+    private async Task Open()
+    {
+        host = Host.CreateDefaultBuilder()
+            .UseContentRoot(AppContext.BaseDirectory)
+            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(new Dictionary<string, string?>
+            {
+                ["Database:ConnectionStrings"] = "Data Source=" + Path.Combine(dir, "project.svc")
+            }))
+            .ConfigureServices(App.ConfigureServices)
+            .ConfigureServices(services => services.AddSingleton<IDialogService>(dialogs))
+            .Build();
+        foreach (var services in new[] { host.Services, App.Host.Services })
+        {
+            using var scope = services.CreateScope();
+            await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
+        }
+
+        window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
+        window.Show();
+        dialogs.Owner = window;
+        PageDialogs.Activate(window);
+    }
+
+    private T Page<T>() where T : ElementNavBarViewModel
+    {
+        var page = Vm.Headers.OfType<HeaderViewModel>().SelectMany(header => header.Children).OfType<T>().Single();
+        Vm.CurrentViewModel = page;
+        window.UpdateLayout();
+        return page;
+    }
+
+    private static async Task Run(ICommand command, object? parameter = null)
+    {
+        Assert.True(command.CanExecute(parameter));
+        if (command is CommunityToolkit.Mvvm.Input.IAsyncRelayCommand asyncCommand)
+        {
+            await asyncCommand.ExecuteAsync(parameter);
+        }
+        else
+        {
+            command.Execute(parameter);
+        }
+
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    /// <summary>A panel with one detector under it, as the Devices page's add window leaves them.</summary>
+    private (Panel Panel, Device Detector) AddPanelWithDetector()
+    {
+        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        panel.Name = "Panel A";
+        panel.Address = 1;
+        var detector = DeviceTypeHelper.CreateDevice(EDeviceType.IPD);
+        detector.Name = "Detector A";
+        detector.Address = 1;
+        detector.Parent = panel;
+        detector.ParentPanel = panel;
+        panel.Children.Add(detector);
+        panel.Setting = detector.Setting = Manager.GeneralSetting;
+        Manager.AddNewDevices([panel]);
+        return (panel, detector);
+    }
+
+    /// <summary>
+    /// Presses on the source row and moves in small steps onto the target row (the tree list starts its drag), lets
+    /// the target have the drag events the tree list sends to the window under the pointer (it finds that window
+    /// among the desktop lifetime's, which the headless app has not), then lets go.
+    /// </summary>
+    private void Drag(TreeListControl sourceTree, Control source, Control target)
+    {
+        var from = source.TranslatePoint(new Point(source.Bounds.Width / 2, source.Bounds.Height / 2), window)!.Value;
+        var to = target.TranslatePoint(new Point(target.Bounds.Width / 2, target.Bounds.Height / 2), window)!.Value;
+        window.MouseDown(from, MouseButton.Left);
+        for (var step = 1; step <= 10; step++)
+        {
+            window.MouseMove(from + (to - from) * (step / 10.0));
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        var controller = typeof(DataControlBase).GetProperty("DragDropController", flags)!.GetValue(sourceTree)!;
+        var dragData = controller.GetType().GetProperty("DragData", flags)!.GetValue(controller)!;
+        var transfer = (IDataTransfer)dragData.GetType().GetProperty("DataTransfer", flags)!.GetValue(dragData)!;
+        var element = (Interactive)window.InputHitTest(to)!;
+        var at = window.TranslatePoint(to, (Visual)element)!.Value;
+        var effects = DragDropEffects.Move;
+        foreach (var routed in new[] { DragDrop.DragEnterEvent, DragDrop.DragOverEvent, DragDrop.DropEvent })
+        {
+            var args = new DragEventArgs(routed, transfer, element, at, KeyModifiers.None) { Source = element, DragEffects = effects };
+            element.RaiseEvent(args);
+            effects = args.DragEffects;
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        window.MouseUp(to, MouseButton.Left);
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    private TreeListControl Tree(Func<TreeListControl, bool> which) =>
+        Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().Single(which);
+
+    /// <summary>The drawn row of the item, after a frame is rendered (hit testing goes by the last frame).</summary>
+    private Control Row(TreeListControl tree, object item)
+    {
+        window.UpdateLayout();
+        AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+        Dispatcher.UIThread.RunJobs();
+        return tree.GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.TreeList.Visuals.TreeListRowControl>()
+            .First(row => ReferenceEquals(row.Node?.Content, item) && row.IsEffectivelyVisible);
+    }
+
+    [AvaloniaFact]
+    public async Task Zones_DeviceDraggedOntoAZone_IsPlacedInIt()
+    {
+        {
+            await Open();
+            var (panel, detector) = AddPanelWithDetector();
+            var zones = Page<GroupTreeUserControlViewModel>();
+            // The page takes its drop service from App's host; here the project is this test's host's.
+            typeof(GroupTreeUserControlViewModel).GetField("<ZoneDragAndDropService>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
+                .SetValue(zones, new GroupDragAndDropService(Manager));
+            zones.SelectedLogicalElement = panel.LogicalElements.First();
+            dialogs.Answer = w =>
+            {
+                var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+                vm.Name = "Guarded zone";
+                vm.AddElementCommand.Execute(w);
+            };
+            await Run(zones.AddElementCommand);
+            var zone = panel.Groups.Single().LogicalElement!;
+            var devices = Tree(item => item.Name == "DeviceTreeList");
+            var groups = Tree(item => ReferenceEquals(item.ItemsSource, zones.LogicalElementsCollection));
+            devices.ExpandAllNodes();
+            groups.ExpandAllNodes();
+
+            Drag(devices, Row(devices, detector), Row(groups, zone));
+
+            Assert.Contains(detector.LogicalElements, item => item.Parent?.Parent == zone);
+        }
+    }
+
+    /// <summary>"Light" on the Tactics page with a tactic selected lights the zone the tactic holds; a second "Light" puts it out.</summary>
+    [AvaloniaFact]
+    public async Task Tactics_LightOnATactic_LightsItsZone()
+    {
+        await Open();
+        var (panel, _) = AddPanelWithDetector();
+        var zones = Page<GroupTreeUserControlViewModel>();
+        zones.SelectedLogicalElement = panel.LogicalElements.First();
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+            vm.Name = "Guarded zone";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(zones.AddElementCommand);
+        var zone = panel.Groups.Single().LogicalElement!;
+        var tactic = new Tactic { Name = "Tactic 1", ParentPanel = panel };
+        tactic.TacticElements.Add(new TacticElement { Tactic = tactic, LogicalElement = zone, Type = ETypeTacticElement.InputState });
+        panel.Tactics.Add(tactic);
+        Manager.AddTactic(tactic);
+
+        var tactics = Page<TacticsUserControlViewModel>();
+        tactics.SelectedTactic = tactic;
+        await Run(tactics.LightElementCommand);
+        var lit = zone.IsLight;
+        await Run(tactics.LightElementCommand);
+
+        Assert.True(lit);
+        Assert.False(zone.IsLight);
+    }
+
+    /// <summary>
+    /// The Rays page's device list has the type as its tree column: on a top row the expander and node image
+    /// leave most of the column to the name.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Rays_DeviceTreeColumn_LeavesTheNameMostOfItsWidth()
+    {
+        await Open();
+        var (panel, _) = AddPanelWithDetector();
+        Page<RayGridTreeUserControlViewModel>();
+        var row = Row(Tree(item => item.Name == "DeviceTreeList"), panel);
+
+        var cell = row.GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.TreeList.Visuals.TreeListCellControl>().First();
+        var indent = cell.GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.TreeList.Visuals.TreeListIndentControl>().Single();
+        Assert.True(indent.Bounds.Width < cell.Bounds.Width / 2, $"indent {indent.Bounds.Width} of {cell.Bounds.Width}");
+    }
+}
