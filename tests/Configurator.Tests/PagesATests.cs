@@ -1,4 +1,4 @@
-using System.Reflection;
+﻿using System.Reflection;
 using System.Windows.Input;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
@@ -363,7 +363,7 @@ public sealed class PagesATests : IDisposable
         };
         await Run(page.AddElementCommand);
         Assert.Equal(nameof(AddRayWindow), dialogs.Opened.Last());
-        Assert.Contains(panel.Rays, item => item.Name == "Fire zone 2");
+        Assert.Contains(panel.Rays, item => item.Name == "Fire zone 2" && item.AddressString == $"{panel.Address}.{item.Address}" && item.LogicalElement!.AddressString == item.AddressString);
 
         page.SelectedLogicalElement = Element("Panel");
         dialogs.Answer = w =>
@@ -404,7 +404,7 @@ public sealed class PagesATests : IDisposable
         };
         await Run(page.AddElementCommand);
         Assert.Equal(nameof(AddGroupWindow), dialogs.Opened.Last());
-        Assert.Contains(panel.Groups, item => item.Name == "Guarded zone");
+        Assert.Contains(panel.Groups, item => item.Name == "Guarded zone" && item.AddressString == $"{panel.Address}.{item.Address}" && item.LogicalElement!.AddressString == item.AddressString);
 
         page.SelectedLogicalElement = Element("Guarded zone");
         dialogs.Answer = w =>

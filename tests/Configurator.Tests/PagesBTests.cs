@@ -1,4 +1,4 @@
-using System.Reflection;
+﻿using System.Reflection;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Platform.Storage;
@@ -309,6 +309,7 @@ public sealed class PagesBTests : IDisposable
         var tactic = Assert.Single(page.Tactics);
         Assert.Same(tactic, page.SelectedTactic);
 
+        Assert.True(page.IsNeedLogicalElement(Element("Fire zone 1"))); // the zone stands in the page's tree to drag from
         page.SelectedLogicalElements.Add(Element("Fire zone 1"));
         await Run(page.CopyDragElementCommand);
         page.SelectedTacticPart = page.TacticContainers.Input;
@@ -342,6 +343,8 @@ public sealed class PagesBTests : IDisposable
         var before = root.OperatorScript;
         await Run(page.ChangeLogicOperatorScriptElementCommand, root);
         Assert.NotEqual(before, root.OperatorScript);
+        await Run(page.ChangeLogicOperatorScriptElementCommand, root); // И → ИЛИ → И again
+        Assert.Equal(before, root.OperatorScript);
 
         await Run(page.RemoveConditionScriptElementCommand, root.ScriptElements.OfType<ConditionScriptElement>().Single());
         Assert.Single(root.ScriptElements);

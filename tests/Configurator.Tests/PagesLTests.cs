@@ -209,6 +209,57 @@ public sealed class PagesLTests : IDisposable
         }
     }
 
+    /// <summary>A detector dragged from the Rays page's device list onto a fire zone lands in that zone.</summary>
+    [AvaloniaFact]
+    public async Task Rays_DetectorDraggedOntoAZone_IsPlacedInIt()
+    {
+        await Open();
+        var (panel, detector) = AddPanelWithDetector();
+        var ray = new Ray { Name = "Fire zone 1", Address = 1, AddressString = "1.1", ERayType = ERayType.Zone, ParentPanel = panel };
+        var zone = new LogicalElement { Ray = ray, Name = ray.Name, Parent = panel.LogicalElements.First() };
+        panel.Rays.Add(ray);
+        Manager.AddRays([ray], [zone]);
+        var rays = Page<RayGridTreeUserControlViewModel>();
+        var devices = Tree(item => item.Name == "DeviceTreeList");
+        var zones = Tree(item => ReferenceEquals(item.ItemsSource, rays.LogicalElementsCollection));
+        devices.ExpandAllNodes();
+        zones.ExpandAllNodes();
+
+        Drag(devices, Row(devices, detector), Row(zones, zone));
+
+        Assert.Contains(detector.LogicalElements, item => item.Parent == zone);
+    }
+
+    /// <summary>A guarded zone dragged onto a technological tactic's group container joins the tactic there.</summary>
+    [AvaloniaFact]
+    public async Task Tactics_ZoneDraggedIntoATechnologicalTactic_JoinsIt()
+    {
+        await Open();
+        var (panel, _) = AddPanelWithDetector();
+        var zones = Page<GroupTreeUserControlViewModel>();
+        zones.SelectedLogicalElement = panel.LogicalElements.First();
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+            vm.Name = "Guarded zone";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(zones.AddElementCommand);
+        var zone = panel.Groups.Single().LogicalElement!;
+        var tactic = new Tactic { Name = "Tactic 1", ParentPanel = panel, Type = ETacticType.Technological };
+        panel.Tactics.Add(tactic);
+        Manager.AddTactic(tactic);
+        var tactics = Page<TacticsUserControlViewModel>();
+        tactics.SelectedTactic = tactic;
+        var elements = Tree(item => item.Name == "DeviceTreeList");
+        var containers = Tree(item => item.Name == "TacticContainersTreeList");
+        elements.ExpandAllNodes();
+
+        Drag(elements, Row(elements, zone), Row(containers, tactics.TacticContainers.Output));
+
+        Assert.Contains(tactic.TacticElements, item => item.LogicalElement == zone && item.Type == ETypeTacticElement.Output);
+    }
+
     /// <summary>"Light" on the Tactics page with a tactic selected lights the zone the tactic holds; a second "Light" puts it out.</summary>
     [AvaloniaFact]
     public async Task Tactics_LightOnATactic_LightsItsZone()

@@ -164,4 +164,21 @@ public sealed class PagesXTests : IDisposable
         Assert.False(floor.IsVisible);
         Assert.False(item.IsChecked);
     }
+    /// <summary>
+    /// An exit's Алгоритм cell shows its signal's name (the rows had no list of signals to name the value from, and the
+    /// cell took no value, the panel's row having no Signal).
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Exits_AlgorithmCell_ShowsTheSignalsName()
+    {
+        await Open();
+        Rows<ExitsGridTreeUserControlViewModel>(out var page);
+        page.ExpandAllNodesCommand.Execute(null);
+        Rows();
+        var exit = (ExitDevice)Manager.AllDevices.Single(item => item.Name == "Exit 1");
+        var editor = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TallaRen.Vesta.Configurator.Controls.Editors.GridComboBoxEditor>()
+            .Single(item => item.FindAncestorOfType<DataRowControlBase>()?.Row == exit);
+        Assert.True(editor.IsEffectivelyVisible);
+        Assert.Equal(ResManager.OnStartDelaySignal, editor.DisplayText);
+    }
 }

@@ -87,6 +87,10 @@ public sealed partial class PanelJobsTests
         var panel = manager.Panels.Single();
         var ps = panel.Children.Single(item => item.Type == EDeviceType.PS);
         Assert.Equal([EDeviceType.PS_220, EDeviceType.PS_AKB, EDeviceType.PS_Out, EDeviceType.PS_General, EDeviceType.PS_Vzlom], ps.Children.Select(item => item.Type));
+        // Each part keeps its own serial (the supply's plus the part's offset), its own address, and is active as found.
+        Assert.Equal(["11412340", "11412341", "11412342", "11412343", "11412344"], ps.Children.Select(item => item.SerialNumber));
+        Assert.Equal(5, ps.Children.Select(item => item.Address).Distinct().Count());
+        Assert.All(ps.Children, item => Assert.True(item.Active && item.Address is > 0));
         // The IC-MB is a station of its own on the line (as Monitoring lists it): a root device, not the panel's child.
         Assert.Null(Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.IC_MB).Parent);
     }
@@ -118,6 +122,54 @@ public sealed partial class PanelJobsTests
         Assert.Equal(["1", "1.1", "1.2"], devices.Select(item => item.AddressString));
         Assert.All(devices, item => Assert.Equal(item.Type.GetDisplayValue(), item.Name));
         Assert.DoesNotContain(devices, item => string.IsNullOrEmpty(item.Name) || item.Name == item.Type.ToString());
+    }
+
+    [AvaloniaFact]
+    public async Task A_written_then_read_line_gives_the_panel_the_IC_MB_and_the_power_supply_with_its_parts()
+    {
+        var port = await StartPanel();
+        var first = await Open("line");
+        var manager = first.GetRequiredService<IRepositoryManager>();
+        var panel = Seed(manager);
+        // An IC-MB on the line, and a power supply whose five parts are registers 3..7 (serials its own plus the part's offset).
+        var icmb = TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
+        icmb.Address = 2;
+        icmb.SerialNumber = "10100001";
+        var ps = TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.CreateDevice(EDeviceType.PS);
+        ps.Parent = panel;
+        panel.Children.Add(ps);
+        foreach (var (type, i) in TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceHelper.GetMultiModulesList(EDeviceType.PS).Select((type, i) => (type, i)))
+        {
+            var part = TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.CreateDevice(type);
+            (part.Active, part.Address, part.Parent, part.ParentPanel) = (true, 3 + i, ps, panel);
+            part.SerialNumber = (11412340 + TallaRen.Vesta.Common.Helpers.DeviceInfoHelper.DeviceInfos[type].MinSerialNumber).ToString();
+            ps.Children.Add(part);
+        }
+
+        manager.AddNewDevices([icmb, ps, .. ps.Children]);
+        manager.Save();
+
+        // Записать, then Считать конфигурацию into a new project.
+        var write = first.GetRequiredService<WriteProgressViewModel>();
+        write.WriteElements = new ObservableCollection<WriteElement>(
+            first.GetRequiredService<IBuildXMLService>().CreateConfigs([panel], port, false).Select(item => item.write));
+        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
+        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+        var second = await Open("line-read");
+        var read = second.GetRequiredService<ReadConfigurationDeviceViewModel>();
+        read.ComPort = port;
+        _ = read.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => read.Panels.Count > 0, "the panel in the read window");
+        read.Panels[0].IsNeedRead = true;
+        var window = new Window();
+        window.Show();
+        await read.ReadConfigurationCommand.ExecuteAsync(window);
+
+        var devices = second.GetRequiredService<IRepositoryManager>().AllDevices;
+        Assert.Equal(EDeviceMode.Panel, devices.Single(item => item.SerialNumber == Serial).DeviceType.Mode);
+        Assert.Null(Assert.Single(devices, item => item.Type == EDeviceType.IC_MB).Parent);
+        var readPs = Assert.Single(devices, item => item.Type == EDeviceType.PS);
+        Assert.Equal([EDeviceType.PS_220, EDeviceType.PS_AKB, EDeviceType.PS_Out, EDeviceType.PS_General, EDeviceType.PS_Vzlom], readPs.Children.Select(item => item.Type));
     }
 
     [AvaloniaFact]
@@ -204,6 +256,58 @@ public sealed partial class PanelJobsTests
         var grid = ((GridComboBoxPopupControl)devices.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single();
 
         Assert.Equal(export.RootElements, grid.Nodes.Select(node => node.Content));
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task Xml_export_of_an_IC_MB_writes_its_Modbus_file()
+    {
+        var services = await Open("icmb");
+        var manager = services.GetRequiredService<IRepositoryManager>();
+        var modbus = TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
+        modbus.Name = "IC-MB";
+        modbus.SerialNumber = "10100001";
+        modbus.Address = 1;
+        modbus.Setting = manager.GeneralSetting;
+        manager.AddNewDevices([modbus]);
+        manager.AddLogicalElements([new TallaRen.Vesta.Vesta.DB.Entities.LogicalElement { Device = modbus, Name = modbus.Name }]);
+        manager.Save();
+        var folder = Directory.CreateDirectory(Path.Combine(dir, "icmb-out")).FullName;
+
+        // The ribbon's Экспортировать в XML-файл with the IC-MB ticked and a folder picked.
+        var export = services.GetRequiredService<ExportConfigurationViewModel>();
+        export.LoadedCommand.Execute(null);
+        export.Path = folder;
+        export.SelectedElements = export.RootElements.Cast<object>().ToList();
+        await export.SaveConfigurationCommand.ExecuteAsync(new Window());
+
+        var xml = System.Xml.Linq.XElement.Load(Path.Combine(folder, "SaveDoc10100001.xml"));
+        Assert.Equal(EDeviceMode.IC, TallaRen.Vesta.Common.BuilderXML.ImportXML.GetTypeConfig(xml));
+    }
+
+    [AvaloniaFact]
+    public async Task A_keyboard_found_by_search_is_added_with_its_model()
+    {
+        var config = Path.Combine(dir, "kbd.json");
+        File.WriteAllText(config, """{"panels":[{"address":1,"serial":10300101},{"address":2,"serial":10200005,"type":18}]}""");
+        var port = await StartPanel($" --config \"{config}\"");
+        var services = await Open("kbd");
+        var manager = services.GetRequiredService<IRepositoryManager>();
+        var search = new SearchDeviceViewModel(manager, services.GetRequiredService<ISearchService>()) { ComPort = port };
+        Control.LoadedEvent.AddClassHandler<KeyboardListWindow>((window, _) => ((KeyboardListViewModel)window.DataContext!).AddDevicesCommand.Execute(window));
+
+        // The search lists the keyboard (its serial in the keyboards' range); ticked and read, its window adds it.
+        _ = search.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => search.Panels.Any(item => item.SerialNumber == "10200005"), "the keyboard in the search list");
+        search.Panels.Single(item => item.SerialNumber == "10200005").IsNeedRead = true;
+        var window = new Window();
+        window.Show();
+        await search.ReadConfigurationCommand.ExecuteAsync(window);
+        search.CloseMutex();
+
+        var keyboard = Assert.Single(manager.AllDevices, item => item.SerialNumber == "10200005");
+        Assert.Equal(EDeviceType.DCWF, keyboard.Type);
+        Assert.NotNull(keyboard.Keyboard);
         window.Close();
     }
 

@@ -134,7 +134,7 @@ public sealed class BuildXMLService:IBuildXMLService
                             if (nosuppKeySett.Count != 0) errorText = string.Format(ResManager.KeyboardNoSupportedSettings, item.TextForLoading, Environment.NewLine, string.Join(Environment.NewLine, nosuppKeySett.Select((it, num) => $"{num + 1}. {it}")), Environment.NewLine + Environment.NewLine);
                             doc = doc_;
                             goto case EDeviceMode.StrazhPro;
-                        case EDeviceMode.ModbusDevice:
+                        case EDeviceMode.Modbus:
                             doc = CreateModbusConfig(item, AppDomain.CurrentDomain.BaseDirectory);
                             goto case EDeviceMode.StrazhPro;
                         case EDeviceMode.POO:

@@ -59,8 +59,8 @@ namespace TallaRen.Vesta.Common.Enums
         Maintenance,
         Media,
         Mixing,
-        Modbus,
-        ModbusDevice,
+        Modbus = IC, // the IC-MB's mode in the catalogue
+        ModbusDevice = 49,
         NoIndicator,
         Node,
         NotSet,

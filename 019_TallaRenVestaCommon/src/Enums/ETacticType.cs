@@ -12,12 +12,13 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.TechnologicalTactic), ResourceType = typeof(ResManager))]
         Technological,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-        Common,
-        Fire,
-        SignalAndControl,
-        Technology,
-        ZoneAlarm,
+        // Names the Configurator (002) gives the same two kinds: made as Fire/Technology (XML import), built as
+        // Common/ZoneAlarm (XML export), dropped into as FireFighter/SignalAndControl (tactics page).
+        Common = Firefighter,
+        Fire = Firefighter,
+        SignalAndControl = Technological,
+        Technology = Technological,
+        ZoneAlarm = Technological,
         FireFighter = Firefighter
     }
 }

@@ -10,12 +10,13 @@ namespace TallaRen.Vesta.Common.Interfaces
     public interface IDeviceInfo
     {
         /// <summary>
-        /// Panels and interface converters (IC-MB) count as root devices: both are stations of their own on the
-        /// line (Monitoring lists them side by side by serial). Because this is a default interface member,
+        /// Panels, keyboards and interface converters (IC-MB) count as root devices: each is a station of its own on
+        /// the line (Monitoring lists them side by side by serial; device search finds keyboards with the panels).
+        /// Because this is a default interface member,
         /// it is reachable only through an IDeviceInfo reference, not through the implementing
         /// class.
         /// </summary>
-        public bool IsRootDevice => Mode is EDeviceMode.Panel or EDeviceMode.IC;
+        public bool IsRootDevice => Mode is EDeviceMode.Panel or EDeviceMode.IC or EDeviceMode.Keyboard;
         /// <summary>
         /// The serial-number limits come in pairs with a View string, so the number and its display
         /// text are exposed separately.

@@ -1,4 +1,4 @@
-using System.ComponentModel.DataAnnotations.Schema;
+﻿using System.ComponentModel.DataAnnotations.Schema;
 using CommunityToolkit.Mvvm.ComponentModel;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
@@ -19,7 +19,13 @@ public partial class Ray : Entity
     [ObservableProperty] private EStateBlocked blocked;
 
     public int? ParentPanelId { get; set; }
-    public Panel? ParentPanel { get; set; }
+    private Panel? parentPanel;
+    /// <summary>Owning panel; the add windows set it after the address, which gives the fire zone its dotted address.</summary>
+    public Panel? ParentPanel
+    {
+        get => parentPanel;
+        set { parentPanel = value; if (value != null && Address != null) AddressString = $"{value.Address}.{Address}"; }
+    }
 
     public LogicalElement? LogicalElement { get; set; }
 

@@ -14,8 +14,8 @@ public static class DeviceHelper
 {
     private const int MaxAddress = 255;
 
-    /// <summary>Byte of the panel's aux data holding the flags of the device at <paramref name="address"/> (1-based).</summary>
-    public static int CalcAuxDataIndex(int address) => address - 1;
+    /// <summary>First of the two aux data bytes of the device at <paramref name="address"/> (1-based): its sub-type, then its count of devices without address.</summary>
+    public static int CalcAuxDataIndex(int address) => 2 * (address - 1);
 
     /// <summary>Sort priority of a model: its place in the catalogue's group order.</summary>
     public static int GetDevicePriority(EDeviceType type) => (int)Device.GetGroup(type);
@@ -66,8 +66,8 @@ public static class DeviceHelper
             .ToList();
     }
 
-    /// <summary>Serial of a fake (part) device: its parent's serial.</summary>
-    public static string GetSerialFakeDevice(Device device) => device.Parent?.SerialNumber ?? device.SerialNumber;
+    /// <summary>Serial of a module standing for no device of its own, once its parts are in: its first part's serial (as the search's apply gives it).</summary>
+    public static string GetSerialFakeDevice(Device device) => device.Children.FirstOrDefault()?.SerialNumber ?? device.SerialNumber;
 
     private static Device Create(DeviceSetting setting, EDeviceType type, Device? parent)
     {
@@ -87,6 +87,11 @@ public static class DeviceHelper
         {
             exit.Signal = setting.TypeExitSignal ?? device.DeviceType?.DefaultExitTypeSignal ?? default;
             exit.PowerOff = setting.PowerOff;
+            // A new output has no line checks on, so its failure flags are decided (as a panel read gives them): the
+            // type's defaults, and no "no failure on zone alarm".
+            exit.NoFailureIfOff = device.DeviceType?.DefaultNoFailureIfOff ?? false;
+            exit.NoFailureIfOn = device.DeviceType?.DefaultNoFailureIfOn ?? false;
+            exit.NoFailureIfZoneAlarm = false;
         }
         device.ChangeAddressString();
         return device;
@@ -116,7 +121,8 @@ public static class DeviceHelper
     public static List<Device> AddPowerSupply(string serial, Device parent, EDeviceType type, List<Device> rootDevices, DeviceSetting setting, List<Device> devices)
     {
         var added = AddModuleAndChildren(parent, type, setting).ToList();
-        added.ForEach(item => item.SerialNumber = serial);
+        // Each part's serial is the supply's plus its catalogue offset (as the panel numbers them).
+        added.ForEach(item => item.SerialNumber = item == added[0] ? serial : $"{int.Parse(serial) + item.DeviceType!.MinSerialNumber}");
         parent.Children.Add(added[0]);
         (parent as Panel ?? parent.ParentPanel)?.ChildrenDevices.AddRange(added);
         return devices.Concat(added).ToList();

@@ -35,6 +35,8 @@ public partial class DeviceSetting : ObservableObject
     public int Number { get; }
     public GeneralSetting GeneralSetting { get; }
     public IDeviceInfo? DeviceInfo => DeviceType is { } type && DeviceInfoHelper.DeviceInfos.TryGetValue(type, out var info) ? info : null;
+    /// <summary>The algorithm picker's tree (as an exit device's).</summary>
+    public List<TallaRen.Vesta.Common.UI.Models.ModeElementNode> ExitAlgorithmModeTypes => ExitDevice.AlgorithmModeTypes;
 
     /// <summary>Setting for a new device number <paramref name="num"/> of <paramref name="type"/> under <paramref name="parent"/>.</summary>
     public DeviceSetting(EDeviceType type, int num, GeneralSetting gs, Device? parent, Func<SilentObservableCollection<DeviceSetting>> getAll,

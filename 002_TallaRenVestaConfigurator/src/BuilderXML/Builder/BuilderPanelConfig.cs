@@ -106,7 +106,7 @@ internal static class BuilderPanelConfig
         // Devices must be added before the common zones are built, because BuildZKPS adds zone
         // numbers to entries already in panelConfig.Devices.
         all
-            .Where(item => item.DeviceType.Mode is EDeviceMode.Entry or EDeviceMode.Detector)
+            .Where(item => item.DeviceType.Mode is EDeviceMode.Entry or EDeviceMode.Detector or EDeviceMode.PowerSupply or EDeviceMode.EntryExit)
             .ForEach(item => { panelConfig.Devices.Add(BuildDeviceEntry(item, logicalElements, panelConfig)); });
 
         all

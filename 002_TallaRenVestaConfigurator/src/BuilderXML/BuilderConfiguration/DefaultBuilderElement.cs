@@ -54,16 +54,19 @@ namespace TallaRen.Vesta.Configurator.BuilderXML.BuilderConfiguration
                         return;
                     }
 
+                    // The line list gives only the kind (panel, keyboard, IC); the model is the catalogue type
+                    // whose serial range holds the serial.
+                    var type = DeviceTypeHelper.GetDeviceType(uint.Parse(item.Serial), 0);
                     // Panel types other than "1", "2" and "3" are ignored and produce no device.
                     switch (item.Type)
                     {
                         case "1":
-                            device = DeviceTypeHelper.CreateDevice(EDeviceType.ONE_CHANNEL);
+                            device = DeviceTypeHelper.CreateDevice(type);
                             // int.Parse throws on a non-numeric Id, which ends the whole ForEach
                             // for the remaining panels.
                             device.Address = int.Parse(item.Id);
                             device.SerialNumber = item.Serial;
-                            device.Type = EDeviceType.ONE_CHANNEL;
+                            device.Type = type;
                             device.IsUniqTextForLoading = true;
                             device.TextForLoading = item.TextForLoading;
                             device.Active = true;
@@ -72,10 +75,10 @@ namespace TallaRen.Vesta.Configurator.BuilderXML.BuilderConfiguration
                             AddLogicalDevice(device);
                             break;
                         case "2":
-                            device = DeviceTypeHelper.CreateDevice(EDeviceType.SINGLE_CHANNEL_DETACT_EMULATION);
+                            device = DeviceTypeHelper.CreateDevice(type);
                             device.Address = int.Parse(item.Id);
                             device.SerialNumber = item.Serial;
-                            device.Type = EDeviceType.SINGLE_CHANNEL_DETACT_EMULATION;
+                            device.Type = type;
                             device.IsUniqTextForLoading = true;
                             device.TextForLoading = item.TextForLoading;
                             device.Active = true;
@@ -84,10 +87,10 @@ namespace TallaRen.Vesta.Configurator.BuilderXML.BuilderConfiguration
                             AddLogicalDevice(device);
                             break;
                         case "3":
-                            device = DeviceTypeHelper.CreateDevice(EDeviceType.SINGLE_CHANNEL_RELAY);
+                            device = DeviceTypeHelper.CreateDevice(type);
                             device.Address = int.Parse(item.Id);
                             device.SerialNumber = item.Serial;
-                            device.Type = EDeviceType.SINGLE_CHANNEL_RELAY;
+                            device.Type = type;
                             device.IsUniqTextForLoading = true;
                             device.TextForLoading = item.TextForLoading;
                             device.Active = true;

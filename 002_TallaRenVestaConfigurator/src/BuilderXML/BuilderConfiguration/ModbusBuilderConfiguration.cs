@@ -18,12 +18,12 @@ internal sealed class ModbusBuilderConfiguration : DefaultBuilderElement
 
     private void GetCompareModbus(ModbusConfig config)
     {
-        var rootDevice = (Modbus)DeviceTypeHelper.CreateDevice(EDeviceType.Modbus);
+        var rootDevice = (Modbus)DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
         // int.Parse throws on a panel id that is null, empty or not a whole number, and then no
         // gateway is added.
         rootDevice.Address = int.Parse(config.PanelId);
         rootDevice.SerialNumber = config.Serial;
-        rootDevice.Type = EDeviceType.Modbus;
+        rootDevice.Type = EDeviceType.IC_MB;
         rootDevice.Active = true;
         rootDevice.State = true;
         rootDevice.IsUniqTextForLoading = true;

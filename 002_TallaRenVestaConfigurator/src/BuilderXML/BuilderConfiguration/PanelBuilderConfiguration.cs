@@ -935,23 +935,23 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
         //Сначала группируем по модулям
         Devices.Where(item => DeviceTypeHelper.IsPowerSupply(item.Type)).ToList().GroupBy(item =>
         {
-            // The serial minus the ATP variant offset (0 to 3) gives the base serial shared by one
-            // power supply block, so the four channels of a block fall into one group.
+            // The serial minus the part's offset (0 to 4) gives the base serial shared by one
+            // power supply block, so the five parts of a block fall into one group.
             var value = int.Parse(item.SerialNumber);
             return value - item.Type switch
             {
-                EDeviceType.ATP0310B24 => 0,
-                EDeviceType.ATP0310D24 => 1,
-                EDeviceType.ATP0310F24 => 2,
-                EDeviceType.ATP0310H24 => 3,
+                EDeviceType.PS_220 => 0,
+                EDeviceType.PS_AKB => 1,
+                EDeviceType.PS_Out => 2,
+                EDeviceType.PS_General => 3,
                 _ => 4
             };
         }).ForEach(item =>
         {
             var deviceType =panelConfig
                 .AuxDate[DeviceHelper.CalcAuxDataIndex(item.First().Address ?? 1)] == 0x01
-                    ? EDeviceType.PSM
-                    : EDeviceType.PSM2;
+                    ? EDeviceType.PS12
+                    : EDeviceType.PS;
             var device = DeviceTypeHelper.CreateDevice(deviceType);
             device.Active = true;
             device.State = true;
@@ -1040,8 +1040,8 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
             // the same base serial.
             return value - item.Type switch
             {
-                EDeviceType.AmpcHH => 0,
-                EDeviceType.AmpcHL => 1,
+                EDeviceType.AM_PC_220 => 0,
+                EDeviceType.AM_PC_Out => 1,
                 _ => 2
             };
         }).ForEach(item =>

@@ -493,7 +493,7 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
             // The panel must have a free address, and a detector or storage must also have room
             // for another child; detector children are checked against their detector's limit.
             // A root device with no panel (an IC-MB) takes no children here.
-            return SelectedDevice.ParentPanel?.BusyAddressCount < SelectedDevice.ParentPanel.DeviceType.MaxChildrenDevice
+            return SelectedDevice.ParentPanel?.BusyAddressCount < SelectedDevice.ParentPanel?.DeviceType.MaxChildrenDevice
                    && (SelectedDevice.Type is EDeviceType.VestaDetector or EDeviceType.VestaStorage
                        ? SelectedDevice.Children.Count < SelectedDevice.DeviceType.MaxChildrenDevice
                        : !SelectedDevice.Type.IsVestaDetectorChild() ||

@@ -1,4 +1,4 @@
-#nullable enable
+﻿#nullable enable
 
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
@@ -230,7 +230,8 @@ public sealed partial class GlobalTacticsUserControlViewModel : TacticViewModel
             return false;
         }
 
-        if (element.Device.DeviceType.Mode == EDeviceMode.Локальный)
+        // The panel's own row, under which its zones and rays stand.
+        if (element.Device.DeviceType.Mode == EDeviceMode.Panel)
         {
             return true;
         }

@@ -314,9 +314,9 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
             if (item is not Device device)
                 return;
 
-            // Only local inputs, local outputs other than the local alarm, and fake devices can be
-            // dragged from the device list.
-            if (device.DeviceType.Mode == EDeviceMode.LocalInput || (device.DeviceType.Mode == EDeviceMode.LocalOutput && device.Type != EDeviceType.LocalAlarm) || DeviceTypeHelper.IsFakeDevice(device.Type))
+            // Only inputs (entries and detectors, the devices a zone takes), local outputs other than the
+            // local alarm, and fake devices can be dragged from the device list.
+            if (device.DeviceType.Mode is EDeviceMode.Entry or EDeviceMode.Detector || (device.DeviceType.Mode == EDeviceMode.LocalOutput && device.Type != EDeviceType.LocalAlarm) || DeviceTypeHelper.IsFakeDevice(device.Type))
             {
                 DragElements.Add(new DragInfos(device));
             }

@@ -1,4 +1,4 @@
-using System.Collections.ObjectModel;
+﻿using System.Collections.ObjectModel;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Extensions;
 using TallaRen.Vesta.Common.Interfaces.Commands;
@@ -177,9 +177,8 @@ public sealed partial class ScriptGridViewModel : ElementNavBarViewModel, IAddEl
     private void ChangeLogicOperatorScriptElement(LogicOperatorScriptElement logicOperatorScript)
     {
         // Advances to the next operator and wraps to the first after the last, so each click
-        // cycles through every value. This assumes the enum values run 0..n-1 with no gaps; with
-        // three values, 2 becomes (2+1)%3 = 0.
-        logicOperatorScript.OperatorScript = (Common.Enums.EOperatorScript)(((int)logicOperatorScript.OperatorScript + 1) % Enum.GetValues(typeof(Common.Enums.EOperatorScript)).Length);
+        // cycles through every value (aliases counted once). This assumes the enum values run 0..n-1 with no gaps.
+        logicOperatorScript.OperatorScript = (Common.Enums.EOperatorScript)(((int)logicOperatorScript.OperatorScript + 1) % Enum.GetValues(typeof(Common.Enums.EOperatorScript)).Cast<int>().Distinct().Count());
     }
 
     [RelayCommand]

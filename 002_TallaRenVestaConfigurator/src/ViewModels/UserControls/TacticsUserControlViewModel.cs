@@ -124,7 +124,8 @@ public sealed partial class TacticsUserControlViewModel : TacticViewModel
         if (element.Device == null)
             return false;
 
-        if (element.Device.DeviceType.Mode == EDeviceMode.Sending)
+        // The panel's own row, under which its zones and rays stand.
+        if (element.Device.DeviceType.Mode == EDeviceMode.Panel)
             return true;
 
         if (element.Parent?.Ray != null ||

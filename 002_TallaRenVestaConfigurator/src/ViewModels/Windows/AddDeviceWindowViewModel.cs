@@ -238,7 +238,7 @@ public sealed partial class AddDeviceWindowViewModel : DeviceSettingsViewModel, 
             DeviceSettings.ForEach(deviceSetting =>
             {
                 var device = DeviceHelper.AddRootDevice(deviceSetting, SelectedDeviceType.Type);
-                device.Keyboard = device.DeviceType.Mode == EDeviceMode.Panel ? KeyboardHelper.AddKeyboard(device) : device.Keyboard;
+                device.Keyboard = device.DeviceType.Mode is EDeviceMode.Panel or EDeviceMode.Keyboard ? KeyboardHelper.AddKeyboard(device) : device.Keyboard;
                 Devices.Add(device);
             });
         }

@@ -353,6 +353,13 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 					// The saved serial is the first child's; First throws if the root has no
 					// children.
 					item.Serial = dev.Children.First().Serial;
+					// A part is active when it was found and kept (as a panel read gives it); an active part takes
+					// its own free address under the panel.
+					if (item.Parent != null)
+					{
+						item.Active = dev.Children.Any(i => i.IsAdded == true && i.DeviceType == item.DeviceType);
+						if (item.Active == true) item.UpdateAddress();
+					}
 				});
 			}
 			else

@@ -33,17 +33,16 @@ internal sealed partial class KeyboardListViewModel : ViewModelBase
     public EDeviceType KeyboardEDeviceType => GetKeyboardEDeviceType();
 
     /// <summary>
-    /// Unknown type bytes fall back to plain KeyPad, so an unrecognised keypad is registered as the
-    /// basic model.
+    /// The keyboards' type codes 17–20, in the order ImportXML.GetTypeConfig lists them with their names.
+    /// Unknown type bytes fall back to DC3232, so an unrecognised keypad is registered as the basic model.
     /// </summary>
     private EDeviceType GetKeyboardEDeviceType() => keyboardType switch
     {
-        0x11 => EDeviceType.KeyPad,
-        0x12 => EDeviceType.KeyPadMemory,
-        0x13 => EDeviceType.KeyPadNfc,
-        0x14 => EDeviceType.KeyPadProxim,
-        0x15 => EDeviceType.KeyPadProximMemory,
-        _ => EDeviceType.KeyPad,
+        0x11 => EDeviceType.D64,
+        0x12 => EDeviceType.DCWF,
+        0x13 => EDeviceType.DC3232,
+        0x14 => EDeviceType.DCF,
+        _ => EDeviceType.DC3232,
     };
 
     [RelayCommand]

@@ -8,6 +8,9 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Internal {
             IndicatorControl = new DropIndicatorControl();
             // Off so the indicator can draw outside the bounds of the row it adorns.
             AdornerLayer.SetIsClipEnabled(IndicatorControl, false);
+            // It lies under the pointer (across the middle of the row for Inside); taking the hit test there would
+            // make the drag leave the row it marks, which clears the drop target before the button is let go.
+            IndicatorControl.IsHitTestVisible = false;
         }
         Control? lastAdornedElement;
         AdornerLayer? adornerLayer;

@@ -90,6 +90,8 @@ public partial class Device : Entity, IAddress, ISortPriority
     [NotMapped] public virtual int MaxLogicalElement => DeviceTypeHelper.IsFakeDevice(Type) ? 0 : 8;
 
     [NotMapped] public bool IsNoFakeAndNoPanelDevice => this is not Panel && !DeviceTypeHelper.IsFakeDevice(Type);
+    /// <summary>An output: the exits page and property grid show its algorithm, stage and delays.</summary>
+    [NotMapped] public bool IsExitDevice => this is ExitDevice;
 
     /// <summary>Group of a device model, from its catalogue attribute.</summary>
     public static EDeviceGroup GetGroup(EDeviceType? type) =>

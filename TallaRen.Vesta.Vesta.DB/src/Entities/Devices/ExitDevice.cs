@@ -1,6 +1,8 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using CommunityToolkit.Mvvm.ComponentModel;
+using TallaRen.Vesta.Common.Attribute;
 using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.UI.Models;
 
 namespace TallaRen.Vesta.Vesta.DB.Entities.Devices;
 
@@ -18,6 +20,22 @@ public partial class ExitDevice : Device
     [ObservableProperty] private EPower? powerOff;
     [ObservableProperty] private EPower? powerOn;
     [ObservableProperty] private int startStage;
+
+    /// <summary>
+    /// The algorithm picker's tree: the signal groups as roots and under them the signals that carry a group
+    /// (ElementModeGroup); the picked node's ElementMode is the Signal.
+    /// </summary>
+    [NotMapped]
+    public List<ModeElementNode> ExitAlgorithmModeTypes => AlgorithmModeTypes;
+
+    /// <summary>One tree for every exit (its nodes are read only).</summary>
+    public static readonly List<ModeElementNode> AlgorithmModeTypes =
+    [
+        ..Enum.GetValues<EExitTypeSignalGroup>().Select(group => new ModeElementNode(group)),
+        ..Enum.GetValues<EExitTypeSignal>()
+            .Where(signal => typeof(EExitTypeSignal).GetField(signal.ToString())!.IsDefined(typeof(ElementModeGroupAttribute), false))
+            .Select(signal => new ModeElementNode(signal))
+    ];
 
     /// <summary>Copies the exit settings of <paramref name="source"/> (not identity, address or links).</summary>
     public void CopySetting(ExitDevice source)

@@ -67,11 +67,14 @@ public abstract class ScriptElementTemplateSelector : IDataTemplate
                          new SolidColorBrush(),
         };
 
+        // With nothing picked yet the link reads "Выбор элемента", so there is something to click.
         valueTextBlock.Bind(TextBlock.TextProperty,
             new Binding(nameof(ScriptElement.ElementsName))
             {
                 Source = element,
-                UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged
+                UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
+                Converter = new Avalonia.Data.Converters.FuncValueConverter<string, string>(name =>
+                    string.IsNullOrEmpty(name) ? ResManager.ElementSelection : name)
             });
 
         ToolTip.SetTip(valueTextBlock, toolTip);
