@@ -1,8 +1,21 @@
-using System.Reflection;
+﻿using System.Reflection;
+using System.Windows.Input;
 using Avalonia.Controls;
 using Avalonia.Platform.Storage;
 using Avalonia.Threading;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using TallaRen.Vesta.Configurator;
+using TallaRen.Vesta.Configurator.Data;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
+using TallaRen.Vesta.Configurator.ViewModels.Base;
+using TallaRen.Vesta.Configurator.ViewModels.UserControls;
+using TallaRen.Vesta.Configurator.ViewModels.Windows;
+using TallaRen.Vesta.Configurator.Views.Windows;
+using TallaRen.Vesta.Vesta.DB;
+using Xunit;
 
 namespace Configurator.Tests;
 
@@ -47,4 +60,86 @@ internal sealed class PageDialogs : IDialogService
     public Task<IReadOnlyList<IStorageFolder>> OpenFolderDialog(TopLevel window) => throw new NotSupportedException();
 
     public Task<IReadOnlyList<IStorageFile>> MultiOpenDialog(FilePickerOpenOptions options, TopLevel window) => throw new NotSupportedException();
+}
+
+/// <summary>
+/// The page tests' set-up: App's services on a .svc made in a folder of its own, dialogs answered by <see cref="PageDialogs"/>,
+/// the main window shown as App shows it; at the end the project is saved and the window closed.
+/// </summary>
+public abstract class ProjectWindowTests : IDisposable
+{
+    protected readonly string dir;
+    internal readonly PageDialogs dialogs = new();
+    protected IHost host = null!;
+    protected MainWindow window = null!;
+
+    protected ProjectWindowTests(string folder) => dir = Directory.CreateTempSubdirectory(folder).FullName;
+
+    public virtual void Dispose()
+    {
+        if (window is not null)
+        {
+            Vm.SaveChangesCommand.Execute(null);
+            PageDialogs.Activate(window);
+            window.Close();
+            Dispatcher.UIThread.RunJobs();
+        }
+
+        host?.Dispose();
+        SqliteConnection.ClearAllPools();
+        Directory.Delete(dir, true);
+    }
+
+    protected IRepositoryManager Manager => host.Services.GetRequiredService<IRepositoryManager>();
+    protected MainWindowViewModel Vm => (MainWindowViewModel)window.DataContext!;
+
+    /// <summary>A new project (what DbInitializer seeds, then <paramref name="seed"/>) opened as App opens it, its main window shown.</summary>
+    protected async Task OpenProject(Action<IRepositoryManager>? seed = null)
+    {
+        host = Host.CreateDefaultBuilder()
+            .UseContentRoot(AppContext.BaseDirectory)
+            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(new Dictionary<string, string?>
+            {
+                ["Database:ConnectionStrings"] = "Data Source=" + Path.Combine(dir, "project.svc")
+            }))
+            .ConfigureServices(App.ConfigureServices)
+            .ConfigureServices(collection => collection.AddSingleton<IDialogService>(dialogs))
+            .Build();
+        // App's own host too: the zones page takes its drag-and-drop service from it, which reads its database.
+        foreach (var provider in new[] { host.Services, App.Host.Services })
+        {
+            using var scope = provider.CreateScope();
+            await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
+        }
+
+        seed?.Invoke(Manager);
+        window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
+        window.Show();
+        dialogs.Owner = window;
+        PageDialogs.Activate(window);
+    }
+
+    /// <summary>The page of type <typeparamref name="T"/>, opened in the main window.</summary>
+    protected T Page<T>() where T : ElementNavBarViewModel
+    {
+        var page = Vm.Headers.OfType<HeaderViewModel>().SelectMany(header => header.Children).OfType<T>().Single();
+        Vm.CurrentViewModel = page;
+        window.UpdateLayout();
+        return page;
+    }
+
+    protected static async Task Run(ICommand command, object? parameter = null)
+    {
+        Assert.True(command.CanExecute(parameter));
+        if (command is CommunityToolkit.Mvvm.Input.IAsyncRelayCommand asyncCommand)
+        {
+            await asyncCommand.ExecuteAsync(parameter);
+        }
+        else
+        {
+            command.Execute(parameter);
+        }
+
+        Dispatcher.UIThread.RunJobs();
+    }
 }

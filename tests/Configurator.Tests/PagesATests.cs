@@ -34,14 +34,9 @@ namespace Configurator.Tests;
 /// its pages as App joins them (App.ConfigureServices on a .svc made here), with the main window shown. Dialogs
 /// open over it and are answered through their own view models; message boxes are answered "Yes".
 /// </summary>
-public sealed class PagesATests : IDisposable
+public sealed class PagesATests : ProjectWindowTests
 {
     private static PagesATests? current;
-
-    private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-a").FullName;
-    private readonly PageDialogs dialogs = new();
-    private IHost host = null!;
-    private MainWindow window = null!;
 
     static PagesATests() =>
         Control.LoadedEvent.AddClassHandler<Window>((window, _) =>
@@ -56,60 +51,20 @@ public sealed class PagesATests : IDisposable
             Dispatcher.UIThread.Post(() => command.Execute(MessageBoxResult.Yes));
         });
 
-    public PagesATests() => current = this;
+    public PagesATests() : base("configurator-pages-a") => current = this;
 
-    public void Dispose()
+    public override void Dispose()
     {
         current = null;
-        if (window is not null)
-        {
-            Vm.SaveChangesCommand.Execute(null);
-            PageDialogs.Activate(window);
-            window.Close();
-            Dispatcher.UIThread.RunJobs();
-        }
-
-        host?.Dispose();
-        SqliteConnection.ClearAllPools();
-        Directory.Delete(dir, true);
+        base.Dispose();
     }
-
-    private IRepositoryManager Manager => host.Services.GetRequiredService<IRepositoryManager>();
-    private MainWindowViewModel Vm => (MainWindowViewModel)window.DataContext!;
 
     /// <summary>A project file opened as App opens it, seeded, and its main window shown.</summary>
     private async Task<Panel> Open()
     {
-        host = Host.CreateDefaultBuilder()
-            .UseContentRoot(AppContext.BaseDirectory)
-            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(new Dictionary<string, string?>
-            {
-                ["Database:ConnectionStrings"] = "Data Source=" + Path.Combine(dir, "project.svc")
-            }))
-            .ConfigureServices(App.ConfigureServices)
-            .ConfigureServices(services => services.AddSingleton<IDialogService>(dialogs))
-            .Build();
-        // App's own host too: the zones page takes its drag-and-drop service from it.
-        foreach (var services in new[] { host.Services, App.Host.Services })
-        {
-            using var scope = services.CreateScope();
-            await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
-        }
-
-        var panel = Seed(Manager);
-        window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
-        window.Show();
-        dialogs.Owner = window;
-        PageDialogs.Activate(window);
+        Panel panel = null!;
+        await OpenProject(manager => panel = Seed(manager));
         return panel;
-    }
-
-    private T Page<T>() where T : ElementNavBarViewModel
-    {
-        var page = Vm.Headers.OfType<HeaderViewModel>().SelectMany(header => header.Children).OfType<T>().Single();
-        Vm.CurrentViewModel = page;
-        window.UpdateLayout();
-        return page;
     }
 
     internal static Device Add(Panel panel, EDeviceType type, int address, string name)
@@ -149,21 +104,6 @@ public sealed class PagesATests : IDisposable
     private Device Device(string name) => Manager.AllDevices.Single(item => item.Name == name);
 
     private LogicalElement Element(string name) => Manager.AllLogicalElements.Single(item => item.Name == name);
-
-    private static async Task Run(ICommand command, object? parameter = null)
-    {
-        Assert.True(command.CanExecute(parameter));
-        if (command is CommunityToolkit.Mvvm.Input.IAsyncRelayCommand asyncCommand)
-        {
-            await asyncCommand.ExecuteAsync(parameter);
-        }
-        else
-        {
-            command.Execute(parameter);
-        }
-
-        Dispatcher.UIThread.RunJobs();
-    }
 
     // ---------------------------------------------------------------- General
 

@@ -1,4 +1,4 @@
-using System.Reflection;
+﻿using System.Reflection;
 using System.Windows.Input;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
@@ -38,77 +38,13 @@ namespace Configurator.Tests;
 /// the Zones page's context menu and a zone's entry/exit rows, the Modbus editor closing cleanly. Same set-up as PagesATests: App's services
 /// on a .svc made here, the main window shown, dialogs answered through their view models.
 /// </summary>
-public sealed class PagesCTests : IDisposable
+public sealed class PagesCTests : ProjectWindowTests
 {
-    private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-c").FullName;
-    private readonly PageDialogs dialogs = new();
-    private IHost host = null!;
-    private MainWindow window = null!;
-
-    public void Dispose()
+    public PagesCTests() : base("configurator-pages-c")
     {
-        if (window is not null)
-        {
-            Vm.SaveChangesCommand.Execute(null);
-            PageDialogs.Activate(window);
-            window.Close();
-            Dispatcher.UIThread.RunJobs();
-        }
-
-        host?.Dispose();
-        SqliteConnection.ClearAllPools();
-        Directory.Delete(dir, true);
     }
 
-    private IRepositoryManager Manager => host.Services.GetRequiredService<IRepositoryManager>();
-    private MainWindowViewModel Vm => (MainWindowViewModel)window.DataContext!;
-
-    /// <summary>A new project (only what DbInitializer seeds) opened as App opens it, its main window shown.</summary>
-    private async Task Open()
-    {
-        host = Host.CreateDefaultBuilder()
-            .UseContentRoot(AppContext.BaseDirectory)
-            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(new Dictionary<string, string?>
-            {
-                ["Database:ConnectionStrings"] = "Data Source=" + Path.Combine(dir, "project.svc")
-            }))
-            .ConfigureServices(App.ConfigureServices)
-            .ConfigureServices(services => services.AddSingleton<IDialogService>(dialogs))
-            .Build();
-        foreach (var services in new[] { host.Services, App.Host.Services })
-        {
-            using var scope = services.CreateScope();
-            await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
-        }
-
-        window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
-        window.Show();
-        dialogs.Owner = window;
-        PageDialogs.Activate(window);
-    }
-
-    private T Page<T>() where T : ElementNavBarViewModel
-    {
-        var page = Vm.Headers.OfType<HeaderViewModel>().SelectMany(header => header.Children).OfType<T>().Single();
-        Vm.CurrentViewModel = page;
-        window.UpdateLayout();
-        return page;
-    }
-
-    private static async Task Run(ICommand command, object? parameter = null)
-    {
-        Assert.True(command.CanExecute(parameter));
-        if (command is CommunityToolkit.Mvvm.Input.IAsyncRelayCommand asyncCommand)
-        {
-            await asyncCommand.ExecuteAsync(parameter);
-        }
-        else
-        {
-            command.Execute(parameter);
-        }
-
-        Dispatcher.UIThread.RunJobs();
-    }
+    private Task Open() => OpenProject();
 
     /// <summary>Adds a device of the type from the Devices page's add window, under the selected device (none: at the top).</summary>
     private async Task<Device> AddDevice(Device? parent, EDeviceType type)

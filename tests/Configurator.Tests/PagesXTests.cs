@@ -1,4 +1,4 @@
-using Avalonia.Controls;
+﻿using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
@@ -30,53 +30,13 @@ namespace Configurator.Tests;
 /// The Exits and Entries pages' rows and the page jobs search, optional columns and expand/collapse, on the project
 /// PagesATests seeds (a panel with detectors and exits), with the main window shown as App shows it.
 /// </summary>
-public sealed class PagesXTests : IDisposable
+public sealed class PagesXTests : ProjectWindowTests
 {
-    private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-x").FullName;
-    private readonly PageDialogs dialogs = new();
-    private IHost host = null!;
-    private MainWindow window = null!;
-
-    public void Dispose()
+    public PagesXTests() : base("configurator-pages-x")
     {
-        if (window is not null)
-        {
-            PageDialogs.Activate(window);
-            window.Close();
-            Dispatcher.UIThread.RunJobs();
-        }
-
-        host?.Dispose();
-        SqliteConnection.ClearAllPools();
-        Directory.Delete(dir, true);
     }
 
-    private IRepositoryManager Manager => host.Services.GetRequiredService<IRepositoryManager>();
-    private MainWindowViewModel Vm => (MainWindowViewModel)window.DataContext!;
-
-    private async Task Open()
-    {
-        host = Host.CreateDefaultBuilder()
-            .UseContentRoot(AppContext.BaseDirectory)
-            .ConfigureAppConfiguration(builder => builder.AddInMemoryCollection(new Dictionary<string, string?>
-            {
-                ["Database:ConnectionStrings"] = "Data Source=" + Path.Combine(dir, "project.svc")
-            }))
-            .ConfigureServices(App.ConfigureServices)
-            .ConfigureServices(services => services.AddSingleton<IDialogService>(dialogs))
-            .Build();
-        foreach (var services in new[] { host.Services, App.Host.Services })
-        {
-            using var scope = services.CreateScope();
-            await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
-        }
-
-        PagesATests.Seed(Manager);
-        window = new MainWindow { DataContext = host.Services.GetRequiredService<MainWindowViewModel>() };
-        window.Show();
-        dialogs.Owner = window;
-        PageDialogs.Activate(window);
-    }
+    private Task Open() => OpenProject(manager => PagesATests.Seed(manager));
 
     /// <summary>Shows the page as a click in the page tree does and returns the names of the rows its tree draws.</summary>
     private List<string> Rows<T>(out T page) where T : ElementNavBarViewModel
