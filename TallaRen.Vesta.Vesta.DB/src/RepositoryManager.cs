@@ -226,7 +226,11 @@ public class RepositoryManager : IRepositoryManager
 
     #region Tactics
 
-    public void AddTactic(Tactic tactic) => Track(tactic);
+    public void AddTactic(Tactic tactic)
+    {
+        Track(tactic);
+        tactic.ParentPanel?.OnTacticsChanged();
+    }
 
     public void RemoveTactics(List<Tactic> tactics)
     {
@@ -234,6 +238,7 @@ public class RepositoryManager : IRepositoryManager
         {
             tactic.TacticElements.ToList().ForEach(RemoveTacticElement);
             tactic.ParentPanel?.Tactics.Remove(tactic);
+            tactic.ParentPanel?.OnTacticsChanged();
             GlobalTactics.Remove(tactic);
             Remove(tactic);
         }

@@ -243,6 +243,7 @@ public sealed class PagesBTests : IDisposable
         var tactic = await AddLocalTactic(page, panel);
         Assert.Equal(nameof(AddTacticWindow), dialogs.Opened.Last());
         Assert.Equal("Local tactic", Saved(db => db.Tactics.Single().Name));
+        Assert.True(Shown(tactic));
 
         page.SelectedEntity = tactic;
         dialogs.Answer = w =>
@@ -258,6 +259,16 @@ public sealed class PagesBTests : IDisposable
         await Run(page.RemoveElementCommand);
         Assert.Empty(panel.Tactics);
         Assert.Equal(0, Saved(db => db.Tactics.Count()));
+        Assert.False(Shown(tactic));
+    }
+
+    /// <summary>Whether the current page's tree draws a row for <paramref name="item"/>.</summary>
+    private bool Shown(object item)
+    {
+        window.UpdateLayout();
+        Dispatcher.UIThread.RunJobs();
+        return Vm.CurrentUserControl!.GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.TreeList.Visuals.TreeListRowControl>()
+            .Any(row => ReferenceEquals(row.Node?.Content, item) && row.IsEffectivelyVisible);
     }
 
     [AvaloniaFact]

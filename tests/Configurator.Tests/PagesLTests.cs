@@ -27,6 +27,7 @@ using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+using TallaRen.Vesta.Vesta.DB.Models;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls;
 using Zenlavo.AvaloniaUI.Controls.Bars;
@@ -225,6 +226,141 @@ public sealed class PagesLTests : ProjectWindowTests
 
         Assert.True(lit);
         Assert.False(zone.IsLight);
+    }
+
+    /// <summary>A zone held by a tactic shows in the tactic's tree under the zone's own name (the row is the tactic element).</summary>
+    [AvaloniaFact]
+    public async Task Tactics_ZoneInATactic_ShowsItsName()
+    {
+        await Open();
+        var (panel, _) = AddPanelWithDetector();
+        var zone = new LogicalElement { Name = "Zone A", Parent = panel.LogicalElements.First() };
+        Manager.AddLogicalElements([zone]);
+        var tactic = new Tactic { Name = "Tactic 1", ParentPanel = panel, Type = ETacticType.Technological };
+        var element = new TacticElement { Tactic = tactic, LogicalElement = zone, Type = ETypeTacticElement.Output };
+        tactic.TacticElements.Add(element);
+        panel.Tactics.Add(tactic);
+        Manager.AddTactic(tactic);
+        var tactics = Page<TacticsUserControlViewModel>();
+        tactics.SelectedTactic = tactic;
+
+        var row = Row(Tree(item => item.Name == "TacticContainersTreeList"), element);
+
+        Assert.Equal("Zone A", row.GetVisualDescendants().OfType<ValidateTextEditor>().Single().EditorValue);
+    }
+
+    /// <summary>A tactic on a panel with no devices still hangs under the panel in the Tactics page's tree.</summary>
+    [AvaloniaFact]
+    public async Task Tactics_PanelWithoutDevices_ShowsItsTactic()
+    {
+        await Open();
+        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        panel.Address = 1;
+        panel.Setting = Manager.GeneralSetting;
+        Manager.AddNewDevices([panel]);
+        var tactic = new Tactic { Name = "Tactic 1", ParentPanel = panel };
+        panel.Tactics.Add(tactic);
+        Manager.AddTactic(tactic);
+        var tactics = Page<TacticsUserControlViewModel>();
+        var tree = Tree(item => ReferenceEquals(item.ItemsSource, tactics.Devices));
+        tree.ExpandAllNodes();
+
+        Row(tree, tactic);
+    }
+
+    /// <summary>"Light" on Global tactics: a zone lights the global tactic holding it, the tactic lights the zone; a second "Light" puts them out.</summary>
+    [AvaloniaFact]
+    public async Task GlobalTactics_Light_LightsTheZoneAndItsTactic()
+    {
+        await Open();
+        var (panel, _) = AddPanelWithDetector();
+        var zones = Page<GroupTreeUserControlViewModel>();
+        zones.SelectedLogicalElement = panel.LogicalElements.First();
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+            vm.Name = "Guarded zone";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(zones.AddElementCommand);
+        var zone = panel.Groups.Single().LogicalElement!;
+        var tactic = new Tactic { Name = "Global 1", GlobalTactic = EGlobalTactic.Глобальная };
+        tactic.TacticElements.Add(new TacticElement { Tactic = tactic, LogicalElement = zone, Type = ETypeTacticElement.InputState });
+        Manager.AddGlobalTactic(tactic);
+        var global = Page<GlobalTacticsUserControlViewModel>();
+
+        global.SelectedLogicalElement = zone;
+        await Run(global.LightElementCommand);
+        var tacticLit = tactic.IsLight;
+        await Run(global.LightElementCommand);
+        global.SelectedTactic = tactic;
+        await Run(global.LightElementCommand);
+        var zoneLit = zone.IsLight;
+        await Run(global.LightElementCommand);
+
+        Assert.True(tacticLit);
+        Assert.True(zoneLit);
+        Assert.False(zone.IsLight || tactic.IsLight);
+    }
+
+    /// <summary>A power supply edited gives each part its own serial: the supply's plus the part's offset.</summary>
+    [AvaloniaFact]
+    public async Task Devices_PowerSupplyEdited_PartsKeepTheirOwnSerials()
+    {
+        await Open();
+        var (panel, _) = AddPanelWithDetector();
+        var ps = DeviceTypeHelper.CreateDevice(EDeviceType.PS);
+        (ps.SerialNumber, ps.Active, ps.Parent, ps.ParentPanel, ps.Setting) = ("11412340", true, panel, panel, Manager.GeneralSetting);
+        panel.Children.Add(ps);
+        foreach (var (type, i) in DeviceHelper.GetMultiModulesList(EDeviceType.PS).Select((type, i) => (type, i)))
+        {
+            var part = DeviceTypeHelper.CreateDevice(type);
+            (part.Active, part.Address, part.Parent, part.ParentPanel, part.Setting) = (true, 3 + i, ps, panel, Manager.GeneralSetting);
+            part.SerialNumber = (11412340 + part.DeviceType.MinSerialNumber).ToString();
+            ps.Children.Add(part);
+        }
+
+        Manager.AddNewDevices([ps, .. ps.Children]);
+        // The edit window of a power supply: its setting (the supply's serial) changed, then saved.
+        var edit = new EditDeviceViewModel(ps, Manager);
+        _ = new DeviceSetting(EDeviceType.PS, 1, "11412350", Manager.GeneralSetting, () => edit.DeviceSettings, ps, [panel], [.. Manager.AllDevices]);
+        edit.SaveDevicesSettingsCommand.Execute(null);
+
+        Assert.Equal(["11412350", "11412351", "11412352", "11412353", "11412354"],
+            ps.Children.OrderBy(item => item.DeviceType.MinSerialNumber).Select(item => item.SerialNumber));
+    }
+
+    /// <summary>A POO read from its XML configuration is a POO device: it lands on the Devices page and its clients editor opens with its client.</summary>
+    [AvaloniaFact]
+    public async Task Devices_PooFromItsConfiguration_OpensItsClients()
+    {
+        await Open();
+        var config = new TallaRen.Vesta.Common.BuilderXML.Model.PooConfig { PanelId = "5", Serial = "10400001", IsDhcp = "0", NetMode = "0", TimeoutMainLine = "1", TimeoutReserveLine = "2" };
+        config.Clients.Add(new TallaRen.Vesta.Common.BuilderXML.Model.PooClientConfig { IpClient = "127.0.0.1", PortClient = "5000", TimeoutMessage = "3", TimeoutAnswer = "4" });
+        var builder = new TallaRen.Vesta.Configurator.BuilderXML.BuilderConfiguration.PooBuilderConfiguration(Manager);
+        builder.Build(config, null!);
+        builder.Save();
+        var poo = Assert.IsType<PooDevice>(Manager.AllDevices.Single(item => item.SerialNumber == "10400001"));
+        var devices = Page<DeviceGridTreeUserControlViewModel>();
+        devices.SelectedDevice = poo;
+        var clients = -1;
+        dialogs.Answer = w =>
+        {
+            clients = Assert.IsType<PooClientsEditorViewModel>(w.DataContext).PooClientElements.Count;
+            w.Close(false);
+        };
+        await Run(devices.EditPooClientsCommand);
+
+        Assert.Equal(1, clients);
+    }
+
+    /// <summary>The navigation lists the zones page under its title, not a bare key.</summary>
+    [AvaloniaFact]
+    public async Task Navigation_ZonesPage_HasItsTitle()
+    {
+        await Open();
+
+        Assert.Equal(TallaRen.Vesta.Common.ResManager.Zones, Page<GroupTreeUserControlViewModel>().Name);
     }
 
     /// <summary>

@@ -8,7 +8,9 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Configurator;
+using TallaRen.Vesta.Configurator.Controls.Editors;
 using TallaRen.Vesta.Configurator.Data;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
 using TallaRen.Vesta.Configurator.ViewModels.Base;
@@ -21,6 +23,7 @@ using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Bars;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
+using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.Ribbon;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 
@@ -140,5 +143,135 @@ public sealed class PagesXTests : ProjectWindowTests
             .Single(item => item.FindAncestorOfType<DataRowControlBase>()?.Row == exit);
         Assert.True(editor.IsEffectivelyVisible);
         Assert.Equal(ResManager.OnStartDelaySignal, editor.DisplayText);
+    }
+
+    /// <summary>The editor a row's cell of <paramref name="field"/> draws on the current page.</summary>
+    private T Editor<T>(Device device, string field) where T : Control
+    {
+        Dispatcher.UIThread.RunJobs();
+        window.UpdateLayout();
+        var row = Vm.CurrentUserControl!.GetVisualDescendants().OfType<DataRowControlBase>().Single(item => item.IsVisible && item.Row == device);
+        return row.GetVisualDescendants().OfType<CellControl>().Single(cell => cell.CellData.Column.FieldName == field)
+            .GetVisualDescendants().OfType<T>().First();
+    }
+
+    /// <summary>
+    /// Entries rows: the entry settings show on entries only (not on the panel's row), and the alarm drop-down offers the
+    /// entry model's alarm responses, editable as the model allows (AM_NC keeps its alarm); the connection and signal drop-downs list their types.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Entries_Rows_EntrySettingsOnEntriesOnly_AlarmAsTheModelAllows()
+    {
+        await Open();
+        Rows<EntriesGridTreeUserControlViewModel>(out var page);
+        page.ExpandAllNodesCommand.Execute(null);
+        var panel = Manager.AllDevices.Single(item => item.Name == "Panel");
+        var detector = Manager.AllDevices.Single(item => item.Name == "Detector 1");
+
+        Assert.False(Editor<SpinEditor>(panel, "AlarmDelay").IsVisible);
+        Assert.True(Editor<SpinEditor>(detector, "AlarmDelay").IsVisible);
+        var alarm = Editor<ComboBoxEditor>(detector, "EAlarm");
+        Assert.Equal(detector.DeviceType.AlarmResponseModes, alarm.ItemsSource.Cast<EAlarm>());
+        Assert.False(alarm.IsEnabled);
+        Assert.Equal(Enum.GetValues<ETypeEntry>(), Editor<ComboBoxEditor>(detector, "TypeEntry").ItemsSource.Cast<ETypeEntry>());
+        Assert.Equal(Enum.GetValues<EEntryTypeSignal>(), Editor<ComboBoxEditor>(detector, "TypeSignal").ItemsSource.Cast<EEntryTypeSignal>());
+    }
+
+    /// <summary>
+    /// Exits rows: the failure settings show on exits that answer zones (not on the panel's row, nor on a control output),
+    /// the start stage is editable on a staged-alarm exit only, and an exit left out of the panel's configuration (no
+    /// serial number) has a grey name cell.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Exits_Rows_FailureSettingsAndStartStage_FollowTheSignal()
+    {
+        await Open();
+        Rows<ExitsGridTreeUserControlViewModel>(out var page);
+        page.ExpandAllNodesCommand.Execute(null);
+        var panel = Manager.AllDevices.Single(item => item.Name == "Panel");
+        var exit = (ExitDevice)Manager.AllDevices.Single(item => item.Name == "Exit 1");
+
+        Assert.False(Editor<CheckEditor>(panel, "NoBadToZone").IsVisible);
+        Assert.True(Editor<CheckEditor>(exit, "NoBadToZone").IsVisible);
+        Assert.False(Editor<SpinEditor>(exit, "StartStage").IsEnabled);
+
+        exit.Signal = EExitTypeSignal.StagedAlarm;
+        Assert.True(Editor<SpinEditor>(exit, "StartStage").IsEnabled);
+
+        exit.Signal = EExitTypeSignal.Control;
+        Assert.False(Editor<CheckEditor>(exit, "NoBadToZone").IsVisible);
+
+        exit.State = false;
+        Assert.Equal(Avalonia.Media.Brushes.LightGray, Editor<ValidateTextEditor>(exit, "Name").Background);
+    }
+
+    /// <summary>The Алгоритм drop-down opens on the tree of signals; picking one sets the exit's signal.</summary>
+    [AvaloniaFact]
+    public async Task Exits_AlgorithmDropDown_PickingASignal_SetsTheExitsSignal()
+    {
+        await Open();
+        Rows<ExitsGridTreeUserControlViewModel>(out var page);
+        page.ExpandAllNodesCommand.Execute(null);
+        var exit = (ExitDevice)Manager.AllDevices.Single(item => item.Name == "Exit 1");
+        var list = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().First(item => item.Name == "DeviceTreeList");
+        page.SelectedDevice = exit;
+        list.FocusedColumn = list.Columns.Single(column => column.FieldName == "Signal");
+        Assert.True(list.ShowEditor());
+        var editor = Editor<GridComboBoxEditor>(exit, "Signal");
+
+        editor.IsPopupOpen = true;
+        Dispatcher.UIThread.RunJobs();
+        var tree = ((GridComboBoxPopupControl)editor.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single(item => item.Name == "PART_ItemsSelector");
+        tree.UpdateLayout();
+        Assert.Contains(tree.GetVisualDescendants().OfType<DataRowControlBase>(), row => row.IsVisible);
+        tree.FocusedItem = ExitDevice.AlgorithmModeTypes.Single(item => Equals(item.ElementMode, EExitTypeSignal.OnFire));
+        editor.ClosePopupCommand.Execute(PopupCloseMode.Apply);
+
+        Assert.Equal(EExitTypeSignal.OnFire, exit.Signal);
+    }
+
+    /// <summary>
+    /// The Вид ribbon's light button on the Entries page lights the selected entry, its row in a zone and that zone (the
+    /// entry's name cell shows it), and puts them out again; on the Exits page it lights the selected exit.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Light_FromTheRibbon_OnEntriesAndExits_LightsWhatTheDeviceIsTiedTo()
+    {
+        LogicalElement zone = null!, placed = null!;
+        await OpenProject(manager =>
+        {
+            PagesATests.Seed(manager);
+            zone = manager.AllLogicalElements.Single(item => item.Name == "Fire zone 1");
+            var entry = manager.AllDevices.Single(item => item.Name == "Detector 1");
+            placed = new LogicalElement { Parent = zone, Device = entry, Name = entry.Name };
+            zone.Children.Add(placed);
+            manager.AddLogicalElements([placed]);
+            manager.Save();
+        });
+        var ribbon = window.FindControl<RibbonControl>("Ribbon")!;
+        ribbon.SelectedPage = ribbon.Pages.Single(ribbonPage => Equals(ribbonPage.Header, ResManager.View));
+        window.UpdateLayout();
+        var light = ribbon.SelectedPage.Groups.SelectMany(group => group.Items).OfType<ToolbarButtonItem>().Single(item => Equals(item.Header, ResManager.LightOn));
+        var detector = Manager.AllDevices.Single(item => item.Name == "Detector 1");
+        var exit = Manager.AllDevices.Single(item => item.Name == "Exit 1");
+
+        Rows<EntriesGridTreeUserControlViewModel>(out var entries);
+        entries.ExpandAllNodesCommand.Execute(null);
+        entries.SelectedDevice = detector;
+        await Run(light.Command!);
+        Assert.True(detector.IsLight && placed.IsLight && zone.IsLight);
+        Assert.False(Manager.AllDevices.Single(item => item.Name == "Detector 2").IsLight);
+        Assert.Contains("isLight", Editor<ValidateTextEditor>(detector, "Name").Classes);
+
+        await Run(light.Command!);
+        Assert.False(detector.IsLight || placed.IsLight || zone.IsLight);
+
+        Rows<ExitsGridTreeUserControlViewModel>(out var exits);
+        exits.ExpandAllNodesCommand.Execute(null);
+        exits.SelectedDevice = exit;
+        await Run(light.Command!);
+        Assert.True(exit.IsLight);
+        Assert.Contains("isLight", Editor<ValidateTextEditor>(exit, "Name").Classes);
+        await Run(light.Command!);
     }
 }

@@ -77,8 +77,8 @@ namespace TallaRen.Vesta.Common.Enums
         Reader,
         Registrator,
         Relay,
-        RemoteKeyboard,
-        Repeater,
+        RemoteKeyboard = Keyboard, // the catalogue's keyboards (D64, DCWF, DC3232, DCF) have Mode Keyboard
+        Repeater = 67,
         Ring,
         STUZ,
         SecurityZone,

@@ -568,8 +568,8 @@ public enum EDeviceType
     GLOBAL_PASSIVE_SHLEIF,
     GPP,
     GasDetector,
-    Gateway,
-    Gemini,
+    Gateway = POO_SPI, // the POO the Configurator builds (PooBuilderConfiguration) is the catalogue's POO_SPI
+    Gemini = 160,
     GsmPanel,
     HKW,
     HKW2,

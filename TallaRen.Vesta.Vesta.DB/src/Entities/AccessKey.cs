@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using DevExpress.XtraEditors.DXErrorProvider;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.UI.Models;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
@@ -13,7 +14,7 @@ namespace TallaRen.Vesta.Vesta.DB.Entities;
 public partial class AccessKey : Entity
 {
     [ObservableProperty] private string code = string.Empty;
-    [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement))] private EAccessKeyAction action;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement), nameof(IsEditRays), nameof(IsEditGroups), nameof(IsEditEntries), nameof(IsEditExits))] private EAccessKeyAction action;
 
     public List<LogicalElement> DeviceLogicalElements { get; set; } = [];
     public List<LogicalElement> ZoneLogicalElements { get; set; } = [];
@@ -23,13 +24,32 @@ public partial class AccessKey : Entity
 
     [NotMapped] public ESwitchElement ESwitchElement => AccessKeyHelper.GetESwitchElement(Action);
 
+    // Which element cells of the grid row take a pick: the add window's rules (AddAccessKeyViewModel.IsVisible*).
+    [NotMapped] public bool IsEditRays => ESwitchElement == ESwitchElement.Unified && Action is not (EAccessKeyAction.SetContourEntry or EAccessKeyAction.SetContourExit
+        or EAccessKeyAction.SlideToArmEntry or EAccessKeyAction.SlideToArmExit or EAccessKeyAction.TimezoneGroups);
+    [NotMapped] public bool IsEditGroups => ESwitchElement is ESwitchElement.GroupOnly or ESwitchElement.Unified;
+    [NotMapped] public bool IsEditEntries => ESwitchElement == ESwitchElement.EntriesExits;
+    [NotMapped] public bool IsEditExits => ESwitchElement == ESwitchElement.EntriesExits;
+
+    /// <summary>The action picker's tree (groups, then the actions under them).</summary>
+    [NotMapped] public List<ModeElementNode> AccessKeyModeTypes => ModeTree;
+    private static readonly List<ModeElementNode> ModeTree = ModeTypes.Tree<EAccessKeyModeGroup, EAccessKeyAction>();
+
     [NotMapped] public List<object> EntriesLogicalElementsList { get => LinkedLists.Get(DeviceLogicalElements, LinkedLists.IsEntry); set => LinkedLists.Set(DeviceLogicalElements, LinkedLists.IsEntry, value); }
     [NotMapped] public List<object> ExitsLogicalElementsList { get => LinkedLists.Get(DeviceLogicalElements, LinkedLists.IsExit); set => LinkedLists.Set(DeviceLogicalElements, LinkedLists.IsExit, value); }
     [NotMapped] public List<object> RaysLogicalElementsList { get => LinkedLists.Get(ZoneLogicalElements, LinkedLists.IsRay); set => LinkedLists.Set(ZoneLogicalElements, LinkedLists.IsRay, value); }
     [NotMapped] public List<object> GroupsLogicalElementsList { get => LinkedLists.Get(ZoneLogicalElements, LinkedLists.IsGroup); set => LinkedLists.Set(ZoneLogicalElements, LinkedLists.IsGroup, value); }
-    [NotMapped] public List<object> KeyboardsList => Keyboards.Cast<object>().ToList();
-    [NotMapped] public List<object> KeysList => Keys.Cast<object>().ToList();
-    [NotMapped] public List<object> PanelsList => Panels.Cast<object>().ToList();
+    [NotMapped] public List<object> KeyboardsList { get => Keyboards.Cast<object>().ToList(); set => Replace(Keyboards, value); }
+    [NotMapped] public List<object> KeysList { get => Keys.Cast<object>().ToList(); set => Replace(Keys, value); }
+    [NotMapped] public List<object> PanelsList { get => Panels.Cast<object>().ToList(); set => Replace(Panels, value); }
+
+    /// <summary>The grid's multi-select cells (keyboards, keys, panels) replace the list with the ticked ones.</summary>
+    private void Replace<T>(List<T> list, List<object>? value, [System.Runtime.CompilerServices.CallerMemberName] string? name = null)
+    {
+        list.Clear();
+        list.AddRange((value ?? []).OfType<T>());
+        OnPropertyChanged(name);
+    }
 
     /// <summary>
     /// Name and code are required; a key that acts on devices or zones needs at least one, and a key accepted

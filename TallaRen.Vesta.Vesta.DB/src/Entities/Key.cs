@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using CommunityToolkit.Mvvm.ComponentModel;
+using Avalonia.Media;
 using Newtonsoft.Json;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
@@ -11,7 +12,7 @@ namespace TallaRen.Vesta.Vesta.DB.Entities;
 public partial class Key : KeyboardElement
 {
     [ObservableProperty] private EKeyType type;
-    [ObservableProperty] private EKeyAccess access;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(Status))] private EKeyAccess access;
     [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement))] private EKeyAction? action;
 
     [JsonIgnore] public List<LogicalElement> DeviceLogicalElements { get; set; } = [];
@@ -19,6 +20,9 @@ public partial class Key : KeyboardElement
     [JsonIgnore] public List<AccessKey> AccessKeys { get; set; } = [];
 
     [NotMapped] [JsonIgnore] public ESwitchElement ESwitchElement => AccessKeyHelper.FromModeGroup(Action);
+
+    /// <summary>Fill of the button on the keyboard views: a blocked key (access Block) is greyed, the others are clear.</summary>
+    [NotMapped] [JsonIgnore] public IBrush Status => Access == EKeyAccess.Block ? Brushes.LightGray : Brushes.Transparent;
 
     [NotMapped] [JsonIgnore]
     public List<object> AccessKeysList

@@ -1,6 +1,8 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Common.UI.Models;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 
@@ -31,6 +33,14 @@ public partial class Keyboard : KeyboardElement
     [NotMapped] [JsonIgnore] public List<Led> Leds => Elements.OfType<Led>().ToList();
     [NotMapped] [JsonIgnore] public List<Section> Sections => Elements.OfType<Section>().ToList();
     [NotMapped] [JsonIgnore] public List<PublicLed> PublicLeds => Elements.OfType<PublicLed>().ToList();
+
+    /// <summary>The key action picker's tree (groups, then the actions under them).</summary>
+    [NotMapped] [JsonIgnore] public List<ModeElementNode> KeyModeTypes => KeyModeTree;
+    /// <summary>The LED mode picker's tree (groups, then the modes under them).</summary>
+    [NotMapped] [JsonIgnore] public List<ModeElementNode> LedModeTypes => LedModeTree;
+
+    private static readonly List<ModeElementNode> KeyModeTree = ModeTypes.Tree<EKeyModeGroup, EKeyAction>();
+    private static readonly List<ModeElementNode> LedModeTree = ModeTypes.Tree<ELedModeGroup, ELedMode>();
 
     [NotMapped] [JsonIgnore] public string ElementId => ElementGuid.ToString();
     [NotMapped] [JsonIgnore] public override string ParentElementId => Device?.ElementGuid.ToString() ?? string.Empty;

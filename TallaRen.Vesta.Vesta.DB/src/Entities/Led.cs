@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using CommunityToolkit.Mvvm.ComponentModel;
+using Avalonia.Media;
 using Newtonsoft.Json;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Vesta.DB.Entities.Base;
@@ -10,8 +11,8 @@ namespace TallaRen.Vesta.Vesta.DB.Entities;
 /// <summary>Keyboard LED: mode, colour and the devices or zones it shows.</summary>
 public partial class Led : KeyboardElement
 {
-    [ObservableProperty] private ELedColor ledColor;
-    [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement))] private ELedMode? mode;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(Status))] private ELedColor ledColor;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement), nameof(Status))] private ELedMode? mode;
     [ObservableProperty] private bool sound;
 
     [JsonIgnore] public List<LogicalElement> DeviceLogicalElements { get; set; } = [];
@@ -19,6 +20,18 @@ public partial class Led : KeyboardElement
 
     /// <summary>What the LED's mode links it to (devices, zones or nothing).</summary>
     [NotMapped] [JsonIgnore] public ESwitchElement ESwitchElement => AccessKeyHelper.FromModeGroup(Mode);
+
+    /// <summary>
+    /// The lamp's three segments on the keyboard views, one per <see cref="ELedColor"/> (red, green, yellow): an LED
+    /// given a mode shows the colour it lights in, an unused one stays dark (transparent).
+    /// </summary>
+    [NotMapped] [JsonIgnore]
+    public IBrush[] Status => Enum.GetValues<ELedColor>().Select(color => Mode != null && color == LedColor ? ColorBrushes[color] : Brushes.Transparent).ToArray();
+
+    private static readonly Dictionary<ELedColor, IBrush> ColorBrushes = new()
+    {
+        [ELedColor.Red] = Brushes.Red, [ELedColor.Green] = Brushes.LimeGreen, [ELedColor.Yellow] = Brushes.Yellow
+    };
 
     [NotMapped] [JsonIgnore] public List<object> EntriesLogicalElementsList { get => LinkedLists.Get(DeviceLogicalElements, LinkedLists.IsEntry); set => LinkedLists.Set(DeviceLogicalElements, LinkedLists.IsEntry, value); }
     [NotMapped] [JsonIgnore] public List<object> ExitsLogicalElementsList { get => LinkedLists.Get(DeviceLogicalElements, LinkedLists.IsExit); set => LinkedLists.Set(DeviceLogicalElements, LinkedLists.IsExit, value); }

@@ -21,5 +21,7 @@ public partial class Tactic : Entity
 
     public List<TacticElement> TacticElements { get; set; } = [];
 
+    /// <summary>A tactic is a leaf of the Tactics page's panel tree.</summary>
+    [NotMapped] public bool HasChildren => false;
     [NotMapped] public string LocalName => ParentPanel == null ? Name : $"{ParentPanel.AddressString} {Name}";
 }

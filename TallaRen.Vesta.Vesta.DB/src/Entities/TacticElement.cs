@@ -14,4 +14,7 @@ public partial class TacticElement : Entity
 
     public int? LogicalElementId { get; set; }
     public LogicalElement? LogicalElement { get; set; }
+
+    /// <summary>The tactic's row shows (and stores) the name of the zone or device it holds.</summary>
+    public override string Name { get => LogicalElement?.Name ?? base.Name; set => base.Name = value; }
 }

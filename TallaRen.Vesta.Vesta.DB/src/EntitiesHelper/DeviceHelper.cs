@@ -133,7 +133,8 @@ public static class DeviceHelper
     {
         powerSupply.Active = setting.Active ?? powerSupply.Active;
         powerSupply.SerialNumber = setting.Serial;
-        powerSupply.Children.ForEach(item => item.SerialNumber = setting.Serial);
+        // Each part keeps its own serial: the supply's plus its catalogue offset, as AddPowerSupply gives it.
+        powerSupply.Children.ForEach(item => item.SerialNumber = $"{int.Parse(setting.Serial) + item.DeviceType!.MinSerialNumber}");
     }
 
     /// <summary>

@@ -35,6 +35,8 @@ public partial class DeviceSetting : ObservableObject
     public int Number { get; }
     public GeneralSetting GeneralSetting { get; }
     public IDeviceInfo? DeviceInfo => DeviceType is { } type && DeviceInfoHelper.DeviceInfos.TryGetValue(type, out var info) ? info : null;
+    /// <summary>The signal types an entry's drop-down offers.</summary>
+    public List<EEntryTypeSignal> Signals => [.. Enum.GetValues<EEntryTypeSignal>()];
     /// <summary>The algorithm picker's tree (as an exit device's).</summary>
     public List<TallaRen.Vesta.Common.UI.Models.ModeElementNode> ExitAlgorithmModeTypes => ExitDevice.AlgorithmModeTypes;
 

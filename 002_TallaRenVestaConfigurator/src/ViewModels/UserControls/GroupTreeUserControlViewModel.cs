@@ -29,7 +29,7 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
         [ObservableProperty]
         private Group? copyElement;
 
-        public override string Name { get; set; } = "group";
+        public override string Name { get; set; } = ResManager.Zones;
 
         public GroupTreeUserControlViewModel(IElementService elementService, IRepositoryManager manager,
             IOptions<WindowSettings> windowSettings) : base(elementService, manager)

@@ -60,8 +60,13 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
         }
         protected override void OnPropertyChanged(AvaloniaPropertyChangedEventArgs change) {
             base.OnPropertyChanged(change);
-            if(change.Property == RibbonCommandLayoutProperty)
+            if(change.Property == RibbonCommandLayoutProperty) {
                 UpdateDropDownButton();
+                // The groups shown lay their items out in the new layout.
+                foreach(var container in GetRealizedContainers())
+                    if(container is RibbonPageGroup group)
+                        group.RibbonCommandLayout = RibbonCommandLayout;
+            }
         }
         /// <summary>
         /// Shows the command layout switch only when the ribbon allows it; its menu offers the
@@ -96,6 +101,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
             base.PrepareContainerForItemOverride(container, item, index);
             if(container is RibbonPageGroup group) {
                 group.RibbonCore = Ribbon;
+                group.RibbonCommandLayout = RibbonCommandLayout;
                 if(group.IsGeneratedContainer) {
                     group.Page = Ribbon?.SelectedPage;
                     group.TrySetItemsManager(Ribbon);

@@ -20,7 +20,10 @@ public abstract partial class Entity : ObservableObject, IEntity
 
     [ObservableProperty] [property: JsonIgnore] private Guid elementGuid = Guid.NewGuid();
 
-    [ObservableProperty] private string name = string.Empty;
+    private string name = string.Empty;
+
+    /// <summary>Element name; virtual so a row that stands for another element (a tactic's zone) shows that one's name.</summary>
+    public virtual string Name { get => name; set => SetProperty(ref name, value); }
 
     /// <summary>Validation results by property name; an unknown name reads as "no error".</summary>
     [NotMapped] [JsonIgnore] public ErrorDictionary Errors { get; } = new();

@@ -1,4 +1,7 @@
+using System.ComponentModel;
 using System.ComponentModel.DataAnnotations.Schema;
+using Avalonia.Media;
+using Avalonia.Media.Immutable;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Newtonsoft.Json;
 using TallaRen.Vesta.Common.Enums;
@@ -17,7 +20,24 @@ public abstract partial class KeyboardElement : Entity, IDescribed
     [ObservableProperty] private double fontSize = 12;
     [ObservableProperty] private EOrientation orientation;
 
-    [ObservableProperty] [property: NotMapped, JsonIgnore] private bool isSelected;
+    [ObservableProperty] [property: NotMapped, JsonIgnore] [NotifyPropertyChangedFor(nameof(StatusElement))] private bool isSelected;
+
+    /// <summary>
+    /// Background of the element on the keyboard views: the selected element stands out, a lit one ("Высветить")
+    /// shows the highlight, the others are transparent (and still take clicks).
+    /// </summary>
+    [NotMapped] [JsonIgnore]
+    public IBrush StatusElement => IsSelected ? SelectedBrush : IsLight ? LightBrush : Brushes.Transparent;
+
+    private static readonly IBrush SelectedBrush = new ImmutableSolidColorBrush(0xA03399FF);
+    private static readonly IBrush LightBrush = new ImmutableSolidColorBrush(0xA0FFD54F);
+
+    protected override void OnPropertyChanged(PropertyChangedEventArgs e)
+    {
+        base.OnPropertyChanged(e);
+        if (e.PropertyName == nameof(IsLight))
+            OnPropertyChanged(nameof(StatusElement));
+    }
 
     [JsonIgnore] public int? KeyboardId { get; set; }
 

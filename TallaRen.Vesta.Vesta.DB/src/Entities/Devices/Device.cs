@@ -23,7 +23,7 @@ public partial class Device : Entity, IAddress, ISortPriority
     [ObservableProperty] private int? address;
     [ObservableProperty] private string addressString = string.Empty;
     [ObservableProperty] private string serialNumber = string.Empty;
-    [ObservableProperty] private bool state = true;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(SystemState))] private bool state = true;
     [ObservableProperty] private string? textForLoading;
     [ObservableProperty] private bool isUniqTextForLoading;
     [ObservableProperty] private int countNoAddressDevice;
@@ -69,7 +69,7 @@ public partial class Device : Entity, IAddress, ISortPriority
     /// <summary>The parent the device trees of the zone pages hang a device under.</summary>
     [NotMapped] public Guid? ParentViewGuid => Parent?.ElementGuid;
     [NotMapped] public Guid? ParentPanelGuid => ParentPanel?.ElementGuid;
-    [NotMapped] public bool HasChildren => Children.Count > 0;
+    [NotMapped] public virtual bool HasChildren => Children.Count > 0;
     [NotMapped] public int? AddressPriority => Address;
     [NotMapped] public int Priority => DeviceHelper.GetDevicePriority(Type);
 
@@ -92,6 +92,30 @@ public partial class Device : Entity, IAddress, ISortPriority
     [NotMapped] public bool IsNoFakeAndNoPanelDevice => this is not Panel && !DeviceTypeHelper.IsFakeDevice(Type);
     /// <summary>An output: the exits page and property grid show its algorithm, stage and delays.</summary>
     [NotMapped] public bool IsExitDevice => this is ExitDevice;
+    /// <summary>An input: the entries page and property grid show its delays, signal and alarm.</summary>
+    [NotMapped] public bool IsEntryDevice => this is EntryDevice;
+    /// <summary>The alarm responses an entry's alarm drop-down offers: its model's.</summary>
+    [NotMapped] public List<EAlarm> Alarms => DeviceType?.AlarmResponseModes ?? [];
+    /// <summary>The connection types an entry's drop-down offers (the edit window's rule: normally closed/open under an IR sabotage entry or a Pcron).</summary>
+    [NotMapped] public List<ETypeEntry> TypeEntries => Parent?.Type is EDeviceType.IrSabotageEntry or EDeviceType.Pcron ? [ETypeEntry.nC, ETypeEntry.nO] : [.. Enum.GetValues<ETypeEntry>()];
+    /// <summary>The signal types an entry's drop-down offers.</summary>
+    [NotMapped] public List<EEntryTypeSignal> Signals => [.. Enum.GetValues<EEntryTypeSignal>()];
+    /// <summary>Whether an entry's alarm may be changed: its model's rule.</summary>
+    [NotMapped] public bool EditDeviceAlarm => DeviceType?.EditDeviceAlarm ?? false;
+    /// <summary>Whether an entry shows its auto-rearm flag: its model's rule.</summary>
+    [NotMapped] public bool VisibleAutoRearm => DeviceType?.VisibleAutoRearm ?? false;
+    /// <summary>
+    /// Whether an exit shows its failure settings (no failure to the zone, off on failure, no failure on a zone alarm): exits
+    /// that answer zones do, control, power, indication and service outputs don't (as the exit property grid shows them).
+    /// </summary>
+    [NotMapped]
+    public bool VisibleExitDisableSettings =>
+        this is ExitDevice { Signal: not (EExitTypeSignal.Control or EExitTypeSignal.Power or EExitTypeSignal.Indication or EExitTypeSignal.Service) };
+    /// <summary>
+    /// Background of the device's name cell: a device that goes into no configuration written to the panel (no serial
+    /// number, <see cref="State"/> false) is greyed; the others keep the theme's.
+    /// </summary>
+    [NotMapped] public object SystemState => State ? Avalonia.AvaloniaProperty.UnsetValue : Avalonia.Media.Brushes.LightGray;
 
     /// <summary>Group of a device model, from its catalogue attribute.</summary>
     public static EDeviceGroup GetGroup(EDeviceType? type) =>

@@ -9,7 +9,7 @@ namespace TallaRen.Vesta.Vesta.DB.Entities.Devices;
 /// <summary>Exit (output): relays, sirens, start modules.</summary>
 public partial class ExitDevice : Device
 {
-    [ObservableProperty] private EExitTypeSignal signal;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(VisibleExitDisableSettings), nameof(IsEditStartStage))] private EExitTypeSignal signal;
     [ObservableProperty] private EExitMode? activeMode;
     [ObservableProperty] private EExitMode? passiveMode;
     [ObservableProperty] private int activeTime;
@@ -27,6 +27,10 @@ public partial class ExitDevice : Device
     /// </summary>
     [NotMapped]
     public List<ModeElementNode> ExitAlgorithmModeTypes => AlgorithmModeTypes;
+
+    /// <summary>The start stage is set only on a staged-alarm exit (the property grid's rule).</summary>
+    [NotMapped]
+    public bool IsEditStartStage => Signal == EExitTypeSignal.StagedAlarm;
 
     /// <summary>One tree for every exit (its nodes are read only).</summary>
     public static readonly List<ModeElementNode> AlgorithmModeTypes =

@@ -48,6 +48,10 @@ public partial class Panel : RootDevice, IAddress
 
     [NotMapped] public override int? ChildrenBusyAddressCount => ChildrenDevices.Where(item => item.Parent != null).Sum(item => item.BusyAddressCount);
     [NotMapped] public override int ChildrenCount => ChildrenDevices.Count;
+    /// <summary>The Tactics page hangs a panel's tactics under it, so a panel with tactics and no devices still opens.</summary>
+    [NotMapped] public override bool HasChildren => base.HasChildren || Tactics.Count > 0;
+    /// <summary>Tells the Tactics page's tree that a tactic joined or left the panel, so the panel's row shows its tactics.</summary>
+    public void OnTacticsChanged() => OnPropertyChanged(nameof(Tactics));
     [NotMapped] public override int MaxLogicalElement => MaxLink;
 
     /// <summary>Counts the zone memberships of this panel's devices and of the panel's own zones.</summary>

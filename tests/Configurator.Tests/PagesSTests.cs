@@ -1,0 +1,90 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Configurator.Templates;
+using TallaRen.Vesta.Configurator.ViewModels.UserControls;
+using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
+using Xunit;
+using Zenlavo.AvaloniaUI.Controls.Bars;
+using Zenlavo.AvaloniaUI.Controls.Docking.Internal;
+using Zenlavo.AvaloniaUI.Controls.Ribbon;
+
+namespace Configurator.Tests;
+
+/// <summary>
+/// The Devices page's settings pane (the bottom auto-hide "Settings" pane holding the property grids) and the Вид
+/// ribbon's settings buttons, on the project PagesATests seeds, with the main window shown as App shows it.
+/// </summary>
+public sealed class PagesSTests : ProjectWindowTests
+{
+    public PagesSTests() : base("configurator-pages-s")
+    {
+    }
+
+    private void Click(Control control)
+    {
+        var point = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), window)!.Value;
+        window.MouseDown(point, MouseButton.Left);
+        window.MouseUp(point, MouseButton.Left);
+        Dispatcher.UIThread.RunJobs();
+        window.UpdateLayout();
+    }
+
+    /// <summary>
+    /// Selecting the panel on the Devices page and clicking the "Settings" tab at the bottom of the page opens the pane
+    /// with the panel's property grid; a second click on the tab hides it again.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Devices_SettingsTab_OpensThePaneWithTheSelectedPanelsPropertyGrid()
+    {
+        await OpenProject(manager => PagesATests.Seed(manager));
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = Manager.AllDevices.OfType<Panel>().Single();
+        Dispatcher.UIThread.RunJobs();
+        window.UpdateLayout();
+
+        var view = Vm.CurrentUserControl!;
+        var tab = view.GetVisualDescendants().OfType<AutoHideGroupItem>().Single();
+        Assert.True(tab.IsEffectivelyVisible);
+        Assert.Equal(ResManager.Settings, Assert.Single(tab.GetVisualDescendants().OfType<TextBlock>()).Text);
+        Click(tab);
+
+        var grid = view.GetVisualDescendants().OfType<PanelPropertyGrid>().Single();
+        Assert.True(grid.IsEffectivelyVisible);
+        Assert.True(grid.Bounds.Height > 0);
+
+        Click(tab);
+        Assert.False(view.GetVisualDescendants().OfType<PanelPropertyGrid>().Any(item => item.IsEffectivelyVisible));
+    }
+
+    /// <summary>
+    /// The Вид ribbon's first "Настройки" button (SimplifyRibbonCommand) turns the ribbon to its simplified layout: each
+    /// group's commands in one row (the groups had kept their three rows, their items shrunk to bare glyphs); a second
+    /// click brings the classic layout back, the commands with their names.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task View_SimplifyRibbon_LaysTheGroupsOutInOneRow_AndBack()
+    {
+        await OpenProject();
+        var ribbon = window.FindControl<RibbonControl>("Ribbon")!;
+        ribbon.SelectedPage = ribbon.Pages.Single(ribbonPage => Equals(ribbonPage.Header, ResManager.View));
+        window.UpdateLayout();
+        var items = ribbon.SelectedPage.Groups.Single(group => Equals(group.Header, ResManager.Systems)).Items.OfType<ToolbarButtonItem>().ToList();
+        var button = ribbon.SelectedPage.Groups.SelectMany(group => group.Items).OfType<ToolbarButtonItem>().First(item => Equals(item.Header, ResManager.Settings));
+
+        Click(button);
+        Assert.Equal(RibbonCommandLayout.Simplified, ribbon.CommandLayout);
+        Assert.All(items, item => Assert.Equal(0, item.Bounds.Y));
+        Assert.Equal(items.Count, items.Select(item => item.Bounds.X).Distinct().Count());
+
+        Click(button);
+        Assert.Equal(RibbonCommandLayout.Classic, ribbon.CommandLayout);
+        Assert.Contains(items, item => item.Bounds.Y > 0);
+        Assert.Contains(items[1].GetVisualDescendants().OfType<TextBlock>(), text => text.IsEffectivelyVisible && text.Text == (string)items[1].Header!);
+    }
+}
