@@ -202,6 +202,76 @@ public sealed class PagesATests : ProjectWindowTests
         Assert.NotNull(report);
     }
 
+    /// <summary>A catalogue module with its parts under the panel (each part active, at its own address).</summary>
+    private Device AddModule(Panel panel, EDeviceType type, int serial)
+    {
+        var module = Add(panel, type, 0, type.ToString());
+        (module.Address, module.SerialNumber, module.Active, module.Setting) = (null, serial.ToString(), true, Manager.GeneralSetting);
+        foreach (var (part, i) in DeviceHelper.GetMultiModulesList(type).Select((part, i) => (part, i)))
+        {
+            var device = DeviceTypeHelper.CreateDevice(part);
+            (device.Active, device.Address, device.Parent, device.ParentPanel, device.Setting) = (true, 10 + i, module, panel, Manager.GeneralSetting);
+            device.SerialNumber = module.Type.IsPowerSupply() ? (serial + device.DeviceType.MinSerialNumber).ToString() : serial.ToString();
+            module.Children.Add(device);
+            panel.ChildrenDevices.Add(device);
+        }
+
+        Manager.AddNewDevices([module]);
+        return module;
+    }
+
+    /// <summary>Edit on a power supply opens its one row (its mode and case opening read from its parts); Save gives the parts the new serials.</summary>
+    [AvaloniaFact]
+    public async Task Devices_EditPowerSupply_OpensItsRow_AndSaveWritesIt()
+    {
+        var panel = await Open();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        var ps = AddModule(panel, EDeviceType.PS, 11412340);
+        page.SelectedDevice = ps;
+
+        List<(EDeviceType?, EPowerSupplyMode, bool)> rows = [];
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditDeviceViewModel>(w.DataContext);
+            rows = [.. vm.DeviceSettings.Select(item => (item.DeviceType, item.PowerSupplyMode, item.PsCaseOpening))];
+            vm.DeviceSettings.First().Serial = "11412350";
+            Assert.True(vm.SaveDevicesSettingsCommand.CanExecute(w));
+            vm.SaveDevicesSettingsCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+
+        Assert.Equal(nameof(EditDeviceWindow), dialogs.Opened.Last());
+        Assert.Equal([(EDeviceType.PS, EPowerSupplyMode.Four, true)], rows);
+        Assert.Equal("11412350", ps.SerialNumber);
+        Assert.Equal(["11412350", "11412351", "11412352", "11412353", "11412354"], ps.Children.Select(item => item.SerialNumber).Order());
+    }
+
+    /// <summary>Edit on a module with entries opens the module's row and one row a part; Save writes the rows back to the parts.</summary>
+    [AvaloniaFact]
+    public async Task Devices_EditModule_OpensWithItsParts_AndSaveWritesThem()
+    {
+        var panel = await Open();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        var module = AddModule(panel, EDeviceType.AMZ1_44, 1);
+        page.SelectedDevice = module;
+
+        var rowTypes = new List<EDeviceType?>();
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditDeviceViewModel>(w.DataContext);
+            rowTypes.AddRange(vm.DeviceSettings.Select(item => item.DeviceType));
+            var entry = vm.DeviceSettings.Single(item => item.DeviceType == EDeviceType.AMZ1_44Entry2);
+            (entry.Active, entry.Address) = (false, 30);
+            vm.SaveDevicesSettingsCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+
+        Assert.Equal(nameof(EditDeviceWindow), dialogs.Opened.Last());
+        Assert.Equal([EDeviceType.AMZ1_44, .. module.Children.Select(item => item.Type)], rowTypes);
+        var saved = module.Children.Single(item => item.Type == EDeviceType.AMZ1_44Entry2);
+        Assert.Equal((false, 30), (saved.Active, saved.Address));
+    }
+
     [AvaloniaFact]
     public async Task Devices_PooClients_AreSavedOnTheDevice()
     {
@@ -287,6 +357,29 @@ public sealed class PagesATests : ProjectWindowTests
     }
 
     // ---------------------------------------------------------------- Rays, Zones
+
+    /// <summary>On the Rays page an element whose device is out of the system shows grey in its name cell, as the device does on the Devices page.</summary>
+    [AvaloniaFact]
+    public async Task Rays_ElementOfADeviceOutOfTheSystem_ShowsGrey()
+    {
+        await Open();
+        var rayElement = Element("Fire zone 1");
+        var detector = Device("Detector 1");
+        var element = detector.LogicalElements.First();
+        (element.Parent, detector.State) = (rayElement, false);
+        rayElement.Children.Add(element);
+        var page = Page<RayGridTreeUserControlViewModel>();
+        var tree = Avalonia.VisualTree.VisualExtensions.GetVisualDescendants(window).OfType<Zenlavo.AvaloniaUI.Controls.TreeList.TreeListControl>()
+            .Single(item => ReferenceEquals(item.ItemsSource, page.LogicalElementsCollection));
+        tree.ExpandAllNodes();
+        window.UpdateLayout();
+        Dispatcher.UIThread.RunJobs();
+        object? Background(string name) => Avalonia.VisualTree.VisualExtensions.GetVisualDescendants(tree)
+            .OfType<TallaRen.Vesta.Configurator.Controls.Editors.ValidateTextEditor>().Single(item => Equals(item.EditorValue, name)).Background;
+
+        Assert.Equal(Avalonia.Media.Brushes.LightGray, Background("Detector 1"));
+        Assert.NotEqual(Avalonia.Media.Brushes.LightGray, Background("Fire zone 1"));
+    }
 
     [AvaloniaFact]
     public async Task Rays_AddRay_AddPartition_EditRay()

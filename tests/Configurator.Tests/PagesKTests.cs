@@ -229,6 +229,58 @@ public sealed class KeyboardPagesTests() : ProjectWindowTests("configurator-keyb
         await Run(page.LightElementCommand);
         Assert.True(lit);
     }
+
+    /// <summary>The lit brush the code and name cells show (the "Подсветить" highlight).</summary>
+    private static bool IsLitBrush(object? brush) => brush is Avalonia.Media.ISolidColorBrush { Color: var color } && color == Avalonia.Media.Color.FromUInt32(0xA0FFD54F);
+
+    /// <summary>
+    /// An access key's row: its code cell shows the highlight while the key is lit, and its Keyboards cell takes no pick for a
+    /// Delete code (no keyboard holds one) while its Panels and Buttons cells do.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task AccessKeys_Row_CodeCellShowsTheLight_AndKeyboardsCellIsShutForADeleteCode()
+    {
+        await OpenProject(manager =>
+        {
+            Seed(manager);
+            manager.AddAccessKey(new TallaRen.Vesta.Vesta.DB.Entities.AccessKey { Name = "Key 1", Code = "00AB12CD", Action = TallaRen.Vesta.Common.Enums.EAccessKeyAction.Delete });
+            manager.Save();
+        });
+        var page = Page<TallaRen.Vesta.Configurator.ViewModels.UserControls.AccessKeysGridViewModel>();
+        page.SelectedAccessKey = page.AccessKeys.Single();
+        await Run(page.LightElementCommand);
+        Dispatcher.UIThread.RunJobs();
+        var code = window.GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.Editors.TextEditor>().Single(item => Equals(item.EditorValue, "00AB12CD"));
+        var lit = IsLitBrush(code.Background);
+        var cells = window.GetVisualDescendants().OfType<TallaRen.Vesta.Configurator.Controls.Editors.GridComboBoxEditor>().ToList();
+        bool Enabled(object items) => cells.Single(item => ReferenceEquals(item.ItemsSource, items)).IsEnabled;
+
+        Assert.True(lit);
+        Assert.False(Enabled(page.Keyboards));
+        Assert.True(Enabled(page.Panels) && Enabled(page.KeyboardElements));
+        await Run(page.LightElementCommand);
+        Dispatcher.UIThread.RunJobs();
+        Assert.False(IsLitBrush(code.Background));
+    }
+
+    /// <summary>A keyboard lit by "Подсветить" (here from a key it holds) shows the highlight in its name cell on the Keyboards page.</summary>
+    [AvaloniaFact]
+    public async Task Keyboards_LitKeyboard_ShowsTheLightInItsNameCell()
+    {
+        await OpenProject(Seed);
+        var page = Page<TallaRen.Vesta.Configurator.ViewModels.UserControls.KeyboardGridUserControlViewModel>();
+        var keyboard = page.Keyboards.Single();
+        keyboard.Name = "Board 1";
+        keyboard.IsLight = true;
+        Dispatcher.UIThread.RunJobs();
+        var name = window.GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.Editors.TextEditor>().Single(item => Equals(item.EditorValue, "Board 1"));
+        var lit = IsLitBrush(name.Background);
+        keyboard.IsLight = false;
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.True(lit);
+        Assert.False(IsLitBrush(name.Background));
+    }
 }
 
 /// <summary>Issue 12's keyboard panel job: get version against the panel stand-in.</summary>

@@ -323,7 +323,7 @@ public sealed class PagesLTests : ProjectWindowTests
         Manager.AddNewDevices([ps, .. ps.Children]);
         // The edit window of a power supply: its setting (the supply's serial) changed, then saved.
         var edit = new EditDeviceViewModel(ps, Manager);
-        _ = new DeviceSetting(EDeviceType.PS, 1, "11412350", Manager.GeneralSetting, () => edit.DeviceSettings, ps, [panel], [.. Manager.AllDevices]);
+        edit.DeviceSettings.Single().Serial = "11412350";
         edit.SaveDevicesSettingsCommand.Execute(null);
 
         Assert.Equal(["11412350", "11412351", "11412352", "11412353", "11412354"],

@@ -87,4 +87,39 @@ public sealed class PagesSTests : ProjectWindowTests
         Assert.Contains(items, item => item.Bounds.Y > 0);
         Assert.Contains(items[1].GetVisualDescendants().OfType<TextBlock>(), text => text.IsEffectivelyVisible && text.Text == (string)items[1].Header!);
     }
+
+    /// <summary>
+    /// The Вид ribbon's "Системы" group: "Ирида" and "SF programmer" start disabled (their programs are absent), each item
+    /// drawn as its command allows (a disabled one at half opacity), and stay so after going through pages and after the
+    /// group collapses to its button and opens out again (under X the Devices page's "Элементы" buttons crowd it so;
+    /// here a narrowed window does).
+    /// </summary>
+    [AvaloniaFact]
+    public async Task View_AbsentPrograms_StayDisabled_AfterTheGroupCollapsesAndOpensOut()
+    {
+        await OpenProject();
+        var ribbon = window.FindControl<RibbonControl>("Ribbon")!;
+        ribbon.SelectedPage = ribbon.Pages.Single(ribbonPage => Equals(ribbonPage.Header, ResManager.View));
+        window.UpdateLayout();
+        var group = ribbon.SelectedPage.Groups.Single(pageGroup => Equals(pageGroup.Header, ResManager.Systems));
+        var items = group.Items.OfType<ToolbarButtonItem>().ToList();
+        Assert.Equal([false, false], new[] { items[0], items[3] }.Select(item => item.Command!.CanExecute(null)));
+        var expected = items.Select(item => item.Command!.CanExecute(null) ? 1.0 : 0.5).ToList();
+        Assert.Equal(expected, items.Select(item => item.Opacity));
+
+        Page<DeviceGridTreeUserControlViewModel>();
+        Page<TacticsUserControlViewModel>();
+        Page<KeyboardGridUserControlViewModel>();
+        Page<GeneralUserControlViewModel>();
+        Dispatcher.UIThread.RunJobs();
+        window.Width = 600;
+        window.UpdateLayout();
+        Assert.True(group.IsCollapsed);
+        window.Width = 1200;
+        window.UpdateLayout();
+        Assert.False(group.IsCollapsed);
+
+        Assert.Equal(expected.Select(opacity => opacity == 1.0), items.Select(item => item.IsEffectivelyEnabled));
+        Assert.Equal(expected, items.Select(item => item.Opacity));
+    }
 }

@@ -312,6 +312,44 @@ public sealed partial class PanelJobsTests
     }
 
     [AvaloniaFact]
+    public async Task A_keyboard_and_an_IC_MB_ticked_in_the_read_window_are_read_through_D2_read_into_the_project()
+    {
+        var config = Path.Combine(dir, "kbd-line.json");
+        File.WriteAllText(config, """{"panels":[{"address":1,"serial":10300101},{"address":2,"serial":10200005,"type":18},{"address":3,"serial":10100002,"type":30}]}""");
+        var port = await StartPanel($" --config \"{config}\"");
+        var first = await Open("kbd-written");
+        var manager = first.GetRequiredService<IRepositoryManager>();
+        // The DCWF as the search adds it (its type byte 0x12) and an IC-MB, then Записать.
+        new KeyboardListViewModel(0x12, "10200005", manager).AddDevicesCommand.Execute(new Window());
+        var icmb = TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
+        (icmb.Address, icmb.SerialNumber) = (3, "10100002");
+        manager.AddNewDevices([icmb]);
+        var write = first.GetRequiredService<WriteProgressViewModel>();
+        write.WriteElements = new ObservableCollection<WriteElement>(first.GetRequiredService<IBuildXMLService>()
+            .CreateConfigs([manager.AllDevices.Single(item => item.SerialNumber == "10200005"), icmb], port, false).Select(item => item.write));
+        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
+        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+
+        // Считать конфигурацию in a new project: the search lists both, ticked they are read (the read waited on them for ever before).
+        var second = await Open("kbd-read");
+        var read = second.GetRequiredService<ReadConfigurationDeviceViewModel>();
+        read.ComPort = port;
+        _ = read.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => read.Panels.Count(item => item.SerialNumber is "10200005" or "10100002") == 2, "the keyboard and the IC-MB in the read window");
+        read.Panels.Where(item => item.SerialNumber is "10200005" or "10100002").ToList().ForEach(item => item.IsNeedRead = true);
+        var window = new Window();
+        window.Show();
+        await read.ReadConfigurationCommand.ExecuteAsync(window).WaitAsync(TimeSpan.FromSeconds(60));
+
+        Assert.Contains(ResManager.ReadSuccess, messages);
+        var devices = second.GetRequiredService<IRepositoryManager>().AllDevices;
+        var keyboard = Assert.Single(devices, item => item.SerialNumber == "10200005");
+        Assert.Equal(EDeviceType.DCWF, keyboard.Type);
+        Assert.NotNull(keyboard.Keyboard);
+        Assert.Equal(EDeviceType.IC_MB, Assert.Single(devices, item => item.SerialNumber == "10100002").Type);
+    }
+
+    [AvaloniaFact]
     public void The_write_and_search_messages_have_texts_not_their_key_names()
     {
         string[] keys = [nameof(ResManager.WriteSuccess), nameof(ResManager.WriteFail), nameof(ResManager.DeviceVersion), nameof(ResManager.DevicesNotFound), nameof(ResManager.ComPortNoConnect)];

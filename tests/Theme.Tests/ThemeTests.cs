@@ -110,6 +110,23 @@ public class ThemeTests
         Part<ContentPresenter>(menu, "PART_ItemsPresenter");
     }
 
+    /// <summary>On the Light theme a toolbar glyph takes the White palette, the dark strokes meant for a white ground.</summary>
+    [AvaloniaFact]
+    public void Toolbar_Glyph_On_The_Light_Theme_Is_Drawn_Dark()
+    {
+        var item = new ToolbarButtonItem { Header = "Add", Glyph = Zenlavo.AvaloniaUI.Icons.Basic.Add };
+        var toolbar = new Toolbar();
+        toolbar.Items.Add(item);
+        var container = new ToolbarContainerControl();
+        container.Items.Add(toolbar);
+        var window = Show(new ToolbarManager { Child = new DockPanel { Children = { container } } });
+        window.RequestedThemeVariant = Avalonia.Styling.ThemeVariant.Light;
+        Dispatcher.UIThread.RunJobs();
+
+        var css = item.GetVisualDescendants().OfType<Control>().Select(Avalonia.Svg.Skia.Svg.GetCss).First(value => value != null);
+        Assert.Contains("fill: #1F1F1F", css);
+    }
+
     [AvaloniaFact]
     public void Ribbon_Shows_Its_Page_And_Group()
     {

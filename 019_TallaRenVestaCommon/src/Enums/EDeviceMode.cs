@@ -49,8 +49,8 @@ namespace TallaRen.Vesta.Common.Enums
         ICEntry,
         InputHangingAdr,
         JamSafe,
-        KeyboardUi,
-        Lite,
+        KeyboardUi = Keyboard, // a keyboard found by search: read (D2_read) and added as a Keyboard
+        Lite = 39,
         LocalInput,
         LocalKeyboard,
         LocalOutput,
@@ -93,9 +93,9 @@ namespace TallaRen.Vesta.Common.Enums
         Updater40,
         Updater40Nf,
         UpdaterG33,
-        UpdaterG33Nf,
-        UpdaterNf,
-        UpdaterNfD11,
+        UpdaterG33Nf = Poo, // a POO found by search (serial above the panels'): read (D2_read) as a POO
+        UpdaterNf = Modbus, // an IC-MB found by search (serial below the keyboards'): read (D2_read) as an IC-MB
+        UpdaterNfD11 = 84,
         VestaFire2,
         VestaStorage,
         VirtualDevice,

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
 namespace TallaRen.Vesta.Common.Enums
@@ -15,16 +16,15 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Four), Description = nameof(ResManager.FourAddressPS), ResourceType = typeof(ResManager))]
         Four,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-        R12,
-        R24,
-        R24Reserve,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
-        MainWithoutBackupDevice = 6,
-        MainWithBackupDevice = 7,
-        BackupDevice = 8,
-        PowerSupplyMode_2P2H = 9,
-        PowerSupplyMode_3P1H = 10,
-        PowerSupplyMode_2P1H = 11
+        // Names the Configurator (002) uses for the same three modes (1, 3 or 4 addresses): aliases, kept out of pickers.
+        [Browsable(false)] R12 = One,
+        [Browsable(false)] R24 = Three,
+        [Browsable(false)] R24Reserve = Four,
+        [Browsable(false)] MainWithoutBackupDevice = One,
+        [Browsable(false)] MainWithBackupDevice = Three,
+        [Browsable(false)] BackupDevice = Four,
+        [Browsable(false)] PowerSupplyMode_2P1H = One,
+        [Browsable(false)] PowerSupplyMode_2P2H = Three,
+        [Browsable(false)] PowerSupplyMode_3P1H = Four
     }
 }

@@ -1,4 +1,7 @@
+using System.ComponentModel;
 using System.ComponentModel.DataAnnotations.Schema;
+using Avalonia.Media;
+using Avalonia.Media.Immutable;
 using CommunityToolkit.Mvvm.ComponentModel;
 using DevExpress.XtraEditors.DXErrorProvider;
 using TallaRen.Vesta.Common;
@@ -14,7 +17,7 @@ namespace TallaRen.Vesta.Vesta.DB.Entities;
 public partial class AccessKey : Entity
 {
     [ObservableProperty] private string code = string.Empty;
-    [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement), nameof(IsEditRays), nameof(IsEditGroups), nameof(IsEditEntries), nameof(IsEditExits))] private EAccessKeyAction action;
+    [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement), nameof(IsEditRays), nameof(IsEditGroups), nameof(IsEditEntries), nameof(IsEditExits), nameof(IsEditKeyboards))] private EAccessKeyAction action;
 
     public List<LogicalElement> DeviceLogicalElements { get; set; } = [];
     public List<LogicalElement> ZoneLogicalElements { get; set; } = [];
@@ -30,6 +33,22 @@ public partial class AccessKey : Entity
     [NotMapped] public bool IsEditGroups => ESwitchElement is ESwitchElement.GroupOnly or ESwitchElement.Unified;
     [NotMapped] public bool IsEditEntries => ESwitchElement == ESwitchElement.EntriesExits;
     [NotMapped] public bool IsEditExits => ESwitchElement == ESwitchElement.EntriesExits;
+    // Where the key is accepted: any keyboard, panel or key, except that a keyboard never holds a Delete code (as the
+    // keyboard import keeps it: the code only enables its keys).
+    [NotMapped] public bool IsEditKeyboards => Action != EAccessKeyAction.Delete;
+    [NotMapped] public bool IsEditPanels => true;
+    [NotMapped] public bool IsEditButtons => true;
+
+    /// <summary>Background of the key's code cell: the highlight while the key is lit ("Подсветить"), else none.</summary>
+    [NotMapped] public IBrush Status => IsLight ? LightBrush : Brushes.Transparent;
+    private static readonly IBrush LightBrush = new ImmutableSolidColorBrush(0xA0FFD54F);
+
+    protected override void OnPropertyChanged(PropertyChangedEventArgs e)
+    {
+        base.OnPropertyChanged(e);
+        if (e.PropertyName == nameof(IsLight))
+            OnPropertyChanged(nameof(Status));
+    }
 
     /// <summary>The action picker's tree (groups, then the actions under them).</summary>
     [NotMapped] public List<ModeElementNode> AccessKeyModeTypes => ModeTree;

@@ -45,6 +45,8 @@ public partial class LogicalElement : Entity, IAddress, ISortPriority
     [NotMapped] public int Priority => AddressPriority ?? int.MaxValue;
 
     [NotMapped] public bool IsZone => Group != null || Ray != null;
+    /// <summary>Background of the element's name cell: its device's (grey while the device is out of the system, see Device.SystemState).</summary>
+    [NotMapped] public object StatusElement => Device?.SystemState ?? Avalonia.AvaloniaProperty.UnsetValue;
     /// <summary>The name the tactics pages show in their zones column.</summary>
     [NotMapped] public string LocalName => Name;
     [NotMapped] public string DisplayText => string.IsNullOrEmpty(Address) ? Name : $"{Address} {Name}";

@@ -58,7 +58,10 @@ public partial class DeviceSetting : ObservableObject
         UpdateAddress();
     }
 
-    /// <summary>Setting of an existing device being edited: it and its part settings join the edited list.</summary>
+    /// <summary>
+    /// Setting of an existing device being edited: it and its part settings join the edited list. A power supply's
+    /// parts have no rows of their own: its one row's mode and case opening stand for them.
+    /// </summary>
     public DeviceSetting(EDeviceType? type, int num, string serial, GeneralSetting gs, Func<SilentObservableCollection<DeviceSetting>> getAll,
         Device? parent, List<Device> rootDevices, List<Device> allDevices)
         : this(type ?? default, num, gs, parent?.Parent, getAll, rootDevices, allDevices)
@@ -68,7 +71,7 @@ public partial class DeviceSetting : ObservableObject
         all.Add(this);
         if (type is { } value)
         {
-            foreach (var part in DeviceHelper.GetMultiModulesList(value, false))
+            foreach (var part in value.IsPowerSupply() ? [] : DeviceHelper.GetMultiModulesList(value, false))
             {
                 var child = new DeviceSetting(part, num, gs, parent, getAll, rootDevices, allDevices) { Serial = serial, ParentId = Id, Parent = this };
                 Children.Add(child);

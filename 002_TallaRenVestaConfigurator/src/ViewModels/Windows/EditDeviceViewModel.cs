@@ -72,16 +72,16 @@ internal sealed class EditDeviceViewModel : DeviceSettingsViewModel
 				});
 		}
 
-		if (parent.Type is EDeviceType.CrBus or EDeviceType.PsCrBus)
+		if (parent.Type is EDeviceType.CrBus or EDeviceType.PsCrBus || parent.DeviceType.Mode == EDeviceMode.PowerSupply)
 		{
 			DeviceSetting deviceSetting = new(parent.Type, 1, parent.Children.First().SerialNumber,
 				generalSetting, () => DeviceSettings, parent, rootDevices, allDevice)
 			{
-				PsCaseOpening = parent.Children.Any(item => item.Type == EDeviceType.PsCrBusUk)
+				PsCaseOpening = parent.Children.Any(item => item.Type is EDeviceType.PsCrBusUk or EDeviceType.PS_Vzlom)
 			};
 			// Only non-case-opening children are counted: 1 gives R12, 3 gives R24, and 4 gives
 			// R24Reserve. Any other count throws.
-			deviceSetting.PowerSupplyMode = parent.Children.Count(item => item.Type != EDeviceType.PsCrBusUk) switch
+			deviceSetting.PowerSupplyMode = parent.Children.Count(item => item.Type is not (EDeviceType.PsCrBusUk or EDeviceType.PS_Vzlom)) switch
 			{
 				1 => EPowerSupplyMode.R12,
 				3 => EPowerSupplyMode.R24,

@@ -494,12 +494,13 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
 		}
 		/// <summary>
 		/// Hidden through opacity and hit testing, so the item stays a child; Collapsed makes
-		/// MeasureOverride skip it.
+		/// MeasureOverride skip it. Shown again, the item's opacity goes back to its style's
+		/// (a disabled item's is half).
 		/// </summary>
 		protected virtual void SetItemCollapsed(ToolbarItem item, bool value) {
 			if(!value) {
 				item.Collapsed = false;
-				item.Opacity = 1;
+				item.ClearValue(OpacityProperty);
 				item.IsHitTestVisible = true;
 				return;
 			}

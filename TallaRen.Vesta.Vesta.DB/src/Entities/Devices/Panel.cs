@@ -46,7 +46,8 @@ public partial class Panel : RootDevice, IAddress
     /// <summary>Devices under the panel that draw current from its loops.</summary>
     [NotMapped] public int ConsumptionCount => ChildrenDevices.Where(item => item.Address.HasValue).Sum(item => item.BusyAddressCount);
 
-    [NotMapped] public override int? ChildrenBusyAddressCount => ChildrenDevices.Where(item => item.Parent != null).Sum(item => item.BusyAddressCount);
+    /// <summary>Addresses still free on the panel for its devices (what the add and edit windows may still take).</summary>
+    [NotMapped] public override int? ChildrenBusyAddressCount => (DeviceType?.MaxChildrenDevice ?? 0) - ChildrenDevices.Where(item => item.Parent != null).Sum(item => item.BusyAddressCount);
     [NotMapped] public override int ChildrenCount => ChildrenDevices.Count;
     /// <summary>The Tactics page hangs a panel's tactics under it, so a panel with tactics and no devices still opens.</summary>
     [NotMapped] public override bool HasChildren => base.HasChildren || Tactics.Count > 0;
