@@ -303,6 +303,39 @@ public sealed class PagesLTests : ProjectWindowTests
         Assert.False(zone.IsLight || tactic.IsLight);
     }
 
+    /// <summary>A global tactic lit by "Light" paints its name cell (Row.LightCell) with the highlight; put out, the cell is clear again.</summary>
+    [AvaloniaFact]
+    public async Task GlobalTactics_LitTactic_PaintsItsNameCell()
+    {
+        await Open();
+        var tactic = new Tactic { Name = "Global 1", GlobalTactic = EGlobalTactic.Глобальная };
+        Manager.AddGlobalTactic(tactic);
+        var global = Page<GlobalTacticsUserControlViewModel>();
+        global.SelectedTactic = tactic;
+        Zenlavo.AvaloniaUI.Controls.Editors.TextEditor Cell() => Row(Tree(item => ReferenceEquals(item.ItemsSource, global.Tactics)), tactic)
+            .GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.Editors.TextEditor>().First(editor => editor.Name == "PART_Editor");
+
+        await Run(global.LightElementCommand);
+        var lit = Assert.IsAssignableFrom<Avalonia.Media.ISolidColorBrush>(Cell().Background).Color;
+        await Run(global.LightElementCommand);
+
+        Assert.Equal(Avalonia.Media.Color.FromUInt32(0xA0FFD54F), lit);
+        Assert.Equal(Avalonia.Media.Colors.Transparent, Assert.IsAssignableFrom<Avalonia.Media.ISolidColorBrush>(Cell().Background).Color);
+    }
+
+    /// <summary>The Tactics page's legend (EntriesExitsZonesTacticsStateLegendsControlTemplate) shows what the rows' colours and icons mean.</summary>
+    [AvaloniaFact]
+    public async Task Tactics_Legend_TellsTheRowStates()
+    {
+        await Open();
+        Page<TacticsUserControlViewModel>();
+        window.UpdateLayout();
+
+        var texts = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text).ToList();
+        Assert.Contains(TallaRen.Vesta.Common.ResManager.CriticalError, texts);
+        Assert.Contains(TallaRen.Vesta.Common.ResManager.WarningError, texts);
+    }
+
     /// <summary>A power supply edited gives each part its own serial: the supply's plus the part's offset.</summary>
     [AvaloniaFact]
     public async Task Devices_PowerSupplyEdited_PartsKeepTheirOwnSerials()

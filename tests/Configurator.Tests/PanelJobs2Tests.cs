@@ -350,6 +350,73 @@ public sealed partial class PanelJobsTests
     }
 
     [AvaloniaFact]
+    public async Task An_IC_MB_switched_to_transparent_mode_by_the_RS_485_window_reads_back_into_the_project()
+    {
+        var config = Path.Combine(dir, "rs.json");
+        File.WriteAllText(config, """{"panels":[{"address":1,"serial":10300101},{"address":3,"serial":10100002,"type":30}]}""");
+        var port = await StartPanel($" --config \"{config}\"");
+        var services = await Open("rs485");
+
+        // The ribbon's RS-485 modes change: the IC-MB's serial, Записать (its XML carries an empty panel id).
+        var rs = services.GetRequiredService<WriteICRS485ConfigurationViewModel>();
+        (rs.ComPort, rs.SerialNumber) = (port, 10100002);
+        var window = new Window();
+        window.Show();
+        await rs.WriteConfigurationCommand.ExecuteAsync(window).WaitAsync(TimeSpan.FromSeconds(60));
+        Assert.Contains(ResManager.WriteSuccess, messages);
+
+        // Считать конфигурацию with the IC-MB ticked.
+        var read = services.GetRequiredService<ReadConfigurationDeviceViewModel>();
+        read.ComPort = port;
+        _ = read.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => read.Panels.Any(item => item.SerialNumber == "10100002"), "the IC-MB in the read window");
+        read.Panels.Single(item => item.SerialNumber == "10100002").IsNeedRead = true;
+        window = new Window();
+        window.Show();
+        await read.ReadConfigurationCommand.ExecuteAsync(window).WaitAsync(TimeSpan.FromSeconds(60));
+
+        Assert.Contains(ResManager.ReadSuccess, messages);
+        var icmb = Assert.Single(services.GetRequiredService<IRepositoryManager>().AllDevices, item => item.SerialNumber == "10100002");
+        Assert.Equal(EDeviceType.IC_MB, icmb.Type);
+        Assert.Null(icmb.Address);
+    }
+
+    [AvaloniaFact]
+    public async Task An_IC_MBs_parity_reads_back_as_written()
+    {
+        var services = await Open("parity");
+        var modbus = (TallaRen.Vesta.Vesta.DB.Entities.Devices.Modbus)TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
+        (modbus.SerialNumber, modbus.Address, modbus.Parity) = ("10100001", 1, EParity.Even);
+
+        // The file D2_write gets, as the read parses it (ReadProgressViewModel.GetConfig).
+        var xml = services.GetRequiredService<IBuildXMLService>().CreateModbusConfig(modbus, dir + "/");
+        var config = TallaRen.Vesta.Common.BuilderXML.ImportXML.GetModbusConfig(System.Xml.Linq.XElement.Parse(xml.DocumentElement!.OuterXml)).config!;
+
+        Assert.Equal("even", config.ModbusParity);
+    }
+
+    [AvaloniaFact]
+    public async Task The_compare_window_of_a_read_keyboard_shows_each_rows_type()
+    {
+        var services = await Open("kbd-compare");
+        var manager = services.GetRequiredService<IRepositoryManager>();
+        new KeyboardListViewModel(0x12, "10200005", manager).AddDevicesCommand.Execute(new Window());
+        var device = manager.AllDevices.Single(item => item.SerialNumber == "10200005");
+
+        // What the read makes of the keyboard's file, against the project's keyboard (ReadProgressViewModel.NeedCompareConfig).
+        var xml = services.GetRequiredService<IBuildXMLService>().CreateKeyboardConfig(device, dir + "/").XmlDocument;
+        var config = TallaRen.Vesta.Common.BuilderXML.ImportXML.GetKeyboardConfig(System.Xml.Linq.XElement.Parse(xml.DocumentElement!.OuterXml)).config!;
+        var read = new TallaRen.Vesta.Configurator.BuilderXML.BuilderConfiguration.KeyboardBuilderConfiguration(manager).GetCompareKeyboard(config, true).Keyboard;
+        var compare = new CompareTreeViewModel(read, device.Keyboard);
+
+        // The "Тип" column shows each row's Name: LEDs, keys, sections and general LEDs each have one.
+        var rows = compare.NewCollection.Concat(compare.OldCollection).Where(item => item.KeyboardElement is not TallaRen.Vesta.Vesta.DB.Entities.Keyboard).ToList();
+        Assert.NotEmpty(rows);
+        Assert.All(rows, item => Assert.False(string.IsNullOrEmpty(item.Name), item.Id));
+        read.Clear();
+    }
+
+    [AvaloniaFact]
     public void The_write_and_search_messages_have_texts_not_their_key_names()
     {
         string[] keys = [nameof(ResManager.WriteSuccess), nameof(ResManager.WriteFail), nameof(ResManager.DeviceVersion), nameof(ResManager.DevicesNotFound), nameof(ResManager.ComPortNoConnect)];

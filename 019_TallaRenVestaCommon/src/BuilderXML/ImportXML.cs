@@ -938,7 +938,7 @@ public static class ImportXML
         Type = GetAttributeValue(rootElement, "type"),
         PanelId = GetAttributeValue(rootElement, "panelId"),
         ModbusBaud = GetAttributeValue(rootElement, "modbus_baud"),
-        ModbusParity = GetAttributeValue(rootElement, "modbus_baud"),
+        ModbusParity = GetAttributeValue(rootElement, "modbus_parity"),
         CheckConnectRs1 = GetAttributeValue(rootElement, "checkConnectRs1"),
         CheckConnectRs2 = GetAttributeValue(rootElement, "checkConnectRs2")
     };

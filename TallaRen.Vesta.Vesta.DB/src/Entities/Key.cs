@@ -15,6 +15,23 @@ public partial class Key : KeyboardElement
     [ObservableProperty] [NotifyPropertyChangedFor(nameof(Status))] private EKeyAccess access;
     [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement))] private EKeyAction? action;
 
+    /// <summary>Shown name (the "Тип" column of the compare and access-key trees): the stored one, else the element's kind and number. Not copied with its settings.</summary>
+    [JsonIgnore]
+    public override string Name
+    {
+        get => base.Name is { Length: > 0 } name ? name : Type switch
+        {
+            EKeyType.Reset => TallaRen.Vesta.Common.ResManager.Reset,
+            EKeyType.Test => TallaRen.Vesta.Common.ResManager.TestButton,
+            EKeyType.StartSection => $"{TallaRen.Vesta.Common.ResManager.StartButton} {Address}",
+            EKeyType.StopSection => $"{TallaRen.Vesta.Common.ResManager.StopButton} {Address}",
+            EKeyType.AutoOffSection => $"{TallaRen.Vesta.Common.ResManager.AutoOffButton} {Address}",
+            EKeyType.AutoOnSection => $"{TallaRen.Vesta.Common.ResManager.AutoOnButton} {Address}",
+            _ => $"{TallaRen.Vesta.Common.ResManager.KeyboardButton} {Address}"
+        };
+        set => base.Name = value;
+    }
+
     [JsonIgnore] public List<LogicalElement> DeviceLogicalElements { get; set; } = [];
     [JsonIgnore] public List<LogicalElement> ZoneLogicalElements { get; set; } = [];
     [JsonIgnore] public List<AccessKey> AccessKeys { get; set; } = [];

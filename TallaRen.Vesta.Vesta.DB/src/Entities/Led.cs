@@ -15,6 +15,10 @@ public partial class Led : KeyboardElement
     [ObservableProperty] [NotifyPropertyChangedFor(nameof(ESwitchElement), nameof(Status))] private ELedMode? mode;
     [ObservableProperty] private bool sound;
 
+    /// <summary>Shown name (the "Тип" column of the compare and access-key trees): the stored one, else the element's kind and number. Not copied with its settings.</summary>
+    [JsonIgnore]
+    public override string Name { get => base.Name is { Length: > 0 } name ? name : $"{TallaRen.Vesta.Common.ResManager.Led} {Address}"; set => base.Name = value; }
+
     [JsonIgnore] public List<LogicalElement> DeviceLogicalElements { get; set; } = [];
     [JsonIgnore] public List<LogicalElement> ZoneLogicalElements { get; set; } = [];
 

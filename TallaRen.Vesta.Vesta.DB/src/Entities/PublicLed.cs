@@ -13,6 +13,14 @@ public partial class PublicLed : KeyboardElement
     [ObservableProperty] private bool use;
     [ObservableProperty] private bool sound;
 
+    /// <summary>Shown name (the "Тип" column of the compare and access-key trees): the stored one, else the element's kind and number. Not copied with its settings.</summary>
+    [JsonIgnore]
+    public override string Name
+    {
+        get => base.Name is { Length: > 0 } name ? name : $"{TallaRen.Vesta.Common.ResManager.Led} {typeof(ELedType).GetFields().Where(item => item.IsStatic && Equals(item.GetValue(null), Type)).SelectMany(item => item.GetCustomAttributes(false).OfType<System.ComponentModel.DataAnnotations.DisplayAttribute>()).FirstOrDefault()?.GetName() ?? Type.ToString()}";
+        set => base.Name = value;
+    }
+
     [JsonIgnore] public List<LogicalElement> Devices { get; set; } = [];
 
     /// <summary>Back to an unused public LED.</summary>

@@ -10,6 +10,10 @@ public partial class Section : KeyboardElement
 {
     [ObservableProperty] private bool leakageSound;
 
+    /// <summary>Shown name (the "Тип" column of the compare and access-key trees): the stored one, else the element's kind and number. Not copied with its settings.</summary>
+    [JsonIgnore]
+    public override string Name { get => base.Name is { Length: > 0 } name ? name : $"{TallaRen.Vesta.Common.ResManager.KeyboardSection} {Address}"; set => base.Name = value; }
+
     public int? ZoneId { get; set; }
     [JsonIgnore] public Group? Zone { get; set; }
 

@@ -19,9 +19,9 @@ internal sealed class ModbusBuilderConfiguration : DefaultBuilderElement
     private void GetCompareModbus(ModbusConfig config)
     {
         var rootDevice = (Modbus)DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
-        // int.Parse throws on a panel id that is null, empty or not a whole number, and then no
-        // gateway is added.
-        rootDevice.Address = int.Parse(config.PanelId);
+        // An IC-MB put in transparent mode (RS-485 modes change) is written with an empty panel id:
+        // it reads back with no address. int.Parse throws on a panel id that is not a whole number.
+        rootDevice.Address = string.IsNullOrEmpty(config.PanelId) ? null : int.Parse(config.PanelId);
         rootDevice.SerialNumber = config.Serial;
         rootDevice.Type = EDeviceType.IC_MB;
         rootDevice.Active = true;

@@ -36,9 +36,16 @@ public abstract partial class Entity : ObservableObject, IEntity
         set
         {
             if (value ? LightElements.Add(this) : LightElements.Remove(this))
+            {
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(LightCell));
+            }
         }
     }
+
+    /// <summary>Background of the element's row cells (tactics, global tactics, scripts): the highlight while lit, else none.</summary>
+    [NotMapped] [JsonIgnore] public Avalonia.Media.IBrush LightCell => IsLight ? LightBrush : Avalonia.Media.Brushes.Transparent;
+    private static readonly Avalonia.Media.IBrush LightBrush = new Avalonia.Media.Immutable.ImmutableSolidColorBrush(0xA0FFD54F);
 
     public static List<Entity> GetLightElements() => LightElements.ToList();
 
