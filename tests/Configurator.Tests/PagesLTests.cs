@@ -103,6 +103,21 @@ public sealed class PagesLTests : ProjectWindowTests
         Dispatcher.UIThread.RunJobs();
     }
 
+    /// <summary>A guarded zone added under the panel through the Zones page's add window; the Zones page stays open.</summary>
+    private async Task<(GroupTreeUserControlViewModel Zones, LogicalElement Zone)> AddGuardedZone(Panel panel)
+    {
+        var zones = Page<GroupTreeUserControlViewModel>();
+        zones.SelectedLogicalElement = panel.LogicalElements.First();
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+            vm.Name = "Guarded zone";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(zones.AddElementCommand);
+        return (zones, panel.Groups.Single().LogicalElement!);
+    }
+
     private TreeListControl Tree(Func<TreeListControl, bool> which) =>
         Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().Single(which);
 
@@ -122,19 +137,10 @@ public sealed class PagesLTests : ProjectWindowTests
         {
             await Open();
             var (panel, detector) = AddPanelWithDetector();
-            var zones = Page<GroupTreeUserControlViewModel>();
+            var (zones, zone) = await AddGuardedZone(panel);
             // The page takes its drop service from App's host; here the project is this test's host's.
             typeof(GroupTreeUserControlViewModel).GetField("<ZoneDragAndDropService>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
                 .SetValue(zones, new GroupDragAndDropService(Manager));
-            zones.SelectedLogicalElement = panel.LogicalElements.First();
-            dialogs.Answer = w =>
-            {
-                var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-                vm.Name = "Guarded zone";
-                vm.AddElementCommand.Execute(w);
-            };
-            await Run(zones.AddElementCommand);
-            var zone = panel.Groups.Single().LogicalElement!;
             var devices = Tree(item => item.Name == "DeviceTreeList");
             var groups = Tree(item => ReferenceEquals(item.ItemsSource, zones.LogicalElementsCollection));
             devices.ExpandAllNodes();
@@ -173,16 +179,7 @@ public sealed class PagesLTests : ProjectWindowTests
     {
         await Open();
         var (panel, _) = AddPanelWithDetector();
-        var zones = Page<GroupTreeUserControlViewModel>();
-        zones.SelectedLogicalElement = panel.LogicalElements.First();
-        dialogs.Answer = w =>
-        {
-            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-            vm.Name = "Guarded zone";
-            vm.AddElementCommand.Execute(w);
-        };
-        await Run(zones.AddElementCommand);
-        var zone = panel.Groups.Single().LogicalElement!;
+        var (_, zone) = await AddGuardedZone(panel);
         var tactic = new Tactic { Name = "Tactic 1", ParentPanel = panel, Type = ETacticType.Technological };
         panel.Tactics.Add(tactic);
         Manager.AddTactic(tactic);
@@ -203,16 +200,7 @@ public sealed class PagesLTests : ProjectWindowTests
     {
         await Open();
         var (panel, _) = AddPanelWithDetector();
-        var zones = Page<GroupTreeUserControlViewModel>();
-        zones.SelectedLogicalElement = panel.LogicalElements.First();
-        dialogs.Answer = w =>
-        {
-            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-            vm.Name = "Guarded zone";
-            vm.AddElementCommand.Execute(w);
-        };
-        await Run(zones.AddElementCommand);
-        var zone = panel.Groups.Single().LogicalElement!;
+        var (_, zone) = await AddGuardedZone(panel);
         var tactic = new Tactic { Name = "Tactic 1", ParentPanel = panel };
         tactic.TacticElements.Add(new TacticElement { Tactic = tactic, LogicalElement = zone, Type = ETypeTacticElement.InputState });
         panel.Tactics.Add(tactic);
@@ -274,16 +262,7 @@ public sealed class PagesLTests : ProjectWindowTests
     {
         await Open();
         var (panel, _) = AddPanelWithDetector();
-        var zones = Page<GroupTreeUserControlViewModel>();
-        zones.SelectedLogicalElement = panel.LogicalElements.First();
-        dialogs.Answer = w =>
-        {
-            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-            vm.Name = "Guarded zone";
-            vm.AddElementCommand.Execute(w);
-        };
-        await Run(zones.AddElementCommand);
-        var zone = panel.Groups.Single().LogicalElement!;
+        var (_, zone) = await AddGuardedZone(panel);
         var tactic = new Tactic { Name = "Global 1", GlobalTactic = EGlobalTactic.Глобальная };
         tactic.TacticElements.Add(new TacticElement { Tactic = tactic, LogicalElement = zone, Type = ETypeTacticElement.InputState });
         Manager.AddGlobalTactic(tactic);

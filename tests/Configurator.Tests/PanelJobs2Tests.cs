@@ -101,21 +101,10 @@ public sealed partial class PanelJobsTests
         var port = await StartPanel();
         var first = await Open("named");
         var panel = Seed(first.GetRequiredService<IRepositoryManager>());
-        var write = first.GetRequiredService<WriteProgressViewModel>();
-        write.WriteElements = new ObservableCollection<WriteElement>(
-            first.GetRequiredService<IBuildXMLService>().CreateConfigs([panel], port, false).Select(item => item.write));
-        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
-        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+        await Write(first, [panel], port);
 
         var second = await Open("read");
-        var read = second.GetRequiredService<ReadConfigurationDeviceViewModel>();
-        read.ComPort = port;
-        _ = read.SearchDeviceCommand.ExecuteAsync(null);
-        await Until(() => read.Panels.Count > 0, "the panel in the read window");
-        read.Panels[0].IsNeedRead = true;
-        var window = new Window();
-        window.Show();
-        await read.ReadConfigurationCommand.ExecuteAsync(window);
+        await Read(second, port, _ => true);
 
         // The configuration carries no names: each device is named after its model, and gets its dotted address.
         var devices = second.GetRequiredService<IRepositoryManager>().AllDevices.OrderBy(item => item.AddressString).ToList();
@@ -150,20 +139,9 @@ public sealed partial class PanelJobsTests
         manager.Save();
 
         // Записать, then Считать конфигурацию into a new project.
-        var write = first.GetRequiredService<WriteProgressViewModel>();
-        write.WriteElements = new ObservableCollection<WriteElement>(
-            first.GetRequiredService<IBuildXMLService>().CreateConfigs([panel], port, false).Select(item => item.write));
-        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
-        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+        await Write(first, [panel], port);
         var second = await Open("line-read");
-        var read = second.GetRequiredService<ReadConfigurationDeviceViewModel>();
-        read.ComPort = port;
-        _ = read.SearchDeviceCommand.ExecuteAsync(null);
-        await Until(() => read.Panels.Count > 0, "the panel in the read window");
-        read.Panels[0].IsNeedRead = true;
-        var window = new Window();
-        window.Show();
-        await read.ReadConfigurationCommand.ExecuteAsync(window);
+        await Read(second, port, _ => true);
 
         var devices = second.GetRequiredService<IRepositoryManager>().AllDevices;
         Assert.Equal(EDeviceMode.Panel, devices.Single(item => item.SerialNumber == Serial).DeviceType.Mode);
@@ -324,22 +302,11 @@ public sealed partial class PanelJobsTests
         var icmb = TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
         (icmb.Address, icmb.SerialNumber) = (3, "10100002");
         manager.AddNewDevices([icmb]);
-        var write = first.GetRequiredService<WriteProgressViewModel>();
-        write.WriteElements = new ObservableCollection<WriteElement>(first.GetRequiredService<IBuildXMLService>()
-            .CreateConfigs([manager.AllDevices.Single(item => item.SerialNumber == "10200005"), icmb], port, false).Select(item => item.write));
-        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
-        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+        await Write(first, [manager.AllDevices.Single(item => item.SerialNumber == "10200005"), icmb], port);
 
         // Считать конфигурацию in a new project: the search lists both, ticked they are read (the read waited on them for ever before).
         var second = await Open("kbd-read");
-        var read = second.GetRequiredService<ReadConfigurationDeviceViewModel>();
-        read.ComPort = port;
-        _ = read.SearchDeviceCommand.ExecuteAsync(null);
-        await Until(() => read.Panels.Count(item => item.SerialNumber is "10200005" or "10100002") == 2, "the keyboard and the IC-MB in the read window");
-        read.Panels.Where(item => item.SerialNumber is "10200005" or "10100002").ToList().ForEach(item => item.IsNeedRead = true);
-        var window = new Window();
-        window.Show();
-        await read.ReadConfigurationCommand.ExecuteAsync(window).WaitAsync(TimeSpan.FromSeconds(60));
+        await Read(second, port, item => item.SerialNumber is "10200005" or "10100002", 2);
 
         Assert.Contains(ResManager.ReadSuccess, messages);
         var devices = second.GetRequiredService<IRepositoryManager>().AllDevices;
@@ -366,14 +333,7 @@ public sealed partial class PanelJobsTests
         Assert.Contains(ResManager.WriteSuccess, messages);
 
         // Считать конфигурацию with the IC-MB ticked.
-        var read = services.GetRequiredService<ReadConfigurationDeviceViewModel>();
-        read.ComPort = port;
-        _ = read.SearchDeviceCommand.ExecuteAsync(null);
-        await Until(() => read.Panels.Any(item => item.SerialNumber == "10100002"), "the IC-MB in the read window");
-        read.Panels.Single(item => item.SerialNumber == "10100002").IsNeedRead = true;
-        window = new Window();
-        window.Show();
-        await read.ReadConfigurationCommand.ExecuteAsync(window).WaitAsync(TimeSpan.FromSeconds(60));
+        await Read(services, port, item => item.SerialNumber == "10100002");
 
         Assert.Contains(ResManager.ReadSuccess, messages);
         var icmb = Assert.Single(services.GetRequiredService<IRepositoryManager>().AllDevices, item => item.SerialNumber == "10100002");

@@ -148,6 +148,32 @@ public sealed partial class PanelJobsTests : IDisposable
         return File.ReadAllText(Path.Combine(folder, $"SaveDoc{Serial}.xml"), App.DefaultEncoding);
     }
 
+    /// <summary>Записать: the devices' built configurations through D2_write to the stand-in on <paramref name="port"/>.</summary>
+    private async Task Write(IServiceProvider services, Device[] devices, string port)
+    {
+        var write = services.GetRequiredService<WriteProgressViewModel>();
+        write.WriteElements = new ObservableCollection<WriteElement>(
+            services.GetRequiredService<IBuildXMLService>().CreateConfigs([.. devices], port, false).Select(item => item.write));
+        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
+        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+    }
+
+    /// <summary>
+    /// Считать конфигурацию: the read window searches the line, waits for <paramref name="count"/> stations that <paramref name="pick"/>
+    /// takes, ticks them and reads them (D2_read) into the project of <paramref name="services"/>.
+    /// </summary>
+    private async Task Read(IServiceProvider services, string port, Func<ReadPanel, bool> pick, int count = 1)
+    {
+        var read = services.GetRequiredService<ReadConfigurationDeviceViewModel>();
+        read.ComPort = port;
+        _ = read.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => read.Panels.Count(pick) >= count, "the stations in the read window");
+        read.Panels.Where(pick).ToList().ForEach(item => item.IsNeedRead = true);
+        var window = new Window();
+        window.Show();
+        await read.ReadConfigurationCommand.ExecuteAsync(window).WaitAsync(TimeSpan.FromSeconds(60));
+    }
+
     private async Task Until(Func<bool> done, string what)
     {
         var until = DateTime.UtcNow.AddSeconds(40);
@@ -221,11 +247,7 @@ public sealed partial class PanelJobsTests : IDisposable
         var panel = Seed(first.GetRequiredService<IRepositoryManager>());
 
         // Write (WriteConfigurationDeviceViewModel's job: the built configs through D2_write).
-        var write = first.GetRequiredService<WriteProgressViewModel>();
-        write.WriteElements = new ObservableCollection<WriteElement>(
-            first.GetRequiredService<IBuildXMLService>().CreateConfigs([panel], port, false).Select(item => item.write));
-        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
-        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+        await Write(first, [panel], port);
         Assert.DoesNotContain(ResManager.WriteFail, messages);
     }
 
@@ -279,22 +301,11 @@ public sealed partial class PanelJobsTests : IDisposable
         var port = await StartPanel();
         var first = await Open("source");
         var panel = Seed(first.GetRequiredService<IRepositoryManager>());
-        var write = first.GetRequiredService<WriteProgressViewModel>();
-        write.WriteElements = new ObservableCollection<WriteElement>(
-            first.GetRequiredService<IBuildXMLService>().CreateConfigs([panel], port, false).Select(item => item.write));
-        write.LoadedCommand.Execute(new RoutedEventArgs { Source = new Window() });
-        await Until(() => messages.Contains(ResManager.WriteSuccess), "the write");
+        await Write(first, [panel], port);
 
         // The ribbon's read window: search the line, tick the panel found, read (D2_read) into this project.
         var second = await Open("target");
-        var read = second.GetRequiredService<ReadConfigurationDeviceViewModel>();
-        read.ComPort = port;
-        _ = read.SearchDeviceCommand.ExecuteAsync(null);
-        await Until(() => read.Panels.Count > 0, "the panel in the read window");
-        read.Panels[0].IsNeedRead = true;
-        var window = new Window();
-        window.Show();
-        await read.ReadConfigurationCommand.ExecuteAsync(window);
+        await Read(second, port, _ => true);
 
         Assert.Contains(ResManager.ReadSuccess, messages);
         Assert.Equal(["01900101", "01900102", Serial], second.GetRequiredService<IRepositoryManager>().AllDevices.Select(item => item.SerialNumber).Order());
