@@ -103,7 +103,8 @@ public sealed class PagesETests : IDisposable
 
     /// <summary>
     /// A new condition (element Device, the enum's first member) draws the element picker's link, not the red
-    /// "Unknown element" text, and still counts as an empty device condition (Device keeps its own name).
+    /// "Unknown element" text, and still counts as an empty device condition (Device keeps its own name); the link reads
+    /// "Выбор элемента" (it had no text, so there was nothing to find to click), and the picker it opens is titled the same.
     /// </summary>
     [AvaloniaFact]
     public void Scripts_NewCondition_DrawsElementPickerLink()
@@ -123,6 +124,9 @@ public sealed class PagesETests : IDisposable
         Assert.True(condition.IsEmpty());
         Assert.Contains(page.GetVisualDescendants().OfType<HyperlinkButton>(), item => item.Command == vm.EditScriptElementCommand && item.CommandParameter == condition);
         Assert.DoesNotContain(page.GetVisualDescendants().OfType<TextBlock>(), item => item.Foreground == Brushes.Red);
+        var link = page.GetVisualDescendants().OfType<HyperlinkButton>().Single(item => item.Command == vm.EditScriptElementCommand);
+        Assert.Equal(TallaRen.Vesta.Common.ResManager.ElementSelection, ((TextBlock)link.Content!).Text);
+        Assert.Equal(TallaRen.Vesta.Common.ResManager.ElementSelection, new EditScriptElementItems().Title);
         window.Close();
     }
 
@@ -295,28 +299,5 @@ public sealed class PagesETests : IDisposable
         scripts.AddConditionScriptElementCommand.Execute(scripts.SelectedScript.OperatorScriptElement);
         manager.Save();
         return (manager, scripts.SelectedScript.OperatorScriptElement!.ScriptElements.OfType<ConditionScriptElement>().Single(), scripts);
-    }
-    /// <summary>
-    /// A new condition's element link reads "Выбор элемента" (it had no text, so there was nothing to find to click), and the
-    /// picker it opens is titled the same.
-    /// </summary>
-    [AvaloniaFact]
-    public void Scripts_NewCondition_LinkAndPickerReadElementSelection()
-    {
-        using var db = new VestaDb(new DbContextOptionsBuilder<VestaDb>().UseSqlite("Data Source=" + Path.Combine(dir, "project.svc")).Options);
-        db.Database.Migrate();
-        var vm = new ScriptGridViewModel(new RepositoryManager(db), null!, Options.Create(new WindowSettings()), null!);
-        var page = new ScriptGridUserControl { DataContext = vm };
-        var window = new Window { Width = 1200, Height = 900, Content = new ToolbarManager { Child = page } };
-        window.Show();
-        vm.AddElementCommand.Execute(null);
-        vm.AddConditionScriptElementCommand.Execute(vm.SelectedScript.OperatorScriptElement);
-        Dispatcher.UIThread.RunJobs();
-        window.UpdateLayout();
-
-        var link = page.GetVisualDescendants().OfType<HyperlinkButton>().Single(item => item.Command == vm.EditScriptElementCommand);
-        Assert.Equal(TallaRen.Vesta.Common.ResManager.ElementSelection, ((TextBlock)link.Content!).Text);
-        Assert.Equal(TallaRen.Vesta.Common.ResManager.ElementSelection, new EditScriptElementItems().Title);
-        window.Close();
     }
 }

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations.Schema;
 using Avalonia.Media;
-using Avalonia.Media.Immutable;
 using CommunityToolkit.Mvvm.ComponentModel;
 using DevExpress.XtraEditors.DXErrorProvider;
 using TallaRen.Vesta.Common;
@@ -40,8 +39,7 @@ public partial class AccessKey : Entity
     [NotMapped] public bool IsEditButtons => true;
 
     /// <summary>Background of the key's code cell: the highlight while the key is lit ("Подсветить"), else none.</summary>
-    [NotMapped] public IBrush Status => IsLight ? LightBrush : Brushes.Transparent;
-    private static readonly IBrush LightBrush = new ImmutableSolidColorBrush(0xA0FFD54F);
+    [NotMapped] public IBrush Status => LightCell;
 
     protected override void OnPropertyChanged(PropertyChangedEventArgs e)
     {

@@ -43,7 +43,7 @@ public abstract partial class Entity : ObservableObject, IEntity
         }
     }
 
-    /// <summary>Background of the element's row cells (tactics, global tactics, scripts): the highlight while lit, else none.</summary>
+    /// <summary>Background of the element's row cells (tactics, global tactics, scripts, keyboards, access keys): the highlight while lit, else none.</summary>
     [NotMapped] [JsonIgnore] public Avalonia.Media.IBrush LightCell => IsLight ? LightBrush : Avalonia.Media.Brushes.Transparent;
     private static readonly Avalonia.Media.IBrush LightBrush = new Avalonia.Media.Immutable.ImmutableSolidColorBrush(0xA0FFD54F);
 

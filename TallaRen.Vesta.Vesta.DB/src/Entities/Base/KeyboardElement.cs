@@ -27,10 +27,9 @@ public abstract partial class KeyboardElement : Entity, IDescribed
     /// shows the highlight, the others are transparent (and still take clicks).
     /// </summary>
     [NotMapped] [JsonIgnore]
-    public IBrush StatusElement => IsSelected ? SelectedBrush : IsLight ? LightBrush : Brushes.Transparent;
+    public IBrush StatusElement => IsSelected ? SelectedBrush : LightCell;
 
     private static readonly IBrush SelectedBrush = new ImmutableSolidColorBrush(0xA03399FF);
-    private static readonly IBrush LightBrush = new ImmutableSolidColorBrush(0xA0FFD54F);
 
     protected override void OnPropertyChanged(PropertyChangedEventArgs e)
     {
