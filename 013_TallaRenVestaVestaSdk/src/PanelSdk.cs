@@ -291,7 +291,7 @@ public sealed class PanelSdk : IPanelSdk
                 }
 
                 panel.LastUpdate = DateTime.Now;
-                events.Add((EEventType.Flags, new FlagEvent { Flags = panel.Flags }));
+                events.Add((EEventType.Flags, new FlagEvent { Flags = panels.Aggregate(0u, (flags, item) => flags | item.Flags) }));
                 if (!known)
                 {
                     RunJob(token => StartPanel(panel, token), CancellationToken.None);

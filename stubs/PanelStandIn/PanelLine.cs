@@ -39,7 +39,7 @@ public sealed class PanelLine
     {
         lock (sync)
         {
-            foreach (var panel in panels.Where(p => !queue.Any(q => q.panel == p.Address && q.packet[0] == 5)))
+            foreach (var panel in panels.Where(p => !queue.Any(q => q.panel == p.Address && q.packet[0] == 5)).ToList())
             {
                 Enqueue(panel.Address, [5, .. panel.StateRecord()]);
             }

@@ -63,10 +63,10 @@ public sealed class PanelSdkTests : IClassFixture<StandIn>
         return condition();
     }
 
-    private Session Connect()
+    private Session Connect(StandIn? line = null)
     {
         var session = new Session();
-        Assert.True(session.Sdk.InitializeTcp("127.0.0.1", standIn.Port, 0, session.Log));
+        Assert.True(session.Sdk.InitializeTcp("127.0.0.1", (line ?? standIn).Port, 0, session.Log));
         session.Read();
         Assert.True(WaitFor(() => session.Sdk.GetMonitoringState() == EMonitoringState.Connect));
         return session;
@@ -104,6 +104,22 @@ public sealed class PanelSdkTests : IClassFixture<StandIn>
         Assert.All(new byte[] { 1, 2, 3, 4 }, a => Assert.Contains(Devices(s), d => d.DeviceAddress == a && d.NewState == EDeviceState.Ok));
         Assert.Contains(s.Events.Select(e => e.evt).OfType<ZoneEvent>(), z => z.ZoneAddress == 1 && z.NewState == EZoneState.AutoOn);
         Assert.Contains(s.Events, e => e.type == EEventType.Flags);
+    }
+
+    /// <summary>The line's flag row: every flag event carries the flags of all panels, not those of the panel that last reported.</summary>
+    [Fact]
+    public void FlagEventsCarryTheFlagsOfEveryPanel()
+    {
+        var config = Path.GetTempFileName();
+        File.WriteAllText(config, """{"panels":[{"address":1,"serial":10300101,"globalFlags":5},{"address":2,"serial":10300102}]}""");
+        using var line = new StandIn($"--config {config}");
+        using var s = Connect(line);
+
+        Assert.True(WaitFor(() => s.Events.Any(e => e.evt is PanelEvent { Serial: 10300102 })));
+        s.Events.Clear();
+        Assert.True(WaitFor(() => s.Events.Count(e => e.type == EEventType.Flags) >= 4));
+        Assert.All(s.Events.Select(e => e.evt).OfType<FlagEvent>(), flags => Assert.Equal(5u, flags.Flags));
+        File.Delete(config);
     }
 
     [Fact]

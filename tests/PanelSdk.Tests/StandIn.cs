@@ -10,11 +10,16 @@ public sealed class StandIn : IDisposable
 {
     private readonly Process process;
 
-    public StandIn()
+    public StandIn() : this("--devices 4 --zones 2")
+    {
+    }
+
+    /// <summary>With the stand-in's own options: the panel counts or a --config file.</summary>
+    internal StandIn(string panels)
     {
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         var dll = Path.Combine(AppContext.BaseDirectory, "PanelStandIn.dll");
-        process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port 0 --pty --devices 4 --zones 2")
+        process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port 0 --pty {panels}")
         {
             RedirectStandardOutput = true,
             RedirectStandardError = true,

@@ -74,6 +74,23 @@ public class ThemeTests
         Assert.Contains(properties.GetVisualDescendants().OfType<Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals.PropertyGridRowControl>(), x => x.Bounds.Height > 0);
     }
 
+    /// <summary>The filter panel's check box switches the column filter off and on again.</summary>
+    [AvaloniaFact]
+    public void FilterPanel_CheckBox_Switches_The_Filter()
+    {
+        var tree = new TreeListControl { Height = 150, ItemsSource = Items, FilterString = "[Name] = 'two'" };
+        tree.Columns.Add(new TreeListColumn { FieldName = nameof(Item.Name) });
+        Show(tree);
+        var check = Part<Zenlavo.AvaloniaUI.Controls.DataControl.Visuals.FilterPanel>(tree, "PART_FilterPanel")
+            .GetVisualDescendants().OfType<CheckBox>().Single();
+        Assert.Equal(1, tree.VisibleNodeCount);
+
+        check.IsChecked = false;
+        Assert.Equal(2, tree.VisibleNodeCount);
+        check.IsChecked = true;
+        Assert.Equal(1, tree.VisibleNodeCount);
+    }
+
     [AvaloniaFact]
     public void Editors_Hold_Their_Real_Editors()
     {
