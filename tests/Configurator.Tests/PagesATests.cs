@@ -30,7 +30,7 @@ using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 namespace Configurator.Tests;
 
 /// <summary>
-/// Page jobs of issue 12 (general, devices, entries, rays, exits, zones) through the main window's view model and
+/// Page jobs (general, devices, entries, rays, exits, zones) through the main window's view model and
 /// its pages as App joins them (App.ConfigureServices on a .svc made here), with the main window shown. Dialogs
 /// open over it and are answered through their own view models; message boxes are answered "Yes".
 /// </summary>

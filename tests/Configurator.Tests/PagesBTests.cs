@@ -42,7 +42,7 @@ using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 namespace Configurator.Tests;
 
 /// <summary>
-/// Page jobs of issue 12 (tactics, global tactics, scripts, keyboards, access keys, floors, text for loading,
+/// Page jobs (tactics, global tactics, scripts, keyboards, access keys, floors, text for loading,
 /// descriptions) and the ribbon's file/view jobs, through the main window's view model and its pages as App joins
 /// them (App.ConfigureServices on a .svc made here), with the main window shown. Dialogs open over it and are
 /// answered through their own view models; message boxes are answered "Yes".

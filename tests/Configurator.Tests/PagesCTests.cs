@@ -34,7 +34,7 @@ using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 namespace Configurator.Tests;
 
 /// <summary>
-/// Page jobs of issue 12 left open by PagesATests: a panel added on the Devices page reaching the zone pages,
+/// Page jobs beside PagesATests: a panel added on the Devices page reaching the zone pages,
 /// the Zones page's context menu and a zone's entry/exit rows, the Modbus editor closing cleanly. Same set-up as PagesATests: App's services
 /// on a .svc made here, the main window shown, dialogs answered through their view models.
 /// </summary>

@@ -15,7 +15,7 @@ using Zenlavo.AvaloniaUI.Controls.TreeList;
 
 namespace Configurator.Tests;
 
-/// <summary>Issue 12: the scripts page's commands and the ribbon's groups reached as a user reaches them.</summary>
+/// <summary>The scripts page's commands and the ribbon's groups reached as a user reaches them.</summary>
 public sealed class PagesKTests
 {
     /// <summary>The scripts list offers the page's commands (add, remove, ...) on right click, like the other pages.</summary>
@@ -88,7 +88,7 @@ public sealed class PagesKTests
     }
 }
 
-/// <summary>Issue 12: the Keyboards and Access keys pages as a user works them (clicks on the keyboard view, the mode pickers, highlight).</summary>
+/// <summary>The Keyboards and Access keys pages as a user works them (clicks on the keyboard view, the mode pickers, highlight).</summary>
 public sealed class KeyboardPagesTests() : ProjectWindowTests("configurator-keyboards")
 {
     /// <summary>A DCWF keyboard (10200005) whose LED 1 shows the keyboard's own device row.</summary>
@@ -283,7 +283,7 @@ public sealed class KeyboardPagesTests() : ProjectWindowTests("configurator-keyb
     }
 }
 
-/// <summary>Issue 12's keyboard panel job: get version against the panel stand-in.</summary>
+/// <summary>The keyboard panel job: get version against the panel stand-in.</summary>
 public sealed partial class PanelJobsTests
 {
     /// <summary>Get version on a keyboard (catalogue mode Keyboard) answers its version, not "no connection".</summary>

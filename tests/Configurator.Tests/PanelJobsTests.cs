@@ -30,7 +30,7 @@ using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 namespace Configurator.Tests;
 
 /// <summary>
-/// Ribbon jobs of issue 12 through the view models and services as App joins them (App.ConfigureServices on a
+/// Ribbon jobs through the view models and services as App joins them (App.ConfigureServices on a
 /// .svc made here): XML export and import, the configuration check, and the panel jobs against the panel
 /// stand-in on its pseudo-terminal (write through the D2_write stand-in, device search, read through D2_read, versions, access key). Message boxes are answered (closed) as they open; their texts are kept.
 /// </summary>

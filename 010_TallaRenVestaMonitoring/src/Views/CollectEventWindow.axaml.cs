@@ -7,7 +7,7 @@ namespace TallaRen.Vesta.Monitoring.Views;
 
 sealed partial class CollectEventWindow : MxWindow
 {
-#if HAND_WRITTEN_INITIALIZE // issue 8: the XAML name generator writes this field and InitializeComponent
+#if HAND_WRITTEN_INITIALIZE // the XAML name generator writes this field and InitializeComponent
     /// <summary>
     /// Named window itself; the XAML passes it as CollectCommand's parameter via
     /// ElementName=CollectEvent.
@@ -20,7 +20,7 @@ sealed partial class CollectEventWindow : MxWindow
         InitializeComponent();
     }
 
-#if HAND_WRITTEN_INITIALIZE // issue 8: the XAML name generator writes this field and InitializeComponent
+#if HAND_WRITTEN_INITIALIZE // the XAML name generator writes this field and InitializeComponent
     /// <summary>
     /// Promises CollectEvent is set after this call; loadXaml false skips loading XAML.
     /// </summary>

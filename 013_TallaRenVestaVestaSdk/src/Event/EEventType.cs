@@ -11,6 +11,6 @@ public enum EEventType
     Zone,
     AnalogSignal,
     Flags,
-    // Names 010 (Monitoring) uses for the same values (issue 7).
+    // Names 010 (Monitoring) uses for the same values.
     State = NoConnect,
 }

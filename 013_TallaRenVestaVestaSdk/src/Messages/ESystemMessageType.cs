@@ -59,7 +59,7 @@ public enum ESystemMessageType
     EvsysStopTest,
     EvsysInit,
     EvsysInitCompleted,
-    // Names 010 (Monitoring) uses for the same values (issue 7).
+    // Names 010 (Monitoring) uses for the same values.
     PowerOn = EvsysPowerOn,
     PowerOff = EvsysPowerOff,
     ResetCommand = EvsysResetAlarm,

@@ -738,5 +738,8 @@ public enum EDeviceType
     PowerRelayModule = 323,
     RadioHeatDetector = 324,
     RadioSmokeDetector = 325,
-    SirenOutdoor = 326
+    SirenOutdoor = 326,
+    // Names the AxisPositive and AxisPosNeg models (Autogenerate) use; no catalogue entry lists them.
+    AxisPositive = 327,
+    AxisPositiveNegative = 328
 }

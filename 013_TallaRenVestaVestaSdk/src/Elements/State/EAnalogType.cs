@@ -15,7 +15,7 @@ public enum EAnalogType : byte
     IPDAFlow = 0x07,
     Privod = 0x08,
     SHU = 0x09,
-    // Names 010 (Monitoring) uses for the same values (issue 7).
+    // Names 010 (Monitoring) uses for the same values.
     TemperatureState = Temp,
     SmokeState = Smoke,
     DustinessState = Dustiness,

@@ -10,7 +10,7 @@ public enum EDeviceFlag
     Defect = 32,
     Atten = 64,
     Alarm = 128,
-    // Names 010 (Monitoring) uses for the same values (issue 7).
+    // Names 010 (Monitoring) uses for the same values.
     DefectMass = Defect,
     /// <summary>
     /// Flags 010 shows in its legend; the wire uses bits 5-7 only, so these take the free low bits.

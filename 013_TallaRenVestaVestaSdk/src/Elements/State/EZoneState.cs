@@ -34,7 +34,7 @@ public enum EZoneState
     /// Set by the parser when the code is not defined; it cannot come from five bits.
     /// </summary>
     UnknownState = 666,
-    // Names 010 (Monitoring) uses for the same values (issue 7).
+    // Names 010 (Monitoring) uses for the same values.
     NotActive = Ok,
     AutoOffZone = AutoOff,
     AutoOnZone = AutoOn,
