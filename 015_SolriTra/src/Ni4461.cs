@@ -47,7 +47,8 @@ public class Ni4461 : AdcDacBase
         {
             var info = DaqSystem.Local.LoadDevice(device);
             Name = $"NI {info.ProductType} ({device})";
-            SerialNumber = info.SerialNumber.ToString("X8");
+            // In decimal, as the key check reads the key's serial (its eight hex digits as a 32-bit number).
+            SerialNumber = ((int)info.SerialNumber).ToString();
             IsSimulated = info.IsSimulated;
             return true;
         }
