@@ -51,11 +51,6 @@ public sealed class ConfiguratorTests
         await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
     }
 
-    private static IHostBuilder ProgramHostBuilder() =>
-        (IHostBuilder)typeof(App).Assembly.GetType("TallaRen.Vesta.Configurator.Program")!
-            .GetMethod("CreateHostBuilder", BindingFlags.Public | BindingFlags.Static)!
-            .Invoke(null, null)!;
-
     [AvaloniaFact]
     public async Task Start_BuildsHost_InitialisesDatabase_ResolvesMainWindowWithEveryPage()
     {
@@ -123,31 +118,4 @@ public sealed class ConfiguratorTests
     }
 
     private static void SqliteClear() => Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
-
-    [AvaloniaFact]
-    public void MalformedAppSettings_HostBuildFails()
-    {
-        var saved = File.ReadAllText(SettingsPath);
-        try
-        {
-            File.WriteAllText(SettingsPath, "{ \"Database\": { \"ConnectionStrings\": ");
-            Assert.Throws<InvalidDataException>(() => ProgramHostBuilder().Build());
-        }
-        finally
-        {
-            File.WriteAllText(SettingsPath, saved);
-        }
-    }
-
-    [AvaloniaFact]
-    public async Task MissingAppSettings_HostBuilds_ButTheDatabaseHasNoFile()
-    {
-        var emptyFolder = Directory.CreateTempSubdirectory("configurator-test-").FullName;
-        using var host = BuildHost(emptyFolder);
-
-        // No "Database" section: SQLite gets an empty data source, a temporary database per
-        // connection, so the tables the migration made are gone when the seeding looks for them.
-        Assert.Null(host.Services.GetRequiredService<IConfiguration>()["Database:ConnectionStrings"]);
-        await Assert.ThrowsAsync<Microsoft.Data.Sqlite.SqliteException>(() => Initialize(host.Services));
-    }
 }

@@ -65,8 +65,9 @@ public sealed class DockingTests : ProjectWindowTests
     }
 
     /// <summary>
-    /// The auto-hide settings pane opens at its default height with a resize edge at its top (the part the resize drag
-    /// reads its side from); resizing by 60 px upwards makes it 60 px taller.
+    /// The "Settings" tab opens the auto-hide settings pane with the selected panel's property grid, at its default height
+    /// with a resize edge at its top (the part the resize drag reads its side from); resizing by 60 px upwards makes it
+    /// 60 px taller; a second click on the tab hides it.
     /// </summary>
     [AvaloniaFact]
     public async Task Devices_SettingsAutoHidePane_HasATopResizeEdge_AndGrowsWhenResizedUpwards()
@@ -79,6 +80,7 @@ public sealed class DockingTests : ProjectWindowTests
         Layout();
 
         var pane = view.GetVisualDescendants().OfType<AutoHidePane>().Single(item => item.IsVisible);
+        Assert.True(pane.GetVisualDescendants().OfType<PanelPropertyGrid>().Single().IsEffectivelyVisible);
         var edge = pane.GetVisualDescendants().OfType<DockPaneResizeControl>().Single();
         Assert.Equal(ResizeControlHitTestType.TopSide, DockPaneResizeControl.GetHitTestType((AvaloniaObject)window.InputHitTest(Center(edge))!));
         Assert.InRange(edge.TranslatePoint(default, pane)!.Value.Y, 0, 2);
@@ -87,6 +89,11 @@ public sealed class DockingTests : ProjectWindowTests
         pane.Resize(pane.Bounds, new Point(0, -60));
         Layout();
         Assert.Equal(height + 60, pane.Bounds.Height, 1);
+
+        window.MouseDown(Center(tab), MouseButton.Left);
+        window.MouseUp(Center(tab), MouseButton.Left);
+        Layout();
+        Assert.False(pane.IsVisible);
     }
 
     /// <summary>

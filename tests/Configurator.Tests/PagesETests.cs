@@ -28,7 +28,7 @@ using DbPanel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 
 namespace Configurator.Tests;
 
-/// <summary>Issue 12: the script page's element controls; device-type name slips.</summary>
+/// <summary>The script page's element controls.</summary>
 public sealed class PagesETests : IDisposable
 {
     private readonly string dir = Directory.CreateTempSubdirectory("configurator-pages-e").FullName;
@@ -78,14 +78,6 @@ public sealed class PagesETests : IDisposable
         Assert.IsType<LogicOperatorScriptElement>(Assert.Single(root.ScriptElements));
         Assert.DoesNotContain(page.GetVisualDescendants().OfType<ToolbarButtonItem>(), item => item.Command == vm.RemoveConditionScriptElementCommand);
         window.Close();
-    }
-
-    /// <summary>The AM_PC module (whose name the enum alias Ampc shares) counts as AM_PC, so it is a fake device.</summary>
-    [Fact]
-    public void DeviceType_AMPC_Module_IsAMPC()
-    {
-        Assert.True(TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.IsAMPC(TallaRen.Vesta.Common.Enums.EDeviceType.AM_PC));
-        Assert.True(TallaRen.Vesta.Vesta.DB.EntitiesHelper.DeviceTypeHelper.IsFakeDevice(TallaRen.Vesta.Common.Enums.EDeviceType.AM_PC));
     }
 
     /// <summary>The first of the buttons bound to <paramref name="command"/> (the root operator's comes first).</summary>

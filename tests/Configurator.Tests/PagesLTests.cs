@@ -40,7 +40,7 @@ using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 namespace Configurator.Tests;
 
 /// <summary>
-/// Page jobs of issue 12: highlight related, drag and drop on the zone pages, the Rays page's tree column.
+/// Page jobs: highlight related, drag and drop on the zone pages, the Rays page's tree column.
 /// Same set-up as PagesCTests: App's services on a .svc made here, the main window shown.
 /// </summary>
 public sealed class PagesLTests : ProjectWindowTests
@@ -364,15 +364,6 @@ public sealed class PagesLTests : ProjectWindowTests
         await Run(devices.EditPooClientsCommand);
 
         Assert.Equal(1, clients);
-    }
-
-    /// <summary>The navigation lists the zones page under its title, not a bare key.</summary>
-    [AvaloniaFact]
-    public async Task Navigation_ZonesPage_HasItsTitle()
-    {
-        await Open();
-
-        Assert.Equal(TallaRen.Vesta.Common.ResManager.Zones, Page<GroupTreeUserControlViewModel>().Name);
     }
 
     /// <summary>

@@ -6,19 +6,15 @@ using Avalonia.Input;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using TallaRen.Vesta.Common;
-using TallaRen.Vesta.Configurator.Templates;
 using TallaRen.Vesta.Configurator.ViewModels.UserControls;
-using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Bars;
-using Zenlavo.AvaloniaUI.Controls.Docking.Internal;
 using Zenlavo.AvaloniaUI.Controls.Ribbon;
 
 namespace Configurator.Tests;
 
 /// <summary>
-/// The Devices page's settings pane (the bottom auto-hide "Settings" pane holding the property grids) and the Вид
-/// ribbon's settings buttons, on the project PagesATests seeds, with the main window shown as App shows it.
+/// The Вид ribbon's settings buttons and its "Системы" group, with the main window shown as App shows it.
 /// </summary>
 public sealed class PagesSTests : ProjectWindowTests
 {
@@ -33,33 +29,6 @@ public sealed class PagesSTests : ProjectWindowTests
         window.MouseUp(point, MouseButton.Left);
         Dispatcher.UIThread.RunJobs();
         window.UpdateLayout();
-    }
-
-    /// <summary>
-    /// Selecting the panel on the Devices page and clicking the "Settings" tab at the bottom of the page opens the pane
-    /// with the panel's property grid; a second click on the tab hides it again.
-    /// </summary>
-    [AvaloniaFact]
-    public async Task Devices_SettingsTab_OpensThePaneWithTheSelectedPanelsPropertyGrid()
-    {
-        await OpenProject(manager => PagesATests.Seed(manager));
-        var page = Page<DeviceGridTreeUserControlViewModel>();
-        page.SelectedDevice = Manager.AllDevices.OfType<Panel>().Single();
-        Dispatcher.UIThread.RunJobs();
-        window.UpdateLayout();
-
-        var view = Vm.CurrentUserControl!;
-        var tab = view.GetVisualDescendants().OfType<AutoHideGroupItem>().Single();
-        Assert.True(tab.IsEffectivelyVisible);
-        Assert.Equal(ResManager.Settings, Assert.Single(tab.GetVisualDescendants().OfType<TextBlock>()).Text);
-        Click(tab);
-
-        var grid = view.GetVisualDescendants().OfType<PanelPropertyGrid>().Single();
-        Assert.True(grid.IsEffectivelyVisible);
-        Assert.True(grid.Bounds.Height > 0);
-
-        Click(tab);
-        Assert.False(view.GetVisualDescendants().OfType<PanelPropertyGrid>().Any(item => item.IsEffectivelyVisible));
     }
 
     /// <summary>

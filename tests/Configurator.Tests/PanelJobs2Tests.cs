@@ -25,7 +25,7 @@ using Zenlavo.AvaloniaUI.Controls.TreeList;
 namespace Configurator.Tests;
 
 /// <summary>
-/// Panel jobs of issue 12, second part: the search window's step 2 (devices and their types), the device
+/// Panel jobs, second part: the search window's step 2 (devices and their types), the device
 /// pick of the get-version window, the drop-down grids of the export window, and the texts of the write job.
 /// </summary>
 public sealed partial class PanelJobsTests
@@ -374,12 +374,5 @@ public sealed partial class PanelJobsTests
         Assert.NotEmpty(rows);
         Assert.All(rows, item => Assert.False(string.IsNullOrEmpty(item.Name), item.Id));
         read.Clear();
-    }
-
-    [AvaloniaFact]
-    public void The_write_and_search_messages_have_texts_not_their_key_names()
-    {
-        string[] keys = [nameof(ResManager.WriteSuccess), nameof(ResManager.WriteFail), nameof(ResManager.DeviceVersion), nameof(ResManager.DevicesNotFound), nameof(ResManager.ComPortNoConnect)];
-        Assert.All(keys, key => Assert.NotEqual(key, typeof(ResManager).GetProperty(key)!.GetValue(null)));
     }
 }

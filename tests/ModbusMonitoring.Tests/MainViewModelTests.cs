@@ -112,6 +112,24 @@ public sealed class MainViewModelTests : IClassFixture<StandIn>
     }
 
     [AvaloniaFact]
+    public void AutoOff_ReachesTheSlave()
+    {
+        var vm = Connected();
+        var zone = vm.Registers[2];
+        vm.SelectedRegister = zone;
+        Assert.False(vm.AutoOnCommand.CanExecute(null));
+        vm.AutoOffCommand.Execute(null);
+
+        Until(() => zone.ReadValue == 1);
+        Assert.True(zone.IsAutoOff);
+        Assert.Equal(ResManager.AutoOffState, zone.State);
+        Assert.True(vm.AutoOnCommand.CanExecute(null));
+        vm.ResetCommand.Execute(null);
+        Until(() => zone.ReadValue == 32);
+        vm.DisconnectCommand.Execute(null);
+    }
+
+    [AvaloniaFact]
     public void About_OpensThroughTheMainWindowsDialog()
     {
         var vm = new MainViewModel(new Option());

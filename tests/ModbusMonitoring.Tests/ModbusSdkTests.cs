@@ -91,7 +91,6 @@ public sealed class ModbusSdkTests : IClassFixture<StandIn>
         sdk.BlockDevice(2, 1);
         sdk.ResetDevice(2, 1);
         Assert.Equal(32, Device());
-        sdk.DisableNotification();
     }
 
     [Fact]

@@ -213,12 +213,103 @@ public sealed class MonitoringTests : IClassFixture<StandIn>
         AnswerDialogs();
     }
 
-    // The RS-485 port watch names its mutex after the port; a pseudo-terminal path is a port too.
+    // The RS-485 port watch: while another program (the Configurator) holds the port's lock, named after the port,
+    // the poller lets the port go, and connects again once it is free.
     [AvaloniaFact]
-    public void PortMutex_TakesAPseudoTerminalPath()
+    public async Task PortWatch_WaitsForThePortAnotherProgramHolds()
     {
-        var vm = new MainWindowViewModel(new Option()) { EConnect = EConnect.RS485, ComPort = "/dev/pts/7", IsConnect = true };
-        typeof(MainWindowViewModel).GetMethod("CheckMutex", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(vm, null);
+        var vm = new MainWindowViewModel(new Option()) { EConnect = EConnect.RS485, ComPort = "/dev/pts/77" };
+        var held = new SemaphoreSlim(0);
+        var release = new SemaphoreSlim(0);
+        new Thread(() =>
+        {
+            using var port = new Mutex(true, "LockComPort_dev_pts_77");
+            held.Release();
+            release.Wait();
+            port.ReleaseMutex();
+        }).Start();
+        await held.WaitAsync();
+
+        _ = Task.Run(() => typeof(MainWindowViewModel).GetMethod("CheckMutex", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(vm, null));
+        await Task.Delay(500);
+        Assert.False(vm.IsConnect);
+        release.Release();
+        Assert.True(await WaitFor(() => vm.IsConnect, 5));
+        vm.DisconnectCommand.Execute(null);
+    }
+
+    [AvaloniaFact]
+    public async Task AutoOffZone_ShowsInTheNextPoll()
+    {
+        var vm = await Connect();
+        var zone = vm.Elements!.OfType<ZoneElement>().Single(item => item.Address == 1);
+        vm.SelectedElement = zone;
+        vm.SelectedElements!.Add(zone);
+
+        vm.AutoOffCommand.Execute(null);
+        Assert.True(await WaitFor(() => zone.State == EZoneState.AutoOffZone && vm.AutoOffCount == 1));
+        vm.AutoOnCommand.Execute(null);
+        Assert.True(await WaitFor(() => zone.State == EZoneState.AutoOnZone && vm.AutoOffCount == 0));
+        vm.DisconnectCommand.Execute(null);
+    }
+
+    /// <summary>The main window over the view model, as the lifetime's main window (its dialogs' owner).</summary>
+    private static TallaRen.Vesta.Monitoring.Views.MainWindow Show(MainWindowViewModel vm)
+    {
+        TestApp.UseDesktopLifetime();
+        var window = new TallaRen.Vesta.Monitoring.Views.MainWindow { DataContext = vm };
+        ((IClassicDesktopStyleApplicationLifetime)Application.Current!.ApplicationLifetime!).MainWindow = window;
+        window.Show();
+        return window;
+    }
+
+    [AvaloniaFact]
+    public async Task DeviceStatesReport_WritesTheTreeToXlsx()
+    {
+        var vm = await Connect();
+        var window = Show(vm);
+        Assert.True(await WaitFor(() => vm.SaveDeviceStatesReportCommand.CanExecute(null)));
+        var path = Path.Combine(Path.GetTempPath(), $"report-{Guid.NewGuid():N}.xlsx");
+        Picker.Path = path;
+
+        await vm.SaveDeviceStatesReportCommand.ExecuteAsync(null);
+        using var book = new NPOI.XSSF.UserModel.XSSFWorkbook(path);
+        File.Delete(path);
+        var sheet = book.GetSheetAt(0);
+        var rows = Enumerable.Range(0, sheet.LastRowNum + 1).Select(i => sheet.GetRow(i).Cells.Select(cell => cell.ToString()).ToList()).ToList();
+
+        // A header, then one row per element of the tree, its state last.
+        Assert.Equal(ResManager.Status, rows[0][^1]);
+        Assert.Equal(vm.Elements!.Select(item => item.StateString).Order(), rows.Skip(1).Select(row => row[^1]).Order());
+        Assert.Contains(rows, row => row.Contains("10300101"));
+        vm.DisconnectCommand.Execute(null);
+        window.Close();
+    }
+
+    [AvaloniaFact]
+    public async Task FilterTemplate_ExportThenImport_MarksTheSameElements()
+    {
+        var vm = await Connect();
+        var window = Show(vm);
+        var zone = vm.Elements!.OfType<ZoneElement>().First();
+        zone.Hide = true;
+        var path = Path.Combine(Path.GetTempPath(), $"filter-{Guid.NewGuid():N}.pol");
+        Picker.Path = path;
+
+        var export = vm.ExportFilterCommand.ExecuteAsync(null);
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        var yes = window.OwnedWindows.Single().GetVisualDescendants().OfType<Button>().First(item => item.Classes.Contains("MessageBoxButton"));
+        yes.Command!.Execute(yes.CommandParameter);
+        await export;
+        zone.Hide = false;
+        Assert.True(await WaitFor(() => vm.ImportFilterCommand.CanExecute(null)));
+        await vm.ImportFilterCommand.ExecuteAsync(null);
+        File.Delete(path);
+
+        Assert.True(zone.Hide);
+        Assert.All(vm.Elements!.Where(item => item != zone), item => Assert.False(item.Hide));
+        vm.DisconnectCommand.Execute(null);
+        window.Close();
     }
 
     [AvaloniaFact]

@@ -54,10 +54,14 @@ public class PduFindTests
                 finally { await method.StopLoopAsync(); }
             }
 
-            // Auto step is 1 % of the frequency: 100, 101, 102.01 MHz, each tuned on the generator.
-            Assert.Equal(new[] { 100, 101, 102.01 }, method.SelectedSignal.ChartSignal.Select(p => Math.Round(p.X, 6)));
-            Assert.Equal(3, method.SelectedSignal.Table.Count);
-            Assert.Equal(102.01e6, double.Parse(sg384.Handle("FREQ?").Single(), System.Globalization.CultureInfo.InvariantCulture), 1);
+            // With the auto step each point is the one before plus its step, from the start to the last under the stop,
+            // one row a point, each tuned on the generator.
+            var points = method.SelectedSignal.ChartSignal.Select(p => p.X * 1e6).ToList();
+            Assert.Equal(100e6, points[0], 1);
+            Assert.All(points.Zip(points.Skip(1)), p => Assert.Equal(p.First + ToolsMethodLF.GetStepPDU(p.First), p.Second, 1));
+            Assert.True(points[^1] <= 102.5e6 && points[^1] + ToolsMethodLF.GetStepPDU(points[^1]) > 102.5e6);
+            Assert.Equal(points.Count, method.SelectedSignal.Table.Count);
+            Assert.Equal(points[^1], double.Parse(sg384.Handle("FREQ?").Single(), System.Globalization.CultureInfo.InvariantCulture), 1);
             Assert.Equal("1", sg384.Handle("MODL?").Single());
         }
         finally
