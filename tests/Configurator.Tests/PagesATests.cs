@@ -396,7 +396,7 @@ public sealed class PagesATests : ProjectWindowTests
         };
         await Run(page.AddElementCommand);
         Assert.Equal(nameof(AddRayWindow), dialogs.Opened.Last());
-        Assert.Contains(panel.Rays, item => item.Name == "Fire zone 2" && item.AddressString == $"{panel.Address}.{item.Address}" && item.LogicalElement!.AddressString == item.AddressString);
+        Assert.Contains(panel.Rays, item => item.Name == "Fire zone 2" && item.AddressString == $"{panel.Address}.2" && item.LogicalElement!.AddressString == item.AddressString);
 
         page.SelectedLogicalElement = Element("Panel");
         dialogs.Answer = w =>
@@ -419,36 +419,47 @@ public sealed class PagesATests : ProjectWindowTests
         };
         await Run(page.EditElementCommand);
         Assert.Equal(nameof(EditRaySettingsWindow), dialogs.Opened.Last());
-        Assert.NotNull(Element("Renamed zone").Ray);
+        Assert.Equal("Renamed zone", Element("Renamed zone").Ray!.Name);
     }
 
+    /// <summary>Two zones get the panel's next addresses, the settings pane shows the zone's grid, and an edit reaches the zone itself.</summary>
     [AvaloniaFact]
     public async Task Zones_AddZone_EditZone()
     {
         var panel = await Open();
         var page = Page<GroupTreeUserControlViewModel>();
-        page.SelectedLogicalElement = Element("Panel");
-
-        dialogs.Answer = w =>
+        foreach (var name in new[] { "Guarded zone", "Second zone" })
         {
-            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-            vm.Name = "Guarded zone";
-            vm.AddElementCommand.Execute(w);
-        };
-        await Run(page.AddElementCommand);
+            page.SelectedLogicalElement = Element("Panel");
+            dialogs.Answer = w =>
+            {
+                var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+                vm.Name = name;
+                vm.AddElementCommand.Execute(w);
+            };
+            await Run(page.AddElementCommand);
+        }
+
         Assert.Equal(nameof(AddGroupWindow), dialogs.Opened.Last());
-        Assert.Contains(panel.Groups, item => item.Name == "Guarded zone" && item.AddressString == $"{panel.Address}.{item.Address}" && item.LogicalElement!.AddressString == item.AddressString);
+        Assert.Equal(["1.1", "1.2"], panel.Groups.Select(item => item.LogicalElement!.AddressString));
 
         page.SelectedLogicalElement = Element("Guarded zone");
+        window.UpdateLayout();
+        var pane = Avalonia.VisualTree.VisualExtensions.GetVisualDescendants(window).OfType<TallaRen.Vesta.Configurator.Templates.LogicalElementPropertyGrid>().Single();
+        var grids = Avalonia.LogicalTree.LogicalExtensions.GetLogicalDescendants(pane).OfType<Zenlavo.AvaloniaUI.Controls.PropertyGrid.PropertyGridControl>();
+        Assert.Same(Element("Guarded zone").Group, Assert.Single(grids, item => item.IsVisible).SelectedObject);
+
         dialogs.Answer = w =>
         {
             var vm = Assert.IsType<EditGroupSettingsViewModel>(w.DataContext);
             vm.Name = "Renamed guarded zone";
+            vm.AddressString = "5";
             vm.ApplyCommand.Execute(w);
         };
         await Run(page.EditElementCommand);
         Assert.Equal(nameof(EditGroupSettingsWindow), dialogs.Opened.Last());
-        Assert.NotNull(Element("Renamed guarded zone").Group);
+        var group = Element("Renamed guarded zone").Group!;
+        Assert.Equal(("Renamed guarded zone", 5, "1.5"), (group.Name, group.Address, group.AddressString));
     }
 
     // ---------------------------------------------------------------- Restore layout

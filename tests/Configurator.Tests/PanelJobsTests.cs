@@ -209,7 +209,16 @@ public sealed partial class PanelJobsTests : IDisposable
     public async Task Xml_export_then_import_into_another_project_gives_the_same_configuration()
     {
         var first = await Open("first");
-        Seed(first.GetRequiredService<IRepositoryManager>());
+        var manager = first.GetRequiredService<IRepositoryManager>();
+        var panel = Seed(manager);
+        List<Group> zones =
+        [
+            new() { Name = "Zone 2", Address = 2, Type = EZoneExitType.APT, ParentPanel = panel },
+            new() { Name = "Zone 3", Address = 3, Type = EZoneExitType.Climate, ParentPanel = panel }
+        ];
+        panel.Groups.AddRange(zones);
+        manager.AddGroups(zones, zones.Select(item => new LogicalElement { Group = item, Name = item.Name }).ToList());
+        manager.Save();
         var xml = await Export(first, Path.Combine(dir, "out1"));
 
         var second = await Open("second");
@@ -217,8 +226,8 @@ public sealed partial class PanelJobsTests : IDisposable
         import.Paths = [Path.Combine(dir, "out1", $"SaveDoc{Serial}.xml")];
         await import.ImportConfigCommand.ExecuteAsync(null);
 
-        var panel = Assert.IsType<Panel>(second.GetRequiredService<IRepositoryManager>().AllDevices.Single(item => item.SerialNumber == Serial));
-        Assert.Equal(["01900101", "01900102"], panel.Children.Select(item => item.SerialNumber).Order());
+        var imported = Assert.IsType<Panel>(second.GetRequiredService<IRepositoryManager>().AllDevices.Single(item => item.SerialNumber == Serial));
+        Assert.Equal(["01900101", "01900102"], imported.Children.Select(item => item.SerialNumber).Order());
         Assert.Equal(xml, await Export(second, Path.Combine(dir, "out2")));
     }
 

@@ -42,7 +42,7 @@ namespace TallaRen.Vesta.Configurator.Services
             var typeList = new List<ZoneExitTypeNode>();
             // Lists every defined EZoneExitType, so a new enum member appears in the pick list
             // with no other change.
-            var zoneExitTypes = Enum.GetValues(typeof(EZoneExitType)).Cast<EZoneExitType>().ToList();
+            var zoneExitTypes = Enum.GetValues(typeof(EZoneExitType)).Cast<EZoneExitType>().Distinct().ToList();
             zoneExitTypes.ForEach(item => typeList.Add(new ZoneExitTypeNode(item)));
 
             zoneExitTypes.Select(item => ZoneExitTypeNode.GetGroup(item)).Distinct().ForEach(item => typeList.Add(new ZoneExitTypeNode(item)));

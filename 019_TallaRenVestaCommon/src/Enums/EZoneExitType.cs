@@ -37,18 +37,24 @@ namespace TallaRen.Vesta.Common.Enums
         Output,
         Pgz,
         PostBoard,
-        Protect,
         SignalZone,
-        Start,
         Static,
         Technological,
         Terminal,
         TriggeredOnPost,
         UOO,
         Zone,
+        // Aliases carry their member's text: which of a value's names the runtime prints is not fixed.
+        [Display(Name = nameof(ResManager.ZoneStarting), ResourceType = typeof(ResManager))]
         Apt = APT,
+        [Display(Name = nameof(ResManager.ZoneOff), ResourceType = typeof(ResManager))]
         OnOff = ON_OFF,
+        // The importer's names for the aux data's zone types the exporter writes as Apt (0) and Climate (1).
+        [Display(Name = nameof(ResManager.ZoneStarting), ResourceType = typeof(ResManager))]
+        Protect = APT,
+        Start = Climate,
         // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        [Display(Name = nameof(ResManager.ZoneOff), ResourceType = typeof(ResManager))]
         Onoff = OnOff,
         Extinguishing = 30,
         Security = 31,

@@ -34,6 +34,33 @@ public partial class LogicalElement : Entity, IAddress, ISortPriority
 
     public List<TacticElement> TacticElements { get; set; } = [];
 
+    /// <summary>A zone's or fire zone's element is named by that zone: it shows its name, and an edit renames it.</summary>
+    public override string Name
+    {
+        get => Group?.Name ?? Ray?.Name ?? base.Name;
+        set
+        {
+            base.Name = value;
+            if (Group != null) Group.Name = value;
+            if (Ray != null) Ray.Name = value;
+        }
+    }
+
+    /// <summary>
+    /// An edit of a zone's or fire zone's address (the number the edit windows offer, or the dotted address) gives that
+    /// zone the number, and the element and zone the dotted address under their panel.
+    /// </summary>
+    partial void OnAddressStringChanged(string value)
+    {
+        if (!int.TryParse(value.Split('.')[^1], out var number) || (Group?.ParentPanel ?? Ray?.ParentPanel) is not { } panel)
+            return;
+        var dotted = $"{panel.Address}.{number}";
+        if (Group != null) (Group.Address, Group.AddressString) = (number, dotted);
+        if (Ray != null) (Ray.Address, Ray.AddressString) = (number, dotted);
+        AddressString = dotted;
+        OnPropertyChanged(nameof(Address));
+    }
+
     [NotMapped] public Guid? ParentGuid => Parent?.ElementGuid;
     [NotMapped] public Guid? ParentViewGuid => Parent?.ElementGuid;
 
@@ -45,6 +72,10 @@ public partial class LogicalElement : Entity, IAddress, ISortPriority
     [NotMapped] public int Priority => AddressPriority ?? int.MaxValue;
 
     [NotMapped] public bool IsZone => Group != null || Ray != null;
+    /// <summary>Which grid the settings pane shows: a zone's, an on/off zone's (its own fields) or a fire zone's.</summary>
+    [NotMapped] public bool IsEditGroupSettings => Group is { Type: not EZoneExitType.ON_OFF };
+    [NotMapped] public bool IsEditOnGroupSettings => Group is { Type: EZoneExitType.ON_OFF };
+    [NotMapped] public bool IsEditRaySettings => Ray != null;
     /// <summary>Background of the element's name cell: its device's (grey while the device is out of the system, see Device.SystemState).</summary>
     [NotMapped] public object StatusElement => Device?.SystemState ?? Avalonia.AvaloniaProperty.UnsetValue;
     /// <summary>The name the tactics pages show in their zones column.</summary>

@@ -1,4 +1,5 @@
 using TallaRen.Vesta.Vesta.DB.Entities;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 
 namespace TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 
@@ -23,10 +24,10 @@ public static class LogicalElementHelper
         return Enumerable.Range(1, MaxAddress).Where(item => !used.Contains(item)).Select(item => item.ToString()).ToList();
     }
 
-    /// <summary>Lowest address 1..255 that none of <paramref name="groups"/> uses; null when all are taken.</summary>
-    public static int? GetAddress(LogicalElement parent, List<Group> groups) => Lowest(groups.Select(item => item.Address));
+    /// <summary>Lowest address 1..255 that neither the zones of the panel <paramref name="parent"/> stands for nor <paramref name="groups"/> use; null when all are taken.</summary>
+    public static int? GetAddress(LogicalElement parent, List<Group> groups) => Lowest(groups.Concat((parent.Device as Panel)?.Groups ?? []).Select(item => item.Address));
 
-    public static int? GetAddress(LogicalElement parent, List<Ray> rays) => Lowest(rays.Select(item => item.Address));
+    public static int? GetAddress(LogicalElement parent, List<Ray> rays) => Lowest(rays.Concat((parent.Device as Panel)?.Rays ?? []).Select(item => item.Address));
 
     private static int? Lowest(IEnumerable<int?> addresses)
     {

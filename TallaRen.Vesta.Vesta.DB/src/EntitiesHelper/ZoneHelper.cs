@@ -6,8 +6,8 @@ namespace TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 
 public static class ZoneHelper
 {
-    /// <summary>Byte of the panel's aux data holding the flags of zone <paramref name="address"/> (zones are 1-based).</summary>
-    public static int CalcZoneAuxDataIndex(int address) => address - 1;
+    /// <summary>Byte of the panel's aux data holding the flags of zone <paramref name="address"/> (zones are 1-based): from 510 on, after the devices' pairs (as the importer reads them).</summary>
+    public static int CalcZoneAuxDataIndex(int address) => 510 + address - 1;
 
     /// <summary>A device may go into a fire zone if it is an entry not yet in it, belonging to the zone's panel.</summary>
     public static bool IsDeviceDropFireZone(Device device, Ray ray) =>

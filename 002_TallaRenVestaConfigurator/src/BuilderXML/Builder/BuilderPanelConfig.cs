@@ -433,7 +433,7 @@ internal static class BuilderPanelConfig
         // Groups without an address get no aux byte.
         if (group.Address is null or 0) return apt;
 
-        // Aux byte layout: the low two bits hold the type (Apt 0, Climate 1, Start 2) and bit 2
+        // Aux byte layout: the low two bits hold the type (Apt 0, Climate 1, other 2) and bit 2
         // holds IgnoreLackDevices. Example: Climate with the flag set gives 1 | 4 = 5.
         panelConfig.AuxDate[ZoneHelper.CalcZoneAuxDataIndex((int)group.Address)] = (byte)(
             (group.Type switch { EZoneExitType.Apt => 0, EZoneExitType.Climate => 1, _ => 2 }) |
