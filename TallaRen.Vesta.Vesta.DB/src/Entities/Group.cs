@@ -50,6 +50,8 @@ public partial class Group : Entity
     public List<Group> ReservGroups { get; set; } = [];
     public List<Group> ParentReservGroups { get; set; } = [];
 
+    /// <summary>The types the edit window offers: each zone type once, as the add window lists them.</summary>
+    [NotMapped] public IEnumerable<EZoneExitType> AvailableTypes => Enum.GetValues<EZoneExitType>().Distinct();
     [NotMapped] public List<Group> AdditionalGroupsList => AdditionalGroups;
     [NotMapped] public List<Group> ReservGroupsList => ReservGroups;
     [NotMapped] public bool IsEditAdditionalGroupsSettings => IsGeneralGroup != true;
