@@ -5,6 +5,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Configurator.Templates;
 using TallaRen.Vesta.Configurator.ViewModels.UserControls;
 using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
@@ -45,8 +46,8 @@ public sealed class DockingTests : ProjectWindowTests
 
     /// <summary>
     /// The device menu's ShowSettings item pins the settings pane at the bottom of the Devices page (a tabbed group in
-    /// the root): the docked pane shows the selected panel's property grid, bound to the page, and the device tree keeps
-    /// its selection through the re-layout.
+    /// the root): the docked pane shows its header and the selected panel's property grid, bound to the page, and the
+    /// device tree keeps its selection through the re-layout.
     /// </summary>
     [AvaloniaFact]
     public async Task Devices_ShowSettings_DocksThePaneWithTheSelectedPanelsPropertyGrid()
@@ -58,6 +59,9 @@ public sealed class DockingTests : ProjectWindowTests
 
         var view = Vm.CurrentUserControl!;
         var tabbed = view.GetVisualDescendants().OfType<TabbedGroupItemsControl>().Single();
+        var header = tabbed.GetVisualDescendants().OfType<DockPaneHeaderControl>().Single();
+        Assert.Equal(ResManager.Settings, header.ActualHeader);
+        Assert.True(header.IsEffectivelyVisible && header.Bounds.Height > 0);
         var grid = tabbed.GetVisualDescendants().OfType<PanelPropertyGrid>().Single();
         Assert.Same(page, grid.DataContext);
         Assert.True(grid.IsEffectivelyVisible);

@@ -6,12 +6,15 @@ using Avalonia.Input;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Configurator.Templates;
 using TallaRen.Vesta.Configurator.ViewModels.UserControls;
 using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Bars;
 using Zenlavo.AvaloniaUI.Controls.Docking.Internal;
+using Zenlavo.AvaloniaUI.Controls.Editors;
+using Zenlavo.AvaloniaUI.Controls.Editors.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Ribbon;
 
 namespace Configurator.Tests;
@@ -60,6 +63,31 @@ public sealed class PagesSTests : ProjectWindowTests
 
         Click(tab);
         Assert.False(view.GetVisualDescendants().OfType<PanelPropertyGrid>().Any(item => item.IsEffectivelyVisible));
+    }
+
+    /// <summary>
+    /// Настройки → Загрузка конфигурации: the detectors' list (a multi-select ComboBoxEditor) stays open while Адрес, Тип
+    /// and Название помещения are clicked in it, and OK keeps the three parts, in that order.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task TextForLoading_DetectorsList_TakesSeveralPartsInOneOpening()
+    {
+        await OpenProject();
+        Page<FormationTextForLoadingUserControlViewModel>();
+        var editor = Vm.CurrentUserControl!.GetVisualDescendants().OfType<ComboBoxEditor>().First();
+        editor.IsPopupOpen = true;
+        Dispatcher.UIThread.RunJobs();
+        var list = ((ComboBoxPopupControl)editor.PopupContent).GetVisualDescendants().OfType<ListBox>().Single(item => item.Name == "PART_ItemsSelector");
+        foreach (var index in new[] { 0, 1, 4 })
+        {
+            Click(list.ContainerFromIndex(index)!);
+            Assert.True(editor.IsPopupOpen);
+        }
+
+        // OK, through its command (the headless platform's popup leaves the button's enabled state as it was built).
+        var ok = window.GetVisualDescendants().OfType<Button>().Single(button => button.Name == "PART_PopupOkButton");
+        ok.Command!.Execute(ok.CommandParameter);
+        Assert.Equal([ETextForLoading.Address, ETextForLoading.Type, ETextForLoading.NameRoom], Manager.GeneralSetting.TextSettingDetector);
     }
 
     /// <summary>

@@ -127,6 +127,24 @@ public sealed class PagesXTests : ProjectWindowTests
         Assert.False(floor.IsVisible);
         Assert.False(item.IsChecked);
     }
+    /// <summary>The Devices page's system composition command is on the ribbon: its item shows there and opens the device type report.</summary>
+    [AvaloniaFact]
+    public async Task SystemDevices_FromTheRibbon_OpensTheDeviceTypeReport()
+    {
+        await Open();
+        Rows<DeviceGridTreeUserControlViewModel>(out _);
+        var ribbon = window.FindControl<RibbonControl>("Ribbon")!;
+        ribbon.SelectedPage = ribbon.Pages.Single(ribbonPage => Equals(ribbonPage.Header, ResManager.View));
+        window.UpdateLayout();
+        var item = ribbon.SelectedPage.Groups.SelectMany(group => group.Items).OfType<ToolbarButtonItem>().Single(button => Equals(button.Header, ResManager.SystemDevices));
+        Assert.True(item.IsVisible);
+
+        item.Command!.Execute(item.CommandParameter);
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(nameof(DeviceTypeReportWindow), dialogs.Opened.Last());
+    }
+
     /// <summary>
     /// An exit's Алгоритм cell shows its signal's name (the rows had no list of signals to name the value from, and the
     /// cell took no value, the panel's row having no Signal).

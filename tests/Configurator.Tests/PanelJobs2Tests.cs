@@ -376,6 +376,28 @@ public sealed partial class PanelJobsTests
         read.Clear();
     }
 
+    /// <summary>
+    /// The configuration password (Общие) goes into the panel's and the keyboard's files as two bytes of two digits each,
+    /// which the import and the read take back as the password they ask for.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task The_configuration_password_goes_into_the_panels_and_keyboards_files_and_reads_back()
+    {
+        var services = await Open("password");
+        var manager = services.GetRequiredService<IRepositoryManager>();
+        var xml = services.GetRequiredService<IBuildXMLService>();
+        manager.GeneralSetting.PasswordConfig = "1234";
+        var panel = Seed(manager);
+        new KeyboardListViewModel(0x12, "10200005", manager).AddDevicesCommand.Execute(new Window());
+        var keyboard = manager.AllDevices.Single(item => item.SerialNumber == "10200005");
+
+        var panelFile = System.Xml.Linq.XElement.Parse(xml.CreatePanelConfig(panel, dir + "/").Item1.DocumentElement!.OuterXml);
+        var keyboardFile = System.Xml.Linq.XElement.Parse(xml.CreateKeyboardConfig(keyboard, dir + "/").Item1.DocumentElement!.OuterXml);
+
+        Assert.Equal("1234", TallaRen.Vesta.Common.BuilderXML.ImportXML.GetPanelConfig(panelFile).DeviceVersion);
+        Assert.Equal("1234", TallaRen.Vesta.Common.BuilderXML.ImportXML.GetKeyboardConfig(keyboardFile).existFirmware);
+    }
+
     [AvaloniaFact]
     public void The_write_and_search_messages_have_texts_not_their_key_names()
     {

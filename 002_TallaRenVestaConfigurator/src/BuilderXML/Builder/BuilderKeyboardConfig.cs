@@ -18,9 +18,8 @@ namespace TallaRen.Vesta.Configurator.BuilderXML.Builder {
 			var deviceInfo = DeviceInfoHelper.DeviceInfos[keyboard.Device.Type];
 			var pass = new int[2];
 			if (!string.IsNullOrEmpty(keyboard.Device.Setting.PasswordConfig)) {
-				// Only the first two characters fit in pass; a longer password overruns the array.
-				// Each char is later cut to its low byte.
-				keyboard.Device.Setting.PasswordConfig.ForEach((c, i) => pass[i] = c);
+				// Two digits a byte, as in the panel's configuration ("1234" gives 0x12 and 0x34).
+				keyboard.Device.Setting.PasswordConfig.Chunk(2).ForEach((c, i) => pass[i] = Convert.ToInt32(new string(c), 16));
 			}
 			// Days since LineRootConfig.StartDate, stored as two bytes in BitConverter byte order;
 			// dates on or before the start write 0. Example: 300 days after the start gives bytes

@@ -31,14 +31,12 @@ internal static class BuilderPanelConfig
         ObservableCollection<Tactic> globalTactics, IRepositoryManager manager)
     {
         var deviceInfo = DeviceInfoHelper.DeviceInfos[panel.Type];
-        // Two password digits, each 0 when no config password is stored. They end up in
-        // AuxDate[1022] and AuxDate[1023].
+        // The 4-digit config password as two bytes of two digits each ("1234" gives 0x12 and 0x34),
+        // each 0 when no config password is stored. They end up in AuxDate[1022] and AuxDate[1023].
         var pass = new[] { 0, 0 };
 
-        // Each character is parsed as its own digit. A non-digit character makes int.Parse throw,
-        // and a third character writes past the two-element array.
         if (!string.IsNullOrEmpty(panel.Setting.PasswordConfig))
-            panel.Setting.PasswordConfig.ForEach((it, i) => pass[i] = int.Parse(it.ToString()));
+            panel.Setting.PasswordConfig.Chunk(2).ForEach((it, i) => pass[i] = Convert.ToInt32(new string(it), 16));
 
         var panelConfig = new PanelConfig
         {
