@@ -228,6 +228,8 @@ public sealed partial class PanelJobsTests : IDisposable
         var services = await Open("check");
         var manager = services.GetRequiredService<IRepositoryManager>();
         var panel = Seed(manager);
+        // Serials in their models' ranges, so only the zone is wrong.
+        panel.Children.ForEach(device => device.SerialNumber = (device.DeviceType.MinSerialNumber + device.Address)!.Value.ToString());
         var ray = new Ray { Name = "No address", ERayType = ERayType.X, ParentPanel = panel };
         panel.Rays.Add(ray);
         manager.AddRays([ray], [new LogicalElement { Ray = ray, Name = ray.Name }]);

@@ -184,7 +184,7 @@ namespace TallaRen.Vesta.Configurator.Services
 
                         Devices.Add(device);
                     }
-                    else if (item.DeviceType.Mode is EDeviceMode.Loop or EDeviceMode.Nds or EDeviceMode.Control or EDeviceMode.Wireless)
+                    else
                     {
                         device.SerialNumber = IsCut ? device.SerialNumber : null;
                         device.State = !string.IsNullOrEmpty(device.SerialNumber);

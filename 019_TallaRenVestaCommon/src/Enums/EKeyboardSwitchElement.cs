@@ -13,15 +13,15 @@ public enum EKeyboardSwitchElement
     Group,
     Zone,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-    Manager,
-    Off,
-    RingingEntryFromMenu,
-    RingingExitFromMenu,
-    RingingRay,
-    UnlockedExit,
-    UnlockedManager,
     // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
     EntryExit = 14,
-    RayGroup = 15
+    RayGroup = 15,
+    // The Configurator's (002) names for the lists above: its keyboard element editor's captions and ranges show these.
+    Off = None,
+    Manager = Ray,
+    UnlockedExit = Group,
+    UnlockedManager = RayGroup,
+    RingingEntryFromMenu = Entry,
+    RingingExitFromMenu = Exit,
+    RingingRay = EntryExit
 }

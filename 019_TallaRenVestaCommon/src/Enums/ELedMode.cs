@@ -129,37 +129,17 @@ public enum ELedMode
     AccessCommandEnabled = 21,
     AccessError = 22,
     AccessExit = 23,
-    Armed = 24,
-    Blast = 25,
-    BrokenEndless = 26,
-    BrokenFirst = 27,
-    BrokenOnPressed = 28,
-    Disarmed = 29,
-    EndedFire = 30,
     Entry = 31,
     Exit = 32,
-    Fire = 33,
-    GreenMoving = 34,
     GroupBlink = 35,
     GroupOff = 36,
     GroupOn = 37,
     GroupOtl = 38,
     Invert = 39,
     Lift = 40,
-    Normal = 41,
-    NotLit = 42,
     PowerConsumption = 43,
     PowerKeyboard = 44,
-    RangeLedEntry = 45,
-    RangeLedExit = 46,
-    RangeLedGroup = 47,
-    RangeLedRay = 48,
-    RedMoving = 49,
     Resetting = 50,
-    UnlockedEntry = 51,
-    UnlockedExit = 52,
-    UnlockedManager = 53,
-    YellowMoving = 54,
     // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
     DeviceOtl = 55,
     PowerPu = 56,
@@ -169,7 +149,49 @@ public enum ELedMode
     ExitOutput = 59,
     Manual = 60,
     ManualBlink = 61,
-    ManualFastBlink = 62
+    ManualFastBlink = 62,
+    // The Configurator's (002) names of the modes above, the same modes (its LED editor maps them to the zone lists it shows),
+    // with the same attributes (ToString may give either name of a value).
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.General)] [Display(Name = nameof(ResManager.StartAnyMode), Description = nameof(ResManager.StartAnyModeDescription), ResourceType = typeof(ResManager))]
+    Normal = StartAny,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.General)] [Display(Name = nameof(ResManager.FireAnyMode), Description = nameof(ResManager.FireAnyModeDescription), ResourceType = typeof(ResManager))]
+    Blast = FireAny,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.General)] [Display(Name = nameof(ResManager.BadAnyMode), Description = nameof(ResManager.BadAnyModeDescription), ResourceType = typeof(ResManager))]
+    RedMoving = BadAny,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.General)] [Display(Name = nameof(ResManager.AutoOffAnyMode), Description = nameof(ResManager.AutoOffAnyModeDescription), ResourceType = typeof(ResManager))]
+    GreenMoving = AutoOffAny,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.General)] [Display(Name = nameof(ResManager.StopAnyMode), Description = nameof(ResManager.StopAnyModeDescription), ResourceType = typeof(ResManager))]
+    YellowMoving = StopAny,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.General)] [Display(Name = nameof(ResManager.OpenedAnyMode), Description = nameof(ResManager.OpenedAnyModeDescription), ResourceType = typeof(ResManager))]
+    NotLit = OpenedAny,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.ZoneGroup)] [Display(Name = nameof(ResManager.FireZoneMode), Description = nameof(ResManager.FireZoneModeDescription), ResourceType = typeof(ResManager))]
+    RangeLedRay = FireZone,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.ZoneGroup)] [Display(Name = nameof(ResManager.StartZoneMode), Description = nameof(ResManager.StartZoneModeDescription), ResourceType = typeof(ResManager))]
+    Fire = StartZone,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.ZoneGroup)] [Display(Name = nameof(ResManager.BlockZoneMode), Description = nameof(ResManager.BlockZoneModeDescription), ResourceType = typeof(ResManager))]
+    UnlockedManager = BlockZone,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.ZoneGroup)] [Display(Name = nameof(ResManager.AutoOnGroupMode), Description = nameof(ResManager.AutoOnGroupModeDescription), ResourceType = typeof(ResManager))]
+    Armed = AutoOnGroup,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.ZoneGroup)] [Display(Name = nameof(ResManager.AutoOnOffMode), Description = nameof(ResManager.AutoOnOffModeDescription), ResourceType = typeof(ResManager))]
+    EndedFire = AutoOnOff,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.ZoneGroup)] [Display(Name = nameof(ResManager.AutoOnGYGroupMode), Description = nameof(ResManager.AutoOnGYGroupModeDescription), ResourceType = typeof(ResManager))]
+    RangeLedGroup = AutoOnGYGroup,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.ZoneGroup)] [Display(Name = nameof(ResManager.AutoOnGYOffMode), Description = nameof(ResManager.AutoOnGYOffModeDescription), ResourceType = typeof(ResManager))]
+    Disarmed = AutoOnGYOff,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.DeviceGroup)] [Display(Name = nameof(ResManager.AlarmDeviceMode), Description = nameof(ResManager.AlarmDeviceModeDescription), ResourceType = typeof(ResManager))]
+    UnlockedEntry = AlarmDevice,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.DeviceGroup)] [Display(Name = nameof(ResManager.ValveStateMode), Description = nameof(ResManager.ValveStateDescription), ResourceType = typeof(ResManager))]
+    RangeLedExit = ValveState,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.DeviceGroup)] [Display(Name = nameof(ResManager.PowerDeviceMode), Description = nameof(ResManager.PowerDeviceModeDescription), ResourceType = typeof(ResManager))]
+    UnlockedExit = PowerDevice,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.DeviceGroup)] [Display(Name = nameof(ResManager.NotActiveDeviceGreenMode), Description = nameof(ResManager.NotActiveDeviceGreenModeDescription), ResourceType = typeof(ResManager))]
+    BrokenOnPressed = NotActiveDeviceGreen,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.DeviceGroup)] [Display(Name = nameof(ResManager.ActiveDeviceMode), Description = nameof(ResManager.ActiveDeviceModeDescription), ResourceType = typeof(ResManager))]
+    RangeLedEntry = ActiveDevice,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.DeviceGroup)] [Display(Name = nameof(ResManager.BlockDeviceMode), Description = nameof(ResManager.BlockDeviceModeDescription), ResourceType = typeof(ResManager))]
+    BrokenEndless = BlockDevice,
+    [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.DeviceGroup)] [Display(Name = nameof(ResManager.BadNetDeviceMode), Description = nameof(ResManager.BadNetDeviceModeDescription), ResourceType = typeof(ResManager))]
+    BrokenFirst = BadNetDevice
 }
 
 /// <summary>

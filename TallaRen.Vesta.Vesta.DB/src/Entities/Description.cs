@@ -17,4 +17,6 @@ public partial class Description : Entity
     public List<Description> Children { get; set; } = [];
 
     [NotMapped] [JsonIgnore] public Guid? ParentGuid => Parent?.ElementGuid;
+    /// <summary>A group (no parent): the descriptions page shows it in bold.</summary>
+    [NotMapped] [JsonIgnore] public bool IsRoot => Parent == null;
 }

@@ -73,6 +73,7 @@ public static class DeviceHelper
     {
         var device = DeviceTypeHelper.CreateDevice(setting.DeviceType ?? type);
         device.SerialNumber = setting.Serial;
+        device.TextForLoading = setting.TextForLoading;
         device.Address = setting.Address;
         device.Active = setting.Active ?? true;
         device.Parent = parent;

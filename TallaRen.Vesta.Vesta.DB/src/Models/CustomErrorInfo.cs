@@ -16,6 +16,9 @@ public partial class CustomErrorInfo : ObservableObject
         errorText = text;
         errorType = type;
     }
+
+    /// <summary>The message, as an error tooltip shows it.</summary>
+    public override string ToString() => ErrorText;
 }
 
 /// <summary>Errors by property name: reading a name with no entry gives (and keeps) an empty "None" entry.</summary>

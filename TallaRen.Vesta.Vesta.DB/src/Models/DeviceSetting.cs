@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Extensions;
@@ -10,7 +11,7 @@ using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 namespace TallaRen.Vesta.Vesta.DB.Models;
 
 /// <summary>Settings of one device being added or edited (not stored): type, serial, address and the entry/exit choices.</summary>
-public partial class DeviceSetting : ObservableObject
+public partial class DeviceSetting : ObservableObject, IDataErrorInfo
 {
     private readonly Func<SilentObservableCollection<DeviceSetting>> getAll;
     private readonly List<Device> rootDevices;
@@ -26,6 +27,7 @@ public partial class DeviceSetting : ObservableObject
     [ObservableProperty] private ETypeEntry? typeEntry;
     [ObservableProperty] private EEntryTypeSignal? typeEntrySignal;
     [ObservableProperty] private EExitTypeSignal? typeExitSignal;
+    [ObservableProperty] private string? textForLoading;
 
     public string Id { get; } = Guid.NewGuid().ToString();
     public string? ParentId { get; set; }
@@ -39,6 +41,10 @@ public partial class DeviceSetting : ObservableObject
     public List<EEntryTypeSignal> Signals => [.. Enum.GetValues<EEntryTypeSignal>()];
     /// <summary>The algorithm picker's tree (as an exit device's).</summary>
     public List<TallaRen.Vesta.Common.UI.Models.ModeElementNode> ExitAlgorithmModeTypes => ExitDevice.AlgorithmModeTypes;
+    /// <summary>The last serial check (<see cref="ValidateSerialNumber"/>): the row's serial cell shows it, a critical one keeps the dialog from saving.</summary>
+    public CustomErrorInfo SerialError { get; private set; } = new();
+    public string Error => string.Empty;
+    public string this[string columnName] => columnName == nameof(Serial) ? SerialError.ErrorText : string.Empty;
 
     /// <summary>Setting for a new device number <paramref name="num"/> of <paramref name="type"/> under <paramref name="parent"/>.</summary>
     public DeviceSetting(EDeviceType type, int num, GeneralSetting gs, Device? parent, Func<SilentObservableCollection<DeviceSetting>> getAll,
@@ -115,11 +121,15 @@ public partial class DeviceSetting : ObservableObject
 
     private IEnumerable<DeviceSetting> OtherSettings() => (getAll() ?? []).Where(item => item != this);
 
-    /// <summary>Checks the serial (see <see cref="DeviceHelper.ValidateSerialNumber"/>) against devices and the other settings.</summary>
+    partial void OnSerialChanged(string value) => ValidateSerialNumber(new CustomErrorInfo());
+
+    /// <summary>Checks the serial (see <see cref="DeviceHelper.ValidateSerialNumber"/>) against devices and the other settings; the result becomes <see cref="SerialError"/>.</summary>
     public void ValidateSerialNumber(CustomErrorInfo info)
     {
         if (DeviceInfo is not { } deviceInfo || DeviceType is not { } type) return;
         var otherSerials = OtherSettings().Where(item => item.DeviceType == DeviceType && item.Parent == null).Select(item => item.Serial).ToList();
         DeviceHelper.ValidateSerialNumber(info, Serial, rootDevices, allDevices, deviceInfo, type, parentDevice?.DeviceType, null, otherSerials);
+        SerialError = info;
+        OnPropertyChanged(nameof(SerialError));
     }
 }

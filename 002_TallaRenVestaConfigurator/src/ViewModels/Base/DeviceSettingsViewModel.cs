@@ -67,9 +67,9 @@ public partial class DeviceSettingsViewModel : ViewModelBase
 
     private void DeviceSetting_PropertyChanged(object? sender, PropertyChangedEventArgs e)
     {
-        // Only these properties change the address count, so other edits skip re-evaluating the
-        // save command.
-        if (e.PropertyName is not (nameof(DeviceSetting.PowerSupplyMode) or nameof(DeviceSetting.PsCaseOpening) or nameof(DeviceSetting.Active)))
+        // Only these properties change the address count or the serial check, so other edits skip
+        // re-evaluating the save command.
+        if (e.PropertyName is not (nameof(DeviceSetting.PowerSupplyMode) or nameof(DeviceSetting.PsCaseOpening) or nameof(DeviceSetting.Active) or nameof(DeviceSetting.SerialError)))
             return;
 
         SaveDevicesSettingsCommand.NotifyCanExecuteChanged();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Avalonia.Controls;
+using DevExpress.XtraEditors.DXErrorProvider;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Helpers;
@@ -184,7 +185,8 @@ public sealed partial class AddDeviceWindowViewModel : DeviceSettingsViewModel, 
         } while (!IsValid);
     }
 
-    protected override bool CanSaveDevicesSettings => SelectedDeviceType != null && base.CanSaveDevicesSettings;
+    protected override bool CanSaveDevicesSettings => SelectedDeviceType != null && base.CanSaveDevicesSettings
+        && DeviceSettings.All(item => item.SerialError.ErrorType != ErrorType.Critical);
     
     private IEnumerable<DeviceSetting> GetAddedDevices(int num)
     {

@@ -26,7 +26,7 @@ public abstract partial class Entity : ObservableObject, IEntity
     public virtual string Name { get => name; set => SetProperty(ref name, value); }
 
     /// <summary>Validation results by property name; an unknown name reads as "no error".</summary>
-    [NotMapped] [JsonIgnore] public ErrorDictionary Errors { get; } = new();
+    [NotMapped] [JsonIgnore] public ErrorDictionary Errors { get; protected set; } = new();
 
     /// <summary>Lit by the "highlight" menu; every lit element is listed by <see cref="GetLightElements"/>.</summary>
     [NotMapped] [JsonIgnore]

@@ -22,7 +22,6 @@ public partial class Device : Entity, IAddress, ISortPriority
     [ObservableProperty] [NotifyPropertyChangedFor(nameof(DeviceType))] private EDeviceType type;
     [ObservableProperty] private int? address;
     [ObservableProperty] private string addressString = string.Empty;
-    [ObservableProperty] private string serialNumber = string.Empty;
     [ObservableProperty] [NotifyPropertyChangedFor(nameof(SystemState))] private bool state = true;
     [ObservableProperty] private string? textForLoading;
     [ObservableProperty] private bool isUniqTextForLoading;
@@ -36,6 +35,11 @@ public partial class Device : Entity, IAddress, ISortPriority
     [ObservableProperty] private int failureOffDelay;
     [ObservableProperty] private int noAnswerDelay;
     [ObservableProperty] private bool noBadToZone;
+
+    private string serialNumber = string.Empty;
+
+    /// <summary>Serial number; a copy that is to get a new one (a paste) has it cleared: null is kept as empty.</summary>
+    public string SerialNumber { get => serialNumber; set => SetProperty(ref serialNumber, value ?? string.Empty); }
 
     public int? ParentId { get; set; }
     public Device? Parent { get; set; }
@@ -151,7 +155,7 @@ public partial class Device : Entity, IAddress, ISortPriority
             OnPropertyChanged(nameof(EntryDevice.EAlarm));
     }
 
-    /// <summary>A copy of the device and its children, not yet stored, without zone links.</summary>
+    /// <summary>A copy of the device and its children, not yet stored, without zone links or validation results.</summary>
     public Device CreateDeepCopy()
     {
         var copy = (Device)MemberwiseClone();
@@ -165,6 +169,7 @@ public partial class Device : Entity, IAddress, ISortPriority
         copy.LeakageSections = [];
         copy.DoneOkSections = [];
         copy.IsCut = false;
+        copy.Errors = new();
         copy.ResetCopy();
         copy.Children = Children.Select(item =>
         {
@@ -188,6 +193,9 @@ public partial class Device : Entity, IAddress, ISortPriority
             SetError(nameof(AddressString), ResManager.NotSet, ErrorType.Critical);
         else
             ClearError(nameof(AddressString));
+
+        if (!DeviceTypeHelper.IsFakeDevice(Type) && DeviceType is { } info)
+            DeviceHelper.ValidateSerialNumber(Errors[nameof(SerialNumber)], SerialNumber, [], Setting?.Devices ?? [], info, Type, Parent?.DeviceType, this, []);
     }
 
     /// <summary>Message listing what differs from the device read back; empty when equal.</summary>

@@ -1,0 +1,211 @@
+using System.ComponentModel;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using TallaRen.Vesta.Common;
+using TallaRen.Vesta.Common.Enums;
+using TallaRen.Vesta.Configurator.ViewModels.UserControls;
+using TallaRen.Vesta.Configurator.ViewModels.Windows;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
+using Xunit;
+using Zenlavo.AvaloniaUI.Controls.TreeList;
+using Panel = TallaRen.Vesta.Vesta.DB.Entities.Devices.Panel;
+
+namespace Configurator.Tests;
+
+/// <summary>The devices page's paste, its add and edit dialogs, the configuration check, keyboard LED modes and the descriptions page, as a user works them.</summary>
+public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-jobs")
+{
+    private Device Device(string name) => Manager.AllDevices.Single(item => item.Name == name);
+
+    /// <summary>A second panel (address 5) with one detector at address 1.</summary>
+    private Panel AddPanel()
+    {
+        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        (panel.Name, panel.Address, panel.Setting) = ("Panel 5", 5, Manager.GeneralSetting);
+        PagesATests.Add(panel, EDeviceType.AM_NC, 1, "Detector 3");
+        Manager.AddNewDevices([panel]);
+        return panel;
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_CutAndCopyOntoAnotherPanel_PutTheDeviceUnderIt()
+    {
+        Panel first = null!;
+        await OpenProject(manager => first = PagesATests.Seed(manager));
+        var second = AddPanel();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+
+        page.SelectedDevice = Device("Detector 2");
+        await Run(page.CutElementCommand);
+        page.SelectedDevice = second;
+        await Run(page.PasteElementCommand);
+
+        var pasted = Device("Detector 2");
+        Assert.Same(second, pasted.Parent);
+        Assert.Same(second, pasted.ParentPanel);
+        Assert.Equal((2, "5.2"), (pasted.Address, pasted.AddressString));
+        Assert.DoesNotContain(first.Children, item => item.Name == "Detector 2");
+
+        // A copy goes there too, without a serial (it gets its own later), and the project saves.
+        page.SelectedDevice = Device("Exit 1");
+        await Run(page.CopyElementCommand);
+        page.SelectedDevice = second;
+        await Run(page.PasteElementCommand);
+        Assert.Equal((3, ""), second.Children.Where(item => item.Name == "Exit 1").Select(item => (item.Address, item.SerialNumber)).Single());
+        Manager.Save();
+    }
+
+    /// <summary>
+    /// The add dialog on the panel with <paramref name="type"/> picked; <paramref name="fill"/> types into its one row's cells
+    /// (through the list, by column) and says whether to save.
+    /// </summary>
+    private async Task AddThroughTheDialog(Panel panel, EDeviceType type, Func<AddDeviceWindowViewModel, Window, Action<string, string>, bool> fill)
+    {
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = panel;
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddDeviceWindowViewModel>(w.DataContext);
+            vm.SelectedDeviceType = vm.DeviceTypes.First(item => item.Type == type);
+            Dispatcher.UIThread.RunJobs();
+            var list = w.GetVisualDescendants().OfType<TreeListControl>().Single(item => item.ItemsSource == vm.DeviceSettings);
+            if (fill(vm, w, (field, value) => list.SetCellValue(list.Nodes.Single(), field, value)))
+            {
+                vm.SaveDevicesSettingsCommand.Execute(w);
+            }
+            else
+            {
+                w.Close(false);
+            }
+        };
+        await Run(page.AddElementCommand);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_AddDialog_TextForLoadingTyped_GoesIntoTheDevice()
+    {
+        Panel panel = null!;
+        await OpenProject(manager => panel = PagesATests.Seed(manager));
+
+        await AddThroughTheDialog(panel, EDeviceType.AMR_1, (_, _, type) =>
+        {
+            type("Serial", "14000001");
+            type("TextForLoading", "Rele-A");
+            return true;
+        });
+
+        Assert.Equal("Rele-A", panel.Children.Single(item => item.Type == EDeviceType.AMR_1).TextForLoading);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_AddDialog_SerialOutOfTheModelsRange_IsShownAndKeepsItFromSaving()
+    {
+        Panel panel = null!;
+        await OpenProject(manager => panel = PagesATests.Seed(manager));
+
+        await AddThroughTheDialog(panel, EDeviceType.IC_MB, (vm, w, type) =>
+        {
+            type("Serial", "999");
+            Assert.Equal("10100000 - 10199999", ((IDataErrorInfo)vm.DeviceSettings.Single())["Serial"]);
+            Assert.False(vm.SaveDevicesSettingsCommand.CanExecute(w));
+            type("Serial", "10100005");
+            Assert.True(vm.SaveDevicesSettingsCommand.CanExecute(w));
+            return true;
+        });
+
+        Assert.Contains(Manager.AllDevices, item => item.SerialNumber == "10100005");
+    }
+
+    /// <summary>Two devices of one model with one serial: the configuration check lists both; the edit dialog's serial tooltip gives the message.</summary>
+    [AvaloniaFact]
+    public async Task ConfigurationCheck_ListsADuplicateSerial_AndTheEditDialogShowsItsText()
+    {
+        await OpenProject(manager =>
+        {
+            PagesATests.Seed(manager);
+            foreach (var device in manager.AllDevices.Where(item => item.Type == EDeviceType.AM_NC))
+            {
+                device.SerialNumber = "11000001";
+            }
+        });
+
+        var check = new CheckConfigurationViewModel(Manager);
+        Assert.Equal(["Detector 1", "Detector 2"], check.Elements.Where(item => item.ErrorMessage == ResManager.DeviceSerialExists).Select(item => item.Name).Order());
+
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = Device("Detector 1");
+        string? tooltip = null;
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditDeviceSettingsViewModel>(w.DataContext);
+            tooltip = string.Join(" ", ((INotifyDataErrorInfo)vm).GetErrors(nameof(vm.SerialNumber)).Cast<object>());
+            w.Close(false);
+        };
+        await Run(page.EditElementCommand);
+        Assert.Equal(ResManager.DeviceSerialExists, tooltip);
+    }
+
+    /// <summary>Each LED mode the editor offers is one it maps; the fire zone mode shows the fire zone picker, and Apply saves the mode with the zone.</summary>
+    [AvaloniaFact]
+    public async Task KeyboardElementEditor_EveryOfferedLedMode_Applies()
+    {
+        await OpenProject(manager =>
+        {
+            PagesATests.Seed(manager);
+            var device = DeviceTypeHelper.CreateDevice(EDeviceType.D64);
+            (device.Name, device.Address, device.SerialNumber, device.Setting) = ("Keyboard", 2, "10200005", manager.GeneralSetting);
+            KeyboardHelper.AddKeyboard(device);
+            manager.AddNewDevices([device]);
+            manager.Save();
+        });
+        var page = Page<KeyboardGridUserControlViewModel>();
+        page.SelectedKeyboard = page.Keyboards.Single();
+        var ray = Manager.AllLogicalElements.Single(item => item.Name == "Fire zone 1");
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditKeyboardElementViewModel>(w.DataContext);
+            foreach (var node in vm.Keyboard.LedModeTypes.Where(item => !item.IsRoot))
+            {
+                vm.LedMode = (ELedMode)node.ElementMode;
+                Assert.True(Enum.IsDefined(vm.ESwitchElementLed), node.Name);
+            }
+
+            vm.LedMode = ELedMode.FireZone;
+            Dispatcher.UIThread.RunJobs();
+            Assert.Contains(w.GetVisualDescendants().OfType<TallaRen.Vesta.Configurator.Controls.Editors.GridComboBoxEditor>(),
+                item => item.IsEffectivelyVisible && item.ItemsSource == vm.Rays);
+            vm.RayLedElement = [ray];
+            vm.ApplyCommand.Execute(w);
+        };
+        await Run(page.EditKeyboardElementCommand);
+
+        var led = page.SelectedKeyboard.Leds.Single(item => item.Address == 1);
+        Assert.Equal(ELedMode.FireZone, led.Mode);
+        Assert.Equal([ray], led.RaysLogicalElementsList);
+    }
+
+    /// <summary>A new project lists the seeded description groups; one added under a group is kept there.</summary>
+    [AvaloniaFact]
+    public async Task Descriptions_NewProjectListsTheGroups_AndAddPutsOneUnderAGroup()
+    {
+        await OpenProject();
+        var page = Page<FormationDescriptionUserControlViewModel>();
+        var group = page.Descriptions.First(item => item.Parent == null);
+        page.SelectedDescription = group;
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddDescriptionWindowViewModel>(w.DataContext);
+            (vm.Abbreviation, vm.Notation) = ("кб", "Коридор блок Б");
+            vm.AddDescriptionCommand.Execute(w);
+        };
+        await Run(page.AddElementCommand);
+
+        Assert.Equal(("КБ", group), page.Descriptions.Where(item => item.Notation == "Коридор блок Б").Select(item => (item.Abbreviation, item.Parent)).Single());
+        Manager.Save();
+    }
+}
