@@ -49,13 +49,18 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Assert.Equal((2, "5.2"), (pasted.Address, pasted.AddressString));
         Assert.DoesNotContain(first.Children, item => item.Name == "Detector 2");
 
-        // A copy goes there too, without a serial (it gets its own later), and the project saves.
-        page.SelectedDevice = Device("Exit 1");
+        // A copy goes there too, without a serial (it gets its own later), and the project saves; the check then
+        // finds the copy's serial missing, not its source's.
+        var exit = Device("Exit 1");
+        exit.SerialNumber = (exit.DeviceType.MinSerialNumber + 1).ToString();
+        page.SelectedDevice = exit;
         await Run(page.CopyElementCommand);
         page.SelectedDevice = second;
         await Run(page.PasteElementCommand);
         Assert.Equal((3, ""), second.Children.Where(item => item.Name == "Exit 1").Select(item => (item.Address, item.SerialNumber)).Single());
         Manager.Save();
+        var listed = new CheckConfigurationViewModel(Manager).Elements.Where(item => item.Name == "Exit 1").Select(item => item.AddressString);
+        Assert.Equal(["5.3"], listed);
     }
 
     /// <summary>
@@ -174,11 +179,16 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
                 Assert.True(Enum.IsDefined(vm.ESwitchElementLed), node.Name);
             }
 
+            // The fire zone mode shows the fire zone picker; the zone is ticked in its list.
             vm.LedMode = ELedMode.FireZone;
             Dispatcher.UIThread.RunJobs();
-            Assert.Contains(w.GetVisualDescendants().OfType<TallaRen.Vesta.Configurator.Controls.Editors.GridComboBoxEditor>(),
-                item => item.IsEffectivelyVisible && item.ItemsSource == vm.Rays);
-            vm.RayLedElement = [ray];
+            var picker = w.GetVisualDescendants().OfType<TallaRen.Vesta.Configurator.Controls.Editors.GridComboBoxEditor>()
+                .Single(item => item.IsEffectivelyVisible && item.ItemsSource == vm.Rays);
+            picker.IsPopupOpen = true;
+            Dispatcher.UIThread.RunJobs();
+            var list = ((Control)picker.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single();
+            list.Nodes.Single(item => item.Content == ray).IsChecked = true;
+            picker.ClosePopupCommand.Execute(Zenlavo.AvaloniaUI.Controls.Editors.PopupCloseMode.Apply);
             vm.ApplyCommand.Execute(w);
         };
         await Run(page.EditKeyboardElementCommand);
