@@ -236,8 +236,8 @@ namespace SOLBELIA
                 NoiseCancelToken = new();
                 await ProcessingNoise(NoiseCancelToken.Token);
                 NoiseWaitHandler.Set();
-                // Only the audio generator is turned off here. The noise run never turns it on,
-                // but a signal run may have left it on.
+                // The audio generator is turned off here (the DAC before the noise is read). The
+                // noise run never turns it on, but a signal run may have left it on.
                 ManagerAudio.SelectedGenerator.Enable = false;
             }
             _ = StartLoopAsync();
@@ -257,6 +257,9 @@ namespace SOLBELIA
         private async Task ProcessingNoise(CancellationToken token)
         {
             if (ManagerAdcDac?.Selected is null) return;
+            // The DAC source of a signal run is switched off, as the audio generator is by
+            // StopLoopAsync, so the noise is read without the test signal.
+            ManagerAdcDac.Selected.EnableWrite = false;
             ManagerAdcDac.Selected.CountAveraging = 0;
             SelectedSignal.ChartNoise.Clear();
             SelectedSignal.ColumnNoise.Clear();
@@ -322,11 +325,11 @@ namespace SOLBELIA
                 SpectrumChart.Data = interpValues;
                 try
                 {
-                    var idx = Tools.GetIndexByFrequency(frequency.Value, startFreq, SpectrumChart.Period);
-                    // The value is read from the interpolated data, so its index is computed with
-                    // the halved chart period. An out-of-range index ends the read with a null
+                    var idx = Tools.GetIndexByFrequency(frequency.Value, startFreq, ManagerAdcDac.Selected.InputResolution.Value);
+                    // The value is read at the frequency's own bin of the card's spectrum, not from
+                    // the interpolated chart data. An out-of-range index ends the read with a null
                     // result.
-                    result = SpectrumChart.Data[idx];
+                    result = ManagerAdcDac.Selected.Spectrum[idx];
                     VisibleSignal = Tools.ValueToString(result);
                 }
                 catch

@@ -38,7 +38,8 @@ public class SimulatorAdc : AdcDacBase
 
     private readonly Random random = new Random();
     private readonly ManualResetEventSlim stopRead = new ManualResetEventSlim(false);
-    private readonly ManualResetEventSlim stopWrite = new ManualResetEventSlim(false);
+    // Counts the stops asked for: each ends one write, even one whose thread starts after it.
+    private readonly SemaphoreSlim stopWrite = new SemaphoreSlim(0);
     private readonly object dacSource = new object();
     private long samplesDone;
     private DateTime nextBlockTime = DateTime.MinValue;
@@ -118,7 +119,6 @@ public class SimulatorAdc : AdcDacBase
     /// </summary>
     protected override void WriteData(TypeSignal.Types typeGenerateSignal, double freq, double amplitude, double offset)
     {
-        stopWrite.Reset();
         double limit = OutputLimitRange.Maximum;
         SetSignal(dacSource, new Signal(freq, Math.Min(amplitude, limit), Math.Clamp(offset, -limit, limit), typeGenerateSignal == TypeSignal.Types.Square));
         stopWrite.Wait();
@@ -127,7 +127,7 @@ public class SimulatorAdc : AdcDacBase
 
     protected override void StopWrite()
     {
-        stopWrite.Set();
+        stopWrite.Release();
     }
 
     private double Gauss()

@@ -18,7 +18,7 @@ public partial class TableDataViewModel : ObservableObject
     public DataRowCollection Rows => DataTable.Rows;
     public int Count => DataTable.Rows.Count;
 
-    /// <summary>Name the table is saved under (sheet name in .xlsx); the DataTable's name when not set.</summary>
+    /// <summary>Name the table is saved under (sheet name in .xlsx); the DataTable's name when not set or empty.</summary>
     public string SaveTableName { get; private set; }
 
     readonly List<string> exportXml = new() { "xml" };
@@ -151,7 +151,7 @@ public partial class TableDataViewModel : ObservableObject
     /// <summary>017's table over this DataTable, with this table's file formats.</summary>
     TableViewModel ToTableViewModel()
     {
-        var table = new TableViewModel { Name = SaveTableName ?? DataTable.TableName, DataTable = DataTable };
+        var table = new TableViewModel { Name = string.IsNullOrEmpty(SaveTableName) ? DataTable.TableName : SaveTableName, DataTable = DataTable };
         foreach (var extension in exportXml)
             table.AddSaveXML(extension, null, ExportXml);
         foreach (var extension in importXml)

@@ -1,7 +1,10 @@
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using NPOI.XSSF.UserModel;
 using SolriTra;
 using SOLBELIA;
 using SOLBELIA.ViewModels;
+using SyvaRa.MessageBox;
 using Xunit;
 
 namespace Solbelia.App.Tests;
@@ -90,21 +93,37 @@ public class MethodsTests
     }
 
     [AvaloniaFact]
-    public async Task FstekLfPemin_SoundSourceThenNoise_FillsBothColumnsPerFrequency()
+    public async Task FstekLfPemin_DacSourceThenNoise_FillsBothColumnsPerFrequency()
     {
         var viewModel = NewProgram();
         await viewModel.TabFstekLfPeminResearchOpenCommand.ExecuteAsync(null);
         var method = viewModel.FstekLfPeminResearch;
 
-        // The test-signal source dialog keeps its first choice, the sound generator.
-        await Run(method, method.ButtonsStartStopSignal, "ОК");
+        // The card's DAC is chosen as the test-signal source.
+        using (Window.WindowOpenedEvent.AddClassHandler<MessageBoxWindow>((window, _) =>
+        {
+            if (((MessageBoxViewModel)window.DataContext!).Panel is SetSourceTestSignalView panel)
+                panel.SelectedTypeSourceTestSignal = TypeSourceTestSignal.Dac;
+        }))
+            await Run(method, method.ButtonsStartStopSignal, "ОК");
         await Run(method, method.ButtonsStartStopNoise);
 
         var signal = method.SelectedSignal;
         Assert.NotEmpty(signal.ChartSignal);
+        // The DAC's tone has the same level at every frequency, within 0.1 dB.
+        Assert.InRange(20 * Math.Log10(signal.ChartSignal.Max(p => p.Y) / signal.ChartSignal.Min(p => p.Y)), 0, 0.1);
         Assert.Equal(signal.ChartSignal.Select(p => p.X), signal.ChartNoise.Select(p => p.X));
         Assert.All(signal.ChartSignal.Zip(signal.ChartNoise), p => Assert.True(p.First.Y > p.Second.Y + 40, $"{p.First.Y} / {p.Second.Y} at {p.First.X} Hz"));
         Assert.Equal(signal.ChartNoise[0].Y, signal.Table.GetValueCellDouble(signal.ColumnNoise, 0)!.Value, 6);
+        // The signal's name is empty; the table is still saved with a row per frequency.
+        var path = Path.Combine(Path.GetTempPath(), $"pemin-{Guid.NewGuid()}.xlsx");
+        try
+        {
+            Assert.True(signal.Table.ExportXlsx(path));
+            using var stream = File.OpenRead(path);
+            Assert.Equal(signal.ChartSignal.Count, new XSSFWorkbook(stream).GetSheetAt(0).LastRowNum);
+        }
+        finally { File.Delete(path); }
     }
 
     [AvaloniaFact]
