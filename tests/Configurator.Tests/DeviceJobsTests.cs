@@ -105,6 +105,8 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Assert.Equal("Rele-A", panel.Children.Single(item => item.Type == EDeviceType.AMR_1).TextForLoading);
     }
 
+    /// <summary>Add dialog: a serial out of the model's range shows on its row and keeps the dialog from saving; a row left
+    /// without a serial (the device out of the system) or with one in range saves.</summary>
     [AvaloniaFact]
     public async Task Devices_AddDialog_SerialOutOfTheModelsRange_IsShownAndKeepsItFromSaving()
     {
@@ -116,6 +118,8 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
             type("Serial", "999");
             Assert.Equal("10100000 - 10199999", ((IDataErrorInfo)vm.DeviceSettings.Single())["Serial"]);
             Assert.False(vm.SaveDevicesSettingsCommand.CanExecute(w));
+            type("Serial", "");
+            Assert.True(vm.SaveDevicesSettingsCommand.CanExecute(w));
             type("Serial", "10100005");
             Assert.True(vm.SaveDevicesSettingsCommand.CanExecute(w));
             return true;

@@ -123,12 +123,16 @@ public partial class DeviceSetting : ObservableObject, IDataErrorInfo
 
     partial void OnSerialChanged(string value) => ValidateSerialNumber(new CustomErrorInfo());
 
-    /// <summary>Checks the serial (see <see cref="DeviceHelper.ValidateSerialNumber"/>) against devices and the other settings; the result becomes <see cref="SerialError"/>.</summary>
+    /// <summary>
+    /// Checks the serial (see <see cref="DeviceHelper.ValidateSerialNumber"/>) against devices and the other settings; the
+    /// result becomes <see cref="SerialError"/>. A row left without a serial adds its device out of the system, as a pasted copy.
+    /// </summary>
     public void ValidateSerialNumber(CustomErrorInfo info)
     {
         if (DeviceInfo is not { } deviceInfo || DeviceType is not { } type) return;
         var otherSerials = OtherSettings().Where(item => item.DeviceType == DeviceType && item.Parent == null).Select(item => item.Serial).ToList();
-        DeviceHelper.ValidateSerialNumber(info, Serial, rootDevices, allDevices, deviceInfo, type, parentDevice?.DeviceType, null, otherSerials);
+        if (!string.IsNullOrEmpty(Serial))
+            DeviceHelper.ValidateSerialNumber(info, Serial, rootDevices, allDevices, deviceInfo, type, parentDevice?.DeviceType, null, otherSerials);
         SerialError = info;
         OnPropertyChanged(nameof(SerialError));
     }
