@@ -64,6 +64,50 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
     }
 
     /// <summary>
+    /// A multi-input module cut and a power supply copied onto another panel land there once, each with its own parts
+    /// at that panel's next free addresses (its own address not among them); the project saves.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Devices_CutAndCopyModuleWithPartsOntoAnotherPanel_PasteItOnce()
+    {
+        Panel first = null!;
+        await OpenProject(manager => first = PagesATests.Seed(manager));
+        var second = AddPanel();
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        Device Module(EDeviceType type, string serial, int address)
+        {
+            var module = PagesATests.Add(first, type, 0, type.ToString());
+            (module.Address, module.SerialNumber) = (null, serial);
+            foreach (var part in DeviceHelper.GetMultiModulesList(type))
+            {
+                var device = DeviceTypeHelper.CreateDevice(part);
+                (device.Active, device.Address, device.Parent, device.ParentPanel, device.SerialNumber) = (true, address++, module, first, serial);
+                module.Children.Add(device);
+                first.ChildrenDevices.Add(device);
+            }
+            Manager.AddNewDevices([module]);
+            return module;
+        }
+
+        page.SelectedDevice = Module(EDeviceType.AMZ1_44, "16212340", 10);
+        await Run(page.CutElementCommand);
+        page.SelectedDevice = second;
+        await Run(page.PasteElementCommand);
+        page.SelectedDevice = Module(EDeviceType.PS, "11412340", 20);
+        await Run(page.CopyElementCommand);
+        page.SelectedDevice = second;
+        await Run(page.PasteElementCommand);
+
+        var module = Assert.Single(Manager.AllDevices, item => item.Type == EDeviceType.AMZ1_44);
+        Assert.Same(second, module.Parent);
+        Assert.Equal([2, 3, 4, 5, 6, 7, 8, 9], module.Children.Select(item => item.Address));
+        var copy = second.Children.Single(item => item.Type == EDeviceType.PS);
+        Assert.Equal([(10, ""), (11, ""), (12, ""), (13, ""), (14, "")], copy.Children.Select(item => (item.Address, item.SerialNumber)));
+        Assert.Equal(8 + 2 * 5, Manager.AllDevices.Count(item => item.Parent?.Type is EDeviceType.AMZ1_44 or EDeviceType.PS));
+        Manager.Save();
+    }
+
+    /// <summary>
     /// The add dialog on the panel with <paramref name="type"/> picked; <paramref name="fill"/> types into its one row's cells
     /// (through the list, by column) and says whether to save.
     /// </summary>

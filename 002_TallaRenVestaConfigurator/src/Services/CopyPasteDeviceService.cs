@@ -255,7 +255,7 @@ namespace TallaRen.Vesta.Configurator.Services
 
             // Walks the whole subtree under the parent, skipping bus nodes, and counts only
             // positive addresses.
-            EnumerableEx.Return<Device>(parent).Expand(item => item.Children).Where(item => item.DeviceType.Mode != EDeviceMode.Bus && item.Address > 0).ForEach(item =>
+            parent.Children.Expand(item => item.Children).Where(item => item.DeviceType.Mode != EDeviceMode.Bus && item.Address > 0).ForEach(item =>
             {
                 if (item.Address <= 255)
                 {
@@ -353,11 +353,11 @@ namespace TallaRen.Vesta.Configurator.Services
         private void PastePowerSupply(Device selectedDevice, IRepositoryManager manager)
         {
             var powerSupplyItems = OnPasteCopyDevices.Where(item =>
-                DeviceTypeHelper.IsPowerSupply(item.Type) || item.Type is EDeviceType.SupplyWithoutBatteries or EDeviceType.SupplyWithBatteries).ToList();
+                DeviceTypeHelper.IsPowerSupply(item.Type) || item.Type is EDeviceType.PS or EDeviceType.PS12).ToList();
 
             // A supply unit is its own group, and a supply child is grouped under its parent.
             var parent = powerSupplyItems.Select(item =>
-                item.Type is EDeviceType.SupplyWithoutBatteries or EDeviceType.SupplyWithBatteries ? item : item.Parent).Distinct()
+                item.Type is EDeviceType.PS or EDeviceType.PS12 ? item : item.Parent).Distinct()
                 .ToList();
 
             if (parent.Any())

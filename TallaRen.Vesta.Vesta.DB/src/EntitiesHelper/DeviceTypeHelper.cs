@@ -57,12 +57,14 @@ public static class DeviceTypeHelper
 
     /// <summary>
     /// The model of a found device: the catalogue type whose serial range holds its serial; where several share
-    /// the range (PS/PS12, BC_07 kinds) the one whose sub-type is its mark, else the first.
+    /// the range (PS/PS12, BC_07 kinds) the one whose sub-type is its mark, else the first. A serial of a multi-input
+    /// module is one of its channels: the channel whose offset is the serial's last digit.
     /// </summary>
     public static EDeviceType GetDeviceType(uint serialNumber, byte mark)
     {
         var inRange = DeviceInfoHelper.DeviceInfos.Where(item => serialNumber >= item.Value.MinSerialNumber && serialNumber <= item.Value.MaxSerialNumber).ToList();
-        return inRange.FirstOrDefault(item => item.Value.SubType == mark, inRange.FirstOrDefault()).Key;
+        var type = inRange.FirstOrDefault(item => item.Value.SubType == mark, inRange.FirstOrDefault()).Key;
+        return DeviceHelper.GetMultiModulesList(type).FirstOrDefault(item => ParentModuleOf(item) == type && Info(item)?.MinSerialNumber == serialNumber % 10, type);
     }
 
     /// <summary>Module models the given model can be a part of (the aux data byte of an imported device picks one); the model itself otherwise.</summary>
@@ -97,13 +99,13 @@ public static class DeviceTypeHelper
     }
 
     /// <summary>Models whose make-up (their channels) is set in the add-device dialog, not in the settings form.</summary>
-    public static bool IsEditDeviceConfig(this EDeviceType type) => type.IsMultiInputModule();
+    public static bool IsEditDeviceConfig(this EDeviceType type) => DeviceHelper.GetMultiModulesList(type, false).Count > 0;
 
     public static bool IsAMPC(this EDeviceType type) => type == EDeviceType.AM_PC || type.ToString().StartsWith("AM_PC");
     public static bool IsAMPC(this EDeviceType? type) => type is { } value && value.IsAMPC();
 
-    /// <summary>Models whose inputs/outputs are separate devices in the tree.</summary>
-    public static bool IsMultiInputModule(this EDeviceType type) => DeviceHelper.GetMultiModulesList(type, false).Count > 0;
+    /// <summary>Channels (inputs/outputs) of a multi-input module, each a device of its own in the tree under the module.</summary>
+    public static bool IsMultiInputModule(this EDeviceType type) => ParentModuleOf(type) != type;
     public static bool IsMultiInputModule(this EDeviceType? type) => type is { } value && value.IsMultiInputModule();
 
     /// <summary>Devices that stand for no real device (power-supply and module parts shown as rows).</summary>
@@ -114,7 +116,7 @@ public static class DeviceTypeHelper
     public static bool IsPowerSupply(this EDeviceType? type) => type is { } value && value.IsPowerSupply();
 
     /// <summary>Devices dragged into zones together with their children (multi-input modules, detectors with bases).</summary>
-    public static bool IsDragDeviceAndChildren(this EDeviceType type) => type.IsMultiInputModule() || type.IsVestaDetector();
+    public static bool IsDragDeviceAndChildren(this EDeviceType type) => type.IsEditDeviceConfig() || type.IsVestaDetector();
     public static bool IsDragDeviceAndChildren(this EDeviceType? type) => type is { } value && value.IsDragDeviceAndChildren();
 
     /// <summary>Devices that cannot be placed in a zone: root devices, power supplies and fake devices.</summary>

@@ -259,7 +259,7 @@ public sealed partial class AddDeviceWindowViewModel : DeviceSettingsViewModel, 
                 case EDeviceType.Options1:
                 case EDeviceType.Options2:
                 case EDeviceType.Canusb:
-                case EDeviceType when SelectedDeviceType.Type.IsMultiInputModule() && !SelectedDeviceType.Type.IsPowerSupply() && !SelectedDeviceType.Type.IsAMPC():
+                case EDeviceType when SelectedDeviceType.Type.IsEditDeviceConfig() && !SelectedDeviceType.Type.IsPowerSupply() && !SelectedDeviceType.Type.IsAMPC():
                     // Only root settings are passed on; the helper creates each module's children
                     // itself.
                     DeviceSettings.Where(item => string.IsNullOrEmpty(item.ParentId)).ForEach(deviceSetting =>
@@ -273,7 +273,7 @@ public sealed partial class AddDeviceWindowViewModel : DeviceSettingsViewModel, 
                     break;
                 case EDeviceType.PowerSupply:
                 case EDeviceType.LocalController:
-                case EDeviceType when SelectedDeviceType.Type.IsMultiInputModule():
+                case EDeviceType when SelectedDeviceType.Type.IsEditDeviceConfig():
                     DeviceSettings.Where(item => string.IsNullOrEmpty(item.ParentId))
                         .ForEach(deviceSetting =>
                         {

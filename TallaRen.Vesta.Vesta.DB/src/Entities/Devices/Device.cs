@@ -155,7 +155,7 @@ public partial class Device : Entity, IAddress, ISortPriority
             OnPropertyChanged(nameof(EntryDevice.EAlarm));
     }
 
-    /// <summary>A copy of the device and its children, not yet stored, without zone links or validation results.</summary>
+    /// <summary>A copy of the device alone (a paste copies the children it takes itself), not yet stored, without zone links or validation results.</summary>
     public Device CreateDeepCopy()
     {
         var copy = (Device)MemberwiseClone();
@@ -171,12 +171,7 @@ public partial class Device : Entity, IAddress, ISortPriority
         copy.IsCut = false;
         copy.Errors = new();
         copy.ResetCopy();
-        copy.Children = Children.Select(item =>
-        {
-            var child = item.CreateDeepCopy();
-            child.Parent = copy;
-            return child;
-        }).ToList();
+        copy.Children = [];
         return copy;
     }
 

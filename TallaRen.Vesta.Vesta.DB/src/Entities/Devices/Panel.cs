@@ -55,6 +55,9 @@ public partial class Panel : RootDevice, IAddress
     public void OnTacticsChanged() => OnPropertyChanged(nameof(Tactics));
     [NotMapped] public override int MaxLogicalElement => MaxLink;
 
+    /// <summary>A copy of the panel starts with none of its devices, zones, fire zones, tactics or keys.</summary>
+    protected override void ResetCopy() => (ChildrenDevices, Groups, Rays, Tactics, ShowMsgDevices, AccessKeys) = ([], [], [], [], [], []);
+
     /// <summary>Counts the zone memberships of this panel's devices and of the panel's own zones.</summary>
     public void UpdateLinkCount() =>
         LinkCount = ChildrenDevices.Sum(item => item.LinkZoneCount) + Groups.Count + Rays.Count + Tactics.Sum(item => item.TacticElements.Count);
