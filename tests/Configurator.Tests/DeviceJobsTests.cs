@@ -109,9 +109,9 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
 
     /// <summary>
     /// The add dialog on the panel with <paramref name="type"/> picked; <paramref name="fill"/> types into its one row's cells
-    /// (through the list, by column) and says whether to save.
+    /// (through the list, by column), then the dialog saves.
     /// </summary>
-    private async Task AddThroughTheDialog(Panel panel, EDeviceType type, Func<AddDeviceWindowViewModel, Window, Action<string, string>, bool> fill)
+    private async Task AddThroughTheDialog(Panel panel, EDeviceType type, Action<AddDeviceWindowViewModel, Window, Action<string, string>> fill)
     {
         var page = Page<DeviceGridTreeUserControlViewModel>();
         page.SelectedDevice = panel;
@@ -121,14 +121,8 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
             vm.SelectedDeviceType = vm.DeviceTypes.First(item => item.Type == type);
             Dispatcher.UIThread.RunJobs();
             var list = w.GetVisualDescendants().OfType<TreeListControl>().Single(item => item.ItemsSource == vm.DeviceSettings);
-            if (fill(vm, w, (field, value) => list.SetCellValue(list.Nodes.Single(), field, value)))
-            {
-                vm.SaveDevicesSettingsCommand.Execute(w);
-            }
-            else
-            {
-                w.Close(false);
-            }
+            fill(vm, w, (field, value) => list.SetCellValue(list.Nodes.Single(), field, value));
+            vm.SaveDevicesSettingsCommand.Execute(w);
         };
         await Run(page.AddElementCommand);
     }
@@ -143,7 +137,6 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         {
             type("Serial", "14000001");
             type("TextForLoading", "Rele-A");
-            return true;
         });
 
         Assert.Equal("Rele-A", panel.Children.Single(item => item.Type == EDeviceType.AMR_1).TextForLoading);
@@ -166,7 +159,6 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
             Assert.True(vm.SaveDevicesSettingsCommand.CanExecute(w));
             type("Serial", "10100005");
             Assert.True(vm.SaveDevicesSettingsCommand.CanExecute(w));
-            return true;
         });
 
         Assert.Contains(Manager.AllDevices, item => item.SerialNumber == "10100005");

@@ -15,6 +15,7 @@ using TallaRen.Vesta.Configurator.ViewModels.UserControls;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
 using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB;
+using TallaRen.Vesta.Vesta.DB.Entities;
 using Xunit;
 
 namespace Configurator.Tests;
@@ -126,6 +127,21 @@ public abstract class ProjectWindowTests : IDisposable
         Vm.CurrentViewModel = page;
         window.UpdateLayout();
         return page;
+    }
+
+    /// <summary>A zone named <paramref name="name"/> added under <paramref name="parent"/> through the Zones page's add window; the Zones page stays open.</summary>
+    protected async Task<GroupTreeUserControlViewModel> AddZone(LogicalElement parent, string name = "Guarded zone")
+    {
+        var zones = Page<GroupTreeUserControlViewModel>();
+        zones.SelectedLogicalElement = parent;
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
+            vm.Name = name;
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(zones.AddElementCommand);
+        return zones;
     }
 
     protected static async Task Run(ICommand command, object? parameter = null)

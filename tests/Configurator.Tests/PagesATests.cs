@@ -427,18 +427,8 @@ public sealed class PagesATests : ProjectWindowTests
     public async Task Zones_AddZone_EditZone()
     {
         var panel = await Open();
-        var page = Page<GroupTreeUserControlViewModel>();
-        foreach (var name in new[] { "Guarded zone", "Second zone" })
-        {
-            page.SelectedLogicalElement = Element("Panel");
-            dialogs.Answer = w =>
-            {
-                var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-                vm.Name = name;
-                vm.AddElementCommand.Execute(w);
-            };
-            await Run(page.AddElementCommand);
-        }
+        var page = await AddZone(Element("Panel"));
+        await AddZone(Element("Panel"), "Second zone");
 
         Assert.Equal(nameof(AddGroupWindow), dialogs.Opened.Last());
         Assert.Equal(["1.1", "1.2"], panel.Groups.Select(item => item.LogicalElement!.AddressString));

@@ -82,16 +82,8 @@ public sealed class PagesCTests : ProjectWindowTests
         await Run(rays.AddElementCommand);
         Assert.Contains(panel.Rays, item => item.Name == "Fire zone 1");
 
-        var zones = Page<GroupTreeUserControlViewModel>();
-        Assert.True(zones.IsNeedLogicalElement(row));
-        zones.SelectedLogicalElement = row;
-        dialogs.Answer = w =>
-        {
-            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-            vm.Name = "Guarded zone";
-            vm.AddElementCommand.Execute(w);
-        };
-        await Run(zones.AddElementCommand);
+        Assert.True(Page<GroupTreeUserControlViewModel>().IsNeedLogicalElement(row));
+        await AddZone(row);
         Assert.Contains(panel.Groups, item => item.Name == "Guarded zone");
     }
 
@@ -165,15 +157,7 @@ public sealed class PagesCTests : ProjectWindowTests
         panel.Name = "Panel";
         panel.Address = 1;
         Manager.AddNewDevices([panel]);
-        var zones = Page<GroupTreeUserControlViewModel>();
-        zones.SelectedLogicalElement = panel.LogicalElements.First();
-        dialogs.Answer = w =>
-        {
-            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-            vm.Name = "Guarded zone";
-            vm.AddElementCommand.Execute(w);
-        };
-        await Run(zones.AddElementCommand);
+        var zones = await AddZone(panel.LogicalElements.First());
         var zone = Manager.AllLogicalElements.Single(item => item.Group?.Name == "Guarded zone");
 
         // The zone's two rows (entries, exits) pass the page's filter, and so does a device placed under either.

@@ -106,15 +106,7 @@ public sealed class PagesLTests : ProjectWindowTests
     /// <summary>A guarded zone added under the panel through the Zones page's add window; the Zones page stays open.</summary>
     private async Task<(GroupTreeUserControlViewModel Zones, LogicalElement Zone)> AddGuardedZone(Panel panel)
     {
-        var zones = Page<GroupTreeUserControlViewModel>();
-        zones.SelectedLogicalElement = panel.LogicalElements.First();
-        dialogs.Answer = w =>
-        {
-            var vm = Assert.IsType<AddGroupWindowViewModel>(w.DataContext);
-            vm.Name = "Guarded zone";
-            vm.AddElementCommand.Execute(w);
-        };
-        await Run(zones.AddElementCommand);
+        var zones = await AddZone(panel.LogicalElements.First());
         return (zones, panel.Groups.Single().LogicalElement!);
     }
 
