@@ -27,9 +27,10 @@ public class ResultsChartView : ChartViewBase
     protected override void OnDataContextChanged(EventArgs e)
     {
         base.OnDataContextChanged(e);
-        foreach (var action in detach)
+        foreach (var action in detach.Concat(unwatchSeries))
             action();
         detach.Clear();
+        unwatchSeries.Clear();
         Chart.Series.Clear();
         model = DataContext as ResultsChart;
         if (model == null)

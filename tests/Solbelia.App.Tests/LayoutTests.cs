@@ -3,6 +3,10 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
+using ParnasCharts;
+using SOLBELIA;
+using SOLBELIA.Views;
 using SolriTra;
 using SOLBELIA.ViewModels;
 using Xunit;
@@ -83,6 +87,47 @@ public class LayoutTests
         }
         finally
         {
+            Application.Current.Styles.Remove(theme);
+        }
+    }
+
+    [AvaloniaFact]
+    public async Task FsbAepFind_TabLeftAndOpenedAgainTwice_RunDrawsItsPointsOnTheChart()
+    {
+        var theme = new DeltaDesignTheme();
+        Application.Current!.Styles.Add(theme);
+        var viewModel = new MainViewModel();
+        viewModel.ManagerAdcDac.DeviceInit<SimulatorAdc>(true);
+        viewModel.SetMethodsInLicense(Enum.GetValues<TypeMethodLF>());
+        var window = new Window { Width = 1600, Height = 1000, Content = new MainView { DataContext = viewModel } };
+        window.Show();
+        try
+        {
+            // Each visit builds the tab's chart anew from its template; the one built before is left behind.
+            await viewModel.TabFsbAepFindOpenCommand.ExecuteAsync(null);
+            for (int i = 0; i < 2; i++)
+            {
+                Dispatcher.UIThread.RunJobs();
+                await viewModel.TabSpectrumAnalyserOpenCommand.ExecuteAsync(null);
+                Dispatcher.UIThread.RunJobs();
+                await viewModel.TabFsbAepFindOpenCommand.ExecuteAsync(null);
+            }
+            Dispatcher.UIThread.RunJobs();
+            var method = viewModel.FsbAepFind;
+            method.SelectedSignal.SelectedTypeListFrequencies = TypeListFreqsLF.FSTEK;
+            using (new MessageBoxAnswers("ОК"))
+            {
+                try { await method.ButtonsStartStop.StartCommand.ExecuteAsync(null); }
+                finally { await method.StopLoopAsync(); await viewModel.SpectrumAnalyser.StopLoopAsync(); }
+            }
+            Dispatcher.UIThread.RunJobs();
+
+            var chart = window.GetVisualDescendants().OfType<ResultsChartView>().Single().Chart;
+            Assert.Equal(5, chart.Series[0].DataAdapter.ItemCount);
+        }
+        finally
+        {
+            window.Close();
             Application.Current.Styles.Remove(theme);
         }
     }
