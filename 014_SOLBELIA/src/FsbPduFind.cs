@@ -252,8 +252,7 @@ namespace SOLBELIA
             // asked the user to confirm when data existed.
             SelectedSignal.ChartSignal.Clear();
             SelectedSignal.ChartSnr.Clear();
-            SelectedSignal.ColumnSignalNoise.Clear();
-            SelectedSignal.ColumnSnr.Clear();
+            SelectedSignal.Table.Clear();
 
 
             double frequencyHf = SelectedSignal.StartFrequency;
