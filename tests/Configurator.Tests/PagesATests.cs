@@ -431,7 +431,7 @@ public sealed class PagesATests : ProjectWindowTests
         await AddZone(Element("Panel"), "Second zone");
 
         Assert.Equal(nameof(AddGroupWindow), dialogs.Opened.Last());
-        Assert.Equal(["1.1", "1.2"], panel.Groups.Select(item => item.LogicalElement!.AddressString));
+        Assert.Equal(["1.2", "1.3"], panel.Groups.Select(item => item.LogicalElement!.AddressString));
 
         page.SelectedLogicalElement = Element("Guarded zone");
         window.UpdateLayout();
@@ -475,5 +475,29 @@ public sealed class PagesATests : ProjectWindowTests
             Assert.NotSame(before, Vm.CurrentUserControl);
             Assert.Same(page, Vm.CurrentUserControl!.DataContext);
         }
+    }
+
+    /// <summary>A ray added after a zone takes a number neither the panel's rays nor its zones use, and its edit window offers neither's number.</summary>
+    [AvaloniaFact]
+    public async Task RaysAndZones_OfOnePanel_TakeDifferentNumbers()
+    {
+        var panel = await Open();
+        await AddZone(Element("Panel"));
+        var rays = Page<RayGridTreeUserControlViewModel>();
+        rays.SelectedLogicalElement = Element("Panel");
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddRayWindowViewModel>(w.DataContext);
+            vm.Name = "Fire zone 2";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(rays.AddElementCommand);
+        rays.SelectedLogicalElement = Element("Fire zone 2");
+        dialogs.Answer = w => w.Close(false);
+        await Run(rays.EditElementCommand);
+
+        Assert.Equal(["1.1", "1.2", "1.3"], panel.Rays.Select(item => item.AddressString).Concat(panel.Groups.Select(item => item.AddressString)).Order());
+        var offered = ((EditRaySettingsViewModel)dialogs.LastWindow!.DataContext!).FreeAddress.Select(item => item.Split('.')[^1]).ToList();
+        Assert.Equal(("3", false, false), (offered[0], offered.Contains("1"), offered.Contains("2")));
     }
 }

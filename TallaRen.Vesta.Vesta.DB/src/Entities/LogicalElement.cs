@@ -95,7 +95,7 @@ public partial class LogicalElement : Entity, IAddress, ISortPriority
         return item;
     }
 
-    /// <summary>Addresses 1..255 not used by another zone of the same kind under the same panel.</summary>
+    /// <summary>Addresses 1..255 not used by another ray or zone of the same panel.</summary>
     public List<string> BuildFreeAddressList() => LogicalElementHelper.BuildFreeAddressList(this);
 
     public void Validate()

@@ -7,15 +7,13 @@ public static class LogicalElementHelper
 {
     private const int MaxAddress = 255;
 
-    /// <summary>Addresses of the same panel's zones (or fire zones) other than this element's.</summary>
-    private static HashSet<int> UsedAddresses(LogicalElement element)
-    {
-        if (element.Group is { } group)
-            return (group.ParentPanel?.Groups ?? []).Where(item => item != group && item.Address.HasValue).Select(item => item.Address!.Value).ToHashSet();
-        if (element.Ray is { } ray)
-            return (ray.ParentPanel?.Rays ?? []).Where(item => item != ray && item.Address.HasValue).Select(item => item.Address!.Value).ToHashSet();
-        return [];
-    }
+    /// <summary>Addresses of the same panel's rays and zones other than this element's zone or ray: the panel numbers both alike.</summary>
+    private static HashSet<int> UsedAddresses(LogicalElement element) =>
+        PanelAddresses(element.Group?.ParentPanel ?? element.Ray?.ParentPanel, element.Group, element.Ray).OfType<int>().ToHashSet();
+
+    private static IEnumerable<int?> PanelAddresses(Panel? panel, Group? group = null, Ray? ray = null) =>
+        (panel?.Groups ?? []).Where(item => item != group).Select(item => item.Address)
+            .Concat((panel?.Rays ?? []).Where(item => item != ray).Select(item => item.Address));
 
     /// <summary>Free addresses 1..255 for the element's zone, its own address included.</summary>
     public static List<string> BuildFreeAddressList(LogicalElement element)
@@ -24,10 +22,10 @@ public static class LogicalElementHelper
         return Enumerable.Range(1, MaxAddress).Where(item => !used.Contains(item)).Select(item => item.ToString()).ToList();
     }
 
-    /// <summary>Lowest address 1..255 that neither the zones of the panel <paramref name="parent"/> stands for nor <paramref name="groups"/> use; null when all are taken.</summary>
-    public static int? GetAddress(LogicalElement parent, List<Group> groups) => Lowest(groups.Concat((parent.Device as Panel)?.Groups ?? []).Select(item => item.Address));
+    /// <summary>Lowest address 1..255 that neither the rays and zones of the panel <paramref name="parent"/> stands for nor <paramref name="groups"/> use; null when all are taken.</summary>
+    public static int? GetAddress(LogicalElement parent, List<Group> groups) => Lowest(groups.Select(item => item.Address).Concat(PanelAddresses(parent.Device as Panel)));
 
-    public static int? GetAddress(LogicalElement parent, List<Ray> rays) => Lowest(rays.Concat((parent.Device as Panel)?.Rays ?? []).Select(item => item.Address));
+    public static int? GetAddress(LogicalElement parent, List<Ray> rays) => Lowest(rays.Select(item => item.Address).Concat(PanelAddresses(parent.Device as Panel)));
 
     private static int? Lowest(IEnumerable<int?> addresses)
     {
