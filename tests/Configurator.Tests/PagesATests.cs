@@ -500,4 +500,25 @@ public sealed class PagesATests : ProjectWindowTests
         var offered = ((EditRaySettingsViewModel)dialogs.LastWindow!.DataContext!).FreeAddress.Select(item => item.Split('.')[^1]).ToList();
         Assert.Equal(("3", false, false), (offered[0], offered.Contains("1"), offered.Contains("2")));
     }
+
+    /// <summary>The zone edit window's number box shows the zone's number, and Применить without a pick keeps it.</summary>
+    [AvaloniaFact]
+    public async Task Zones_EditWindow_ShowsTheZonesNumber()
+    {
+        await Open();
+        var page = await AddZone(Element("Panel"));
+        page.SelectedLogicalElement = Element("Guarded zone");
+        var number = Element("Guarded zone").AddressString;
+        object? shown = null;
+        dialogs.Answer = w =>
+        {
+            var vm = (EditGroupSettingsViewModel)w.DataContext!;
+            shown = Avalonia.VisualTree.VisualExtensions.GetVisualDescendants(w).OfType<Zenlavo.AvaloniaUI.Controls.Editors.ComboBoxEditor>()
+                .Single(item => ReferenceEquals(item.ItemsSource, vm.FreeAddress)).SelectedItem;
+            vm.ApplyCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+
+        Assert.Equal((number, number), (shown, Element("Guarded zone").Group!.AddressString));
+    }
 }

@@ -47,7 +47,7 @@ public partial class LogicalElement : Entity, IAddress, ISortPriority
     }
 
     /// <summary>
-    /// An edit of a zone's or fire zone's address (the number the edit windows offer, or the dotted address) gives that
+    /// An edit of a zone's or fire zone's address (the dotted address the edit windows offer, or a bare number) gives that
     /// zone the number, and the element and zone the dotted address under their panel.
     /// </summary>
     partial void OnAddressStringChanged(string value)

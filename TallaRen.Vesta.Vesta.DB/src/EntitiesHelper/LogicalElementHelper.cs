@@ -15,11 +15,12 @@ public static class LogicalElementHelper
         (panel?.Groups ?? []).Where(item => item != group).Select(item => item.Address)
             .Concat((panel?.Rays ?? []).Where(item => item != ray).Select(item => item.Address));
 
-    /// <summary>Free addresses 1..255 for the element's zone, its own address included.</summary>
+    /// <summary>Free addresses 1..255 for the element's zone, its own address included, in the form of its address ("1.5" under panel 1).</summary>
     public static List<string> BuildFreeAddressList(LogicalElement element)
     {
         var used = UsedAddresses(element);
-        return Enumerable.Range(1, MaxAddress).Where(item => !used.Contains(item)).Select(item => item.ToString()).ToList();
+        var prefix = element.AddressString[..(element.AddressString.LastIndexOf('.') + 1)];
+        return Enumerable.Range(1, MaxAddress).Where(item => !used.Contains(item)).Select(item => prefix + item).ToList();
     }
 
     /// <summary>Lowest address 1..255 that neither the rays and zones of the panel <paramref name="parent"/> stands for nor <paramref name="groups"/> use; null when all are taken.</summary>
