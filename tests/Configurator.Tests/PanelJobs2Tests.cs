@@ -17,6 +17,7 @@ using TallaRen.Vesta.Configurator.Templates;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
 using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB;
+using TallaRen.Vesta.Vesta.DB.Entities;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid;
@@ -398,4 +399,31 @@ public sealed partial class PanelJobsTests
         Assert.Equal("1234", TallaRen.Vesta.Common.BuilderXML.ImportXML.GetKeyboardConfig(keyboardFile).existFirmware);
     }
 
+    /// <summary>
+    /// A detector and a siren dropped into a zone's entry and exit folders export with the zone's number, and the
+    /// XML imported into another project exports the same.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Xml_export_of_a_zones_devices_carries_the_zones_number_and_imports_back()
+    {
+        var first = await Open("members");
+        var manager = first.GetRequiredService<IRepositoryManager>();
+        var panel = Seed(manager);
+        var zone = new Group { Name = "Zone 2", Address = 2, Type = EZoneExitType.APT, ParentPanel = panel };
+        var element = new LogicalElement { Group = zone, Name = zone.Name, Parent = manager.AllLogicalElements.First(item => item.Device == panel) };
+        element.Children.AddRange([new() { Name = "In", GroupDevice = EGroupDevice.EntryDevices, Parent = element }, new() { Name = "Out", GroupDevice = EGroupDevice.ExitDevices, Parent = element }]);
+        panel.Groups.Add(zone);
+        manager.AddGroups([zone], [element, .. element.Children]);
+        new TallaRen.Vesta.Configurator.Services.GroupDragAndDropService(manager).OnDropElements([.. panel.Children], element);
+        manager.Save();
+        var xml = await Export(first, Path.Combine(dir, "out1"));
+
+        var second = await Open("members2");
+        var import = second.GetRequiredService<ImportConfigurationViewModel>();
+        import.Paths = [Path.Combine(dir, "out1", $"SaveDoc{Serial}.xml")];
+        await import.ImportConfigCommand.ExecuteAsync(null);
+
+        Assert.Equal(2, System.Text.RegularExpressions.Regex.Count(xml, "serial=\"0190010[12]\"[^>]* zone=\"2\""));
+        Assert.Equal(xml, await Export(second, Path.Combine(dir, "out2")));
+    }
 }

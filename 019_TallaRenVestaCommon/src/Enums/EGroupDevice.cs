@@ -11,8 +11,6 @@ public enum EGroupDevice
 
     // Names the Configurator (002) uses, appended so earlier members keep their numbers.
     ControlInverted,
-    FireZone,
-    FireZoneExit,
     Level,
     Main,
     OutputA,
@@ -20,9 +18,11 @@ public enum EGroupDevice
     ResetInverted,
     EntryDevices = Entry,
     ExitDevices = Exit,
-    // A zone's entry and exit folders, as the zones page's drag and drop names them.
+    // A zone's entry and exit folders, as the zones page's drag and drop names them and the XML exporter reads them.
     SIRS = Entry,
     UOO = Exit,
+    FireZone = Entry,
+    FireZoneExit = Exit,
     Input = Entry,
     Output = Exit,
     AlarmCmd = Entry,
