@@ -521,4 +521,30 @@ public sealed class PagesATests : ProjectWindowTests
 
         Assert.Equal((number, number), (shown, Element("Guarded zone").Group!.AddressString));
     }
+
+    /// <summary>The first visit to the Rays page lists the panel, its rays and their members, not the panel's devices.</summary>
+    [AvaloniaFact]
+    public async Task Rays_FirstVisit_ListsOnlyTheRaysAndTheirMembers()
+    {
+        await Open();
+        var ray = Element("Fire zone 1");
+        var member = new LogicalElement { Device = Device("Detector 1"), Name = "Member", Parent = ray };
+        ray.Children.Add(member);
+        Manager.AddLogicalElements([member]);
+        var page = Page<RayGridTreeUserControlViewModel>();
+        var tree = Avalonia.VisualTree.VisualExtensions.GetVisualDescendants(window).OfType<Zenlavo.AvaloniaUI.Controls.TreeList.TreeListControl>()
+            .Single(item => ReferenceEquals(item.ItemsSource, page.LogicalElementsCollection));
+        var shown = new List<string>();
+        void Walk(Zenlavo.AvaloniaUI.Controls.TreeList.TreeListNodeCollection nodes)
+        {
+            foreach (var node in nodes.Where(node => node.IsVisible))
+            {
+                shown.Add(((LogicalElement)node.Content).Name);
+                Walk(node.Nodes);
+            }
+        }
+        Walk(tree.Nodes);
+
+        Assert.Equal(["Fire zone 1", "Member", "Panel"], shown.Order());
+    }
 }

@@ -513,9 +513,10 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
             {
                 node.IterateAncestors(parent => !parent.IsVisible, parent => { parent.IsVisible = true; });
             }
+            // A match shows its branch, each descendant as far as the tree's custom node filter keeps it.
             if (TreeList.FilterMode == FilterMode.ShowBranchesWithMatches)
             {
-                node.IterateDescendants(a => { a.IsVisible = true; });
+                node.IterateDescendants(a => { a.IsVisible = TreeList.RaiseCustomNodeFilter(a, true); });
             }
         }
 
