@@ -431,7 +431,7 @@ public sealed class PagesATests : ProjectWindowTests
         await AddZone(Element("Panel"), "Second zone");
 
         Assert.Equal(nameof(AddGroupWindow), dialogs.Opened.Last());
-        Assert.Equal(["1.1", "1.2"], panel.Groups.Select(item => item.LogicalElement!.AddressString));
+        Assert.Equal(["1.2", "1.3"], panel.Groups.Select(item => item.LogicalElement!.AddressString));
 
         page.SelectedLogicalElement = Element("Guarded zone");
         window.UpdateLayout();
@@ -475,5 +475,76 @@ public sealed class PagesATests : ProjectWindowTests
             Assert.NotSame(before, Vm.CurrentUserControl);
             Assert.Same(page, Vm.CurrentUserControl!.DataContext);
         }
+    }
+
+    /// <summary>A ray added after a zone takes a number neither the panel's rays nor its zones use, and its edit window offers neither's number.</summary>
+    [AvaloniaFact]
+    public async Task RaysAndZones_OfOnePanel_TakeDifferentNumbers()
+    {
+        var panel = await Open();
+        await AddZone(Element("Panel"));
+        var rays = Page<RayGridTreeUserControlViewModel>();
+        rays.SelectedLogicalElement = Element("Panel");
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<AddRayWindowViewModel>(w.DataContext);
+            vm.Name = "Fire zone 2";
+            vm.AddElementCommand.Execute(w);
+        };
+        await Run(rays.AddElementCommand);
+        rays.SelectedLogicalElement = Element("Fire zone 2");
+        dialogs.Answer = w => w.Close(false);
+        await Run(rays.EditElementCommand);
+
+        Assert.Equal(["1.1", "1.2", "1.3"], panel.Rays.Select(item => item.AddressString).Concat(panel.Groups.Select(item => item.AddressString)).Order());
+        var offered = ((EditRaySettingsViewModel)dialogs.LastWindow!.DataContext!).FreeAddress.Select(item => item.Split('.')[^1]).ToList();
+        Assert.Equal(("3", false, false), (offered[0], offered.Contains("1"), offered.Contains("2")));
+    }
+
+    /// <summary>The zone edit window's number box shows the zone's number, and Применить without a pick keeps it.</summary>
+    [AvaloniaFact]
+    public async Task Zones_EditWindow_ShowsTheZonesNumber()
+    {
+        await Open();
+        var page = await AddZone(Element("Panel"));
+        page.SelectedLogicalElement = Element("Guarded zone");
+        var number = Element("Guarded zone").AddressString;
+        object? shown = null;
+        dialogs.Answer = w =>
+        {
+            var vm = (EditGroupSettingsViewModel)w.DataContext!;
+            shown = Avalonia.VisualTree.VisualExtensions.GetVisualDescendants(w).OfType<Zenlavo.AvaloniaUI.Controls.Editors.ComboBoxEditor>()
+                .Single(item => ReferenceEquals(item.ItemsSource, vm.FreeAddress)).SelectedItem;
+            vm.ApplyCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+
+        Assert.Equal((number, number), (shown, Element("Guarded zone").Group!.AddressString));
+    }
+
+    /// <summary>The first visit to the Rays page lists the panel, its rays and their members, not the panel's devices.</summary>
+    [AvaloniaFact]
+    public async Task Rays_FirstVisit_ListsOnlyTheRaysAndTheirMembers()
+    {
+        await Open();
+        var ray = Element("Fire zone 1");
+        var member = new LogicalElement { Device = Device("Detector 1"), Name = "Member", Parent = ray };
+        ray.Children.Add(member);
+        Manager.AddLogicalElements([member]);
+        var page = Page<RayGridTreeUserControlViewModel>();
+        var tree = Avalonia.VisualTree.VisualExtensions.GetVisualDescendants(window).OfType<Zenlavo.AvaloniaUI.Controls.TreeList.TreeListControl>()
+            .Single(item => ReferenceEquals(item.ItemsSource, page.LogicalElementsCollection));
+        var shown = new List<string>();
+        void Walk(Zenlavo.AvaloniaUI.Controls.TreeList.TreeListNodeCollection nodes)
+        {
+            foreach (var node in nodes.Where(node => node.IsVisible))
+            {
+                shown.Add(((LogicalElement)node.Content).Name);
+                Walk(node.Nodes);
+            }
+        }
+        Walk(tree.Nodes);
+
+        Assert.Equal(["Fire zone 1", "Member", "Panel"], shown.Order());
     }
 }

@@ -47,7 +47,7 @@ public partial class LogicalElement : Entity, IAddress, ISortPriority
     }
 
     /// <summary>
-    /// An edit of a zone's or fire zone's address (the number the edit windows offer, or the dotted address) gives that
+    /// An edit of a zone's or fire zone's address (the dotted address the edit windows offer, or a bare number) gives that
     /// zone the number, and the element and zone the dotted address under their panel.
     /// </summary>
     partial void OnAddressStringChanged(string value)
@@ -95,7 +95,7 @@ public partial class LogicalElement : Entity, IAddress, ISortPriority
         return item;
     }
 
-    /// <summary>Addresses 1..255 not used by another zone of the same kind under the same panel.</summary>
+    /// <summary>Addresses 1..255 not used by another ray or zone of the same panel.</summary>
     public List<string> BuildFreeAddressList() => LogicalElementHelper.BuildFreeAddressList(this);
 
     public void Validate()
