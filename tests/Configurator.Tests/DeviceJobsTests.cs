@@ -258,4 +258,25 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Assert.Equal(("КБ", group), page.Descriptions.Where(item => item.Notation == "Коридор блок Б").Select(item => (item.Abbreviation, item.Parent)).Single());
         Manager.Save();
     }
+
+    /// <summary>A power supply copied onto another panel comes without serials, so out of the system: the device search on that panel lists the panel's devices.</summary>
+    [AvaloniaFact]
+    public async Task Devices_PowerSupplyCopiedOntoAnotherPanel_IsOutOfTheSystem_AndTheSearchThereRuns()
+    {
+        Panel first = null!;
+        await OpenProject(manager => first = PagesATests.Seed(manager));
+        var second = AddPanel();
+        (second.SerialNumber, Device("Detector 3").SerialNumber) = ("10300105", "11000003");
+        await AddThroughTheDialog(first, EDeviceType.PS, (_, _, type) => type("Serial", "11412340"));
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+
+        page.SelectedDevice = first.Children.Single(item => item.Type == EDeviceType.PS);
+        await Run(page.CopyElementCommand);
+        page.SelectedDevice = second;
+        await Run(page.PasteElementCommand);
+
+        var copy = second.Children.Single(item => item.Type == EDeviceType.PS);
+        Assert.All(copy.Children.Append(copy), item => Assert.False(item.State));
+        Assert.Equal(["11000003"], new DeviceListViewModel([], second.SerialNumber, Manager, false).Items.Select(item => item.Serial));
+    }
 }

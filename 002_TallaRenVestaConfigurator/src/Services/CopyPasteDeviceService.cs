@@ -312,6 +312,7 @@ namespace TallaRen.Vesta.Configurator.Services
             // The grouping device holds no address of its own.
             main.Address = null;
             main.SerialNumber = IsCut ? main.SerialNumber : null;
+            main.State = !string.IsNullOrEmpty(main.SerialNumber);
 
             manager.AddNewDevices([main]);
             Devices.Add(main);
@@ -324,6 +325,7 @@ namespace TallaRen.Vesta.Configurator.Services
                 child.ParentPanel = main.ParentPanel;
                 child.ParentPanelId = main.ParentPanelId;
                 child.SerialNumber = IsCut ? child.SerialNumber : null;
+                child.State = !string.IsNullOrEmpty(child.SerialNumber);
                 // An inactive child loses its address, and a child whose state is false gets a
                 // no-address count of 0.
                 child.Address = child.Active ? child.Address : null;
