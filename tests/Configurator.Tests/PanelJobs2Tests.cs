@@ -398,4 +398,28 @@ public sealed partial class PanelJobsTests
         Assert.Equal("1234", TallaRen.Vesta.Common.BuilderXML.ImportXML.GetKeyboardConfig(keyboardFile).existFirmware);
     }
 
+    [AvaloniaFact]
+    public async Task A_POO_found_by_search_is_added_as_a_root_device_on_apply()
+    {
+        var config = Path.Combine(dir, "poo.json");
+        File.WriteAllText(config, """{"panels":[{"address":1,"serial":10300101,"devices":[{"address":1,"type":22,"serial":10400001}]}]}""");
+        var port = await StartPanel($" --config \"{config}\"");
+        var services = await Open("poo");
+        var manager = services.GetRequiredService<IRepositoryManager>();
+        var search = new SearchDeviceViewModel(manager, services.GetRequiredService<ISearchService>()) { ComPort = port };
+        using var apply = Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) => ((DeviceListViewModel)window.DataContext!).ApplyCommand.Execute(window));
+
+        _ = search.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => search.Panels.Count > 0, "the panel in the search list");
+        search.Panels[0].IsNeedRead = true;
+        var window = new Window();
+        window.Show();
+        await search.ReadConfigurationCommand.ExecuteAsync(window);
+        search.CloseMutex();
+
+        // Every Apply adds it (another test's window handler may apply the list too): a POO, with no parent.
+        var added = manager.AllDevices.Where(item => item.SerialNumber == "10400001").ToList();
+        Assert.NotEmpty(added);
+        Assert.All(added, item => Assert.Null(Assert.IsType<TallaRen.Vesta.Vesta.DB.Entities.Devices.PooDevice>(item).Parent));
+    }
 }

@@ -10,13 +10,14 @@ namespace TallaRen.Vesta.Common.Interfaces
     public interface IDeviceInfo
     {
         /// <summary>
-        /// Panels, keyboards and interface converters (IC-MB) count as root devices: each is a station of its own on
-        /// the line (Monitoring lists them side by side by serial; device search finds keyboards with the panels).
+        /// Panels, keyboards, interface converters (IC-MB) and POO count as root devices: each is a station of its own on
+        /// the line (Monitoring lists them side by side by serial; device search finds keyboards with the panels; the XML
+        /// import stores a POO as a root device).
         /// Because this is a default interface member,
         /// it is reachable only through an IDeviceInfo reference, not through the implementing
         /// class.
         /// </summary>
-        public bool IsRootDevice => Mode is EDeviceMode.Panel or EDeviceMode.IC or EDeviceMode.Keyboard;
+        public bool IsRootDevice => Mode is EDeviceMode.Panel or EDeviceMode.IC or EDeviceMode.Keyboard or EDeviceMode.Poo;
         /// <summary>
         /// The serial-number limits come in pairs with a View string, so the number and its display
         /// text are exposed separately.
