@@ -279,4 +279,19 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Assert.All(copy.Children.Append(copy), item => Assert.False(item.State));
         Assert.Equal(["11000003"], new DeviceListViewModel([], second.SerialNumber, Manager, false).Items.Select(item => item.Serial));
     }
+
+    /// <summary>A power supply added through the add dialog: its parts, out of use by default, hold no address, and the configuration check lists none of them.</summary>
+    [AvaloniaFact]
+    public async Task Devices_AddDialog_PowerSupplyParts_HoldNoAddressAndPassTheCheck()
+    {
+        Panel panel = null!;
+        await OpenProject(manager => panel = PagesATests.Seed(manager));
+
+        await AddThroughTheDialog(panel, EDeviceType.PS, (_, _, type) => type("Serial", "11412340"));
+
+        var parts = panel.Children.Single(item => item.Type == EDeviceType.PS).Children;
+        Assert.Equal([null, null, null, null, null], parts.Select(item => item.Address));
+        Manager.Save();
+        Assert.DoesNotContain(new CheckConfigurationViewModel(Manager).Elements, item => parts.Any(part => part.Name == item.Name));
+    }
 }

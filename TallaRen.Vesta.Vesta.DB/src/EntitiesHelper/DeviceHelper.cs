@@ -74,8 +74,9 @@ public static class DeviceHelper
         var device = DeviceTypeHelper.CreateDevice(setting.DeviceType ?? type);
         device.SerialNumber = setting.Serial;
         device.TextForLoading = setting.TextForLoading;
-        device.Address = setting.Address;
         device.Active = setting.Active ?? true;
+        // A module's or power supply's part out of use holds no address (as a pasted part).
+        device.Address = setting.Parent != null && !device.Active ? null : setting.Address;
         device.Parent = parent;
         device.ParentPanel = parent as Panel ?? parent?.ParentPanel;
         device.Setting = setting.GeneralSetting;
@@ -147,10 +148,13 @@ public static class DeviceHelper
     {
         info.ErrorType = ErrorType.None;
         info.ErrorText = string.Empty;
-        if (!int.TryParse(serial, out var value) || value < deviceInfo.MinSerialNumber || value > deviceInfo.MaxSerialNumber)
+        // A part of a module or power supply (its catalogue range the offset within the module's) carries a serial in its module's range.
+        var range = parentInfo is { } module && deviceInfo.ViewMinSerialNumber == module.ViewMinSerialNumber && deviceInfo.MaxSerialNumber < module.MinSerialNumber
+            ? module : deviceInfo;
+        if (!int.TryParse(serial, out var value) || value < range.MinSerialNumber || value > range.MaxSerialNumber)
         {
             info.ErrorType = ErrorType.Critical;
-            info.ErrorText = $"{deviceInfo.ViewMinSerialNumber} - {deviceInfo.ViewMaxSerialNumber}";
+            info.ErrorText = $"{range.ViewMinSerialNumber} - {range.ViewMaxSerialNumber}";
             return;
         }
         var taken = allDevices.Concat(rootDevices).Any(item => item != device && item.Type == type && item.SerialNumber == serial)

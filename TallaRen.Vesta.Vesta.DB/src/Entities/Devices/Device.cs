@@ -178,13 +178,13 @@ public partial class Device : Entity, IAddress, ISortPriority
     /// <summary>Lets derived devices give their own lists to a copy.</summary>
     protected virtual void ResetCopy() { }
 
-    /// <summary>Serial number must be set and unique among devices of the same model; address must be set.</summary>
+    /// <summary>Serial number must be set and unique among devices of the same model; address must be set (a part out of use has none).</summary>
     public virtual void Validate()
     {
         if (string.IsNullOrEmpty(Name)) SetError(nameof(Name), ResManager.Empty, ErrorType.Critical);
         else ClearError(nameof(Name));
 
-        if (!DeviceTypeHelper.IsFakeDevice(Type) && !Address.HasValue && DeviceType?.IsRootDevice != true && Parent != null)
+        if (Active && !DeviceTypeHelper.IsFakeDevice(Type) && !Address.HasValue && DeviceType?.IsRootDevice != true && Parent != null)
             SetError(nameof(AddressString), ResManager.NotSet, ErrorType.Critical);
         else
             ClearError(nameof(AddressString));
