@@ -294,4 +294,30 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Manager.Save();
         Assert.DoesNotContain(new CheckConfigurationViewModel(Manager).Elements, item => parts.Any(part => part.Name == item.Name));
     }
+
+    /// <summary>The edit window's address box shows the device's address among those it offers; a picked one moves the device there.</summary>
+    [AvaloniaFact]
+    public async Task Devices_EditWindow_AddressBox_ShowsTheAddress_AndAPickedOneMovesTheDevice()
+    {
+        await OpenProject(manager =>
+        {
+            PagesATests.Seed(manager);
+            var device = manager.AllDevices.Single(item => item.Name == "Detector 2");
+            (device.SerialNumber, device.Setting) = ("11000002", manager.GeneralSetting);
+            manager.GeneralSetting.TextSettingDetector = [ETextForLoading.Address];
+        });
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = Device("Detector 2");
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditDeviceSettingsViewModel>(w.DataContext);
+            Assert.Contains(vm.AddressString, vm.FreeAddress);
+            vm.AddressString = "1.7";
+            vm.ApplyCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+
+        Assert.Equal((7, "1.7"), (Device("Detector 2").Address, Device("Detector 2").AddressString));
+    }
 }

@@ -33,12 +33,16 @@ public static class DeviceHelper
         return floors;
     }
 
-    /// <summary>Addresses 1..255 not taken by the device's siblings; its own address counts as free.</summary>
+    /// <summary>
+    /// Addresses 1..255 not taken by the device's siblings, its own counting as free, in the dotted form of its address
+    /// (<see cref="Device.AddressString"/>: "1.6" under panel 1).
+    /// </summary>
     public static IEnumerable<string> GetFreeAddress(Device device)
     {
         var siblings = device.Parent?.Children ?? [];
         var used = siblings.Where(item => item != device && item.Address.HasValue).Select(item => item.Address!.Value).ToHashSet();
-        return Enumerable.Range(1, MaxAddress).Where(item => !used.Contains(item)).Select(item => item.ToString());
+        var prefix = string.IsNullOrEmpty(device.Parent?.AddressString) ? string.Empty : device.Parent.AddressString + ".";
+        return Enumerable.Range(1, MaxAddress).Where(item => !used.Contains(item)).Select(item => prefix + item);
     }
 
     /// <summary>Lowest address under <paramref name="parent"/> (or among root devices) that nothing uses.</summary>

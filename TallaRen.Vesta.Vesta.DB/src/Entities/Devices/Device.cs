@@ -135,6 +135,16 @@ public partial class Device : Entity, IAddress, ISortPriority
         Children.ForEach(item => item.ChangeAddressString());
     }
 
+    /// <summary>An address picked in its dotted form under the parent (the edit window's and the grid's address box) becomes the device's address.</summary>
+    partial void OnAddressStringChanged(string value)
+    {
+        if (Parent != null && value.StartsWith(Parent.AddressString + ".") && int.TryParse(value[(Parent.AddressString.Length + 1)..], out var number) && number != Address)
+        {
+            Address = number;
+            ChangeAddressString();
+        }
+    }
+
     /// <summary>Free addresses for this device among its siblings (its own address counts as free).</summary>
     public IEnumerable<string> GetFreeAddress() => DeviceHelper.GetFreeAddress(this);
 
