@@ -8,6 +8,7 @@ using Avalonia.VisualTree;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Configurator.ViewModels.UserControls;
+using TallaRen.Vesta.Configurator.ViewModels.Windows;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Bars;
 using Zenlavo.AvaloniaUI.Controls.Editors;
@@ -118,5 +119,46 @@ public sealed class PagesSTests : ProjectWindowTests
 
         Assert.Equal(expected.Select(opacity => opacity == 1.0), items.Select(item => item.IsEffectivelyEnabled));
         Assert.Equal(expected, items.Select(item => item.Opacity));
+    }
+
+    /// <summary>
+    /// Настройки → Загрузка конфигурации: the detectors' list offers each part once; Адрес, Тип and Название помещения picked
+    /// there, the devices page opened, a detector's edit window builds its text for loading from them.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task TextForLoading_DetectorsParts_BuildTheTextInADetectorsEditWindow()
+    {
+        await OpenProject(manager =>
+        {
+            PagesATests.Seed(manager);
+            var device = manager.AllDevices.Single(item => item.Name == "Detector 2");
+            (device.SerialNumber, device.Setting) = ("11000002", manager.GeneralSetting);
+        });
+        Page<FormationTextForLoadingUserControlViewModel>();
+        var editor = Vm.CurrentUserControl!.GetVisualDescendants().OfType<ComboBoxEditor>().First();
+        editor.IsPopupOpen = true;
+        Dispatcher.UIThread.RunJobs();
+        var list = ((ComboBoxPopupControl)editor.PopupContent).GetVisualDescendants().OfType<ListBox>().Single(item => item.Name == "PART_ItemsSelector");
+        Assert.Equal(8, list.ItemCount);
+        foreach (var index in new[] { 0, 1, 4 })
+        {
+            Click(list.ContainerFromIndex(index)!);
+        }
+
+        var ok = window.GetVisualDescendants().OfType<Button>().Single(button => button.Name == "PART_PopupOkButton");
+        ok.Command!.Execute(ok.CommandParameter);
+
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = Manager.AllDevices.Single(item => item.Name == "Detector 2");
+        string? text = null;
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditDeviceSettingsViewModel>(w.DataContext);
+            vm.NameRoom = "Hall";
+            text = vm.TextForLoading;
+            w.Close(false);
+        };
+        await Run(page.EditElementCommand);
+        Assert.Equal("1.2 Detector 2 Hall", text);
     }
 }

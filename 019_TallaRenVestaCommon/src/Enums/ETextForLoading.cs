@@ -35,11 +35,17 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = "Нет")]
         None,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
-        EmptyField,
-        LoopName,
-        Note,
-        Room,
-        RoomName
+        // The names the Configurator (002) gives the same parts (its text builder's cases follow the order above).
+        // Aliases carry their member's text: which of a value's names the runtime prints is not fixed.
+        [Display(Name = "Нет")]
+        EmptyField = None,
+        [Display(Name = "Тип")]
+        LoopName = Type,
+        [Display(Name = "Примечание")]
+        Note = Notation,
+        [Display(Name = "Номер помещения")]
+        Room = NumberRoom,
+        [Display(Name = "Название помещения")]
+        RoomName = NameRoom
     }
 }
