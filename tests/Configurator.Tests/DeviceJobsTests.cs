@@ -258,4 +258,66 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Assert.Equal(("КБ", group), page.Descriptions.Where(item => item.Notation == "Коридор блок Б").Select(item => (item.Abbreviation, item.Parent)).Single());
         Manager.Save();
     }
+
+    /// <summary>A power supply copied onto another panel comes without serials, so out of the system: the device search on that panel lists the panel's devices.</summary>
+    [AvaloniaFact]
+    public async Task Devices_PowerSupplyCopiedOntoAnotherPanel_IsOutOfTheSystem_AndTheSearchThereRuns()
+    {
+        Panel first = null!;
+        await OpenProject(manager => first = PagesATests.Seed(manager));
+        var second = AddPanel();
+        (second.SerialNumber, Device("Detector 3").SerialNumber) = ("10300105", "11000003");
+        await AddThroughTheDialog(first, EDeviceType.PS, (_, _, type) => type("Serial", "11412340"));
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+
+        page.SelectedDevice = first.Children.Single(item => item.Type == EDeviceType.PS);
+        await Run(page.CopyElementCommand);
+        page.SelectedDevice = second;
+        await Run(page.PasteElementCommand);
+
+        var copy = second.Children.Single(item => item.Type == EDeviceType.PS);
+        Assert.All(copy.Children.Append(copy), item => Assert.False(item.State));
+        Assert.Equal(["11000003"], new DeviceListViewModel([], second.SerialNumber, Manager, false).Items.Select(item => item.Serial));
+    }
+
+    /// <summary>A power supply added through the add dialog: its parts, out of use by default, hold no address, and the configuration check lists none of them.</summary>
+    [AvaloniaFact]
+    public async Task Devices_AddDialog_PowerSupplyParts_HoldNoAddressAndPassTheCheck()
+    {
+        Panel panel = null!;
+        await OpenProject(manager => panel = PagesATests.Seed(manager));
+
+        await AddThroughTheDialog(panel, EDeviceType.PS, (_, _, type) => type("Serial", "11412340"));
+
+        var parts = panel.Children.Single(item => item.Type == EDeviceType.PS).Children;
+        Assert.Equal([null, null, null, null, null], parts.Select(item => item.Address));
+        Manager.Save();
+        Assert.DoesNotContain(new CheckConfigurationViewModel(Manager).Elements, item => parts.Any(part => part.Name == item.Name));
+    }
+
+    /// <summary>The edit window's address box shows the device's address among those it offers; a picked one moves the device there.</summary>
+    [AvaloniaFact]
+    public async Task Devices_EditWindow_AddressBox_ShowsTheAddress_AndAPickedOneMovesTheDevice()
+    {
+        await OpenProject(manager =>
+        {
+            PagesATests.Seed(manager);
+            var device = manager.AllDevices.Single(item => item.Name == "Detector 2");
+            (device.SerialNumber, device.Setting) = ("11000002", manager.GeneralSetting);
+            manager.GeneralSetting.TextSettingDetector = [ETextForLoading.Address];
+        });
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = Device("Detector 2");
+
+        dialogs.Answer = w =>
+        {
+            var vm = Assert.IsType<EditDeviceSettingsViewModel>(w.DataContext);
+            Assert.Contains(vm.AddressString, vm.FreeAddress);
+            vm.AddressString = "1.7";
+            vm.ApplyCommand.Execute(w);
+        };
+        await Run(page.EditElementCommand);
+
+        Assert.Equal((7, "1.7"), (Device("Detector 2").Address, Device("Detector 2").AddressString));
+    }
 }

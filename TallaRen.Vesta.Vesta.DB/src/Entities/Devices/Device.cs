@@ -135,6 +135,16 @@ public partial class Device : Entity, IAddress, ISortPriority
         Children.ForEach(item => item.ChangeAddressString());
     }
 
+    /// <summary>An address picked in its dotted form under the parent (the edit window's and the grid's address box) becomes the device's address.</summary>
+    partial void OnAddressStringChanged(string value)
+    {
+        if (Parent != null && value.StartsWith(Parent.AddressString + ".") && int.TryParse(value[(Parent.AddressString.Length + 1)..], out var number) && number != Address)
+        {
+            Address = number;
+            ChangeAddressString();
+        }
+    }
+
     /// <summary>Free addresses for this device among its siblings (its own address counts as free).</summary>
     public IEnumerable<string> GetFreeAddress() => DeviceHelper.GetFreeAddress(this);
 
@@ -178,13 +188,13 @@ public partial class Device : Entity, IAddress, ISortPriority
     /// <summary>Lets derived devices give their own lists to a copy.</summary>
     protected virtual void ResetCopy() { }
 
-    /// <summary>Serial number must be set and unique among devices of the same model; address must be set.</summary>
+    /// <summary>Serial number must be set and unique among devices of the same model; address must be set (a part out of use has none).</summary>
     public virtual void Validate()
     {
         if (string.IsNullOrEmpty(Name)) SetError(nameof(Name), ResManager.Empty, ErrorType.Critical);
         else ClearError(nameof(Name));
 
-        if (!DeviceTypeHelper.IsFakeDevice(Type) && !Address.HasValue && DeviceType?.IsRootDevice != true && Parent != null)
+        if (Active && !DeviceTypeHelper.IsFakeDevice(Type) && !Address.HasValue && DeviceType?.IsRootDevice != true && Parent != null)
             SetError(nameof(AddressString), ResManager.NotSet, ErrorType.Critical);
         else
             ClearError(nameof(AddressString));
