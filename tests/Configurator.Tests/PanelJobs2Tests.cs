@@ -18,6 +18,7 @@ using TallaRen.Vesta.Configurator.ViewModels.Windows;
 using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
+using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid;
@@ -400,8 +401,9 @@ public sealed partial class PanelJobsTests
     }
 
     /// <summary>
-    /// A detector and a siren dropped into a zone's entry and exit folders export with the zone's number, and the
-    /// XML imported into another project exports the same.
+    /// A start input and a siren dropped into a zone's entry and exit folders, and a smoke detector added through the add
+    /// dialog dropped into a ray, export with their zone's or ray's number, and the XML imported into another project exports
+    /// the same.
     /// </summary>
     [AvaloniaFact]
     public async Task Xml_export_of_a_zones_devices_carries_the_zones_number_and_imports_back()
@@ -409,12 +411,28 @@ public sealed partial class PanelJobsTests
         var first = await Open("members");
         var manager = first.GetRequiredService<IRepositoryManager>();
         var panel = Seed(manager);
+        ((EntryDevice)panel.Children[0]).TypeSignal = EEntryTypeSignal.StartNow;
+        foreach (var (type, serial) in new[] { (EDeviceType.IPD, "00100005") })
+        {
+            var add = new AddDeviceWindowViewModel(panel, manager);
+            add.SelectedDeviceType = add.DeviceTypes.First(item => item.Type == type);
+            add.DeviceSettings.Single().Serial = serial;
+            add.SaveDevicesSettingsCommand.Execute(null);
+            manager.AddNewDevices(add.Devices);
+        }
+
+        var panelElement = manager.AllLogicalElements.First(item => item.Device == panel);
+        var ray = new Ray { Name = "Ray 3", Address = 3, ERayType = ERayType.Tree, ParentPanel = panel };
+        var rayElement = new LogicalElement { Ray = ray, Name = ray.Name, Parent = panelElement };
+        panel.Rays.Add(ray);
+        manager.AddRays([ray], [rayElement]);
         var zone = new Group { Name = "Zone 2", Address = 2, Type = EZoneExitType.APT, ParentPanel = panel };
-        var element = new LogicalElement { Group = zone, Name = zone.Name, Parent = manager.AllLogicalElements.First(item => item.Device == panel) };
+        var element = new LogicalElement { Group = zone, Name = zone.Name, Parent = panelElement };
         element.Children.AddRange([new() { Name = "In", GroupDevice = EGroupDevice.EntryDevices, Parent = element }, new() { Name = "Out", GroupDevice = EGroupDevice.ExitDevices, Parent = element }]);
         panel.Groups.Add(zone);
         manager.AddGroups([zone], [element, .. element.Children]);
-        new TallaRen.Vesta.Configurator.Services.GroupDragAndDropService(manager).OnDropElements([.. panel.Children], element);
+        new TallaRen.Vesta.Configurator.Services.RayDragAndDropService(manager).OnDropElements([.. panel.Children.Where(item => item.Type == EDeviceType.IPD)], rayElement);
+        new TallaRen.Vesta.Configurator.Services.GroupDragAndDropService(manager).OnDropElements([.. panel.Children.Where(item => item.Type != EDeviceType.IPD)], element);
         manager.Save();
         var xml = await Export(first, Path.Combine(dir, "out1"));
 
@@ -424,6 +442,7 @@ public sealed partial class PanelJobsTests
         await import.ImportConfigCommand.ExecuteAsync(null);
 
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Count(xml, "serial=\"0190010[12]\"[^>]* zone=\"2\""));
+        Assert.Matches("serial=\"00100005\"[^>]* zone=\"3\"", xml);
         Assert.Equal(xml, await Export(second, Path.Combine(dir, "out2")));
     }
 

@@ -24,7 +24,6 @@ namespace TallaRen.Vesta.Common.Enums
         ExitClose,
         ExitOpen,
         Failure,
-        Fire,
         NcNo,
         None,
         NotDefined,
@@ -32,10 +31,14 @@ namespace TallaRen.Vesta.Common.Enums
         Opposite,
         Pause,
         Point,
-        Security,
         Start,
         Zone,
         nC,
-        nO
+        nO,
+        // A fire entry: the XML import reads a fire signal as Fire and files Security entries under the rays.
+        [Display(Name = nameof(ResManager.Firefighter), ResourceType = typeof(ResManager))]
+        Fire = Firefighter,
+        [Display(Name = nameof(ResManager.Firefighter), ResourceType = typeof(ResManager))]
+        Security = Firefighter
     }
 }
