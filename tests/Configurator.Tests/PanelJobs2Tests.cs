@@ -401,9 +401,9 @@ public sealed partial class PanelJobsTests
     }
 
     /// <summary>
-    /// A start input and a siren dropped into a zone's entry and exit folders, and a smoke detector added through the add
-    /// dialog dropped into a ray, export with their zone's or ray's number, and the XML imported into another project exports
-    /// the same.
+    /// A start input and two outputs (one added through the add dialog) dropped into a zone's entry and exit folders, and a
+    /// smoke detector added through the add dialog dropped into a ray, export with their zone's or ray's number, and the XML
+    /// imported into another project exports the same.
     /// </summary>
     [AvaloniaFact]
     public async Task Xml_export_of_a_zones_devices_carries_the_zones_number_and_imports_back()
@@ -412,7 +412,7 @@ public sealed partial class PanelJobsTests
         var manager = first.GetRequiredService<IRepositoryManager>();
         var panel = Seed(manager);
         ((EntryDevice)panel.Children[0]).TypeSignal = EEntryTypeSignal.StartNow;
-        foreach (var (type, serial) in new[] { (EDeviceType.IPD, "00100005") })
+        foreach (var (type, serial) in new[] { (EDeviceType.IPD, "00100005"), (EDeviceType.AMR_1, "14000005") })
         {
             var add = new AddDeviceWindowViewModel(panel, manager);
             add.SelectedDeviceType = add.DeviceTypes.First(item => item.Type == type);
@@ -441,7 +441,7 @@ public sealed partial class PanelJobsTests
         import.Paths = [Path.Combine(dir, "out1", $"SaveDoc{Serial}.xml")];
         await import.ImportConfigCommand.ExecuteAsync(null);
 
-        Assert.Equal(2, System.Text.RegularExpressions.Regex.Count(xml, "serial=\"0190010[12]\"[^>]* zone=\"2\""));
+        Assert.Equal(3, System.Text.RegularExpressions.Regex.Count(xml, "serial=\"(0190010[12]|14000005)\"[^>]* zone=\"2\""));
         Assert.Matches("serial=\"00100005\"[^>]* zone=\"3\"", xml);
         Assert.Equal(xml, await Export(second, Path.Combine(dir, "out2")));
     }

@@ -92,7 +92,10 @@ public static class DeviceHelper
         if (device is ExitDevice exit)
         {
             exit.Signal = setting.TypeExitSignal ?? device.DeviceType?.DefaultExitTypeSignal ?? default;
-            exit.PowerOff = setting.PowerOff;
+            // A new output is off in each mode (as an imported line without them reads), unless the dialog picks its power-off.
+            exit.PowerOff = setting.PowerOff ?? EPower.Off;
+            exit.PowerOn = EPower.Off;
+            exit.PassiveMode = exit.ActiveMode = EExitMode.Off;
             // A new output has no line checks on, so its failure flags are decided (as a panel read gives them): the
             // type's defaults, and no "no failure on zone alarm".
             exit.NoFailureIfOff = device.DeviceType?.DefaultNoFailureIfOff ?? false;
