@@ -18,7 +18,6 @@ using TallaRen.Vesta.Configurator.ViewModels.Windows;
 using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB;
 using TallaRen.Vesta.Vesta.DB.Entities;
-using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid;
@@ -401,7 +400,7 @@ public sealed partial class PanelJobsTests
     }
 
     /// <summary>
-    /// A start input and two outputs (one added through the add dialog) dropped into a zone's entry and exit folders, and a
+    /// A fire input and two outputs (one added through the add dialog) dropped into a zone's entry and exit folders, and a
     /// smoke detector added through the add dialog dropped into a ray, export with their zone's or ray's number, and the XML
     /// imported into another project exports the same.
     /// </summary>
@@ -411,7 +410,6 @@ public sealed partial class PanelJobsTests
         var first = await Open("members");
         var manager = first.GetRequiredService<IRepositoryManager>();
         var panel = Seed(manager);
-        ((EntryDevice)panel.Children[0]).TypeSignal = EEntryTypeSignal.StartNow;
         foreach (var (type, serial) in new[] { (EDeviceType.IPD, "00100005"), (EDeviceType.AMR_1, "14000005") })
         {
             var add = new AddDeviceWindowViewModel(panel, manager);

@@ -1129,7 +1129,8 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
 
     /// <summary>
     /// Attaches a device to the zones listed on it. Exits go to a ray's exit list or to a group's
-    /// Exit child. Security entries go under rays, and other entries under a group's Entry child.
+    /// Exit child. Security entries go under rays (under a group's Entry child where the number is a zone's), and
+    /// other entries under a group's Entry child.
     /// Without zones, exits and alarm entries go to a general group picked by signal type.
     /// </summary>
     private void AddRayAndGroupInDevice(XmlDevice xmlDevice, Device device, IEnumerable<LogicalElement> generalGroups)
@@ -1170,7 +1171,8 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
 
                         break;
                     }
-                    case EntryDevice { TypeEntry: ETypeEntry.Security }:
+                    // A fire entry goes under the ray of its number; a number that is a zone's falls to the zone branch.
+                    case EntryDevice { TypeEntry: ETypeEntry.Security } when saveRays.Any(i => i.Address == int.Parse(zone)):
                     {
                         var ch = saveRays.FirstOrDefault(i => i.Address == int.Parse(zone))?.LogicalElement;
                         if (ch == null)
