@@ -280,7 +280,7 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Assert.Equal(["11000003"], new DeviceListViewModel([], second.SerialNumber, Manager, false).Items.Select(item => item.Serial));
     }
 
-    /// <summary>A power supply added through the add dialog: its parts, out of use by default, hold no address, and the configuration check lists none of them.</summary>
+    /// <summary>A power supply added through the add dialog: its parts, out of use by default, hold no address, and the configuration check lists none of them; its serial is taken for another.</summary>
     [AvaloniaFact]
     public async Task Devices_AddDialog_PowerSupplyParts_HoldNoAddressAndPassTheCheck()
     {
@@ -293,6 +293,14 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Assert.Equal([null, null, null, null, null], parts.Select(item => item.Address));
         Manager.Save();
         Assert.DoesNotContain(new CheckConfigurationViewModel(Manager).Elements, item => parts.Any(part => part.Name == item.Name));
+
+        // A second supply given that serial is told it is taken (the first holds its parts' serial with X).
+        await AddThroughTheDialog(panel, EDeviceType.PS, (vm, _, type) =>
+        {
+            type("Serial", "11412340");
+            Assert.Equal(ResManager.DeviceSerialExists, ((IDataErrorInfo)vm.DeviceSettings.First())["Serial"]);
+            type("Serial", "11412350");
+        });
     }
 
     /// <summary>The edit window's address box shows the device's address among those it offers; a picked one moves the device there.</summary>

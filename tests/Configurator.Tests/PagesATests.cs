@@ -242,7 +242,8 @@ public sealed class PagesATests : ProjectWindowTests
 
         Assert.Equal(nameof(EditDeviceWindow), dialogs.Opened.Last());
         Assert.Equal([(EDeviceType.PS, EPowerSupplyMode.Four, true)], rows);
-        Assert.Equal("11412350", ps.SerialNumber);
+        // The supply holds its parts' serial with X (the device search's name of the group), none of theirs.
+        Assert.Equal("1141235X", ps.SerialNumber);
         Assert.Equal(["11412350", "11412351", "11412352", "11412353", "11412354"], ps.Children.Select(item => item.SerialNumber).Order());
     }
 

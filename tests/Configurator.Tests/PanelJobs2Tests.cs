@@ -94,6 +94,14 @@ public sealed partial class PanelJobsTests
         Assert.All(ps.Children, item => Assert.True(item.Active && item.Address is > 0));
         // The IC-MB is a station of its own on the line (as Monitoring lists it): a root device, not the panel's child.
         Assert.Null(Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.IC_MB).Parent);
+
+        // The list opens again on the supply's serials (as a second search gives them): the supply holds its parts' serial
+        // with X and none of theirs, and Применить adds no other.
+        List<(uint, byte)> serials = [(11412340, 11), (11412341, 11), (11412342, 11), (11412343, 11), (11412344, 11)];
+        new DeviceListWindow { DataContext = new DeviceListViewModel(serials, panel.SerialNumber, manager, false) }.Show();
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal("1141234X", ps.SerialNumber);
+        Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.PS);
     }
 
     [AvaloniaFact]

@@ -70,8 +70,13 @@ public static class DeviceHelper
             .ToList();
     }
 
-    /// <summary>Serial of a module standing for no device of its own, once its parts are in: its first part's serial (as the search's apply gives it).</summary>
-    public static string GetSerialFakeDevice(Device device) => device.Children.FirstOrDefault()?.SerialNumber ?? device.SerialNumber;
+    /// <summary>
+    /// Serial of a module standing for no device of its own (a power supply, a multi-input module), once its parts are in:
+    /// its parts' shared prefix and "X" (parts 11412340… give "1141234X"), as the device search names a group, so the module
+    /// never takes the serial of its part at offset 0.
+    /// </summary>
+    public static string GetSerialFakeDevice(Device device) =>
+        device.Children.Select(part => part.SerialNumber).FirstOrDefault(serial => serial != "") is { } serial ? $"{int.Parse(serial) / 10}X" : device.SerialNumber;
 
     private static Device Create(DeviceSetting setting, EDeviceType type, Device? parent)
     {
@@ -127,8 +132,9 @@ public static class DeviceHelper
     public static List<Device> AddPowerSupply(string serial, Device parent, EDeviceType type, List<Device> rootDevices, DeviceSetting setting, List<Device> devices)
     {
         var added = AddModuleAndChildren(parent, type, setting).ToList();
-        // Each part's serial is the supply's plus its catalogue offset (as the panel numbers them).
+        // Each part's serial is the one given plus its catalogue offset (as the panel numbers them); the supply's own is theirs with "X".
         added.ForEach(item => item.SerialNumber = item == added[0] ? serial : $"{int.Parse(serial) + item.DeviceType!.MinSerialNumber}");
+        added[0].SerialNumber = GetSerialFakeDevice(added[0]);
         parent.Children.Add(added[0]);
         (parent as Panel ?? parent.ParentPanel)?.ChildrenDevices.AddRange(added);
         return devices.Concat(added).ToList();
@@ -138,9 +144,9 @@ public static class DeviceHelper
     public static void UpdatePowerSupply(Device powerSupply, List<Device> rootDevices, DeviceSetting setting)
     {
         powerSupply.Active = setting.Active ?? powerSupply.Active;
-        powerSupply.SerialNumber = setting.Serial;
-        // Each part keeps its own serial: the supply's plus its catalogue offset, as AddPowerSupply gives it.
+        // Each part keeps its own serial: the one given plus its catalogue offset, and the supply theirs with "X", as AddPowerSupply gives them.
         powerSupply.Children.ForEach(item => item.SerialNumber = $"{int.Parse(setting.Serial) + item.DeviceType!.MinSerialNumber}");
+        powerSupply.SerialNumber = GetSerialFakeDevice(powerSupply);
     }
 
     /// <summary>
@@ -161,7 +167,8 @@ public static class DeviceHelper
             info.ErrorText = $"{range.ViewMinSerialNumber} - {range.ViewMaxSerialNumber}";
             return;
         }
-        var taken = allDevices.Concat(rootDevices).Any(item => item != device && item.Type == type && item.SerialNumber == serial)
+        // A power supply or module holds its parts' prefix and "X" (see GetSerialFakeDevice).
+        var taken = allDevices.Concat(rootDevices).Any(item => item != device && item.Type == type && (item.SerialNumber == serial || item.SerialNumber == $"{value / 10}X"))
                     || otherSerials.Count(item => item == serial) > 0;
         if (taken)
         {
