@@ -12,6 +12,7 @@ using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Enums.Extension;
 using TallaRen.Vesta.Configurator.Controls.Editors;
 using TallaRen.Vesta.Configurator.Models;
+using TallaRen.Vesta.Configurator.Models.Enum;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
 using TallaRen.Vesta.Configurator.Templates;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
@@ -74,7 +75,13 @@ public sealed partial class PanelJobsTests
         var services = await Open("ps");
         var manager = services.GetRequiredService<IRepositoryManager>();
         var search = new SearchDeviceViewModel(manager, services.GetRequiredService<ISearchService>()) { ComPort = port };
-        Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) => ((DeviceListViewModel)window.DataContext!).ApplyCommand.Execute(window));
+        List<(string, EDeviceSearchState)> listed = [];
+        using var apply = Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) =>
+        {
+            var list = (DeviceListViewModel)window.DataContext!;
+            listed = [.. list.Items.Select(item => (item.Serial, item.DeviceSearchState))];
+            list.ApplyCommand.Execute(window);
+        });
 
         // Step 1 finds the panel, step 2 lists its modules, Применить adds them.
         _ = search.SearchDeviceCommand.ExecuteAsync(null);
@@ -95,12 +102,13 @@ public sealed partial class PanelJobsTests
         // The IC-MB is a station of its own on the line (as Monitoring lists it): a root device, not the panel's child.
         Assert.Null(Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.IC_MB).Parent);
 
-        // The list opens again on the supply's serials (as a second search gives them): the supply holds its parts' serial
-        // with X and none of theirs, and Применить adds no other.
+        // The list opens again on the supply's serials (as a second search gives them): the supply, which holds its parts'
+        // serial with X and none of theirs, is listed with its parts as already added, and Применить adds no other.
         List<(uint, byte)> serials = [(11412340, 11), (11412341, 11), (11412342, 11), (11412343, 11), (11412344, 11)];
         new DeviceListWindow { DataContext = new DeviceListViewModel(serials, panel.SerialNumber, manager, false) }.Show();
         Dispatcher.UIThread.RunJobs();
         Assert.Equal("1141234X", ps.SerialNumber);
+        Assert.Equal(Enumerable.Repeat(EDeviceSearchState.AlreadyAddedDevices, 6), listed.Select(item => item.Item2));
         Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.PS);
     }
 

@@ -212,9 +212,9 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 			.ForEach(item =>
 			{
 				// A scanned group shares its serial apart from the last digit, so the root is
-				// looked up by the first serial with the last digit zeroed, e.g. 1234567 gives
-				// 1234560.
-				var root = Items.FirstOrDefault(di => di.SerialNumber == (item[0].serialNumber / 10) * 10);
+				// looked up by the group's id, that serial without its last digit and "X", e.g.
+				// 1234567 gives Device123456X (its part at offset 0 has the group's number).
+				var root = Items.FirstOrDefault(di => di.Id == $"Device{item[0].serialNumber / 10}X");
 
 				if (root != null)
 				{
