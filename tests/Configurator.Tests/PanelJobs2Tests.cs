@@ -447,7 +447,10 @@ public sealed partial class PanelJobsTests
     public async Task A_POO_found_by_search_is_added_as_a_root_device_on_apply()
     {
         var config = Path.Combine(dir, "poo.json");
-        File.WriteAllText(config, """{"panels":[{"address":1,"serial":10300101,"devices":[{"address":1,"type":22,"serial":10400001}]}]}""");
+        File.WriteAllText(config, """
+            {"panels":[{"address":1,"serial":10300101,"devices":[{"address":1,"type":22,"serial":10400001},
+              {"address":2,"type":0,"serial":16100010},{"address":3,"type":0,"serial":16100011},{"address":4,"type":0,"serial":16100012},{"address":5,"type":0,"serial":16100013}]}]}
+            """);
         var port = await StartPanel($" --config \"{config}\"");
         var services = await Open("poo");
         var manager = services.GetRequiredService<IRepositoryManager>();
@@ -466,5 +469,12 @@ public sealed partial class PanelJobsTests
         var added = manager.AllDevices.Where(item => item.SerialNumber == "10400001").ToList();
         Assert.NotEmpty(added);
         Assert.All(added, item => Assert.Null(Assert.IsType<TallaRen.Vesta.Vesta.DB.Entities.Devices.PooDevice>(item).Parent));
+        // The АМР-104 found on the panel's line is added under the panel with its four channels, each at its own address.
+        var module = Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.AMR1_04);
+        Assert.Equal(EDeviceMode.Panel, module.Parent!.DeviceType.Mode);
+        Assert.Equal(["16100010", "16100011", "16100012", "16100013"], module.Children.Select(item => item.SerialNumber));
+        Assert.Equal(4, module.Children.Select(item => item.Address).Distinct().Count());
+        // Its search lists it again (the module holds its channels' serial with X).
+        Assert.Contains(new DeviceListViewModel([], "10300101", manager, false).Items, item => item.Serial == "1610001X");
     }
 }

@@ -2,6 +2,7 @@ using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Helpers;
 using TallaRen.Vesta.Configurator.Models;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
+using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,8 +20,10 @@ namespace TallaRen.Vesta.Configurator.Services
         /// doubles as the list when a panel is full.
         /// </summary>
         private static readonly List<EDeviceType> EmptyAddDeviceList = DeviceInfoHelper.DeviceInfos.Where(item => item.Value.IsRootDevice).Select(item => item.Key).ToList();
-        // A panel takes the root types and every type that sits directly under a panel.
-        private static readonly List<EDeviceType> PanelAddDeviceList = EmptyAddDeviceList.Concat(DeviceInfoHelper.DeviceInfos.Where(item => item.Value.IsChildrenPanel).Select(item => item.Key)).ToList();
+        // A panel takes the root types, every type that sits directly under a panel, and the multi-input modules (made up of
+        // their channels: the import and the device search put them under the panel).
+        private static readonly List<EDeviceType> PanelAddDeviceList = EmptyAddDeviceList.Concat(DeviceInfoHelper.DeviceInfos
+            .Where(item => item.Value.IsChildrenPanel || DeviceHelper.GetMultiModulesList(item.Key).Any(part => part.IsMultiInputModule())).Select(item => item.Key)).ToList();
         /// <summary>
         /// Each device type gets a node carrying its mask from DeviceInfoHelper, and each distinct
         /// group of those types gets one node after them, so a type missing from DeviceInfos throws

@@ -114,7 +114,7 @@ public static class DeviceHelper
     /// <summary>New device under <paramref name="parent"/> from its settings.</summary>
     public static Device AddModuleDevice(DeviceSetting setting, Device parent, EDeviceType type) => Create(setting, type, parent);
 
-    /// <summary>New module with one child per part setting; the module first.</summary>
+    /// <summary>New module with one child per part setting; the module first, with its parts' serial (see GetSerialFakeDevice).</summary>
     public static IEnumerable<Device> AddModuleAndChildren(Device parent, EDeviceType type, DeviceSetting setting)
     {
         var module = Create(setting, type, parent);
@@ -125,6 +125,7 @@ public static class DeviceHelper
             module.Children.Add(device);
             result.Add(device);
         }
+        module.SerialNumber = GetSerialFakeDevice(module);
         return result;
     }
 

@@ -121,6 +121,12 @@ public partial class DeviceSetting : ObservableObject, IDataErrorInfo
 
     private IEnumerable<DeviceSetting> OtherSettings() => (getAll() ?? []).Where(item => item != this);
 
+    /// <summary>A part taken into use gets its own free address (its first one was taken before the other parts joined the list).</summary>
+    partial void OnActiveChanged(bool? value)
+    {
+        if (Parent != null && value == true) UpdateAddress();
+    }
+
     partial void OnSerialChanged(string value) => ValidateSerialNumber(new CustomErrorInfo());
 
     /// <summary>
