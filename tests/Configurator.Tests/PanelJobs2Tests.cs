@@ -12,6 +12,7 @@ using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Enums.Extension;
 using TallaRen.Vesta.Configurator.Controls.Editors;
 using TallaRen.Vesta.Configurator.Models;
+using TallaRen.Vesta.Configurator.Models.Enum;
 using TallaRen.Vesta.Configurator.Services.Interfaces;
 using TallaRen.Vesta.Configurator.Templates;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
@@ -74,7 +75,13 @@ public sealed partial class PanelJobsTests
         var services = await Open("ps");
         var manager = services.GetRequiredService<IRepositoryManager>();
         var search = new SearchDeviceViewModel(manager, services.GetRequiredService<ISearchService>()) { ComPort = port };
-        Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) => ((DeviceListViewModel)window.DataContext!).ApplyCommand.Execute(window));
+        List<(string, EDeviceSearchState)> listed = [];
+        using var apply = Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) =>
+        {
+            var list = (DeviceListViewModel)window.DataContext!;
+            listed = [.. list.Items.Select(item => (item.Serial, item.DeviceSearchState))];
+            list.ApplyCommand.Execute(window);
+        });
 
         // Step 1 finds the panel, step 2 lists its modules, Применить adds them.
         _ = search.SearchDeviceCommand.ExecuteAsync(null);
@@ -94,6 +101,15 @@ public sealed partial class PanelJobsTests
         Assert.All(ps.Children, item => Assert.True(item.Active && item.Address is > 0));
         // The IC-MB is a station of its own on the line (as Monitoring lists it): a root device, not the panel's child.
         Assert.Null(Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.IC_MB).Parent);
+
+        // The list opens again on the supply's serials (as a second search gives them): the supply, which holds its parts'
+        // serial with X and none of theirs, is listed with its parts as already added, and Применить adds no other.
+        List<(uint, byte)> serials = [(11412340, 11), (11412341, 11), (11412342, 11), (11412343, 11), (11412344, 11)];
+        new DeviceListWindow { DataContext = new DeviceListViewModel(serials, panel.SerialNumber, manager, false) }.Show();
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal("1141234X", ps.SerialNumber);
+        Assert.Equal(Enumerable.Repeat(EDeviceSearchState.AlreadyAddedDevices, 6), listed.Select(item => item.Item2));
+        Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.PS);
     }
 
     [AvaloniaFact]
@@ -448,7 +464,10 @@ public sealed partial class PanelJobsTests
     public async Task A_POO_found_by_search_is_added_as_a_root_device_on_apply()
     {
         var config = Path.Combine(dir, "poo.json");
-        File.WriteAllText(config, """{"panels":[{"address":1,"serial":10300101,"devices":[{"address":1,"type":22,"serial":10400001}]}]}""");
+        File.WriteAllText(config, """
+            {"panels":[{"address":1,"serial":10300101,"devices":[{"address":1,"type":22,"serial":10400001},
+              {"address":2,"type":0,"serial":16100010},{"address":3,"type":0,"serial":16100011},{"address":4,"type":0,"serial":16100012},{"address":5,"type":0,"serial":16100013}]}]}
+            """);
         var port = await StartPanel($" --config \"{config}\"");
         var services = await Open("poo");
         var manager = services.GetRequiredService<IRepositoryManager>();
@@ -467,5 +486,12 @@ public sealed partial class PanelJobsTests
         var added = manager.AllDevices.Where(item => item.SerialNumber == "10400001").ToList();
         Assert.NotEmpty(added);
         Assert.All(added, item => Assert.Null(Assert.IsType<TallaRen.Vesta.Vesta.DB.Entities.Devices.PooDevice>(item).Parent));
+        // The АМР-104 found on the panel's line is added under the panel with its four channels, each at its own address.
+        var module = Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.AMR1_04);
+        Assert.Equal(EDeviceMode.Panel, module.Parent!.DeviceType.Mode);
+        Assert.Equal(["16100010", "16100011", "16100012", "16100013"], module.Children.Select(item => item.SerialNumber));
+        Assert.Equal(4, module.Children.Select(item => item.Address).Distinct().Count());
+        // Its search lists it again (the module holds its channels' serial with X).
+        Assert.Contains(new DeviceListViewModel([], "10300101", manager, false).Items, item => item.Serial == "1610001X");
     }
 }
