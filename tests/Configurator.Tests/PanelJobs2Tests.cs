@@ -69,7 +69,8 @@ public sealed partial class PanelJobsTests
         File.WriteAllText(config, """
             {"panels":[{"address":1,"serial":10300101,"devices":[
               {"address":1,"type":11,"serial":11412340},{"address":2,"type":11,"serial":11412341},{"address":3,"type":11,"serial":11412342},
-              {"address":4,"type":11,"serial":11412343},{"address":5,"type":11,"serial":11412344},{"address":6,"type":30,"serial":10100001}]}]}
+              {"address":4,"type":11,"serial":11412343},{"address":5,"type":11,"serial":11412344},{"address":6,"type":30,"serial":10100001},
+              {"address":7,"type":25,"serial":500101}]}]}
             """);
         var port = await StartPanel($" --config \"{config}\"");
         var services = await Open("ps");
@@ -102,14 +103,16 @@ public sealed partial class PanelJobsTests
         // The IC-MB is a station of its own on the line (as Monitoring lists it): a root device, not the panel's child.
         Assert.Null(Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.IC_MB).Parent);
 
-        // The list opens again on the supply's serials (as a second search gives them): the supply, which holds its parts'
-        // serial with X and none of theirs, is listed with its parts as already added, and Применить adds no other.
-        List<(uint, byte)> serials = [(11412340, 11), (11412341, 11), (11412342, 11), (11412343, 11), (11412344, 11)];
+        // The list opens again on the supply's and the ИПД's serials (as a second search gives them): the supply, which holds its
+        // parts' serial with X and none of theirs, is listed with its parts as already added, the ИПД (a serial of its own, not an
+        // offset to the panel's) once as already added, and Применить adds no other.
+        List<(uint, byte)> serials = [(11412340, 11), (11412341, 11), (11412342, 11), (11412343, 11), (11412344, 11), (500101, 25)];
         new DeviceListWindow { DataContext = new DeviceListViewModel(serials, panel.SerialNumber, manager, false) }.Show();
         Dispatcher.UIThread.RunJobs();
         Assert.Equal("1141234X", ps.SerialNumber);
-        Assert.Equal(Enumerable.Repeat(EDeviceSearchState.AlreadyAddedDevices, 6), listed.Select(item => item.Item2));
+        Assert.Equal(Enumerable.Repeat(EDeviceSearchState.AlreadyAddedDevices, 7), listed.Select(item => item.Item2));
         Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.PS);
+        Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.IPD);
     }
 
     [AvaloniaFact]

@@ -128,7 +128,7 @@ public static class DeviceTypeHelper
     public static bool IsVestaDetector(this EDeviceType type) => type.ToString().StartsWith("Vesta") && (Info(type)?.HasChildrenDevice ?? false);
     public static bool IsVestaDetector(this EDeviceType? type) => type is { } value && value.IsVestaDetector();
 
-    /// <summary>Sub-devices of a Vesta detector (their model's group is the detector's).</summary>
-    public static bool IsVestaDetectorChild(this EDeviceType type) => Info(type)?.Mode == EDeviceMode.Detector && !type.IsVestaDetector();
+    /// <summary>Detectors under a detector base (Vesta_T, Vesta_FDM, Vesta_ST, Vesta_S, serials 1-60 under a CM_1): each stores its serial as an offset to its parent's.</summary>
+    public static bool IsVestaDetectorChild(this EDeviceType type) => Info(type)?.Mode == EDeviceMode.Detector && Name(type).StartsWith("Vesta") && !type.IsVestaDetector();
     public static bool IsVestaDetectorChild(this EDeviceType? type) => type is { } value && value.IsVestaDetectorChild();
 }
