@@ -259,7 +259,10 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Manager.Save();
     }
 
-    /// <summary>A power supply copied onto another panel comes without serials, so out of the system: the device search on that panel lists the panel's devices.</summary>
+    /// <summary>
+    /// A power supply copied onto another panel comes without serials, so out of the system, as do a detector and a supply added
+    /// there with the serial left empty: the device search on that panel lists the panel's devices.
+    /// </summary>
     [AvaloniaFact]
     public async Task Devices_PowerSupplyCopiedOntoAnotherPanel_IsOutOfTheSystem_AndTheSearchThereRuns()
     {
@@ -277,6 +280,9 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
 
         var copy = second.Children.Single(item => item.Type == EDeviceType.PS);
         Assert.All(copy.Children.Append(copy), item => Assert.False(item.State));
+        await AddThroughTheDialog(second, EDeviceType.AM_NC, (_, _, type) => type("Serial", ""));
+        await AddThroughTheDialog(second, EDeviceType.PS, (_, _, type) => type("Serial", ""));
+        Assert.All(Manager.AllDevices.Where(item => item.ParentPanel == second && item.Name != "Detector 3"), item => Assert.False(item.State));
         Assert.Equal(["11000003"], new DeviceListViewModel([], second.SerialNumber, Manager, false).Items.Select(item => item.Serial));
     }
 

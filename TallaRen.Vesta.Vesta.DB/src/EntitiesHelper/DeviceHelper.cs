@@ -82,6 +82,8 @@ public static class DeviceHelper
     {
         var device = DeviceTypeHelper.CreateDevice(setting.DeviceType ?? type);
         device.SerialNumber = setting.Serial;
+        // A row left without a serial adds its device out of the system (as a pasted copy), so no search or write takes it.
+        device.State = !string.IsNullOrEmpty(device.SerialNumber);
         device.TextForLoading = setting.TextForLoading;
         device.Active = setting.Active ?? true;
         // A module's or power supply's part out of use holds no address (as a pasted part).
@@ -129,6 +131,7 @@ public static class DeviceHelper
             result.Add(device);
         }
         module.SerialNumber = GetSerialFakeDevice(module);
+        module.State = !string.IsNullOrEmpty(module.SerialNumber);
         return result;
     }
 
@@ -137,7 +140,9 @@ public static class DeviceHelper
     {
         var added = AddModuleAndChildren(parent, type, setting).ToList();
         // Each part's serial is the one given plus its catalogue offset (as the panel numbers them); the supply's own is theirs with "X".
-        added.ForEach(item => item.SerialNumber = item == added[0] ? serial : $"{int.Parse(serial) + item.DeviceType!.MinSerialNumber}");
+        // Given none, the supply and its parts have none and are out of the system.
+        added.ForEach(item => (item.SerialNumber, item.State) = (item == added[0] || string.IsNullOrEmpty(serial) ? serial
+            : $"{int.Parse(serial) + item.DeviceType!.MinSerialNumber}", !string.IsNullOrEmpty(serial)));
         added[0].SerialNumber = GetSerialFakeDevice(added[0]);
         parent.Children.Add(added[0]);
         (parent as Panel ?? parent.ParentPanel)?.ChildrenDevices.AddRange(added);
