@@ -42,7 +42,6 @@ public sealed partial class PanelJobsTests
             """);
         var port = await StartPanel($" --config \"{config}\"");
         var services = await Open("types");
-        var search = new SearchDeviceViewModel(services.GetRequiredService<IRepositoryManager>(), services.GetRequiredService<ISearchService>()) { ComPort = port };
         var listed = new List<(string, EDeviceType)>();
         Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) =>
         {
@@ -51,13 +50,7 @@ public sealed partial class PanelJobsTests
         });
 
         // The ribbon's search window: step 1 finds the panel, step 2 lists its modules.
-        _ = search.SearchDeviceCommand.ExecuteAsync(null);
-        await Until(() => search.Panels.Count > 0, "the panel in the search list");
-        search.Panels[0].IsNeedRead = true;
-        var window = new Window();
-        window.Show();
-        await search.ReadConfigurationCommand.ExecuteAsync(window);
-        search.CloseMutex();
+        await Search(services, port);
 
         Assert.Equal([("00500101", EDeviceType.IPD), ("10100001", EDeviceType.IC_MB), ("14000102", EDeviceType.AMR_1)], listed.Order());
     }
@@ -75,7 +68,6 @@ public sealed partial class PanelJobsTests
         var port = await StartPanel($" --config \"{config}\"");
         var services = await Open("ps");
         var manager = services.GetRequiredService<IRepositoryManager>();
-        var search = new SearchDeviceViewModel(manager, services.GetRequiredService<ISearchService>()) { ComPort = port };
         List<(string, EDeviceSearchState)> listed = [];
         using var apply = Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) =>
         {
@@ -85,13 +77,7 @@ public sealed partial class PanelJobsTests
         });
 
         // Step 1 finds the panel, step 2 lists its modules, Применить adds them.
-        _ = search.SearchDeviceCommand.ExecuteAsync(null);
-        await Until(() => search.Panels.Count > 0, "the panel in the search list");
-        search.Panels[0].IsNeedRead = true;
-        var window = new Window();
-        window.Show();
-        await search.ReadConfigurationCommand.ExecuteAsync(window);
-        search.CloseMutex();
+        await Search(services, port);
 
         var panel = manager.Panels.Single();
         var ps = panel.Children.Single(item => item.Type == EDeviceType.PS);
@@ -474,16 +460,9 @@ public sealed partial class PanelJobsTests
         var port = await StartPanel($" --config \"{config}\"");
         var services = await Open("poo");
         var manager = services.GetRequiredService<IRepositoryManager>();
-        var search = new SearchDeviceViewModel(manager, services.GetRequiredService<ISearchService>()) { ComPort = port };
         using var apply = Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) => ((DeviceListViewModel)window.DataContext!).ApplyCommand.Execute(window));
 
-        _ = search.SearchDeviceCommand.ExecuteAsync(null);
-        await Until(() => search.Panels.Count > 0, "the panel in the search list");
-        search.Panels[0].IsNeedRead = true;
-        var window = new Window();
-        window.Show();
-        await search.ReadConfigurationCommand.ExecuteAsync(window);
-        search.CloseMutex();
+        await Search(services, port);
 
         // Every Apply adds it (another test's window handler may apply the list too): a POO, with no parent.
         var added = manager.AllDevices.Where(item => item.SerialNumber == "10400001").ToList();
@@ -496,5 +475,18 @@ public sealed partial class PanelJobsTests
         Assert.Equal(4, module.Children.Select(item => item.Address).Distinct().Count());
         // Its search lists it again (the module holds its channels' serial with X).
         Assert.Contains(new DeviceListViewModel([], "10300101", manager, false).Items, item => item.Serial == "1610001X");
+    }
+
+    /// <summary>Найти устройства с адресом: the search window finds the panel on the line, ticks it and reads it; its device list window opens.</summary>
+    private async Task Search(IServiceProvider services, string port)
+    {
+        var search = new SearchDeviceViewModel(services.GetRequiredService<IRepositoryManager>(), services.GetRequiredService<ISearchService>()) { ComPort = port };
+        _ = search.SearchDeviceCommand.ExecuteAsync(null);
+        await Until(() => search.Panels.Count > 0, "the panel in the search list");
+        search.Panels[0].IsNeedRead = true;
+        var window = new Window();
+        window.Show();
+        await search.ReadConfigurationCommand.ExecuteAsync(window);
+        search.CloseMutex();
     }
 }
