@@ -30,6 +30,22 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         return panel;
     }
 
+    /// <summary>A module of <paramref name="type"/> under the panel, its parts in use at the panel's line addresses from <paramref name="address"/> on.</summary>
+    private Device Module(Panel panel, EDeviceType type, string serial, int address)
+    {
+        var module = PagesATests.Add(panel, type, 0, type.ToString());
+        (module.Address, module.SerialNumber) = (null, serial);
+        foreach (var part in DeviceHelper.GetMultiModulesList(type))
+        {
+            var device = DeviceTypeHelper.CreateDevice(part);
+            (device.Active, device.Address, device.Parent, device.ParentPanel, device.SerialNumber) = (true, address++, module, panel, serial);
+            module.Children.Add(device);
+            panel.ChildrenDevices.Add(device);
+        }
+        Manager.AddNewDevices([module]);
+        return module;
+    }
+
     [AvaloniaFact]
     public async Task Devices_CutAndCopyOntoAnotherPanel_PutTheDeviceUnderIt()
     {
@@ -74,26 +90,12 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         await OpenProject(manager => first = PagesATests.Seed(manager));
         var second = AddPanel();
         var page = Page<DeviceGridTreeUserControlViewModel>();
-        Device Module(EDeviceType type, string serial, int address)
-        {
-            var module = PagesATests.Add(first, type, 0, type.ToString());
-            (module.Address, module.SerialNumber) = (null, serial);
-            foreach (var part in DeviceHelper.GetMultiModulesList(type))
-            {
-                var device = DeviceTypeHelper.CreateDevice(part);
-                (device.Active, device.Address, device.Parent, device.ParentPanel, device.SerialNumber) = (true, address++, module, first, serial);
-                module.Children.Add(device);
-                first.ChildrenDevices.Add(device);
-            }
-            Manager.AddNewDevices([module]);
-            return module;
-        }
 
-        page.SelectedDevice = Module(EDeviceType.AMZ1_44, "16212340", 10);
+        page.SelectedDevice = Module(first, EDeviceType.AMZ1_44, "16212340", 10);
         await Run(page.CutElementCommand);
         page.SelectedDevice = second;
         await Run(page.PasteElementCommand);
-        page.SelectedDevice = Module(EDeviceType.PS, "11412340", 20);
+        page.SelectedDevice = Module(first, EDeviceType.PS, "11412340", 20);
         await Run(page.CopyElementCommand);
         page.SelectedDevice = second;
         await Run(page.PasteElementCommand);
@@ -333,5 +335,37 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         await Run(page.EditElementCommand);
 
         Assert.Equal((7, "1.7"), (Device("Detector 2").Address, Device("Detector 2").AddressString));
+    }
+
+    /// <summary>
+    /// An АМР-104's channels hold the panel's line addresses 1.7–1.10: paste gives a copy 1.11, and then the edit window offers
+    /// and the add dialog gives only addresses that line leaves free (1.12 on), as paste does.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Devices_EditWindowAndAddDialog_TakeOnlyAddressesThePanelsLineLeavesFree_AsPasteDoes()
+    {
+        Panel panel = null!;
+        await OpenProject(manager => panel = PagesATests.Seed(manager));
+        Module(panel, EDeviceType.AMR1_04, "16100010", 7);
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = Device("Detector 2");
+        await Run(page.CopyElementCommand);
+        page.SelectedDevice = panel;
+        await Run(page.PasteElementCommand);
+        Assert.Equal([2, 11], panel.Children.Where(item => item.Name == "Detector 2").Select(item => item.Address));
+
+        page.SelectedDevice = Device("Detector 1");
+        List<string> offered = [];
+        dialogs.Answer = w =>
+        {
+            offered = [.. Assert.IsType<EditDeviceSettingsViewModel>(w.DataContext).FreeAddress];
+            w.Close(false);
+        };
+        await Run(page.EditElementCommand);
+        Assert.Equal(["1.1", "1.12", "1.13"], offered.Take(3));
+
+        int? given = null;
+        await AddThroughTheDialog(panel, EDeviceType.AM_NC, (vm, _, _) => given = vm.DeviceSettings.Single().Address);
+        Assert.Equal(12, given);
     }
 }

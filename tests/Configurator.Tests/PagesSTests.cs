@@ -60,6 +60,18 @@ public sealed class PagesSTests : ProjectWindowTests
         Assert.Equal([ETextForLoading.Address, ETextForLoading.Type, ETextForLoading.NameRoom], Manager.GeneralSetting.TextSettingDetector);
     }
 
+    /// <summary>Настройки → Загрузка конфигурации: the labels read in the project's texts, the power supplies' as their group's.</summary>
+    [AvaloniaFact]
+    public async Task TextForLoading_PowerSuppliesLabel_ReadsAsTheirGroup()
+    {
+        await OpenProject();
+        Page<FormationTextForLoadingUserControlViewModel>();
+        var labels = Vm.CurrentUserControl!.GetVisualDescendants().OfType<StackPanel>().First().Children.OfType<TextBlock>().Select(item => item.Text);
+
+        Assert.Contains(ResManager.PowerSupples, labels);
+        Assert.DoesNotContain(nameof(EDeviceType.PowerSupply), labels);
+    }
+
     /// <summary>
     /// The Вид ribbon's first "Настройки" button (SimplifyRibbonCommand) turns the ribbon to its simplified layout: each
     /// group's commands in one row (the groups had kept their three rows, their items shrunk to bare glyphs); a second

@@ -460,21 +460,26 @@ public sealed partial class PanelJobsTests
         var port = await StartPanel($" --config \"{config}\"");
         var services = await Open("poo");
         var manager = services.GetRequiredService<IRepositoryManager>();
-        using var apply = Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) => ((DeviceListViewModel)window.DataContext!).ApplyCommand.Execute(window));
+        DeviceListViewModel list = null!;
+        using var apply = Control.LoadedEvent.AddClassHandler<DeviceListWindow>((window, _) => (list = (DeviceListViewModel)window.DataContext!).ApplyCommand.Execute(window));
 
         await Search(services, port);
 
-        // Every Apply adds it (another test's window handler may apply the list too): a POO, with no parent.
-        var added = manager.AllDevices.Where(item => item.SerialNumber == "10400001").ToList();
-        Assert.NotEmpty(added);
-        Assert.All(added, item => Assert.Null(Assert.IsType<TallaRen.Vesta.Vesta.DB.Entities.Devices.PooDevice>(item).Parent));
+        // Применить adds it: a POO, with no parent.
+        Assert.Null(Assert.IsType<TallaRen.Vesta.Vesta.DB.Entities.Devices.PooDevice>(Assert.Single(manager.AllDevices, item => item.SerialNumber == "10400001")).Parent);
         // The АМР-104 found on the panel's line is added under the panel with its four channels, each at its own address.
         var module = Assert.Single(manager.AllDevices, item => item.Type == EDeviceType.AMR1_04);
         Assert.Equal(EDeviceMode.Panel, module.Parent!.DeviceType.Mode);
         Assert.Equal(["16100010", "16100011", "16100012", "16100013"], module.Children.Select(item => item.SerialNumber));
         Assert.Equal(4, module.Children.Select(item => item.Address).Distinct().Count());
-        // Its search lists it again (the module holds its channels' serial with X).
-        Assert.Contains(new DeviceListViewModel([], "10300101", manager, false).Items, item => item.Serial == "1610001X");
+
+        // A second search lists the POO and the module (it holds its channels' serial with X) as already
+        // added, and Применить adds nothing.
+        var count = manager.AllDevices.Count;
+        await Search(services, port);
+        Assert.Equal([EDeviceSearchState.AlreadyAddedDevices, EDeviceSearchState.AlreadyAddedDevices],
+            list.Items.Where(item => item.Serial is "10400001" or "1610001X").Select(item => item.DeviceSearchState));
+        Assert.Equal(count, manager.AllDevices.Count);
     }
 
     /// <summary>Найти устройства с адресом: the search window finds the panel on the line, ticks it and reads it; its device list window opens.</summary>

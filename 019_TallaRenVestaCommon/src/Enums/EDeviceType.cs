@@ -621,6 +621,7 @@ public enum EDeviceType
     Pioneer,
     PortGemini,
     PowerBlock,
+    [Display(ResourceType = typeof(ResManager), Name = "PowerSupples")] // the text of its group, EDeviceGroup.PowerSupply
     PowerSupply,
     PowerSupplyModule,
     PsCrBus,

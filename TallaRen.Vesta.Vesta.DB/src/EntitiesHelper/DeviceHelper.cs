@@ -33,23 +33,32 @@ public static class DeviceHelper
         return floors;
     }
 
+    /// <summary>The line a device under <paramref name="parent"/> stands on, as paste takes it: a bus's own, else its panel's.</summary>
+    private static Device Line(Device parent) => parent.DeviceType?.Mode == EDeviceMode.Bus ? parent : parent.ParentPanel ?? parent;
+
     /// <summary>
-    /// Addresses 1..255 not taken by the device's siblings, its own counting as free, in the dotted form of its address
-    /// (<see cref="Device.AddressString"/>: "1.6" under panel 1).
+    /// Addresses held on the line of a device under <paramref name="parent"/>, as paste counts them: every device on it but
+    /// the buses (a module's channels too), <paramref name="except"/> left out.
+    /// </summary>
+    internal static HashSet<int> LineAddresses(Device parent, Device? except = null) => Line(parent).Children.Expand(item => item.Children)
+        .Where(item => item != except && item.DeviceType?.Mode != EDeviceMode.Bus && item.Address > 0).Select(item => item.Address!.Value).ToHashSet();
+
+    /// <summary>
+    /// Addresses 1..255 its line leaves free (see <see cref="LineAddresses"/>), its own counting as free, in the dotted form
+    /// of its address (<see cref="Device.AddressString"/>: "1.6" under panel 1).
     /// </summary>
     public static IEnumerable<string> GetFreeAddress(Device device)
     {
-        var siblings = device.Parent?.Children ?? [];
-        var used = siblings.Where(item => item != device && item.Address.HasValue).Select(item => item.Address!.Value).ToHashSet();
+        var used = device.Parent == null ? [] : LineAddresses(device.Parent, device);
         var prefix = string.IsNullOrEmpty(device.Parent?.AddressString) ? string.Empty : device.Parent.AddressString + ".";
         return Enumerable.Range(1, MaxAddress).Where(item => !used.Contains(item)).Select(item => prefix + item);
     }
 
-    /// <summary>Lowest address under <paramref name="parent"/> (or among root devices) that nothing uses.</summary>
+    /// <summary>Lowest address on the line under <paramref name="parent"/> (or among root devices) that nothing uses.</summary>
     public static int? GetAddress(Device? parent, ObservableCollection<Device> rootDevices, IDeviceInfo deviceInfo)
     {
-        var used = (parent?.Children ?? rootDevices.ToList()).Where(item => item.Address.HasValue).Select(item => item.Address!.Value).ToHashSet();
-        var max = parent?.DeviceType?.MaxChildrenDevice is > 0 and var m ? m : MaxAddress;
+        var used = parent == null ? rootDevices.Where(item => item.Address.HasValue).Select(item => item.Address!.Value).ToHashSet() : LineAddresses(parent);
+        var max = parent == null ? MaxAddress : Line(parent).DeviceType?.MaxChildrenDevice is > 0 and var m ? m : MaxAddress;
         var free = Enumerable.Range(1, max).FirstOrDefault(item => !used.Contains(item));
         return free == 0 ? null : free;
     }

@@ -104,7 +104,7 @@ public partial class DeviceSetting : ObservableObject, IDataErrorInfo
         return copy;
     }
 
-    /// <summary>Takes the lowest address under the parent not used by its devices or by the other settings in the list.</summary>
+    /// <summary>Takes the lowest address on the parent's line not used by its devices (see <see cref="DeviceHelper.LineAddresses"/>) or by the other settings in the list.</summary>
     public void UpdateAddress()
     {
         if (DeviceInfo?.IsRootDevice == true || parentDevice == null)
@@ -114,7 +114,7 @@ public partial class DeviceSetting : ObservableObject, IDataErrorInfo
             Address = Enumerable.Range(1, 128).Cast<int?>().FirstOrDefault(item => !usedRoots.Contains(item!.Value));
             return;
         }
-        var used = parentDevice.Children.Where(item => item.Address.HasValue).Select(item => item.Address!.Value)
+        var used = DeviceHelper.LineAddresses(parentDevice)
             .Concat(OtherSettings().Where(item => item.Address.HasValue).Select(item => item.Address!.Value)).ToHashSet();
         Address = Enumerable.Range(1, 255).Cast<int?>().FirstOrDefault(item => !used.Contains(item!.Value));
     }

@@ -160,6 +160,10 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 				}
 			});
 
+		// A found POO (or another root device) is stored at the root, not under the panel: one stored with its serial is already added.
+		Items.ForEach(it => manager.AllDevices.Where(d => d.DeviceType.IsRootDevice && d.SerialNumber == it.Serial)
+			.ForEach(d => (it.DeviceSearchState, it.Address) = (EDeviceSearchState.AlreadyAddedDevices, d.Address)));
+
 		Items.Where(it => DeviceTypeHelper.IsVestaDetector(it.DeviceType)).ForEach(it =>
 		{
 			if (it.DeviceType == EDeviceType.VestaFlash)
