@@ -2,6 +2,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
@@ -106,6 +107,37 @@ public class ThemeTests
         Part<ToggleButton>(combo, "PART_PopupOpenButton");
         Part<TextBox>(spin, "PART_RealEditor");
         Assert.True(Part<CheckBox>(check, "PART_RealEditor").IsChecked);
+    }
+
+    /// <summary>After an item is picked, one click on the arrow, or on the box beside the short text, opens the list again.</summary>
+    [AvaloniaFact]
+    public void ComboBoxEditor_Opens_Its_List_On_One_Click_After_A_Choice()
+    {
+        var combo = new ComboBoxEditor { Width = 200, ItemsSource = new[] { "one", "two" } };
+        Show(new StackPanel { Children = { combo } });
+        var popup = combo.GetVisualDescendants().OfType<Popup>().Single(x => x.Name == "PART_EditorPopup");
+        var arrow = Part<ToggleButton>(combo, "PART_PopupOpenButton");
+        void Click(Visual target, Point point) {
+            var root = (TopLevel)target.GetVisualRoot()!;
+            point = target.TranslatePoint(point, root)!.Value;
+            root.MouseDown(point, Avalonia.Input.MouseButton.Left);
+            root.MouseUp(point, Avalonia.Input.MouseButton.Left);
+            Dispatcher.UIThread.RunJobs();
+        }
+        void Pick(string text) {
+            Click(popup.Child!.GetVisualDescendants().OfType<ListBoxItem>().Single(x => x.Content as string == text), new Point(5, 5));
+            Assert.False(popup.IsOpen);
+            Assert.Equal(text, combo.EditorValue);
+        }
+
+        Click(arrow, new Point(5, 5));
+        Assert.True(popup.IsOpen);
+        Pick("two");
+        Click(combo, new Point(150, combo.Bounds.Height / 2));
+        Assert.True(popup.IsOpen);
+        Pick("one");
+        Click(arrow, new Point(5, 5));
+        Assert.True(popup.IsOpen);
     }
 
     [AvaloniaFact]
