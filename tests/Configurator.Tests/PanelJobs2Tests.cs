@@ -446,6 +446,11 @@ public sealed partial class PanelJobsTests
 
         Assert.Equal(3, System.Text.RegularExpressions.Regex.Count(xml, "serial=\"(0190010[12]|14000005)\"[^>]* zone=\"2\""));
         Assert.Matches("serial=\"00100005\"[^>]* zone=\"3\"", xml);
+        // The imported members of the zone and the ray show their devices' addresses, as those dropped in by hand do.
+        var members = second.GetRequiredService<IRepositoryManager>().AllLogicalElements.Where(item => item.Device != null && (item.Parent?.Ray != null || item.Parent?.Parent?.Group is { IsGeneralGroup: false })).ToList();
+        Assert.Equal(4, members.Count);
+        Assert.All(members, item => Assert.StartsWith("1.", item.AddressString));
+        Assert.All(members, item => Assert.Equal(item.Device!.AddressString, item.AddressString));
         Assert.Equal(xml, await Export(second, Path.Combine(dir, "out2")));
     }
 

@@ -211,6 +211,26 @@ public sealed partial class PanelJobsTests : IDisposable
         var first = await Open("first");
         var manager = first.GetRequiredService<IRepositoryManager>();
         var panel = Seed(manager);
+        // Four АМР-1, each given a service zone's algorithm through the exits page's edit handler, which moves it into that service zone.
+        EExitTypeSignal[] signals = [EExitTypeSignal.OnStartGeneral, EExitTypeSignal.OnFireStartGeneral, EExitTypeSignal.OnFireGeneral, EExitTypeSignal.OnFailureGeneral];
+        foreach (var (signal, index) in signals.Select((item, index) => (item, index)))
+        {
+            var add = new AddDeviceWindowViewModel(panel, manager);
+            add.SelectedDeviceType = add.DeviceTypes.First(item => item.Type == EDeviceType.AMR_1);
+            add.DeviceSettings.Single().Serial = $"1400000{6 + index}";
+            add.SaveDevicesSettingsCommand.Execute(null);
+            manager.AddNewDevices(add.Devices);
+            var exit = (ExitDevice)add.Devices.Single();
+            var old = exit.Signal;
+            exit.Signal = signal;
+            TallaRen.Vesta.Configurator.Services.EditCellValueChanging.OnUpdateExitSignal(old, signal, exit, manager);
+        }
+
+        static string[] ServiceZones(IRepositoryManager project) => [.. project.AllLogicalElements
+            .Where(item => item.Device?.SerialNumber.StartsWith("1400") == true && item.Parent?.Parent?.Group is { IsGeneralGroup: true })
+            .Select(item => $"{item.Device!.SerialNumber} {item.Parent!.Parent!.Group!.GeneralGroupType}").Order()];
+        string[] placed = ["14000006 Start", "14000007 StartOrFire", "14000008 Fire", "14000009 Failure"];
+        Assert.Equal(placed, ServiceZones(manager));
         List<Group> zones =
         [
             new() { Name = "Zone 2", Address = 2, Type = EZoneExitType.APT, ParentPanel = panel },
@@ -227,7 +247,8 @@ public sealed partial class PanelJobsTests : IDisposable
         await import.ImportConfigCommand.ExecuteAsync(null);
 
         var imported = Assert.IsType<Panel>(second.GetRequiredService<IRepositoryManager>().AllDevices.Single(item => item.SerialNumber == Serial));
-        Assert.Equal(["01900101", "01900102"], imported.Children.Select(item => item.SerialNumber).Order());
+        Assert.Equal(["01900101", "01900102", "14000006", "14000007", "14000008", "14000009"], imported.Children.Select(item => item.SerialNumber).Order());
+        Assert.Equal(placed, ServiceZones(second.GetRequiredService<IRepositoryManager>()));
         Assert.Equal(xml, await Export(second, Path.Combine(dir, "out2")));
     }
 

@@ -172,7 +172,7 @@ internal static class EditCellValueChanging
         manager.AddLogicalElements([logicalElement]);
     }
 
-    private static EGeneralGroupType? GetGeneralGroupType(EExitTypeSignal? signal) => signal switch
+    internal static EGeneralGroupType? GetGeneralGroupType(EExitTypeSignal? signal) => signal switch
     {
         EExitTypeSignal.OnStartGeneral => EGeneralGroupType.Start,
         EExitTypeSignal.OnFireStartGeneral => EGeneralGroupType.StartOrFire,

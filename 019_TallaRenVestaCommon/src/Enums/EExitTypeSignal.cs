@@ -35,19 +35,16 @@ public enum EExitTypeSignal
 
     // Names the Configurator (002) uses, appended so earlier members keep their numbers.
     DamagingBreak = 13,
-    Emp = 14,
     Evacuation = 15,
     Failure = 16,
     Fire = 17,
     NotificationLowLevel = 18,
     NotificationMidLevel = 19,
     Open = 20,
-    Ost = 21,
     Short = 22,
     Siren = 23,
     Strobe = 24,
     Warring = 25,
-    Ztu = 26,
     // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
     OpenCollector = 27,
     // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.

@@ -15,8 +15,6 @@ public enum EGeneralGroupType
     // Names the Configurator (002) uses, appended so earlier members keep their numbers.
     // The general zone an imported entry or an unsorted exit goes to: the failure zone, the only one holding entries.
     GOT = Failure,
-    Security = 5,
     StartDevices = Start,
-    StartOrFireDevices = StartOrFire,
-    Technologic = 6
+    StartOrFireDevices = StartOrFire
 }

@@ -249,12 +249,13 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
     /// <summary>
     /// Hands everything the build collected to the manager (devices, zones and partitions with
     /// their tree rows, tactics and their rows, link tactics, scripts, access keys), then saves
-    /// once.
+    /// once. The tree rows go in before the devices: tracked, a device's rows in zones and rays join its
+    /// LogicalElements, so the dotted address AddNewDevices gives the device reaches them.
     /// </summary>
     public override void Save()
     {
-        Manager.AddNewDevices(Devices);
         Manager.AddGroups(saveGroups, LogicalElements);
+        Manager.AddNewDevices(Devices);
         Manager.AddRays(saveRays, saveGlobalPartitions);
         saveTactics.ForEach(Manager.AddTactic);
         saveGlobalTactics.ForEach(Manager.AddGlobalTactic);
@@ -1222,13 +1223,7 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
             {
                 case ExitDevice exit:
                 {
-                    var groupType = exit.Signal switch
-                    {
-                        EExitTypeSignal.Emp => EGeneralGroupType.Security,
-                        EExitTypeSignal.Ost => EGeneralGroupType.Fire,
-                        EExitTypeSignal.Ztu => EGeneralGroupType.Technologic,
-                        _ => EGeneralGroupType.GOT
-                    };
+                    var groupType = Services.EditCellValueChanging.GetGeneralGroupType(exit.Signal) ?? EGeneralGroupType.GOT;
                     var parent = (generalGroups.First(item => item.Group.GeneralGroupType == groupType).Children)
                         .First(item => item.GroupDevice == EGroupDevice.Exit);
                     var newItem = new LogicalElement
