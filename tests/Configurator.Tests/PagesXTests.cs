@@ -223,7 +223,10 @@ public sealed class PagesXTests : ProjectWindowTests
         Assert.Equal(Avalonia.Media.Brushes.LightGray, Editor<ValidateTextEditor>(exit, "Name").Background);
     }
 
-    /// <summary>The Алгоритм drop-down opens on the tree of signals; picking one sets the exit's signal.</summary>
+    /// <summary>
+    /// The Алгоритм drop-down opens on the tree of signals; picking one sets the exit's signal through the tree's cell
+    /// editing, so a signal «в группе» puts the exit into its service zone (the editor bound to the row never told the page).
+    /// </summary>
     [AvaloniaFact]
     public async Task Exits_AlgorithmDropDown_PickingASignal_SetsTheExitsSignal()
     {
@@ -242,10 +245,12 @@ public sealed class PagesXTests : ProjectWindowTests
         var tree = ((GridComboBoxPopupControl)editor.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single(item => item.Name == "PART_ItemsSelector");
         tree.UpdateLayout();
         Assert.Contains(tree.GetVisualDescendants().OfType<DataRowControlBase>(), row => row.IsVisible);
-        tree.FocusedItem = ExitDevice.AlgorithmModeTypes.Single(item => Equals(item.ElementMode, EExitTypeSignal.OnFire));
+        tree.FocusedItem = ExitDevice.AlgorithmModeTypes.Single(item => Equals(item.ElementMode, EExitTypeSignal.OnFireGeneral));
         editor.ClosePopupCommand.Execute(PopupCloseMode.Apply);
 
-        Assert.Equal(EExitTypeSignal.OnFire, exit.Signal);
+        Assert.Equal(EExitTypeSignal.OnFireGeneral, exit.Signal);
+        Assert.Contains(Manager.GeneralGroups.Single(item => item.Group.GeneralGroupType == EGeneralGroupType.Fire).Children.SelectMany(item => item.Children),
+            item => item.Device == exit);
     }
 
     /// <summary>

@@ -87,9 +87,6 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
             editor.ValueMember = "ElementMode";
             editor.DisplayMember = "Name";
             editor.Bind(GridComboBoxEditor.ItemsSourceProperty, new Binding("Row.ExitAlgorithmModeTypes"));
-            // The tree's rows are of mixed types (the panel has no Signal), so the value is bound to the row as the
-            // other exit editors bind theirs.
-            editor.Bind(BaseEditor.EditorValueProperty, new Binding("Row.Signal") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
             // This width applies to the popup list, not to the cell.
             editor.PopupWidth = 850d;
 
