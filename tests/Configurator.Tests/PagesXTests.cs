@@ -4,6 +4,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -18,12 +19,14 @@ using TallaRen.Vesta.Configurator.ViewModels.UserControls;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
 using TallaRen.Vesta.Configurator.Views.Windows;
 using TallaRen.Vesta.Vesta.DB;
+using TallaRen.Vesta.Vesta.DB.Context;
 using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Bars;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Editors;
+using Zenlavo.AvaloniaUI.Controls.Editors.Visuals;
 using Zenlavo.AvaloniaUI.Controls.Ribbon;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 
@@ -193,6 +196,36 @@ public sealed class PagesXTests : ProjectWindowTests
         Assert.False(alarm.IsEnabled);
         Assert.Equal(Enum.GetValues<ETypeEntry>(), Editor<ComboBoxEditor>(detector, "TypeEntry").ItemsSource.Cast<ETypeEntry>());
         Assert.Equal(Enum.GetValues<EEntryTypeSignal>(), Editor<ComboBoxEditor>(detector, "TypeSignal").ItemsSource.Cast<EEntryTypeSignal>());
+    }
+
+    /// <summary>
+    /// Picking an entry's «Тип входа» in its drop-down goes through the tree's cell editing into the entry, the cell keeps
+    /// it, and the saved project holds it.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Entries_TypeEntryDropDown_PickingAType_IsKeptAndSaved()
+    {
+        await Open();
+        Rows<EntriesGridTreeUserControlViewModel>(out var page);
+        page.ExpandAllNodesCommand.Execute(null);
+        var detector = Manager.AllDevices.Single(item => item.Name == "Detector 1");
+        var list = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().First(item => item.Name == "DeviceTreeList");
+        page.SelectedDevice = detector;
+        list.FocusedColumn = list.Columns.Single(column => column.FieldName == "TypeEntry");
+        Assert.True(list.ShowEditor());
+        var editor = Editor<ComboBoxEditor>(detector, "TypeEntry");
+
+        editor.IsPopupOpen = true;
+        Dispatcher.UIThread.RunJobs();
+        ((ComboBoxPopupControl)editor.PopupContent!).GetVisualDescendants().OfType<ListBox>().Single(item => item.Name == "PART_ItemsSelector").SelectedItem = ETypeEntry.Technological;
+        editor.ClosePopupCommand.Execute(PopupCloseMode.Apply);
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Equal(ETypeEntry.Technological, detector.TypeEntry);
+        Assert.Equal(ETypeEntry.Technological, editor.EditorValue);
+        Vm.SaveChangesCommand.Execute(null);
+        using var saved = new VestaDb(new DbContextOptionsBuilder<VestaDb>().UseSqlite("Data Source=" + Path.Combine(dir, "project.svc")).Options);
+        Assert.Equal(ETypeEntry.Technological, saved.Devices.Single(item => item.Name == "Detector 1").TypeEntry);
     }
 
     /// <summary>

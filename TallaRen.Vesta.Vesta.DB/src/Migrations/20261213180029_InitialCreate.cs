@@ -121,6 +121,7 @@ namespace TallaRen.Vesta.Vesta.DB.Migrations
                     NameRoom = table.Column<string>(type: "TEXT", nullable: true),
                     NumberRoom = table.Column<string>(type: "TEXT", nullable: true),
                     Notation = table.Column<string>(type: "TEXT", nullable: true),
+                    TypeEntry = table.Column<int>(type: "INTEGER", nullable: true),
                     TypeSignal = table.Column<int>(type: "INTEGER", nullable: true),
                     FailureDelay = table.Column<int>(type: "INTEGER", nullable: false),
                     FailureOffDelay = table.Column<int>(type: "INTEGER", nullable: false),

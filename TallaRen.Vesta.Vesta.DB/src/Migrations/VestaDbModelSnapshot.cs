@@ -532,6 +532,9 @@ namespace TallaRen.Vesta.Vesta.DB.Migrations
                     b.Property<int>("Type")
                         .HasColumnType("INTEGER");
 
+                    b.Property<int?>("TypeEntry")
+                        .HasColumnType("INTEGER");
+
                     b.Property<int?>("TypeSignal")
                         .HasColumnType("INTEGER");
 

@@ -30,6 +30,7 @@ public partial class Device : Entity, IAddress, ISortPriority
     [ObservableProperty] private string? nameRoom;
     [ObservableProperty] private string? numberRoom;
     [ObservableProperty] private string? notation;
+    [ObservableProperty] private ETypeEntry? typeEntry;
     [ObservableProperty] private EEntryTypeSignal? typeSignal;
     [ObservableProperty] private int failureDelay;
     [ObservableProperty] private int failureOffDelay;
@@ -64,8 +65,6 @@ public partial class Device : Entity, IAddress, ISortPriority
 
     /// <summary>Catalogue data of the device model.</summary>
     [NotMapped] public IDeviceInfo DeviceType => Type is { } value && DeviceInfoHelper.DeviceInfos.TryGetValue(value, out var info) ? info : null!;
-
-    [NotMapped] public ETypeEntry TypeEntry => (this as EntryDevice)?.TypeEntry ?? default;
 
     [NotMapped] public bool IsCut { get; set; }
 

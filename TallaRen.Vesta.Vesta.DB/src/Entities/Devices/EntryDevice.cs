@@ -7,7 +7,6 @@ namespace TallaRen.Vesta.Vesta.DB.Entities.Devices;
 /// <summary>Entry (input): detectors and module inputs.</summary>
 public partial class EntryDevice : Device
 {
-    [ObservableProperty] private ETypeEntry? typeEntry;
     [ObservableProperty] private int alarmDelay;
     [ObservableProperty] private int alarmOffDelay;
     [ObservableProperty] private EAlarm eAlarm;
