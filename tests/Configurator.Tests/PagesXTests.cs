@@ -176,6 +176,16 @@ public sealed class PagesXTests : ProjectWindowTests
             .GetVisualDescendants().OfType<T>().First();
     }
 
+    /// <summary>Opens the tree's in-place editor on the <paramref name="field"/> cell of <paramref name="device"/>'s row, as a click on it does.</summary>
+    private T ShowEditor<T>(DeviceViewModel page, Device device, string field) where T : Control
+    {
+        var list = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().First(item => item.Name == "DeviceTreeList");
+        page.SelectedDevice = device;
+        list.FocusedColumn = list.Columns.Single(column => column.FieldName == field);
+        Assert.True(list.ShowEditor());
+        return Editor<T>(device, field);
+    }
+
     /// <summary>
     /// Entries rows: the entry settings show on entries only (not on the panel's row), and the alarm drop-down offers the
     /// entry model's alarm responses, editable as the model allows (AM_NC keeps its alarm); the connection and signal drop-downs list their types.
@@ -209,11 +219,7 @@ public sealed class PagesXTests : ProjectWindowTests
         Rows<EntriesGridTreeUserControlViewModel>(out var page);
         page.ExpandAllNodesCommand.Execute(null);
         var detector = Manager.AllDevices.Single(item => item.Name == "Detector 1");
-        var list = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().First(item => item.Name == "DeviceTreeList");
-        page.SelectedDevice = detector;
-        list.FocusedColumn = list.Columns.Single(column => column.FieldName == "TypeEntry");
-        Assert.True(list.ShowEditor());
-        var editor = Editor<ComboBoxEditor>(detector, "TypeEntry");
+        var editor = ShowEditor<ComboBoxEditor>(page, detector, "TypeEntry");
 
         editor.IsPopupOpen = true;
         Dispatcher.UIThread.RunJobs();
@@ -267,11 +273,7 @@ public sealed class PagesXTests : ProjectWindowTests
         Rows<ExitsGridTreeUserControlViewModel>(out var page);
         page.ExpandAllNodesCommand.Execute(null);
         var exit = (ExitDevice)Manager.AllDevices.Single(item => item.Name == "Exit 1");
-        var list = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().First(item => item.Name == "DeviceTreeList");
-        page.SelectedDevice = exit;
-        list.FocusedColumn = list.Columns.Single(column => column.FieldName == "Signal");
-        Assert.True(list.ShowEditor());
-        var editor = Editor<GridComboBoxEditor>(exit, "Signal");
+        var editor = ShowEditor<GridComboBoxEditor>(page, exit, "Signal");
 
         editor.IsPopupOpen = true;
         Dispatcher.UIThread.RunJobs();

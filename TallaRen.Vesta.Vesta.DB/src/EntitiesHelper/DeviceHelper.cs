@@ -148,11 +148,11 @@ public static class DeviceHelper
     public static List<Device> AddPowerSupply(string serial, Device parent, EDeviceType type, List<Device> rootDevices, DeviceSetting setting, List<Device> devices)
     {
         var added = AddModuleAndChildren(parent, type, setting).ToList();
-        // Each part's serial is the one given plus its catalogue offset (as the panel numbers them); the supply's own is theirs with "X".
-        // Given none, the supply and its parts have none and are out of the system.
-        added.ForEach(item => (item.SerialNumber, item.State) = (item == added[0] || string.IsNullOrEmpty(serial) ? serial
-            : $"{int.Parse(serial) + item.DeviceType!.MinSerialNumber}", !string.IsNullOrEmpty(serial)));
-        added[0].SerialNumber = GetSerialFakeDevice(added[0]);
+        var given = !string.IsNullOrEmpty(serial);
+        // Each part's serial is the one given plus its catalogue offset (as the panel numbers them), the supply's theirs with "X";
+        // given none, the supply and its parts have none and are out of the system.
+        added.Skip(1).ToList().ForEach(item => (item.SerialNumber, item.State) = (given ? $"{int.Parse(serial) + item.DeviceType!.MinSerialNumber}" : serial, given));
+        (added[0].SerialNumber, added[0].State) = (given ? GetSerialFakeDevice(added[0]) : serial, given);
         parent.Children.Add(added[0]);
         (parent as Panel ?? parent.ParentPanel)?.ChildrenDevices.AddRange(added);
         return devices.Concat(added).ToList();
