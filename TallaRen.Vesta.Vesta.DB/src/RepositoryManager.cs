@@ -136,9 +136,9 @@ public class RepositoryManager : IRepositoryManager
         }
     }
 
-    /// <summary>Takes the device out of every zone it is placed in (the device itself stays).</summary>
+    /// <summary>Takes the device out of every zone it is placed in (the device itself stays, with its own row under its parent device's).</summary>
     public void RemoveDeviceInZone(Device device) =>
-        device.LogicalElements.Where(item => item.Parent != null).ToList().ForEach(RemoveLogicalElement);
+        device.LogicalElements.Where(item => item.Parent is { Device: null }).ToList().ForEach(RemoveLogicalElement);
 
     #endregion
 

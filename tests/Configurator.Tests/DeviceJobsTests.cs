@@ -1,12 +1,14 @@
 using System.ComponentModel;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using TallaRen.Vesta.Common;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Configurator.ViewModels.UserControls;
 using TallaRen.Vesta.Configurator.ViewModels.Windows;
+using TallaRen.Vesta.Vesta.DB.Entities;
 using TallaRen.Vesta.Vesta.DB.Entities.Devices;
 using TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 using Xunit;
@@ -367,5 +369,38 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         int? given = null;
         await AddThroughTheDialog(panel, EDeviceType.AM_NC, (vm, _, _) => given = vm.DeviceSettings.Single().Address);
         Assert.Equal(12, given);
+    }
+
+    /// <summary>
+    /// A double click on the name of an АМР-104's last channel switches it off and on again: off, it leaves its service zone
+    /// (ПОЖАР) and keeps its own row; a device added meanwhile takes its address, so on, it takes the line's next free one,
+    /// and its address text (its row's too) follows. The configuration check then runs.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Devices_ChannelSwitchedOffAndOn_LeavesItsZone_KeepsItsRow_AndShowsItsNewAddress()
+    {
+        Panel panel = null!;
+        await OpenProject(manager => panel = PagesATests.Seed(manager));
+        var channel = Module(panel, EDeviceType.AMR1_04, "16100010", 7).Children.Last();
+        var zone = Manager.GeneralGroups.First(item => item.Group!.GeneralGroupType == EGeneralGroupType.Fire).Children.First(item => item.GroupDevice == EGroupDevice.Exit);
+        var inZone = new LogicalElement { Parent = zone, Device = channel, Name = channel.Name };
+        zone.Children.Add(inZone);
+        Manager.AddLogicalElements([inZone]);
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        var list = window.GetVisualDescendants().OfType<TreeListControl>().First(item => item.Name == "DeviceTreeList");
+        list.FocusedColumn = list.Columns.Single(column => column.FieldName == "Name");
+
+        page.SelectedDevice = channel;
+        await Run(page.RowDoubleClickCommand, new RoutedEventArgs());
+        Assert.False(channel.Active);
+        Assert.Empty(zone.Children);
+        var own = Assert.Single(channel.LogicalElements);
+        await AddThroughTheDialog(panel, EDeviceType.AM_NC, (_, _, _) => { });
+
+        page.SelectedDevice = channel;
+        await Run(page.RowDoubleClickCommand, new RoutedEventArgs());
+        Assert.Equal((true, 11, "1.11", "1.11"), (channel.Active, channel.Address, channel.AddressString, own.AddressString));
+        Manager.Save();
+        Assert.DoesNotContain(new CheckConfigurationViewModel([panel], []).Elements, item => item.Name == channel.Name);
     }
 }

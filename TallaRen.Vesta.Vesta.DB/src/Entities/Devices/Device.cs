@@ -134,6 +134,9 @@ public partial class Device : Entity, IAddress, ISortPriority
         Children.ForEach(item => item.ChangeAddressString());
     }
 
+    /// <summary>A new address (a module's channel switched on or off) gives the device and those under it their dotted address.</summary>
+    partial void OnAddressChanged(int? value) => ChangeAddressString();
+
     /// <summary>An address picked in its dotted form under the parent (the edit window's and the grid's address box) becomes the device's address.</summary>
     partial void OnAddressStringChanged(string value)
     {
