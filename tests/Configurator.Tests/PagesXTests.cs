@@ -177,10 +177,10 @@ public sealed class PagesXTests : ProjectWindowTests
     }
 
     /// <summary>Opens the tree's in-place editor on the <paramref name="field"/> cell of <paramref name="device"/>'s row, as a click on it does.</summary>
-    private T ShowEditor<T>(DeviceViewModel page, Device device, string field) where T : Control
+    private T ShowEditor<T>(Device device, string field) where T : Control
     {
         var list = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TreeListControl>().First(item => item.Name == "DeviceTreeList");
-        page.SelectedDevice = device;
+        list.FocusedItem = device;
         list.FocusedColumn = list.Columns.Single(column => column.FieldName == field);
         Assert.True(list.ShowEditor());
         return Editor<T>(device, field);
@@ -219,7 +219,7 @@ public sealed class PagesXTests : ProjectWindowTests
         Rows<EntriesGridTreeUserControlViewModel>(out var page);
         page.ExpandAllNodesCommand.Execute(null);
         var detector = Manager.AllDevices.Single(item => item.Name == "Detector 1");
-        var editor = ShowEditor<ComboBoxEditor>(page, detector, "TypeEntry");
+        var editor = ShowEditor<ComboBoxEditor>(detector, "TypeEntry");
 
         editor.IsPopupOpen = true;
         Dispatcher.UIThread.RunJobs();
@@ -273,13 +273,39 @@ public sealed class PagesXTests : ProjectWindowTests
         Rows<ExitsGridTreeUserControlViewModel>(out var page);
         page.ExpandAllNodesCommand.Execute(null);
         var exit = (ExitDevice)Manager.AllDevices.Single(item => item.Name == "Exit 1");
-        var editor = ShowEditor<GridComboBoxEditor>(page, exit, "Signal");
+        var editor = ShowEditor<GridComboBoxEditor>(exit, "Signal");
 
         editor.IsPopupOpen = true;
         Dispatcher.UIThread.RunJobs();
         var tree = ((GridComboBoxPopupControl)editor.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single(item => item.Name == "PART_ItemsSelector");
         tree.UpdateLayout();
         Assert.Contains(tree.GetVisualDescendants().OfType<DataRowControlBase>(), row => row.IsVisible);
+        tree.FocusedItem = ExitDevice.AlgorithmModeTypes.Single(item => Equals(item.ElementMode, EExitTypeSignal.OnFireGeneral));
+        editor.ClosePopupCommand.Execute(PopupCloseMode.Apply);
+
+        Assert.Equal(EExitTypeSignal.OnFireGeneral, exit.Signal);
+        Assert.Contains(Manager.GeneralGroups.Single(item => item.Group.GeneralGroupType == EGeneralGroupType.Fire).Children.SelectMany(item => item.Children),
+            item => item.Device == exit);
+    }
+
+    /// <summary>
+    /// The Zones page's device tree shows an exit's Алгоритм and edits it as the Exits page does: a signal «в группе» picked in
+    /// the cell goes through the tree's cell editing to the page, which puts the exit into its service zone.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Zones_AlgorithmDropDown_PickingASignal_PutsTheExitInItsServiceZone()
+    {
+        await Open();
+        Rows<GroupTreeUserControlViewModel>(out var page);
+        page.ExpandAllNodesCommand.Execute(null);
+        var exit = (ExitDevice)Manager.AllDevices.Single(item => item.Name == "Exit 1");
+        var editor = ShowEditor<GridComboBoxEditor>(exit, "Signal");
+        Assert.Equal(ResManager.OnStartDelaySignal, editor.DisplayText);
+
+        editor.IsPopupOpen = true;
+        Dispatcher.UIThread.RunJobs();
+        var tree = ((GridComboBoxPopupControl)editor.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single(item => item.Name == "PART_ItemsSelector");
+        tree.UpdateLayout();
         tree.FocusedItem = ExitDevice.AlgorithmModeTypes.Single(item => Equals(item.ElementMode, EExitTypeSignal.OnFireGeneral));
         editor.ClosePopupCommand.Execute(PopupCloseMode.Apply);
 

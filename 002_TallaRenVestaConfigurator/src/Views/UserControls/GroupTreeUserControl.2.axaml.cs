@@ -131,20 +131,20 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                         Header = ResManager.TypeEntry,
                         FieldName = "TypeEntry",
                         Width = new GridLength(1, GridUnitType.Star),
-                        CellTemplate = TextCellTemplate("TypeEntryStr")
+                        CellTemplate = new FuncDataTemplate<object>((_, _) => CreateTypeEntryEditor(new NameScope()))
                     },
                     new TreeListColumn
                     {
                         Header = ResManager.TypeSignal,
                         FieldName = "TypeSignal",
                         Width = new GridLength(1, GridUnitType.Star),
-                        CellTemplate = TextCellTemplate("TypeSignalStr")
+                        CellTemplate = new FuncDataTemplate<object>((_, _) => CreateEntrySignalEditor(new NameScope()))
                     },
                     new TreeListColumn
                     {
                         Header = ResManager.Algorithm,
                         FieldName = "Signal",
-                        CellTemplate = TextCellTemplate("AlgorithmPtoto")
+                        CellTemplate = new FuncDataTemplate<object>((_, _) => CreateExitModeEditor(new NameScope()))
                     },
                     new TreeListColumn
                     {
@@ -152,7 +152,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
                         FieldName = "LinkZoneCount",
                         ReadOnly = true,
                         Width = new GridLength(1, GridUnitType.Star),
-                        CellTemplate = TextCellTemplate("DeviceSetting.ZoneCount")
+                        CellTemplate = FindStaticResource(rootInstance, "ZonesProgressTemplate") as IDataTemplate
                     }
                 }
             };
@@ -589,8 +589,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
         /// <summary>
         /// Builds a cell template that shows the value at the given binding path, resolved by
         /// reflection against the row's data object. The path can differ from the column's
-        /// FieldName, so a column can sort and filter on one member while showing another, as with
-        /// TypeEntry shown through TypeEntryStr.
+        /// FieldName, so a column can sort and filter on one member while showing another.
         /// </summary>
         private static FuncDataTemplate<object> TextCellTemplate(string path)
         {

@@ -10,6 +10,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
     using TallaRen.Vesta.Configurator.Controls.Editors;
     using TallaRen.Vesta.Common.UI.Converters;
     using ComboBoxEditor = Zenlavo.AvaloniaUI.Controls.Editors.ComboBoxEditor;
+    using ReflectionBinding = Avalonia.Data.Binding; // Avalonia 11 names its reflection binding Binding
 
     internal sealed partial class GroupTreeUserControl : UserControl {
 

@@ -23,7 +23,9 @@ public abstract class TreeListBoundDataHelper : TreeListDataHelperBase {
     bool repopulateColumnsRequested;
     /// <summary>
     /// Without descriptors from the list, a repopulate is flagged for the next RefreshData. Unbound
-    /// columns are added either way.
+    /// columns are added either way. Rows may be of other types than the list's items (children of
+    /// a hierarchy, exits in a list of devices), with fields those lack: such a column's field is
+    /// looked up by name on each row.
     /// </summary>
     public override void PopulateDataColumnsCore() {
         if (ListSource == null) return;
@@ -37,6 +39,8 @@ public abstract class TreeListBoundDataHelper : TreeListDataHelperBase {
         foreach (var pd in TreeList.GetUnboundColumnDescriptors()) {
             DataColumns.Add(TreeList.CreateDataColumn(pd));
         }
+        foreach (var name in TreeList.ColumnsCore.Cast<ColumnBase>().Where(column => !string.IsNullOrEmpty(column.FieldName) && column.UnboundDataType == null && DataColumns[column.FieldName] == null).Select(column => column.FieldName).Distinct().ToList())
+            DataColumns.Add(TreeList.CreateDataColumn(new TreeListDataPropertyDescriptor(name, false)));
     }
     internal protected void RepopulateColumnsIfNeeded() {
         if (!repopulateColumnsRequested)

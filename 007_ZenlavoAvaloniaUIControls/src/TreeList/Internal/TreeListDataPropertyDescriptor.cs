@@ -5,7 +5,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal {
     /// <summary>
     /// Descriptor of a tree list data field, read from a node's Content. Built from the list's own
     /// descriptor (bound mode), or from a field name only (unbound mode, where node contents may be
-    /// of different types, or a field only a hierarchy's children have): then the property is looked
+    /// of different types, or a field only some of the rows have): then the property is looked
     /// up on each content object, and a content without it gives null.
     /// </summary>
     public class TreeListDataPropertyDescriptor : PropertyDescriptor {

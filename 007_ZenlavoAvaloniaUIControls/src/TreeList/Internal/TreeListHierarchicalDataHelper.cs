@@ -18,17 +18,6 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
         }
         protected bool CreateAllNodes { get { return !TreeList.AllowDynamicDataLoading; } }
 
-        /// <summary>
-        /// Children may be of other types than the list's items, with fields those lack: such a
-        /// column's field is looked up by name on each row.
-        /// </summary>
-        public override void PopulateDataColumnsCore()
-        {
-            base.PopulateDataColumnsCore();
-            foreach (var name in TreeList.ColumnsCore.Cast<ColumnBase>().Where(column => !string.IsNullOrEmpty(column.FieldName) && column.UnboundDataType == null && DataColumns[column.FieldName] == null).Select(column => column.FieldName).Distinct().ToList())
-                DataColumns.Add(TreeList.CreateDataColumn(new TreeListDataPropertyDescriptor(name, false)));
-        }
-
         public override void CreateData()
         {
             if (ListSource == null) return;
