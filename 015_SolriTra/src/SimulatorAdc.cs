@@ -56,10 +56,11 @@ public class SimulatorAdc : AdcDacBase
         return true;
     }
 
-    protected override Task UpdateParameters()
+    protected override async Task UpdateParameters()
     {
         stopRead.Reset();
-        return Task.CompletedTask;
+        // The setup wait lets a stop that the parameter change still has pending land before the block.
+        await base.UpdateParameters();
     }
 
     protected override void StopRead()
