@@ -275,17 +275,7 @@ public sealed class PagesXTests : ProjectWindowTests
         var exit = (ExitDevice)Manager.AllDevices.Single(item => item.Name == "Exit 1");
         var editor = ShowEditor<GridComboBoxEditor>(exit, "Signal");
 
-        editor.IsPopupOpen = true;
-        Dispatcher.UIThread.RunJobs();
-        var tree = ((GridComboBoxPopupControl)editor.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single(item => item.Name == "PART_ItemsSelector");
-        tree.UpdateLayout();
-        Assert.Contains(tree.GetVisualDescendants().OfType<DataRowControlBase>(), row => row.IsVisible);
-        tree.FocusedItem = ExitDevice.AlgorithmModeTypes.Single(item => Equals(item.ElementMode, EExitTypeSignal.OnFireGeneral));
-        editor.ClosePopupCommand.Execute(PopupCloseMode.Apply);
-
-        Assert.Equal(EExitTypeSignal.OnFireGeneral, exit.Signal);
-        Assert.Contains(Manager.GeneralGroups.Single(item => item.Group.GeneralGroupType == EGeneralGroupType.Fire).Children.SelectMany(item => item.Children),
-            item => item.Device == exit);
+        PickFireSignalInGroup(exit, editor);
     }
 
     /// <summary>
@@ -302,10 +292,20 @@ public sealed class PagesXTests : ProjectWindowTests
         var editor = ShowEditor<GridComboBoxEditor>(exit, "Signal");
         Assert.Equal(ResManager.OnStartDelaySignal, editor.DisplayText);
 
+        PickFireSignalInGroup(exit, editor);
+    }
+
+    /// <summary>
+    /// Opens the Алгоритм drop-down on its tree of signals, picks «о пожаре в группе» there and applies it; the exit then has
+    /// that signal and stands in the fire service zone.
+    /// </summary>
+    void PickFireSignalInGroup(ExitDevice exit, GridComboBoxEditor editor)
+    {
         editor.IsPopupOpen = true;
         Dispatcher.UIThread.RunJobs();
         var tree = ((GridComboBoxPopupControl)editor.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single(item => item.Name == "PART_ItemsSelector");
         tree.UpdateLayout();
+        Assert.Contains(tree.GetVisualDescendants().OfType<DataRowControlBase>(), row => row.IsVisible);
         tree.FocusedItem = ExitDevice.AlgorithmModeTypes.Single(item => Equals(item.ElementMode, EExitTypeSignal.OnFireGeneral));
         editor.ClosePopupCommand.Execute(PopupCloseMode.Apply);
 

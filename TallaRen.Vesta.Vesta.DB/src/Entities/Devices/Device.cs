@@ -141,10 +141,7 @@ public partial class Device : Entity, IAddress, ISortPriority
     partial void OnAddressStringChanged(string value)
     {
         if (Parent != null && value.StartsWith(Parent.AddressString + ".") && int.TryParse(value[(Parent.AddressString.Length + 1)..], out var number) && number != Address)
-        {
-            Address = number;
-            ChangeAddressString();
-        }
+            Address = number; // OnAddressChanged rebuilds the dotted address
     }
 
     /// <summary>Free addresses for this device among its siblings (its own address counts as free).</summary>
