@@ -144,6 +144,41 @@ public sealed class PagesLTests : ProjectWindowTests
         }
     }
 
+    /// <summary>
+    /// A detector is dragged onto four zones of another panel and then onto five of its own: it is placed in eight (its
+    /// own row under its panel is none of its zones, so the eighth passes the page's count of its zones), the ninth is
+    /// refused.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Zones_DeviceDraggedOntoNineZones_IsPlacedInEight()
+    {
+        await Open();
+        var (panel, detector) = AddPanelWithDetector();
+        var other = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        (other.Name, other.Address, other.Setting) = ("Panel B", 2, Manager.GeneralSetting);
+        Manager.AddNewDevices([other]);
+        GroupTreeUserControlViewModel zones = null!;
+        foreach (var (parent, count) in new[] { (other, 4), (panel, 5) })
+            for (var number = 1; number <= count; number++)
+                zones = await AddZone(parent.LogicalElements.First(), $"{parent.Name} zone {number}");
+        typeof(GroupTreeUserControlViewModel).GetField("<ZoneDragAndDropService>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(zones, new GroupDragAndDropService(Manager));
+        var devices = Tree(item => item.Name == "DeviceTreeList");
+        var groups = Tree(item => ReferenceEquals(item.ItemsSource, zones.LogicalElementsCollection));
+        devices.ExpandAllNodes();
+
+        foreach (var zone in other.Groups.Concat(panel.Groups).Select(group => group.LogicalElement!).ToList())
+        {
+            // Only the zone's panel open, so that its row is in view.
+            groups.CollapseAllNodes();
+            groups.FindNode(node => node.Content == zone.Parent).IsExpanded = true;
+            Drag(devices, Row(devices, detector), Row(groups, zone));
+        }
+
+        Assert.Equal(8, detector.LogicalElements.Count(item => item.Parent?.Parent?.Group != null));
+        Assert.DoesNotContain(detector.LogicalElements, item => item.Parent?.Parent == panel.Groups.Last().LogicalElement);
+    }
+
     /// <summary>A detector dragged from the Rays page's device list onto a fire zone lands in that zone.</summary>
     [AvaloniaFact]
     public async Task Rays_DetectorDraggedOntoAZone_IsPlacedInIt()

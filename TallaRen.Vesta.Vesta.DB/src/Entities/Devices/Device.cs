@@ -86,11 +86,15 @@ public partial class Device : Entity, IAddress, ISortPriority
     [NotMapped] public int MaxPanelChildrenCount => ParentPanel?.DeviceType?.MaxChildrenDevice ?? 0;
 
     /// <summary>Zones, fire zones, tactics and scripts that refer to this device.</summary>
-    [NotMapped] public int CountLink => LogicalElements.Count(item => item.Parent != null) + ExitsRays.Count;
-    /// <summary>Zones the device is placed in.</summary>
-    [NotMapped] public int LinkZoneCount => LogicalElements.Count(item => item.Parent != null);
+    [NotMapped] public int CountLink => LinkZoneCount + ExitsRays.Count;
+    /// <summary>Zones the device is placed in: its rows under zone folders (its own row, under its parent device's, is none).</summary>
+    [NotMapped] public int LinkZoneCount => LogicalElements.Count(item => item.Parent is { Device: null });
     /// <summary>How many zones one device may be placed in.</summary>
     [NotMapped] public virtual int MaxLogicalElement => DeviceTypeHelper.IsFakeDevice(Type) ? 0 : 8;
+    /// <summary>The zone pages' «Кол. устройств» bar (range 0-100): <see cref="LinkZoneCount"/> as a percentage of <see cref="MaxLogicalElement"/>.</summary>
+    [NotMapped] public int FullLinkZoneCount => MaxLogicalElement > 0 ? LinkZoneCount * 100 / MaxLogicalElement : 0;
+    /// <summary>Whether the device may be placed in zones (the zone pages show its count bar).</summary>
+    [NotMapped] public bool DoesParticipateInZones => !Type.IsNoDragDeviceInZone();
 
     [NotMapped] public bool IsNoFakeAndNoPanelDevice => this is not Panel && !DeviceTypeHelper.IsFakeDevice(Type);
     /// <summary>An output: the exits page and property grid show its algorithm, stage and delays.</summary>
