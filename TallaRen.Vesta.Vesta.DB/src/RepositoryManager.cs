@@ -138,7 +138,7 @@ public class RepositoryManager : IRepositoryManager
 
     /// <summary>Takes the device out of every zone it is placed in (the device itself stays, with its own row under its parent device's).</summary>
     public void RemoveDeviceInZone(Device device) =>
-        device.LogicalElements.Where(item => item.Parent is { Device: null }).ToList().ForEach(RemoveLogicalElement);
+        device.ZoneLogicalElements.ToList().ForEach(RemoveLogicalElement);
 
     #endregion
 

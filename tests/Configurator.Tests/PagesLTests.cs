@@ -123,6 +123,19 @@ public sealed class PagesLTests : ProjectWindowTests
             .First(row => ReferenceEquals(row.Node?.Content, item) && row.IsEffectivelyVisible);
     }
 
+    /// <summary>
+    /// The Zones page's device list, expanded, and its zone tree; the page's drop service works on this test's project (the
+    /// page takes it from App's host).
+    /// </summary>
+    private (TreeListControl Devices, TreeListControl Groups) ZoneTrees(GroupTreeUserControlViewModel zones)
+    {
+        typeof(GroupTreeUserControlViewModel).GetField("<ZoneDragAndDropService>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
+            .SetValue(zones, new GroupDragAndDropService(Manager));
+        var devices = Tree(item => item.Name == "DeviceTreeList");
+        devices.ExpandAllNodes();
+        return (devices, Tree(item => ReferenceEquals(item.ItemsSource, zones.LogicalElementsCollection)));
+    }
+
     [AvaloniaFact]
     public async Task Zones_DeviceDraggedOntoAZone_IsPlacedInIt()
     {
@@ -130,12 +143,7 @@ public sealed class PagesLTests : ProjectWindowTests
             await Open();
             var (panel, detector) = AddPanelWithDetector();
             var (zones, zone) = await AddGuardedZone(panel);
-            // The page takes its drop service from App's host; here the project is this test's host's.
-            typeof(GroupTreeUserControlViewModel).GetField("<ZoneDragAndDropService>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
-                .SetValue(zones, new GroupDragAndDropService(Manager));
-            var devices = Tree(item => item.Name == "DeviceTreeList");
-            var groups = Tree(item => ReferenceEquals(item.ItemsSource, zones.LogicalElementsCollection));
-            devices.ExpandAllNodes();
+            var (devices, groups) = ZoneTrees(zones);
             groups.ExpandAllNodes();
 
             Drag(devices, Row(devices, detector), Row(groups, zone));
@@ -161,11 +169,7 @@ public sealed class PagesLTests : ProjectWindowTests
         foreach (var (parent, count) in new[] { (other, 4), (panel, 5) })
             for (var number = 1; number <= count; number++)
                 zones = await AddZone(parent.LogicalElements.First(), $"{parent.Name} zone {number}");
-        typeof(GroupTreeUserControlViewModel).GetField("<ZoneDragAndDropService>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .SetValue(zones, new GroupDragAndDropService(Manager));
-        var devices = Tree(item => item.Name == "DeviceTreeList");
-        var groups = Tree(item => ReferenceEquals(item.ItemsSource, zones.LogicalElementsCollection));
-        devices.ExpandAllNodes();
+        var (devices, groups) = ZoneTrees(zones);
 
         foreach (var zone in other.Groups.Concat(panel.Groups).Select(group => group.LogicalElement!).ToList())
         {

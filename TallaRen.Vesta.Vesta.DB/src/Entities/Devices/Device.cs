@@ -87,8 +87,10 @@ public partial class Device : Entity, IAddress, ISortPriority
 
     /// <summary>Zones, fire zones, tactics and scripts that refer to this device.</summary>
     [NotMapped] public int CountLink => LinkZoneCount + ExitsRays.Count;
-    /// <summary>Zones the device is placed in: its rows under zone folders (its own row, under its parent device's, is none).</summary>
-    [NotMapped] public int LinkZoneCount => LogicalElements.Count(item => item.Parent is { Device: null });
+    /// <summary>The device's rows in zones: those under zone folders (its own row, under its parent device's, is none).</summary>
+    [NotMapped] public IEnumerable<LogicalElement> ZoneLogicalElements => LogicalElements.Where(item => item.Parent is { Device: null });
+    /// <summary>Zones the device is placed in.</summary>
+    [NotMapped] public int LinkZoneCount => ZoneLogicalElements.Count();
     /// <summary>How many zones one device may be placed in.</summary>
     [NotMapped] public virtual int MaxLogicalElement => DeviceTypeHelper.IsFakeDevice(Type) ? 0 : 8;
     /// <summary>The zone pages' «Кол. устройств» bar (range 0-100): <see cref="LinkZoneCount"/> as a percentage of <see cref="MaxLogicalElement"/>.</summary>
