@@ -176,6 +176,13 @@ public sealed class PagesETests : IDisposable
 
         var text = TallaRen.Vesta.Configurator.BuilderXML.Builder.ScriptParser.GetScript(page.SelectedScript, manager.AllDevices.OfType<DbPanel>().Single(), []);
         Assert.Equal(["<if_lzone_state zone=\"1\" state=\"attention\" else_skip=\"1\"/>", "<set_zone_fire zone=\"1\"/>"], text.Split(Environment.NewLine));
+
+        // Under OR, with a second action and an empty condition last, the zone's failed check still skips both actions.
+        page.AddConditionScriptElementCommand.Execute(page.SelectedScript.OperatorScriptElement);
+        page.SelectedScript.OperatorScriptElement!.OperatorScript = EOperatorScript.Or;
+        page.SelectedScript.Actions.Add(action);
+        text = TallaRen.Vesta.Configurator.BuilderXML.Builder.ScriptParser.GetScript(page.SelectedScript, manager.AllDevices.OfType<DbPanel>().Single(), []);
+        Assert.Equal("<if_lzone_state zone=\"1\" state=\"attention\" else_skip=\"2\"/>", text.Split(Environment.NewLine)[0]);
     }
 
     /// <summary>

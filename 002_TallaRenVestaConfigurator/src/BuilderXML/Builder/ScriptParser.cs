@@ -217,9 +217,9 @@ internal static class ScriptParser
 
                 conditionDeviceScriptElements.ForEach(conditionScript =>
                 {
-                    // Compares against the top-level sorted list, so only the last element of the
-                    // whole rule can end the chain with ElseSkip = actions.Count.
-                    var isLast = sortedElements.Last() == item;
+                    // Compares against the top-level sorted list, so only the last non-empty element
+                    // of the whole rule can end the chain with ElseSkip = actions.Count.
+                    var isLast = sortedElements.Last(e => e is not ConditionScriptElement c || !c.IsEmpty()) == item;
                     conditionScript.ElseSkip = !isLast || conditionScript != conditionDeviceScriptElements.Last()
                         ? (byte)1
                         : (byte)actions.Count;
@@ -258,7 +258,7 @@ internal static class ScriptParser
                             conditionScript.ElseSkip = (byte)1;
                             var skipElement = new XmlSkipScriptElement { ElseSkip = 1 };
 
-                            if (isNotLast && conditionScript == conditionDeviceScriptElement.Last())
+                            if ((isNotLast || !isLast) && conditionScript == conditionDeviceScriptElement.Last())
                                 conditions.Where(i => i is XmlSkipScriptElement)
                                     .ForEach(i => { i.ElseSkip += 2; });
 
