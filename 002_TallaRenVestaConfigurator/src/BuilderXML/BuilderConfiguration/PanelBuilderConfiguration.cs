@@ -1682,7 +1682,7 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
                 if (isNotStatic)
                 {
                     conditionalElement.ConditionElement = EConditionElement.DeviceLogicZone;
-                    conditionalElement.ConditionType = EConditionType.ExistAttention;
+                    conditionalElement.ConditionType = EConditionType.NoneAttention;
                 }
 
                 break;
@@ -1810,18 +1810,15 @@ internal sealed class PanelBuilderConfiguration:DefaultBuilderElement
     {
         var list = new List<List<XmlScriptElement>>();
         var ch = new List<XmlScriptElement>();
-        var isFirst = true;
         foreach (var item in elements)
         {
             if (item.Type == "setScriptNum")
             {
-                // A list is flushed only after the first marker has been seen, so elements before
-                // the first marker are carried into the script that follows it. With [a, set, b]
-                // the result is [a, b] rather than two lists.
-                if (!isFirst && ch.Count > 0)
+                // Each marker flushes the elements gathered so far, including those before the
+                // first marker. With [a, set, b] the result is [a], [b].
+                if (ch.Count > 0)
                     list.Add(ch);
                 ch = new List<XmlScriptElement>();
-                isFirst = false;
             }
             else
                 ch.Add(item);
