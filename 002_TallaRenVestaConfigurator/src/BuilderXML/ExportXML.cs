@@ -609,9 +609,8 @@ internal static class ExportXML
         var scriptELement = doc.CreateElement("script");
         // The script format is a fixed value, not taken from the config.
         scriptELement.AddAttribute(doc.CreateAttribute("format"), "1");
-        // A parse failure on any script line is logged and swallowed; the returned script element
-        // then holds only the lines copied before the failing one, and the export goes on without
-        // an error.
+        // A parse failure on any script line is logged and rethrown, so no partial script element
+        // is returned and the export stops with the error.
         try
         {
             // Lines are split on the line break BuilderPanelConfig joins them with.
@@ -676,6 +675,7 @@ internal static class ExportXML
         catch (Exception exception)
         {
             App.Logger.Error(exception);
+            throw;
         }
         return scriptELement;
     }
