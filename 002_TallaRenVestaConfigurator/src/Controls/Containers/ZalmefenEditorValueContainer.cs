@@ -125,6 +125,7 @@ public class ZalmefenEditorValueContainer
     public void UpdatePostMode()
     {
         postTimer?.Stop();
+        ClearTempEditorValue();
         RemovePostTimerCore();
     }
 
@@ -143,6 +144,7 @@ public class ZalmefenEditorValueContainer
             return;
         }
 
+        ClearTempEditorValue();
         RemovePostTimerCore();
     }
 
@@ -189,7 +191,6 @@ public class ZalmefenEditorValueContainer
         }
 
         shouldRemovePostTimer = false;
-        ClearTempEditorValue();
         PostTimer.Tick -= OnPostTimerElapsed;
         postTimer = null;
     }
