@@ -124,7 +124,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
 						result = item;
 						break;
 					}
-					if (selectedItem == item)
+					if (Equals(selectedItem, item))
 						selectNextItem = true;
 				}
 			}

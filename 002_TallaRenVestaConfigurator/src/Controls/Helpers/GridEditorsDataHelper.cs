@@ -128,7 +128,7 @@ internal static class GridEditorsDataHelper {
                 res = item;
                 break;
             }
-            if (selectedItem == item)
+            if (Equals(selectedItem, item))
                 itemFound = true;
         }
         return res;
