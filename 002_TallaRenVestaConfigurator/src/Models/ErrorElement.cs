@@ -143,9 +143,10 @@ namespace TallaRen.Vesta.Configurator.Models
                         // Raises only; an existing Critical or User1 stays as it is.
                         if (panel.Errors[nameof(element.Name)].ErrorType < ErrorType.Warning)
                             panel.Errors[nameof(element.Name)].ErrorType = ErrorType.Warning;
-                        // The row type is set to Warning here, even if a device error was
-                        // Critical; the check below can raise it again.
-                        deviceError.Item1 = ErrorType.Warning;
+                        // The row type is raised to at least Warning here; an existing Critical
+                        // or User1 stays, and the check below can raise it again.
+                        if (deviceError.Item1 < ErrorType.Warning)
+                            deviceError.Item1 = ErrorType.Warning;
                         deviceError.Item2 = deviceError.Item2.Select(m => m.Replace(ResManager.ConsumptionWarning,
                             string.Format(ResManager.ConsumptionCheckWarning, errorConsumption))).ToList();
                         ErrorsList.Add(new CustomErrorInfo(string.Format(ResManager.ConsumptionCheckWarning, errorConsumption), ErrorType.Warning));
