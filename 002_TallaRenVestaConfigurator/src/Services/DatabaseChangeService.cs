@@ -65,6 +65,10 @@ public sealed class DatabaseChangeService : IDatabaseChangeService
             File.Copy($"{oldPath}-wal", $"{newPath}-wal", true);
             File.Copy($"{oldPath}-shm", $"{newPath}-shm", true);
         }
+        else
+        {
+            db.SaveChanges();
+        }
 
         (Application.Current!.ApplicationLifetime as IClassicDesktopStyleApplicationLifetime)?.MainWindow
             ?.Close();
