@@ -234,6 +234,24 @@ public sealed class PagesXTests : ProjectWindowTests
         Assert.Equal(ETypeEntry.Technological, saved.Devices.Single(item => item.Name == "Detector 1").TypeEntry);
     }
 
+    /// <summary>An entry whose signal leaves speed-limit state keeps its zone's restore-on-door while another entry there still has that state.</summary>
+    [Fact]
+    public void Entries_SignalOffSpeedLimit_KeepsRestoreOnDoorWhileAnotherEntryHasIt()
+    {
+        var zone = new LogicalElement { Group = new Group { RestoreAutoOnDoor = true } };
+        var entries = new LogicalElement { Parent = zone, GroupDevice = EGroupDevice.Entry };
+        EntryDevice[] devices = [new() { TypeEntry = ETypeEntry.Point, TypeSignal = EEntryTypeSignal.SpeedLimitState }, new() { TypeEntry = ETypeEntry.Point, TypeSignal = EEntryTypeSignal.SpeedLimitState }];
+        foreach (var device in devices)
+        {
+            device.LogicalElements.Add(new LogicalElement { Parent = entries, Device = device });
+            entries.Children.Add(device.LogicalElements[0]);
+        }
+
+        devices[0].TypeSignal = EEntryTypeSignal.Fire;
+        TallaRen.Vesta.Configurator.Services.EditCellValueChanging.OnUpdateEntrySignal(EEntryTypeSignal.SpeedLimitState, EEntryTypeSignal.Fire, devices[0], null!);
+        Assert.True(zone.Group.RestoreAutoOnDoor);
+    }
+
     /// <summary>
     /// Exits rows: the failure settings show on exits that answer zones (not on the panel's row, nor on a control output),
     /// the start stage is editable on a staged-alarm exit only, and an exit left out of the panel's configuration (no

@@ -191,12 +191,12 @@ internal static class EditCellValueChanging
                     .ToList()
                     .ForEach(item =>
                     {
-                        // Restore-on-door is switched off only when no entry device among the
-                        // element's children still has SpeedLimitState; children that are not
+                        // Restore-on-door is switched off only when no other entry device among the
+                        // element's siblings still has SpeedLimitState; siblings that are not
                         // entry devices do not count.
-                        if (!item.Children.All(it =>
+                        if (!item.Parent.Children.All(it =>
                             {
-                                if (it.Device is not EntryDevice entryDevice)
+                                if (it == item || it.Device is not EntryDevice entryDevice)
                                 {
                                     return true;
                                 }
