@@ -131,7 +131,8 @@ internal sealed class GroupDragAndDropService : ZoneDragAndDropService
                 entryElement?.Children.AddRange(entryElements);
                 exitElement.Children.AddRange(exitElements);
 
-                repositoryManager.AddLogicalElements(entryElements);
+                if (entryElement != null)
+                    repositoryManager.AddLogicalElements(entryElements);
                 repositoryManager.AddLogicalElements(exitElements);
 
                 element2.Validate();
@@ -150,6 +151,9 @@ internal sealed class GroupDragAndDropService : ZoneDragAndDropService
                     var addElement = logicalElement.Device is EntryDevice || logicalElement.Device.DeviceType.Mode == EDeviceMode.Input
                         ? entryElement
                         : exitElement;
+
+                    if (addElement == null)
+                        return;
 
                     addElement?.Children.Add(logicalElement);
 
@@ -231,7 +235,7 @@ internal sealed class GroupDragAndDropService : ZoneDragAndDropService
                     {
                         // A device not yet on this panel needs a free panel link. For example,
                         // with Link 8 and a max of 8, the check is 9 > 8, so the drop is rejected.
-                        if (panel != null && panel.IsDeviceContains(deviceEntity.LogicalElements.First()) == false &&
+                        if (panel != null && (!deviceEntity.LogicalElements.Any() || panel.IsDeviceContains(deviceEntity.LogicalElements.First()) == false) &&
                             panel.Link + 1 > panel.MaxLogicalElement)
                             return false;
 
