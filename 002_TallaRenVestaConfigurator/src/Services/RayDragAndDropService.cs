@@ -165,14 +165,15 @@ internal sealed partial class RayDragAndDropService : ZoneDragAndDropService
         {
             return false;
         }
-        // Entry devices are compared only with entry children of type Point. Other devices are
-        // checked only for duplicates.
+        // Entry devices are compared by signal only with entry children of type Point. All
+        // devices are checked for duplicates against every child.
         return device is EntryDevice
             ? logicalElement
                 .Children
                 .Where(item => item.Device is EntryDevice && item.Device.TypeEntry == ETypeEntry.Point)
                 .All(item => IsNeedTypeSignal(device as EntryDevice, item.Device as EntryDevice)
                              && item.Device!.ElementGuid != device.ElementGuid)
+              && logicalElement.Children.All(item => item.Device?.ElementGuid != device.ElementGuid)
             : logicalElement.Children
                 .All(item => item.Device!.ElementGuid != device.ElementGuid);
     }
@@ -278,7 +279,7 @@ internal sealed partial class RayDragAndDropService : ZoneDragAndDropService
             // the batch were added. This also rejects duplicates within one drag.
             if (!IsElementDrop(item, element))
             {
-                return;
+                break;
             }
 
             var listLogicalElement = new List<LogicalElement>();
