@@ -77,7 +77,7 @@ public sealed class SearchService : ISearchService
         // port, so that only one SDK instance uses the port at a time.
         await (_cancelTokenSource?.CancelAsync() ?? Task.CompletedTask);
         _cancelTokenSourceConfig = new CancellationTokenSource();
-        _searchPanels?.Wait();
+        await (_searchPanels ?? Task.CompletedTask);
         using var sdk = new PanelSdk();
         sdk.Initialize(ComPort, logger: new NLogLogger(App.Logger));
         // The list is copied first, so changes to Panels during the dialogs do not affect the
@@ -157,7 +157,7 @@ public sealed class SearchService : ISearchService
             await _cancelTokenSource.CancelAsync();
         }
 
-        _searchPanels?.Wait();
+        await (_searchPanels ?? Task.CompletedTask);
         var readProgress = new ReadProgressViewModel(manager, _dialogService);
 
         // With no selection, a single element is added that passes only the port and the file,
