@@ -179,12 +179,18 @@ internal sealed partial class IpAddressControl : UserControl
 
         isUpdating = true;
         // int.Parse throws on a part that is not a whole number, such as "a" or an empty part from
-        // "1..2.3", and isUpdating then stays true.
-        Oct1.Value = int.Parse(octets[0]);
-        Oct2.Value = int.Parse(octets[1]);
-        Oct3.Value = int.Parse(octets[2]);
-        Oct4.Value = int.Parse(octets[3]);
-        isUpdating = false;
+        // "1..2.3"; isUpdating is reset all the same.
+        try
+        {
+            Oct1.Value = int.Parse(octets[0]);
+            Oct2.Value = int.Parse(octets[1]);
+            Oct3.Value = int.Parse(octets[2]);
+            Oct4.Value = int.Parse(octets[3]);
+        }
+        finally
+        {
+            isUpdating = false;
+        }
     }
 
     private void OnKeyDown(object? sender, KeyEventArgs e)
