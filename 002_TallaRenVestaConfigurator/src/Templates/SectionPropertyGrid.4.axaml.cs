@@ -66,7 +66,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
         // which is how the address column gets its order.
         var sortTrigger = new EventTriggerBehavior { EventName = "CustomColumnSort" };
         sortTrigger.Actions.Add(sortAction);
-        Interaction.GetBehaviors(itemsSelector).Add(sortTrigger);
+        global::Avalonia.Xaml.Interactivity.Interaction.GetBehaviors(itemsSelector).Add(sortTrigger);
 
         itemsSelector.Columns.Add(new TreeListColumn
         {
@@ -132,7 +132,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
         });
         var sortTrigger = new EventTriggerBehavior { EventName = "CustomColumnSort" };
         sortTrigger.Actions.Add(sortAction);
-        Interaction.GetBehaviors(itemsSelector).Add(sortTrigger);
+        global::Avalonia.Xaml.Interactivity.Interaction.GetBehaviors(itemsSelector).Add(sortTrigger);
 
         itemsSelector.Columns.Add(new TreeListColumn
         {
