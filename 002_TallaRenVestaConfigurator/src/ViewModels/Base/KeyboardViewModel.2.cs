@@ -160,12 +160,12 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
                 EDeviceType.EntryKeyboardDevice)
         }).Select(item => item.LogicalElements.First()));
 
-        // && binds tighter than ||. Any power-supply-mode device qualifies, but power blocks and
+        // && binds tighter than ||. Any active power-supply-mode device qualifies, but active power blocks and
         // half-manual power blocks qualify only when a child is an entry or exit device.
-        PowerSupplyElements.AddRange(dev.Where(item =>
+        PowerSupplyElements.AddRange(dev.Where(item => item.Active && (
             item.DeviceType.Mode == EDeviceMode.PowerSupply ||
             (item.Type == EDeviceType.PowerBlock || item.Type == EDeviceType.HalfManualBlockPower) &&
-            item.Children.Any(it => it.Type is EDeviceType.EntryDevice or EDeviceType.ExitDevice))
+            item.Children.Any(it => it.Type is EDeviceType.EntryDevice or EDeviceType.ExitDevice)))
             .Select(item => item.LogicalElements.First()));
 
         // Devices that are not EntryDevice give a null TypeSignal and pass. Entry devices pass
