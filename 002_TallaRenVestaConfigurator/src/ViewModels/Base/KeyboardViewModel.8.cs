@@ -302,7 +302,7 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
         {
 
             // Size caps: 150 for Symbols, 60 for Memory and Control, 150 otherwise.
-            double max = ls.Led.Type switch
+            double max = (ELedType)ls.Led.Type switch
             {
                 ELedType.Symbols => 150,
                 ELedType.Memory or ELedType.Control => 60,
@@ -351,6 +351,7 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
             // Sections.ElementAt(6).Address. Every shifted index must lie inside Sections;
             // ElementAt throws otherwise.
             var index = item.SectionAddress + step;
+            if (index < 0 || index >= Sections.Count()) continue;
             var section = Sections.ElementAt(index);
             item.SectionAddress = section.Address;
         }
@@ -407,7 +408,7 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
         // LED of that type replaces the values computed above.
         if (e.Node.Parent?.Tag is not ELedType type) return (visibleOne, visibleAll);
         var item = e.Node.Parent.ElementCollection.First(c => GetPublicLed((int)type).Equals((PublicLed)c.Row));
-        if (f2 != null)
+        if (f2 != null && !ReferenceEquals(item.Row, pl))
         {
             var pair = RecurseFilterEventArgs((PublicLed)item.Row, e);
             (visibleOne, visibleAll) = pair;
