@@ -590,6 +590,8 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
         {
             // Each target key is aligned to its own lowest offsets, not to the selected key's.
             // This keeps the pasted layout in place on every key.
+            if (instance.Leds.Count == 0)
+                continue;
             var (minX, minY) = (instance.Leds.Min(e => e.OffsetToLeft), instance.Leds.Min(e => e.OffsetToBottom));
             for (var i = 0; i < instance.Leds.Count; i++)
             {
