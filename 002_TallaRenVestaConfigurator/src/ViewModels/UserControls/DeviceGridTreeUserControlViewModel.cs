@@ -438,6 +438,7 @@ namespace TallaRen.Vesta.Configurator.ViewModels.UserControls
                         {
                             actualDevice.Children.Remove(item);
                             _repositoryManager.RemoveDevices(new List<Device> { item });
+                            return;
                         }
 
                         if (item.ElementGuid != Guid.Empty)
