@@ -65,10 +65,10 @@ public sealed partial class FormationDescriptionUserControlViewModel : ElementNa
     public bool CanAddElementViewCommandExecute() => true;
 
     /// <summary>
-    /// Default descriptions cannot be removed. This reads SelectedDescription, so it assumes a
+    /// Default descriptions cannot be removed. This reads SelectedDescription and is false when no
     /// selection exists.
     /// </summary>
-    public bool CanRemoveElementViewCommandExecute() => !SelectedDescription.IsDefaultDescription;
+    public bool CanRemoveElementViewCommandExecute() => SelectedDescription is not null && !SelectedDescription.IsDefaultDescription;
 
     /// <summary>
     /// Removal runs only after user confirmation. Default descriptions in the selection are
