@@ -354,9 +354,9 @@ public sealed partial class GlobalTacticsUserControlViewModel : TacticViewModel
 
         if (element.Ray?.ERayType == ERayType.CentralizedAE)
         {
-            // A CentralizedAE ray is checked by its first child's panel only; First() throws if
-            // the ray has no children.
-            addressPanels.Add(element.Children.First().AddressString.Split('.').First());
+            // A CentralizedAE ray is checked by its first child's panel only; a ray without
+            // children adds no panel, as with CentralizedAU.
+            addressPanels.AddRange(element.Children.Take(1).Select(it => it.AddressString.Split('.').First()));
         }
         else if (element.Ray?.ERayType == ERayType.CentralizedAU)
         {
