@@ -272,7 +272,7 @@ public sealed partial class TacticsUserControlViewModel : TacticViewModel
         // An element already present in the tactic is refused in every container, which prevents
         // duplicates.
         if (SelectedTactic.TacticElements.ToList()
-                .Find(item => item.LogicalElement.ElementGuid == element.ElementGuid) != null)
+                .Find(item => item.LogicalElement?.ElementGuid == element.ElementGuid) != null)
             return false;
 
         if (container == null)
