@@ -102,8 +102,8 @@ namespace TallaRen.Vesta.Configurator.ViewModels.Windows
                 switch (Ask.InfoYesNo(ResManager.Error, ResManager.AccessKeyReadingError))
                 {
                     case Zenlavo.AvaloniaUI.Controls.MessageBoxResult.Yes:
-                        // Yes returns with the splash screen still shown, so the hide call below
-                        // is skipped.
+                        // Yes hides the splash screen and returns, skipping the hide call below.
+                        SplashScreenService.HideSplashScreen();
                         return;
                     
                     case Zenlavo.AvaloniaUI.Controls.MessageBoxResult.No:
