@@ -168,6 +168,18 @@ public sealed class DeviceJobsTests() : ProjectWindowTests("configurator-device-
         Assert.Contains(Manager.AllDevices, item => item.SerialNumber == "10100005");
     }
 
+    /// <summary>A stored script with no conditions or actions is listed by the configuration check, its warning counted.</summary>
+    [AvaloniaFact]
+    public async Task ConfigurationCheck_ListsAnEmptyScript()
+    {
+        await OpenProject(manager => manager.AddScript(new Script { Name = "Script1" }));
+
+        var check = new CheckConfigurationViewModel(Manager);
+
+        Assert.Equal(ResManager.EmptyScriptElements, Assert.Single(check.Elements, item => item.Name == "Script1").ErrorMessage);
+        Assert.Equal(1, check.WarningCount);
+    }
+
     /// <summary>Two devices of one model with one serial: the configuration check lists both; the edit dialog's serial tooltip gives the message.</summary>
     [AvaloniaFact]
     public async Task ConfigurationCheck_ListsADuplicateSerial_AndTheEditDialogShowsItsText()

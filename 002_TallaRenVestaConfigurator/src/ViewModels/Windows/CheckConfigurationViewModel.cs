@@ -35,6 +35,7 @@ public sealed partial class CheckConfigurationViewModel : ViewModelBase
         repositoryManager.AllLogicalElements.ForEach(item => item.Validate());
         repositoryManager.AllAccessKeys.ForEach(item => item.Validate());
         repositoryManager.Keyboards.ForEach(item => item.Validate());
+        repositoryManager.Scripts.ForEach(item => item.Validate());
 
         repositoryManager.AllLogicalElements.ForEach(item =>
         {
