@@ -303,7 +303,7 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 				var devicesForDb = new List<Device>();
 				if (deviceForDt != null)
 				{
-					if (deviceForDt.Parent is { Type: EDeviceType.MultiVersionA })
+					if (deviceForDt.Parent is { Type: EDeviceType.MultiModuleVersionA or EDeviceType.MultiExModuleVersionA })
 					{
 						// A child of this multi-input parent takes the parent out only when the
 						// parent node is also marked; otherwise just the child is deactivated.
@@ -414,7 +414,7 @@ internal sealed partial class DeviceListViewModel : ViewModelBase
 		{
 			// Radio and GSM items are skipped when their control is marked for deletion; they are
 			// added under the saved control after it exists.
-			if (dev.DeviceSearchState != EDeviceSearchState.NewDevice || dev.IsAdded == false || dev.Parent?.ToDelete == true)
+			if (dev.DeviceSearchState != EDeviceSearchState.NewDevice || dev.IsAdded == false || dev.Parent == null || dev.Parent.ToDelete == true)
 			{
 				continue;
 			}
