@@ -79,6 +79,7 @@ internal sealed partial class DeviceTypeReportViewModel : ViewModelBase
     [RelayCommand]
     private void TurnOffEditMode()
     {
+        AllowEditingNumbers = false;
         if (File.Exists(deviceTypeFilePath))
         {
             File.Delete(deviceTypeFilePath);
