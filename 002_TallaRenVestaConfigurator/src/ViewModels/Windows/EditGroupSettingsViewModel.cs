@@ -40,8 +40,8 @@ internal sealed partial class EditGroupSettingsViewModel : ViewModelBase
 		Name = value.Name;
 		AddressString = value.AddressString;
 		Type = value.Group.Type;
-		// The list is added to, never cleared, so choosing a different element keeps the earlier
-		// addresses in the list.
+		// The list is cleared first, so only the current element's addresses are in the list.
+		FreeAddress.Clear();
 		FreeAddress.AddRange(SelectedLogicalElement?.BuildFreeAddressList() ?? new List<string>());
 	}
 
