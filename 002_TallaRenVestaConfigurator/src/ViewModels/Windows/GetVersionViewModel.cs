@@ -87,8 +87,8 @@ public sealed partial class GetVersionViewModel : ViewModelBase
                 // Item1 is the reported state and Item2 the version.
                 messages.Add((device.Name, deviceVersion.First().Item1, deviceVersion.First().Item2));
 
-                // Every mode must be listed; a mode not handled here reaches the default branch
-                // and aborts the run through the catch.
+                // A mode not handled here reaches the default branch and keeps its old version;
+                // the remaining devices are still queried.
                 switch (device.DeviceType.Mode)
                 {
                     // The type pattern guards the cast, so a Panel-mode record of another class
@@ -123,7 +123,7 @@ public sealed partial class GetVersionViewModel : ViewModelBase
                         break;
 
                     default:
-                        throw new ArgumentOutOfRangeException();
+                        break;
                 }
             }
 
