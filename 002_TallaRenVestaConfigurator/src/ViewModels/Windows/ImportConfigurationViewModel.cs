@@ -92,6 +92,8 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
                 if (!res) return;
             }
 
+            if (config.config == null) continue;
+
             var rootDeviceInConfig = _repositoryManager.AllDevices
                 .FirstOrDefault(i => i.SerialNumber == config.config.Serial);
 
