@@ -205,11 +205,10 @@ internal sealed partial class ModbusEditorViewModel : ViewModelBase
         }
 
         // The sequence is lazy, so index only grows for rows that pass the filter. Adding stops as
-        // soon as index equals MaxRegisterCount, so auto-fill ends with at most MaxRegisterCount -
-        // 1 rows. If the list is already at or past that count, index never equals it, so this
-        // check does not stop adding.
+        // soon as index reaches MaxRegisterCount, so auto-fill ends with at most MaxRegisterCount -
+        // 1 rows. If the list is already at or past that count, nothing is added.
         foreach (var element in elementsToAdd
-                     .TakeWhile(_ => index != MaxRegisterCount).Where(item => !addedElement.Contains(item)
+                     .TakeWhile(_ => index < MaxRegisterCount).Where(item => !addedElement.Contains(item)
                                                                               && (!autoCompleteSettings.Item6 || autoCompleteSettings.Item6 && !alreadyAddedLogicalElements.Contains(item))))
         {
             collection.Add(new ModbusElement
