@@ -122,13 +122,14 @@ internal sealed class ReadProgressViewModel : ProgressViewModel
     }
 
     /// <summary>
-    /// Runs one device read. A cancelled token skips the element without marking it OK, so the wait
-    /// loops above depend on a read that was already running.
+    /// Runs one device read. A cancelled token skips the read and marks the element failed, so the
+    /// wait loops above still finish.
     /// </summary>
     private async Task Write(WriteElement element, CancellationTokenSource token)
     {
         if (token.IsCancellationRequested)
         {
+            Avalonia.Threading.Dispatcher.UIThread.Invoke(() => element.IsFail = true);
             return;
         }
 
@@ -166,6 +167,15 @@ internal sealed class ReadProgressViewModel : ProgressViewModel
         if (exitCode == 0)
         {
             var config = GetConfig();
+            if (config.RootConfig == null)
+            {
+                Avalonia.Threading.Dispatcher.UIThread.Invoke(delegate
+                {
+                    element.IsOk = true;
+                    element.IsFail = true;
+                });
+                return;
+            }
             // A non-empty device password must be confirmed before the configuration is used.
             if (!string.IsNullOrEmpty(config.PasswordDevice))
             {
