@@ -15,7 +15,7 @@ public sealed partial class ReporterViewModel(IRepositoryManager repositoryManag
     [RelayCommand]
     private void SaveChanges(Window window)
     {
-        // A failed save is only logged. The window closes either way.
+        // A failed save is logged and the window stays open.
         try
         {
             blz.Save();
@@ -23,6 +23,7 @@ public sealed partial class ReporterViewModel(IRepositoryManager repositoryManag
         catch (Exception ex)
         {
             App.Logger.Error(ex);
+            return;
         }
 
         window.Close();
