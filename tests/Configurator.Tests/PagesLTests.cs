@@ -346,6 +346,18 @@ public sealed class PagesLTests : ProjectWindowTests
         Assert.Contains(TallaRen.Vesta.Common.ResManager.WarningError, texts);
     }
 
+    /// <summary>The Exits page, built before it joins the window, finds the same legend among the application's resources.</summary>
+    [AvaloniaFact]
+    public async Task Exits_Legend_TellsTheRowStates()
+    {
+        await Open();
+        Page<ExitsGridTreeUserControlViewModel>();
+        window.UpdateLayout();
+
+        var texts = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text).ToList();
+        Assert.Contains(TallaRen.Vesta.Common.ResManager.CriticalError, texts);
+    }
+
     /// <summary>A power supply edited gives each part its own serial: the supply's plus the part's offset.</summary>
     [AvaloniaFact]
     public async Task Devices_PowerSupplyEdited_PartsKeepTheirOwnSerials()

@@ -445,7 +445,9 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls
         {
             // Looks in this control's resources first, then the application's, and returns null if
             // neither has the key.
-            return this.FindResource(key) ?? Application.Current?.FindResource(key);
+            if (this.TryFindResource(key, out var value))
+                return value;
+            return Application.Current != null && Application.Current.TryFindResource(key, out var appValue) ? appValue : null;
         }
 
         private static IDataTemplate CreateCellTemplate(Func<Control> build)
