@@ -80,6 +80,41 @@ public sealed class PagesETests : IDisposable
         window.Close();
     }
 
+    /// <summary>A condition dragged onto a nested operator highlights it and moves there on drop.</summary>
+    [AvaloniaFact]
+    public void Scripts_DragConditionOntoNestedOperator_MovesIt()
+    {
+        using var db = new VestaDb(new DbContextOptionsBuilder<VestaDb>().UseSqlite("Data Source=" + Path.Combine(dir, "project.svc")).Options);
+        db.Database.Migrate();
+        var vm = new ScriptGridViewModel(new RepositoryManager(db), null!, Options.Create(new WindowSettings()), null!);
+        var page = new ScriptGridUserControl { DataContext = vm };
+        var window = new Window { Width = 1200, Height = 900, Content = new ToolbarManager { Child = page } };
+        window.Show();
+        vm.AddElementCommand.Execute(null);
+        var root = vm.SelectedScript.OperatorScriptElement!;
+        vm.AddConditionScriptElementCommand.Execute(root);
+        vm.AddLogicOperatorScriptElementCommand.Execute(root);
+        Dispatcher.UIThread.RunJobs();
+        window.UpdateLayout();
+        var condition = root.ScriptElements.OfType<ConditionScriptElement>().Single();
+        var nested = root.ScriptElements.OfType<LogicOperatorScriptElement>().Single();
+        var target = page.GetVisualDescendants().OfType<Border>().Single(item => item.Classes.Contains("operatorGrid") && item.DataContext == nested);
+        var point = target.TranslatePoint(new Point(target.Bounds.Width / 2, target.Bounds.Height / 2), window)!.Value;
+        var data = new DataTransfer();
+        data.Add(DataTransferItem.Create(DataFormat.Text, "condition-script-element"));
+
+        vm.BeginDrag(condition, point);
+        window.DragDrop(point, Avalonia.Input.Raw.RawDragEventType.DragEnter, data, DragDropEffects.Move);
+        window.DragDrop(point, Avalonia.Input.Raw.RawDragEventType.DragOver, data, DragDropEffects.Move);
+        Assert.Contains("dragOver", target.Classes);
+        window.DragDrop(point, Avalonia.Input.Raw.RawDragEventType.Drop, data, DragDropEffects.Move);
+        Dispatcher.UIThread.RunJobs();
+
+        Assert.Same(nested, condition.ParentElement);
+        Assert.Contains(condition, nested.ScriptElements);
+        window.Close();
+    }
+
     /// <summary>The first of the buttons bound to <paramref name="command"/> (the root operator's comes first).</summary>
     private static Button Button(Control page, System.Windows.Input.ICommand command) =>
         page.GetVisualDescendants().OfType<Button>().First(item => item.Command == command && item.IsEffectivelyVisible);

@@ -115,6 +115,11 @@ public sealed partial class ScriptGridUserControl : UserControl
             {
                 viewModel.ScriptOperator[i].Type = operatorType;
             }
+
+            foreach (var element in viewModel.ScriptElements.OfType<LogicOperatorElementViewModel>())
+            {
+                element.Type = operatorType;
+            }
         }
     }
 
@@ -159,9 +164,9 @@ public sealed partial class ScriptGridUserControl : UserControl
         {
             var operators = viewModel.ScriptElements.Where(x => x is LogicOperatorElementViewModel);
 
-            // Does nothing until at least one operator element is already in ScriptElements. A
-            // script holding only conditions gets no operator from this handler.
-            if (operators.Count() > 0)
+            // Does nothing until at least one condition or operator element is already in
+            // ScriptElements.
+            if (operators.Count() > 0 || viewModel.ScriptElements.Any(x => x is ConditionElementViewModel))
             {
                 var index = viewModel.ScriptElements.IndexOf(parameter);
 
@@ -252,7 +257,7 @@ public sealed partial class ScriptGridUserControl : UserControl
             }
         });
 
-        // Pairs with GridDragOver and GridDragLeave, which toggle the dragOver class to show the
+        // Pairs with ScriptDragDropBehavior, which toggles the dragOver class to show the
         // orange drop target.
         layoutGrid.Styles.Add(new Style(x => x.OfType<Border>().Class("operatorGrid").Class("dragOver"))
         {
