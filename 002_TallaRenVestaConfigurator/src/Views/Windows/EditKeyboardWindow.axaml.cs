@@ -45,7 +45,7 @@ internal sealed partial class EditKeyboardElementWindow : MxWindow
         // placed inside one.
         treeList.Bind(DataControlBase.ItemsSourceProperty, new Binding("ItemsSource")
         {
-            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(GridComboBoxEditor) }
+            RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(GridComboBoxEditor), Tree = TreeType.Logical }
         });
         treeList.SetValue(TreeListControlBase.NodeImageSelectorProperty, this.FindResource("ImageSelector"));
 
