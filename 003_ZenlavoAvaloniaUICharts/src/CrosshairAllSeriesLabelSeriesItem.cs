@@ -39,6 +39,11 @@ namespace Zenlavo.AvaloniaUI.Charts
 				Color = new SolidColorBrush(singleColor.Value);
 				ShowMarker = true;
 			}
+			else
+			{
+				Color = null;
+				ShowMarker = false;
+			}
 			IsSingleValue = isSingleValueMode;
 			// Value items are reused by position; surplus ones are removed from the end.
 			var valueIndex = 0;
