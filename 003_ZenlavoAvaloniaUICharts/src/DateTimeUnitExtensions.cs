@@ -68,7 +68,7 @@ namespace Zenlavo.AvaloniaUI.Charts {
                     return TotalFloorMonths(value) / (3 * factor);
                 case DateTimeUnit.Year:
                     // Years are counted from 1, so year 1 with a factor of 1 gives 0.
-                    return (double)value.Year / factor - 1;
+                    return (double)(value.Year - 1) / factor;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(unit), unit, null);
             }
