@@ -54,7 +54,7 @@ public class AvaloniaDrawingArea : Control, IDrawingArea, IDrawingAreaElement, I
 		// A transparent fill gives the whole control a hit-testable surface, so pointer input
 		// reaches it even where nothing is drawn.
 		if (this.viewData.IsInteractive)
-			context.FillRectangle(Brushes.Transparent, Bounds);
+			context.FillRectangle(Brushes.Transparent, new Rect(Bounds.Size));
 
 		// The renderer scale is the inverse of the device scale, so one renderer unit is one
 		// physical pixel. At 200% this gives 0.5.
