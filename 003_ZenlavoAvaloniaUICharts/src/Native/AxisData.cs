@@ -231,7 +231,7 @@ public class AxisData
                         {
                             var oldWholeRange = internalWholeRange;
                             internalWholeRange = new MinMaxValues(value.Value, InternalWholeRange.Max);
-                            refinedVisualRange = new MinMaxValues(scaleOptions.InternalToRefined(value.Value), RefinedVisualRange.Max);
+                            refinedVisualRange = scaleOptions.InternalToRefined(InternalVisualRange);
                             ValidateInternalVisualRange(oldWholeRange);
                         }
                         break;
