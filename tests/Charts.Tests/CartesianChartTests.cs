@@ -55,6 +55,15 @@ public class CartesianChartTests
         window.Close();
     }
 
+    [Fact]
+    public void TimeGridOfAZeroLengthRangeStepsByOneUnit()
+    {
+        // A single point gives a visible range of zero length.
+        var range = new MinMaxValues(5000, 5000);
+
+        Assert.Equal(1, DateTimeGridAlignment.CalculateAuto(null, 1, 50, range, 400).Factor);
+    }
+
     [Theory]
     [InlineData(1d, 1d)]
     [InlineData(0.5d, -2d)]

@@ -23,7 +23,7 @@ public class DateTimeGridAlignment : IGridAlignment
             // (screen / gridDistance).
             var rangeTarget = Math.Abs(range.Length()) / (screenDelta / gridDistance);
             var unit = SelectUnit(DateTimeUnit.Year, rangeTarget);
-            var factor = (int)Math.Ceiling(rangeTarget / unit.Size());
+            var factor = Math.Max(1, (int)Math.Ceiling(rangeTarget / unit.Size()));
             // The grid is never finer than the data's measure unit and factor.
             if (measureUnit != null && (measureUnit.GetValueOrDefault() > unit || (measureUnit == unit && measureUnitFactor > factor)))
             {
