@@ -127,13 +127,19 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
         protected override void OnDataContextChanged(EventArgs e) {
             if (viewData != null)
                 viewData.OnRequestDrawing -= ViewDataOnRequestDrawing;
+            if (drawingArea != null) {
+                LogicalChildren.Remove((ILogical)drawingArea);
+                VisualChildren.Remove((Visual)drawingArea);
+            }
+            viewData = null;
+            drawingArea = null;
 
             if (DataContext is DrawingAreaViewData data) {
                 viewData = data;
                 viewData.OnRequestDrawing += ViewDataOnRequestDrawing;
                 drawingArea = viewData.DrawingArea;
-                // The drawing area is added as a child on every DataContext change and is never
-                // removed here.
+                // The drawing area of the current view data is added as a child; the previous one
+                // was removed above.
                 LogicalChildren.Add((ILogical)drawingArea);
                 VisualChildren.Add((Visual)drawingArea);
                 UpdateElements();
