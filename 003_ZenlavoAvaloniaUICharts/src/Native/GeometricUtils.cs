@@ -13,7 +13,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static double ToRadians(double angle) { return Math.PI * (angle % 360.0) / 180.0; }
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static double ToDegrees(double angle) { return angle % Math.PI / Math.PI * 180.0; }
+        public static double ToDegrees(double angle) { return angle % (2 * Math.PI) / Math.PI * 180.0; }
         public static double NormalizeAngleDegrees(double angle) {
             angle /= 360.0;
             // Maps any angle into [0, 360). For example, -90 becomes 270.
