@@ -91,7 +91,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                             var point = mapping.InternalToScreen(dir, radius.Value);
                             var item_ = (RotatedLabelItem)item.Value;
                             double indent = item.Key.TitlePosition.IsBelow() ? item.Key.TitleIndent.Top : item.Key.TitleIndent.Bottom;
-                            point = OffsetRadial(point, mapping.Center, 0.5 * item_.DefaultSize.Height + indent);
+                            point = OffsetRadial(point, mapping.Center, (item.Key.TitlePosition.IsBelow() ? -1 : 1) * (0.5 * item_.DefaultSize.Height + indent));
                             item.Value.Bounds = new Rect(point.X - 0.5 * size.Width, point.Y - 0.5 * size.Height, size.Width, size.Height);
                             item_.Angle = mapping.GetAngleDegree(0);
                         }
