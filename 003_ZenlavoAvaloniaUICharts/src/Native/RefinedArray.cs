@@ -242,6 +242,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
             // ReAlloc does nothing when Count is already 0, so Offset is reset here as well.
             ReAlloc(0);
             Offset = 0;
+            ClearMinMax();
         }
         public bool Contains(double item) {
             return IndexOf(item) >= 0;
