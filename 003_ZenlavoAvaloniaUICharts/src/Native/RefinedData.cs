@@ -268,7 +268,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                 }
                 return true;
             }
-            if(index != null) {
+            if(index != null && index.Value >= 0) {
                 switch(view.CrosshairMode) {
                     case CrosshairSeriesMode.Point:
                         var closestData = GetClosestData(index.Value);
