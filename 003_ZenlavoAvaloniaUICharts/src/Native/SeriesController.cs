@@ -68,7 +68,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
         }
         void SeriesOnChartElementChanged(ChartElementChangedEventArgs e) {
             bool isDataUpdated = false;
-            if(e is SeriesDataChangedEventArgs seriesUpdate) {
+            if(e is SeriesDataChangedEventArgs seriesUpdate && groupsBySeries.ContainsKey(seriesUpdate.Series)) {
                 // A reset, or a group whose scale maps must be rebuilt, queues a full reload of
                 // the group instead of updating it piece by piece.
                 if(seriesUpdate.Args.UpdateType == SeriesDataUpdateType.Reset || groupsBySeries[seriesUpdate.Series].ShouldResetScaleTypeMaps) {
