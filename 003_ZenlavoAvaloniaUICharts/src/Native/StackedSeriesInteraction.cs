@@ -81,7 +81,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
 						double dX = x2 - x1;
 						double dY = y2 - y1;
 
-						for(int j = i + 1; j < lastInteractionIndex; j++) {
+						for(int j = i; j < lastInteractionIndex; j++) {
 							pointInteractions[j].ActualValues[s] = (pointInteractions[j].Argument - x1) / dX * dY + y1;
 						}
 					}
