@@ -62,6 +62,7 @@ public class CartesianChartTests
         var range = new MinMaxValues(5000, 5000);
 
         Assert.Equal(1, DateTimeGridAlignment.CalculateAuto(null, 1, 50, range, 400).Factor);
+        Assert.Equal(1, TimeSpanGridAlignment.CalculateAuto(null, 1, 50, range, 400).Factor);
     }
 
     [Theory]

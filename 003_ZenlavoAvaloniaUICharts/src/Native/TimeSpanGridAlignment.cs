@@ -27,7 +27,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native
 
                 // Ceiling keeps spacing no smaller than the target: 2.5 days per slot gives Day
                 // with factor 3.
-                var factor = (int)Math.Ceiling(internalDistance / gridUnit.ToRefined());
+                var factor = Math.Max(1, (int)Math.Ceiling(internalDistance / gridUnit.ToRefined()));
                 // A coarser requested unit, or the same unit with a larger factor, overrides the
                 // computed one.
                 if (measureUnit != null && (measureUnit.Value > gridUnit ||
