@@ -115,6 +115,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
             // becomes a 1x1 rectangle at the target's origin, moved by the offsets. For example,
             // client (40, 12) places the anchor 40 right and 12 down.
             if (client == InvalidPoint) {
+                Popup.HorizontalOffset = 0;
+                Popup.VerticalOffset = 0;
                 Popup.PlacementRect = null;
             }
             else {
@@ -318,7 +320,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
                 return;
             // A hidden popup is already off screen, so it is finished directly, without raising
             // Closing a second time.
-            if(CloseMode == PopupCloseMode.Hide) {
+            if(CloseMode == PopupCloseMode.Hide && Owner.IsPopupOpen == false) {
                 ClosePopupCore();
             }
             else {
