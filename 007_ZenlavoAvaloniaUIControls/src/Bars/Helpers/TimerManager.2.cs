@@ -46,6 +46,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
         public void ExecuteAfter(string actionName, System.Action<object> action, object parameter, int delayInMs, object tag = null) {
             timer.Stop();
             ActionName = actionName;
+            Action = null;
             ActionWithParam = action;
             Parameter = parameter;
             Context = tag;
