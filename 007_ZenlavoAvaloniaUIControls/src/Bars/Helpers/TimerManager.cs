@@ -21,6 +21,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
         protected virtual void OnTimerTick(object sender, EventArgs e) {
             if(Action != null)
                 Action();
+            else if(ActionWithParam != null)
+                ActionWithParam(Parameter);
             timer.Stop();
         }
 
@@ -38,6 +40,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
             this.timer.Stop();
             this.ActionName = actionName;
             this.Action = action;
+            this.ActionWithParam = null;
             this.Context = tag;
             this.timer.Interval = TimeSpan.FromMilliseconds(delayInMs);
             this.timer.Start();
@@ -46,6 +49,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
             this.timer.Stop();
             this.ActionName = actionName;
             this.ActionWithParam = action;
+            this.Action = null;
             this.Parameter = parameter;
             this.Context = tag;
             this.timer.Interval = TimeSpan.FromMilliseconds(delayInMs);
