@@ -224,13 +224,13 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
                 return new ToolbarLayoutInfo(null, Panel) { Row = LayoutInfo.Rows[0].Row - 1 };
             if(coor >= Orientation.SecondaryNear(rows[rows.Count - 1].InnerBounds))
                 return new ToolbarLayoutInfo(null, Panel) { Row = LayoutInfo.Rows[LayoutInfo.Rows.Count - 1].Row + 1 };
-            // Starts at 1 because a point above row 0's inner bounds was handled above.
-            for(int i = 1; i < rows.Count - 1; i++) {
+            // Checks the gap after each row; a point above row 0's inner bounds was handled above.
+            for(int i = 0; i < rows.Count - 1; i++) {
                 ToolbarLayoutRowInfo rr1 = rows[i];
                 ToolbarLayoutRowInfo rr2 = rows[i + 1];
                 if(coor >= Orientation.SecondaryFar(rr1.InnerBounds) && coor <= Orientation.SecondaryNear(rr2.InnerBounds)) {
                     IncrementRowIndex(rows, i + 1);
-                    return new ToolbarLayoutInfo(null, Panel) { Row = rows[i].Row - 1 };
+                    return new ToolbarLayoutInfo(null, Panel) { Row = rows[i].Row + 1 };
                 }
             }
             return new ToolbarLayoutInfo(null, Panel);
