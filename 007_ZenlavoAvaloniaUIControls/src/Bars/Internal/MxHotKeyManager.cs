@@ -111,7 +111,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
 			if(prev is not null)
 				SetKeyBindings(prev, null);
 			if(TopLevel.GetTopLevel(prev) != null) {
-				UnsubscribeRootEvents(prev);
+				UnsubscribeRootEvents(TopLevel.GetTopLevel(prev));
 			}
 			var root = TopLevel.GetTopLevel(Client);
 			if(root != null) {
