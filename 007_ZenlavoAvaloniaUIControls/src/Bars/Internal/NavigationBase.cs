@@ -84,12 +84,12 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal
                 return;
             var containerKeyboardMode = Owner.ContainerKeyboardNavigationMode;
             index += e.KeyModifiers.HasFlag(KeyModifiers.Shift) ? -1 : 1;
-            // Stepping past either end wraps only when the container mode is Once. Otherwise
+            // Stepping past either end wraps only when the container mode is Cycle. Otherwise
             // navigation ends without restoring focus, and the key is left unhandled for normal
             // focus traversal.
             if (index < 0)
             {
-                if (containerKeyboardMode != KeyboardNavigationMode.Once)
+                if (containerKeyboardMode != KeyboardNavigationMode.Cycle)
                 {
                     DeactivateNavigation(false);
                     return;
@@ -98,7 +98,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal
             }
             else if (index >= list.Count)
             {
-                if (containerKeyboardMode != KeyboardNavigationMode.Once)
+                if (containerKeyboardMode != KeyboardNavigationMode.Cycle)
                 {
                     DeactivateNavigation(false);
                     return;
