@@ -1300,9 +1300,12 @@ public class ToolbarItemLayoutPanel : Panel {
 		if(Item == null || ElementContent == null) return;
 		// If the dock class is missing, every class on the content element is wiped, including
 		// ":selected". The layout class, palette and "Custom" classes below are then added again.
-		if(!ElementContent.Classes.Contains(Item.DockClass)) ElementContent.Classes.Clear();
+		if(!ElementContent.Classes.Contains(Item.DockClass)) {
+			ElementContent.Classes.Clear();
+			ContentLayoutClass = null;
+		}
 		// The last content layout class is tracked so that only a change swaps it. If the element
-		// was cleared just above while the value stayed the same, the class is not added back.
+		// was cleared just above, the tracked value is reset so the class is added back.
 		if(ContentLayoutClass != Item.ContentLayoutClass) {
 			if(ContentLayoutClass != null) SafeRemoveClass(ElementContent, ContentLayoutClass);
 			if(Item.ContentLayoutClass != null) SafeAddClass(ElementContent, Item.ContentLayoutClass);
