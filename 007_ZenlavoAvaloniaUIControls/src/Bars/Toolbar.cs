@@ -702,6 +702,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 			set {
 				if(IsVertical == value) return;
 				isVertical = value;
+				this.Navigation = this.CreateNavigation();
 				OnIsVerticalChanged();
 			}
 		}
