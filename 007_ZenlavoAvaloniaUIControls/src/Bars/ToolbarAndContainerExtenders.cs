@@ -210,10 +210,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 				destRect.Width / protectedCullRect.Width,
 				destRect.Height / protectedCullRect.Height);
 			var translate = Matrix.CreateTranslation(
-				-protectedCullRect.Left + destRect.X - cullRect.Top,
-				-protectedCullRect.Top + destRect.Y - cullRect.Left);
+				-protectedCullRect.Left,
+				-protectedCullRect.Top);
 			using (context.PushClip(destRect))
-			using (context.PushTransform(translate * scale)) {
+			using (context.PushTransform(translate * scale * Matrix.CreateTranslation(destRect.X, destRect.Y))) {
 				context.Custom(new MySvgCustomDrawOperation(
 					new Rect(0, 0, cullRect.Width, cullRect.Height),
 					source,
