@@ -16,7 +16,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
         public static readonly DirectProperty<ToolbarButtonItem, Object> DropDownControlProperty;
         public static readonly DirectProperty<ToolbarButtonItem, DropDownArrowVisibility> DropDownArrowVisibilityProperty;
         public static readonly DirectProperty<ToolbarButtonItem, DropDownOpenMode> DropDownOpenModeProperty;
-        public static readonly DirectProperty<ToolbarMenuItem, Boolean> IsPopupOpenProperty;
+        public static readonly DirectProperty<ToolbarButtonItem, Boolean> IsPopupOpenProperty;
         bool isPopupOpen;
         DropDownOpenMode dropDownOpenMode;
         Object dropDownControl;
@@ -30,7 +30,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
             nameof(DropDownOpenMode),
                 o => o.DropDownOpenMode, (o, value) => o.DropDownOpenMode = value, DropDownOpenMode.Default);
             // Defaults to two-way, so a bound source sees the popup open and close.
-            IsPopupOpenProperty = AvaloniaProperty.RegisterDirect<ToolbarMenuItem, bool>(
+            IsPopupOpenProperty = AvaloniaProperty.RegisterDirect<ToolbarButtonItem, bool>(
                 nameof(IsPopupOpen),
                 o => o.IsPopupOpen,
                 (o, v) => o.IsPopupOpen = v,
