@@ -8,6 +8,13 @@ public class ToolbarCollection : ObservableCollection<Toolbar> {
 	public ToolbarCollection(ToolbarManager manager) {
 		Manager = manager;
 	}
+	protected override void ClearItems() {
+		var toolbars = new Toolbar[Count];
+		CopyTo(toolbars, 0);
+		base.ClearItems();
+		foreach(Toolbar toolbar in toolbars)
+			toolbar.Manager = null;
+	}
 	public ToolbarManager Manager { get; private set; }
 	protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
 		base.OnCollectionChanged(e);
@@ -29,6 +36,13 @@ public class ToolbarCollection : ObservableCollection<Toolbar> {
 public class ToolbarContainerCollection : ObservableCollection<ToolbarContainerControl>	{
 	public ToolbarContainerCollection(ToolbarManager manager) {
 		Manager = manager;
+	}
+	protected override void ClearItems() {
+		var containers = new ToolbarContainerControl[Count];
+		CopyTo(containers, 0);
+		base.ClearItems();
+		foreach(ToolbarContainerControl c in containers)
+			c.Manager = null;
 	}
 	public ToolbarManager Manager { get; private set; }
 	protected override void OnCollectionChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
