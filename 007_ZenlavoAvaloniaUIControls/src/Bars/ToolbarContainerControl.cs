@@ -113,7 +113,7 @@ public class ToolbarContainerControl : ItemsControl {
 	protected virtual void OnVerticalLayoutModeChanged() {
 		// Text rotation only affects vertical containers.
 		if(!IsVertical) return;
-		foreach(Toolbar item in Items) {
+		foreach(Toolbar item in Items.OfType<Toolbar>().Union(GetRealizedContainers().OfType<Toolbar>())) {
 			item.UpdateLayoutPanel();
 		}
 	}
@@ -182,7 +182,7 @@ public class ToolbarContainerControl : ItemsControl {
 		}
 	}
 	protected virtual void OnOrientationChanged() {
-		foreach(Toolbar? toolbar in Items) {
+		foreach(Toolbar? toolbar in Items.OfType<Toolbar>().Union(GetRealizedContainers().OfType<Toolbar>())) {
 			toolbar?.UpdateOrientation();
 		}
 		PseudoClasses.Set(":vertical", Orientation == MxToolbarOrientation.Vertical);
