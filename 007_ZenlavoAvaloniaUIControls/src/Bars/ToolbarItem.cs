@@ -785,7 +785,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 		protected virtual void OnMouseDown(object sender, PointerPressedEventArgs e) {
 			if (e.Handled) return;
 
-			if (!Bounds.Contains(e.GetPosition(this))) {
+			if (!new Rect(Bounds.Size).Contains(e.GetPosition(this))) {
 				return;
 			}
 
