@@ -596,7 +596,10 @@ public class ToolbarManager : Border, IOpenedPopupsHolder {
 	protected internal void EndDragItem() {
 		// With no dragged item or no holder there is nothing to remove from, so the method leaves
 		// before touching any list.
-		if(this.DragItem?.Holder is null) return;
+		if(this.DragItem?.Holder is null) {
+			this.DragItem = null;
+			return;
+		}
 		if(DropTargetItem?.Holder is not null) {
 			// Dropping an item onto itself only ends the drag and leaves the list unchanged.
 			if(DropTargetItem == DragItem) {
@@ -650,6 +653,7 @@ public class ToolbarManager : Border, IOpenedPopupsHolder {
 		ToolbarContainerControl? cont = this.GetDockContainterFromPoint(screenPoint, false);
 		if(cont == null) {
 			DragItemWindow.State = ToolbarItemDragWindow.DragItemState.Remove;
+			ClearDropTargets();
 			return;
 		}
 		ToolbarContainerLayoutPanel? panel = cont.PanelCore;
