@@ -7,6 +7,13 @@ public class ToolbarManagerItemCollection : System.Collections.ObjectModel.Obser
 		Manager = manager;
 	}
 	public ToolbarManager Manager { get; private set; }
+	protected override void ClearItems() {
+		var items = new ToolbarItem[Count];
+		CopyTo(items, 0);
+		base.ClearItems();
+		foreach(ToolbarItem item in items)
+			item.Manager = null;
+	}
 	protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e) {
 		// Base notification runs first, so listeners see the change before ownership is updated.
 		base.OnCollectionChanged(e);
