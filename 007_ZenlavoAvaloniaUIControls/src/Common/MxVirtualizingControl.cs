@@ -238,7 +238,7 @@ public class MxVirtualizingControl : Control, ILogicalScrollable
 			double fixedElementsWidth = GetFixedElementsWidth != null ? GetFixedElementsWidth() : 0;
             // With unbounded width the viewport follows the widest row.
             CheckChanged(ref hViewport, () => double.IsInfinity(availableWidth) ? desiredWidth : availableWidth - fixedElementsWidth, ref changed);
-            CheckChanged(ref hExtent, () => GetElementWidth != null ? GetExtentWidth() : desiredWidth, ref changed);
+            CheckChanged(ref hExtent, () => GetExtentWidth != null ? GetExtentWidth() : desiredWidth, ref changed);
             CheckChanged(ref vExtent, () => GetItemCount(), ref changed);
             // Raised only on change, so an unchanged measure does not notify the scroll owner
             // again.
