@@ -535,7 +535,7 @@ public class MxWindow : Window {
 	private void OnDragBorderPointerPressed(object? sender, PointerPressedEventArgs e) {
 		// Tag carries the WindowEdge assigned in SetWindowEdges.
 		var windowEdge = ((Border)sender!).Tag;
-		if (windowEdge is null && !e.GetCurrentPoint(this).Properties.IsLeftButtonPressed) {
+		if (windowEdge is null || !e.GetCurrentPoint(this).Properties.IsLeftButtonPressed) {
 			return;
 		}
 		BeginResizeDrag((WindowEdge)windowEdge!, e);
