@@ -61,6 +61,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Common {
             /// one item skip the linear IndexOf search; -1 means no cached index.
             /// </summary>
             int lastChangedIndex = -1;
+            readonly ArrayList subscribedItems = new ArrayList();
             protected override void Subscribe() {
                 if(ListenToPropertyChanges)
                     SubscribePropertyChanged(Source);
@@ -101,30 +102,36 @@ namespace Zenlavo.AvaloniaUI.Controls.Common {
             void ResubscribePropertyChanged() {
                 // Unsubscribing first keeps an item from being subscribed twice and reporting each
                 // change twice.
-                UnsubscribePropertyChanged(Source);
+                UnsubscribePropertyChanged(new ArrayList(subscribedItems));
                 SubscribePropertyChanged(Source);
             }
             void SubscribePropertyChanged(IList items) {
                 if(items == null)
                     return;
                 for(int i = 0; i < items.Count; i++) {
-                    if(items[i] is INotifyPropertyChanged p)
+                    if(items[i] is INotifyPropertyChanged p) {
                         WeakEventHandlerManager.Subscribe<INotifyPropertyChanged, PropertyChangedEventArgs, NotifyCollectionChangedNotificationController>(p,
                             nameof(INotifyPropertyChanged.PropertyChanged), OnItemPropertyChanged);
+                        subscribedItems.Add(p);
+                    }
                 }
             }
             void UnsubscribePropertyChanged(IList items) {
                 if(items == null)
                     return;
                 for(int i = 0; i < items.Count; i++) {
-                    if(items[i] is INotifyPropertyChanged p)
+                    if(items[i] is INotifyPropertyChanged p) {
                         WeakEventHandlerManager.Unsubscribe<PropertyChangedEventArgs, NotifyCollectionChangedNotificationController>(p,
                             nameof(INotifyPropertyChanged.PropertyChanged), OnItemPropertyChanged);
+                        subscribedItems.Remove(p);
+                    }
                 }
             }
             void OnItemPropertyChanged(object sender, PropertyChangedEventArgs e) {
                 // The cached index is reused only while it is in range and still holds the sender;
                 // otherwise it is cleared and found again by search.
+                if(Source == null)
+                    return;
                 if(lastChangedIndex < Source.Count && lastChangedIndex >= 0) {
                     if(!object.Equals(Source[lastChangedIndex], sender))
                         lastChangedIndex = -1;
