@@ -661,6 +661,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Data.Filtering.Internal
                     {
                         return DebugFormatIn(node);
                     }
+                case NodeType.Aggregate:
+                    {
+                        return DebugFormatAggregate(node);
+                    }
                 default:
                     {
                         throw ExprExceptionsHelper.NewUnexpectedNodeTypeException(node.Type);
@@ -906,6 +910,17 @@ namespace Zenlavo.AvaloniaUI.Controls.Data.Filtering.Internal
         {
             FunctionExpressionNode fn = ExpInternalHelper.As<FunctionExpressionNode>(node);
             return (FormatFunctionName(fn.Name) + '(' + DebugFormatOperandList(fn.Operands) + ')', DebugPriority.Solid);
+        }
+
+        static (string Formatted, DebugPriority priority) DebugFormatAggregate(ExpressionNode node)
+        {
+            AggregateExpressionNode agn = ExpInternalHelper.As<AggregateExpressionNode>(node);
+            string opxq = FormatPropertyName(agn.CollectionNode.Name);
+            string opxw = CoreDebugToString(agn.Predicate).Formatted;
+            string aggrname = agn.AggregateName;
+            return (agn.AggregateArguments.Length == 0 && (string.IsNullOrEmpty(aggrname) || string.Equals("Exists", aggrname, StringComparison.OrdinalIgnoreCase))
+                ? opxq + '[' + opxw + ']'
+                : $"{opxq}[{opxw}].{FormatFunctionName(aggrname)}({DebugFormatOperandList(agn.AggregateArguments)})", DebugPriority.Solid);
         }
 
         /// <summary>
