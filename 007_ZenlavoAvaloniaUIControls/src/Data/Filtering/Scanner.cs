@@ -55,7 +55,7 @@ public partial class Scanner {
 		{
 			// The second character of a break pair clears the mark and advances neither the line
 			// nor the column.
-			if (pendingEOLToSkip == nextChar) pendingEOLToSkip = '\0';
+			if (pendingEOLToSkip == '\r' && nextChar == '\n') pendingEOLToSkip = '\0';
 			else
 			{
 				pendingEOLToSkip = nextChar;
