@@ -872,6 +872,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl
         }
 
         void OnColumnFilterModePropertyChanged() {
+            UpdateActualAutoFilterValue();
             DataControl?.UpdateFilter();
         }
 
@@ -1026,7 +1027,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl
                 InitialWidth = null;
             }
             if (Width.IsAbsolute)
-                ActualWidth = Width.Value;
+                SetActualWidth(Width.Value);
         }
         #endregion
 
