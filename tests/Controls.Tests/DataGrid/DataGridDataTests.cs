@@ -57,6 +57,11 @@ public class DataGridDataTests {
         Assert.Equal(37m, Convert.ToDecimal(data.DataController.GetTotalSummaryValue(sum)));
         grid.FilterString = "[Flow] >= 12";
         Assert.Equal(32m, Convert.ToDecimal(data.DataController.GetTotalSummaryValue(sum)));
+        // Grouped, the total still counts the data rows, not the group rows.
+        grid.Columns["Name"].SortDirection = ListSortDirection.Ascending;
+        grid.GroupCount = 1;
+        grid.FilterString = "[Flow] >= 5";
+        Assert.Equal(37m, Convert.ToDecimal(data.DataController.GetTotalSummaryValue(sum)));
     }
 
     // A FilterString the filter language can't read: the control has no place to report it (no error

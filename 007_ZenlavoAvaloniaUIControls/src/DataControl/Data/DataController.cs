@@ -192,7 +192,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data
             if (!sumItems.Any())
                 return;
             // Custom summaries run after the built-in ones and receive the row index range.
-            foreach (var (summary, value) in AccumulateSummaries(sumItems, 0, VisibleRowCount - 1))
+            foreach (var (summary, value) in AccumulateSummaries(sumItems, 0, TotalVisibleRowCount - 1))
                 totalSummaries[summary] = value;
             RaiseTotalSummariesChanged();
         }
@@ -1039,6 +1039,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data
             }
 
             int currentIndex = VisibleSourceIndexes.IndexOf(index);
+            int oldVisibleIndex = currentIndex >= 0 ? GetVisibleIndexByRowIndex(currentIndex) : -1;
             if (currentIndex >= 0)
             {
                 VisibleSourceIndexes.RemoveAt(currentIndex);
@@ -1058,10 +1059,13 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data
             totalSummaries.Clear();
             BuildTotalSummaries(DataControl.TotalSummaries);
 
-            if (newIndex > -1)
-                UpdateFocusedItemOnItemReplaced(currentIndex, GetVisibleIndexByRowIndex(newIndex));
+            int newVisibleIndex = newIndex > -1 ? GetVisibleIndexByRowIndex(newIndex) : -1;
+            if (oldVisibleIndex < 0)
+                UpdateFocusedItemOnItemAdded(newVisibleIndex);
+            else if (newVisibleIndex > -1)
+                UpdateFocusedItemOnItemReplaced(oldVisibleIndex, newVisibleIndex);
             else
-                UpdateFocusedItemOnItemRemoved(GetVisibleIndexByRowIndex(currentIndex));
+                UpdateFocusedItemOnItemRemoved(oldVisibleIndex);
 
             DataControl.EnqueueUpdateScrollPanel();
         }
