@@ -46,6 +46,16 @@ public class DataGridDataTests {
         Assert.Equal("Contains([Name], 'a')", grid.FilterString);
     }
 
+    // Alphanumeric text sort orders digit runs by value, also runs past the int range.
+    [AvaloniaFact]
+    public void AlphanumericSort_OrdersLongDigitRunsByValue() {
+        var grid = ShowGrid();
+        grid.TextSortMode = TextSortMode.Alphanumeric;
+        grid.ItemsSource = new List<Pump> { new() { Name = "a10000000000" }, new() { Name = "a9" } };
+        grid.Columns["Name"].SortDirection = ListSortDirection.Ascending;
+        Assert.Equal(new[] { "a9", "a10000000000" }, Names(grid));
+    }
+
     // A total summary adds up the visible rows and follows the filter.
     [AvaloniaFact]
     public void TotalSummary_SumsTheVisibleRows() {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
     /// <summary>
@@ -18,10 +17,10 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
                 if (j == y.Length) return i == x.Length ? 0 : 1;
                 var c = GetChunkRange(x, i, out var c1); var d = GetChunkRange(y, j, out var c2);
                 if (c1 && c2) {
-                    var num1 = int.Parse(x.AsSpan(i, c), NumberStyles.Integer); var num2 = int.Parse(y.AsSpan(j, d), NumberStyles.Integer);
+                    var numCmp = CompareDigitRuns(x, i, c, y, j, d);
                     // Runs with equal values but different leading zeros, such as "01" and "1",
                     // count as equal here and comparison moves on.
-                    if (num1 != num2) return num1 > num2 ? 1 : -1;
+                    if (numCmp != 0) return numCmp;
                 } else {
                     // Other chunks compare culture-sensitively over the shorter length. If that
                     // prefix is equal, the longer chunk sorts later.
@@ -31,6 +30,16 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
                 }
                 i += c; j += d;
             }
+        }
+        private static int CompareDigitRuns(string x, int i, int c, string y, int j, int d) {
+            while (c > 1 && char.GetNumericValue(x[i]) == 0) { i++; c--; }
+            while (d > 1 && char.GetNumericValue(y[j]) == 0) { j++; d--; }
+            if (c != d) return c > d ? 1 : -1;
+            for (var k = 0; k < c; k++) {
+                var a = char.GetNumericValue(x[i + k]); var b = char.GetNumericValue(y[j + k]);
+                if (a != b) return a > b ? 1 : -1;
+            }
+            return 0;
         }
         /// <summary>
         /// Returns the length of the run starting at startIndex, always at least 1. startIndex must
