@@ -19,7 +19,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
             Items = items;
             // Only ISerializable items are written out; the rest stay in Items for in-process
             // drags and are lost on serialization.
-            SerializableItems = [.. items.Where(x => x is ISerializable)];
+            SerializableItems = items.OfType<ISerializable>().ToArray();
         }
         public object[] Items { get; }
         object[] SerializableItems { get; }

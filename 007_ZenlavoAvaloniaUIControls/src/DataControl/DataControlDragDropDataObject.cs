@@ -30,7 +30,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
             this.Items = items;
             // Items that are not ISerializable stay in Items but are left out of the serialized
             // data; a null array throws here.
-            this.SerializableItems = items.Where(x => x is System.Runtime.Serialization.ISerializable).ToArray();
+            this.SerializableItems = items.OfType<System.Runtime.Serialization.ISerializable>().ToArray();
         }
         public object[] Items { get; }
         object[] SerializableItems { get; }
