@@ -43,7 +43,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
             // 7 comes first. With no sort columns the order is plain ascending.
             if (result == 0) {
                 result = index1.CompareTo(index2);
-                if (SortInfos.Count > 0 && SortInfos[SortInfos.Count - 1].SortDirection == System.ComponentModel.ListSortDirection.Descending)
+                if (SortInfos.Count > 0 && SortInfos[SortInfos.Count - 1]?.SortDirection == System.ComponentModel.ListSortDirection.Descending)
                     result = -result;
             }
             return result;

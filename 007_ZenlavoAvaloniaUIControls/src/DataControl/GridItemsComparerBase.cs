@@ -41,7 +41,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl {
             // descending last entry give Compare(3, 7) = 1, so 7 comes first.
             if(compareResult == 0) {
                 compareResult = index1.CompareTo(index2);
-                if(SortInfos.Count > 0 && SortInfos[SortInfos.Count - 1].SortDirection == ListSortDirection.Descending)
+                if(SortInfos.Count > 0 && SortInfos[SortInfos.Count - 1]?.SortDirection == ListSortDirection.Descending)
                     compareResult = -compareResult;
             }
             return compareResult;
