@@ -52,7 +52,8 @@ public abstract class DataControlExporter
 		if(RangeHelper.TryGetPageRanges(options.PageRange, out ranges))
 		{
 			int realCount = GetRealCount(Document.PageCount, ranges);
-			progressHelper.HandleProgress(Document.PageCount, Document.PageCount - realCount);
+			if(Document.PageCount > 0)
+				progressHelper.HandleProgress(Document.PageCount, Document.PageCount - realCount);
 		}
 		else
 			ranges = [new Range(1, Document.PageCount)];
