@@ -69,6 +69,8 @@ public class BandHeadersPanel : Panel {
             // The cached containers were chosen under the other visibility rule, so all of them
             // are dropped and the next measure builds them again.
             Children.Clear();
+            fixedLeftSeparator = null;
+            fixedRightSeparator = null;
             bandHeadersCache.Clear();
             freeContainers.Clear();
             InvalidateMeasure();
@@ -324,10 +326,11 @@ public class BandHeadersPanel : Panel {
         foreach (var bandInfo in bandsInfo) {
             // Check if band is at least partially visible
             if (!AllowVirtualization || (hOffset + bandInfo.HeaderWidth > visibleOffset && hOffset - visibleOffset < finalWidth)) {
-                childHeight = ArrangeChildBands(bandInfo.Children, hOffset, visibleOffset, finalWidth, finalHeight, clipLeft, clipWidth);
+                var ownChildHeight = ArrangeChildBands(bandInfo.Children, hOffset, visibleOffset, finalWidth, finalHeight, clipLeft, clipWidth);
+                childHeight = Math.Max(childHeight, ownChildHeight);
                 var container = bandHeadersCache[bandInfo];
                 // Each level sits directly above the height used by its own descendants.
-                container.Arrange(new(hOffset, finalHeight - headerHeight - childHeight, bandInfo.HeaderWidth, headerHeight));
+                container.Arrange(new(hOffset, finalHeight - headerHeight - ownChildHeight, bandInfo.HeaderWidth, headerHeight));
                 if (clipLeft > 0 || clipWidth < bandInfo.HeaderWidth) {
                     // Apply clip if band is partially visible
                     container.Clip = new RectangleGeometry(new(clipLeft, 0, Math.Min(clipWidth, bandInfo.HeaderWidth - clipLeft), headerHeight));
