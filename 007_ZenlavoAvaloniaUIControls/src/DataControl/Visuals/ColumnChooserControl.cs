@@ -24,8 +24,8 @@ public class ColumnChooserControl : TemplatedControl {
     private const string ScrollViewerElementName = "PART_ScrollViewer";
     private const string SearchEditorElementName = "PART_SearchEditor";
     private AutoScrollHelper autoScrollHelper;
-    public static readonly DirectProperty<SearchPanel, string> SearchTextProperty =
-            AvaloniaProperty.RegisterDirect<SearchPanel, string>(nameof(SearchText),
+    public static readonly DirectProperty<ColumnChooserControl, string> SearchTextProperty =
+            AvaloniaProperty.RegisterDirect<ColumnChooserControl, string>(nameof(SearchText),
                     o => o.SearchText,
                     (o, v) => o.SearchText = v);
     private string searchText;
