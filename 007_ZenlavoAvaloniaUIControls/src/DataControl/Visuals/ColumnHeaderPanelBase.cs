@@ -103,7 +103,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
 
         public IReadOnlyList<ContainerType> GetAllContainers()
         {
-            return Children.Cast<ContainerType>().ToList().AsReadOnly();
+            return Children.OfType<ContainerType>().ToList().AsReadOnly();
         }
 
         protected override Size MeasureOverride(Size availableSize)
@@ -308,6 +308,8 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
         void ClearContainers()
         {
             Children.Clear();
+            fixedLeftSeparator = null;
+            fixedRightSeparator = null;
             containers.Clear();
             freeContainers.Clear();
             reusableContainers.Clear();
