@@ -115,7 +115,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
 
         public IReadOnlyList<ContainerType> GetAllContainers()
         {
-            return Children.Cast<ContainerType>().ToList().AsReadOnly();
+            return Children.OfType<ContainerType>().ToList().AsReadOnly();
         }
 
         protected override Size MeasureOverride(Size availableSize)
