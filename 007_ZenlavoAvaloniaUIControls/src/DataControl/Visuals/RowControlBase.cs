@@ -25,8 +25,8 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
             AvaloniaProperty.RegisterDirect<RowControlBase, bool>(nameof(IsRowFocused), o => o.IsRowFocused, null);
         public static readonly DirectProperty<RowControlBase, bool> IsHorizontalLineVisibleProperty =
             AvaloniaProperty.RegisterDirect<RowControlBase, bool>(nameof(IsHorizontalLineVisible), o => o.IsHorizontalLineVisible, null);
-        public static readonly DirectProperty<CellControl, DataControlBase> DataControlProperty =
-            AvaloniaProperty.RegisterDirect<CellControl, DataControlBase>(nameof(DataControl), o => o.DataControl, null);
+        public static readonly DirectProperty<RowControlBase, DataControlBase> DataControlProperty =
+            AvaloniaProperty.RegisterDirect<RowControlBase, DataControlBase>(nameof(DataControl), o => o.DataControl, null);
 
         double levelIndent;
         int level;
