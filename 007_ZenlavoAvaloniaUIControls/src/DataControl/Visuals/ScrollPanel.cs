@@ -417,7 +417,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals {
         double CalculateScrollIntoViewDelta(int index, bool isScrollingDown, double averageHeight) {
             double targetPosition = 0;
             if (ContainerCount == 0) {
-                targetPosition = averageHeight * index;
+                targetPosition = averageHeight * index - viewport.Y;
             }
             else {
                 var container = isScrollingDown ? containers.Last() : containers.First();
