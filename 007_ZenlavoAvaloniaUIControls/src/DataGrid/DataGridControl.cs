@@ -1302,7 +1302,7 @@ public class DataGridControl : DataControlBase, IDataControl {
   public int FindRowByDisplayText(GridColumn column, string displayText) => FindRowByDisplayText(column.FieldName, displayText);
 
   void RefreshCell(int rowIndex, string fieldName) => 
-    UpdateVisibleRow(rowIndex, x => x.UpdateCellData(fieldName));
+    UpdateVisibleRow(rowIndex == AutoFilterRowIndex ? rowIndex : DataController.GetVisibleIndexByRowIndex(rowIndex), x => x.UpdateCellData(fieldName));
   
   protected internal virtual object? GetUnboundData(object item, string propertyName) {
     var col = Columns[propertyName];

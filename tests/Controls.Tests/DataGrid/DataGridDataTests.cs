@@ -4,9 +4,12 @@ using System.ComponentModel;
 using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.DataControl;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data;
+using Zenlavo.AvaloniaUI.Controls.DataControl.Visuals;
 using Zenlavo.AvaloniaUI.Controls.DataGrid;
 
 namespace Controls.Tests.DataGrid;
@@ -54,6 +57,19 @@ public class DataGridDataTests {
         grid.ItemsSource = new List<Pump> { new() { Name = "a10000000000" }, new() { Name = "a9" } };
         grid.Columns["Name"].SortDirection = ListSortDirection.Ascending;
         Assert.Equal(new[] { "a9", "a10000000000" }, Names(grid));
+    }
+
+    // In a grouped grid the visible index differs from the row index; SetCellValue still refreshes
+    // the edited row's cell.
+    [AvaloniaFact]
+    public void SetCellValue_InAGroupedGrid_ShowsTheNewValue() {
+        var grid = ShowGrid();
+        grid.AutoExpandAllGroups = true;
+        grid.GroupCount = 1;
+        grid.Columns["Name"].SortDirection = ListSortDirection.Ascending;
+        Dispatcher.UIThread.RunJobs();
+        grid.SetCellValue(grid.FindRowByValue("Name", "c"), "Flow", 99);
+        Assert.Contains(grid.GetVisualDescendants().OfType<CellControl>(), x => Equals(x.CellData.Value, 99));
     }
 
     // A total summary adds up the visible rows and follows the filter.
