@@ -56,6 +56,8 @@ namespace Zenlavo.AvaloniaUI.Controls.DataGrid.Internal {
                       (column) => options.ApplyFormattingToEntireColumn ? null : column.CellFormat);
                 NotifyExportProgress(index, options);
             }
+            while(groupStack.Count > 0)
+                groupStack.Pop().Dispose();
             OnAfterExportRows();
         }
         protected IExcelGroup ExportGroupRow(IExcelWorksheet worksheet, IEnumerable<XlsxExportColumn> columns, int rowIndex, int rowLevel, ExcelFormat format) {
