@@ -239,7 +239,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking {
             oldItem.DockParent = null;
             DockManager.SetDockManager(oldItem, null);
             newItem.DockParent = this;
-            DockManager.SetDockManager(newItem, null);
+            DockManager.SetDockManager(newItem, DockManager.GetDockManager(this));
             itemDockInfo.Disable(oldItem);
             oldItem.AfterRemove(this);
             newItem.AfterInsert(this);
