@@ -80,7 +80,7 @@ static class DockHelper {
             .Where(x => x is DockGroup { IsDocumentHost: true } && x.ActualIsVisible)
             .Where(x => FindAmongAncestors(item, y => y == x, y => y?.DockParent) == null)
             .Select(x => new { Item = x, Ancestor = FindCommonAncestor(item, x, z => z?.DockParent) })
-            .Where(x => x.Ancestor is not null)
+            .Where(x => x.Ancestor is not null && x.Ancestor != item)
             .MinBy(x => FindAncestorIndex(item, x.Ancestor, z => z?.DockParent));
         if (binding != null) {
             var (anotherItem, ancestor) = (binding.Item, binding.Ancestor);
