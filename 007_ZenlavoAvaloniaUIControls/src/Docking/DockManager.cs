@@ -1160,7 +1160,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking {
 			/// new one goes through the adapter. A null new item only removes the old one.
 			/// </summary>
 			private void ReplaceItemCore(object oldItem, object newItem) {
-				if(oldItem == null)
+				if(oldItem == null || ReferenceEquals(oldItem, newItem))
 					return;
 				if(newItem != null) {
 					if(itemToContainer.TryGetValue(oldItem, out DockItemBase container) && container.DockParent is DockGroup parent)

@@ -1,5 +1,7 @@
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Xunit;
@@ -48,5 +50,17 @@ public class LayoutRoundTripTests {
         Assert.Equal(new DockItemBase[] { a, b }, dock.Root.Items);
         Assert.Equal(new GridLength(100), a.DockWidth);
         Assert.Empty(dock.ClosedPanes);
+    }
+
+    // A bound item replaced by itself keeps one pane, and that pane goes when the item is removed.
+    [AvaloniaFact]
+    public void DockManager_ItemsSourceReplacedBySameItem_KeepsOnePaneForIt() {
+        var items = new ObservableCollection<string> { "a", "b" };
+        var dock = new DockManager { ItemsSource = items };
+        new Window { Content = dock }.Show();
+        items[0] = items[0];
+        Assert.Equal(new object[] { "a", "b" }, dock.GetItems().OfType<DockPane>().Select(x => x.DataContext));
+        items.RemoveAt(0);
+        Assert.Equal(new object[] { "b" }, dock.GetItems().OfType<DockPane>().Select(x => x.DataContext));
     }
 }
