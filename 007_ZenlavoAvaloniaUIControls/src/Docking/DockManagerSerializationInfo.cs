@@ -46,9 +46,8 @@ internal sealed class DockManagerSerializationInfo {
         var itemInfo = pInfo.Children.FirstOrDefault(x => x.Name == nameof(DockItemBase.SerializationInfo));
         if (itemInfo != null) {
             var idInfo = itemInfo.Children.FirstOrDefault(x => x.Name == nameof(ItemSerializationInfo.Id));
-            // idInfo is dereferenced unconditionally, so an entry whose SerializationInfo lacks an
-            // Id child throws here.
-            if (!string.IsNullOrEmpty(idInfo.Value))
+            // An entry whose SerializationInfo lacks an Id child is not looked up by id.
+            if (!string.IsNullOrEmpty(idInfo?.Value))
                 item = dockManager.FindCollectionItem(idInfo.Value);
             // When no existing item matches the saved id, a new one is created from the saved type
             // name and given the id as both Name and SerializableName, so later lookups by id find
@@ -57,7 +56,7 @@ internal sealed class DockManagerSerializationInfo {
                 var typeNameInfo = itemInfo.Children.FirstOrDefault(x => x.Name == "TypeName");
                 var createdItem = dockManager.CreateCollectionItem(typeNameInfo?.Value);
                 if (createdItem is not null) {
-                    createdItem.Name = createdItem.SerializableName = idInfo.Value;
+                    createdItem.Name = createdItem.SerializableName = idInfo?.Value;
                 }
                 item = createdItem;
             }
