@@ -391,7 +391,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
             if(item.IsInDocumentHost()) {
                 var root = item.GetDocumentHostRoot();
                 if(root != null) {
-                    var itemsToClose = root.GetNestedItems<DockPane>().Where(x => x != item);
+                    var itemsToClose = root.GetNestedItems<DockPane>().Where(x => x != item).Where(x => CanClose(x)).ToList();
                     Close(itemsToClose);
                 }
             }
