@@ -501,9 +501,9 @@ public class DockManagerCommandService : DockManagerServiceBase
 		DockGroup documentHostRoot = item.GetDocumentHostRoot();
 		if (documentHostRoot != null)
 		{
-			IEnumerable<DockPane> items = from x in documentHostRoot.GetNestedItems<DockPane>()
-				where x != item
-				select x;
+			IEnumerable<DockPane> items = (from x in documentHostRoot.GetNestedItems<DockPane>()
+				where x != item && CanClose(x)
+				select x).ToList();
 			Close(items);
 		}
 	}
@@ -559,9 +559,9 @@ public class DockManagerCommandService : DockManagerServiceBase
 	{
 		if (item.IsInDocumentHost())
 		{
-			// A horizontal group is created with DockType.Left, and a vertical one with
-			// DockType.Bottom.
-			DockManager.DockAsDocumentHost(item, item.DockParent, isHorizontal ? DockType.Left : DockType.Bottom);
+			// A horizontal group is created with DockType.Bottom, and a vertical one with
+			// DockType.Left.
+			DockManager.DockAsDocumentHost(item, item.DockParent, isHorizontal ? DockType.Bottom : DockType.Left);
 		}
 	}
 
