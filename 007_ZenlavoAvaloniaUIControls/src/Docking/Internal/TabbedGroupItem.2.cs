@@ -28,6 +28,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
         protected override void OnAttachedToVisualTree(VisualTreeAttachmentEventArgs e)
         {
             base.OnAttachedToVisualTree(e);
+            // Pane bindings released at detach are made again for the same DockItem.
+            if (paneDisposable == null)
+                BindPane(GetValue(DockManager.DockItemProperty));
             // Attaching can repeat, so the previous drag and context-menu registration is released
             // before a new one is made.
             pointerEventsSubscription?.Dispose();
@@ -49,8 +52,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
         {
             base.OnDetachedFromVisualTree(e);
             pointerEventsSubscription?.Dispose();
-            // Pane bindings are rebuilt only when DockItem changes again, not on reattach.
             paneDisposable?.Dispose();
+            paneDisposable = null;
             DockManagerEventSource.SetSource(this, null);
         }
 
@@ -77,10 +80,16 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
 
         private void OnDockItemChanged(AvaloniaPropertyChangedEventArgs ea)
         {
+            BindPane(ea.NewValue);
+        }
+
+        private void BindPane(object item)
+        {
             // Drop the previous pane's bindings first, so an old pane is not still linked to this
             // tab's selection and visibility.
             paneDisposable?.Dispose();
-            if (ea.NewValue is DockPane pane)
+            paneDisposable = null;
+            if (item is DockPane pane)
             {
                 if (pane.IsSelected)
                 {//OnDockLayoutManagerSelectedIndexChanged can be executed before the TabbedGroupItem container is prepared 

@@ -35,6 +35,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
 		}
 		protected override void OnAttachedToVisualTree(VisualTreeAttachmentEventArgs e) {
 			base.OnAttachedToVisualTree(e);
+			if(paneDisposable == null) {
+				BindPane(GetValue(DockManager.DockItemProperty));
+			}
 			// Disposes any earlier registration so that attaching again does not register twice.
 			pointerEventsSubscription?.Dispose();
 			if(DockManager.GetDockManager(this) is { } manager) {
@@ -54,6 +57,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
 			base.OnDetachedFromVisualTree(e);
 			pointerEventsSubscription?.Dispose();
 			paneDisposable?.Dispose();
+			paneDisposable = null;
 			DockManagerEventSource.SetSource(this, null);
 		}
 		protected override void LogicalChildrenCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e) {
@@ -75,8 +79,12 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
 			ControlBox.SetIsControlBox(closeButton, true);
 		}
 		void OnDockItemChanged(AvaloniaPropertyChangedEventArgs ea) {
+			BindPane(ea.NewValue);
+		}
+		void BindPane(object? item) {
 			paneDisposable?.Dispose();
-			if(ea.NewValue is DockPane pane) {
+			paneDisposable = null;
+			if(item is DockPane pane) {
 				// A selected pane selects this tab first, so the two-way binding's initial push
 				// from this tab does not clear the pane's selection.
 				if(pane.IsSelected) {
