@@ -127,7 +127,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
                 //the TabbedGroup.SelectedIndex can be restored from serialization before the IDockItemOwner adds this TabbedGroup to the visual tree. 
                 //So, set the proper TabbedGroupItemsControl.SelectedIndex here:
                 if (tabbedGroup.SelectedIndex != SelectedIndex)
-                    RaisePropertyChanged(SelectedIndexProperty, SelectedIndex, SelectedIndex);
+                    SelectedIndex = tabbedGroup.SelectedIndex;
             }
             // CreateCloseCommand returns null while no DockManager is reachable, so containers
             // prepared before attach may lack a close command. Refresh them here.
