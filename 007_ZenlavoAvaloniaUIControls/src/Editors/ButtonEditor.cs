@@ -51,6 +51,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
             // The command can execute only while the clear-value button is visible.
             // UpdateNullValueButtonVisibility raises CanExecuteChanged whenever that changes.
             SetNullValueCommand = new DelegateCommand(SetNullValue, () => IsNullValueButtonVisible);
+            SubscribeButtonCollection(buttons);
         }
 
         protected override void UnsubscribeComponents() {
