@@ -178,6 +178,8 @@ public class ColorEditor : TemplatedControl {
         } else if(change.Property == ThemePaletteProperty) {
             RemoveColorButtons();
             AddColorButtons();
+            if(platformColorsSelector is not null) platformColorsSelector.ItemsSource = DefaultColorCollections.Platform;
+            SelectPlatformColor(Color);
             CheckColorButtons(Color); 
         }else if(change.Property == ReadOnlyProperty) {
             ColorButtonsCollection.ForEach(b => b.IsEnabled = !ReadOnly);
