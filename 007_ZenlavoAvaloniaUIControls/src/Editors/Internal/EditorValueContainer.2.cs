@@ -95,6 +95,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Internal {
         public void UpdatePostMode() {
             postTimer?.Stop();
             RemovePostTimerCore();
+            ClearTempEditorValue();
         }
         public void UpdateValuePostDelay() {
             if(postTimer == null)
@@ -106,6 +107,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Internal {
                 return;
             }
             RemovePostTimerCore();
+            ClearTempEditorValue();
         }
         public void CancelPostUpdateValue() {
             if(postTimer == null)
@@ -130,7 +132,6 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Internal {
             if(postTimer == null)
                 return;
             shouldRemovePostTimer = false;
-            ClearTempEditorValue();
             // Unsubscribed and dropped so the next access builds a timer that uses the current
             // EditorValuePostDelay.
             PostTimer.Tick -= OnPostTimerElapsed;

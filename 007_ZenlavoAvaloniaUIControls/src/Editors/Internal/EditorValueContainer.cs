@@ -111,6 +111,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Internal {
                 return;
             postTimer.Stop();
             RemovePostTimerCore();
+            ClearTempEditorValue();
         }
         /// <summary>
         /// The interval is read only when the timer is created. If the timer is running, removal
@@ -124,6 +125,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Internal {
                 return;
             }
             RemovePostTimerCore();
+            ClearTempEditorValue();
         }
         public void CancelPostUpdateValue() {
             if(postTimer == null)
@@ -147,7 +149,6 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Internal {
             if(postTimer == null)
                 return;
             shouldRemovePostTimer = false;
-            ClearTempEditorValue();
             // Unhooked before the field is cleared, so the dropped timer no longer reaches this
             // container.
             PostTimer.Tick -= OnPostTimerElapsed;
