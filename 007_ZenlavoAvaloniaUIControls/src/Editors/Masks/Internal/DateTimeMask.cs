@@ -601,8 +601,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal {
                     var newYear = isUp ? oldYear + 1 : oldYear - 1;
                     if (newYear < 0 || newYear > DateTime.MaxValue.Year)
                         return False(out result);
-                    // A two-digit year part receives only the last two digits of the spun year.
-                    var newYearValue = part.GroupCount <= 2 ? newYear % 100 : newYear;
+                    // The spun year is applied as a full year, also for a two-digit year part.
+                    var newYearValue = newYear;
                     return ApplyValue(out result, prevValue, activePartIndex, newYearValue);
                 }
                 var ticks = part.GroupChar switch {
@@ -652,6 +652,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal {
                 // Cycle wraps within the part's bounds. For example, minute 59 up gives 0, and
                 // month 1 down gives 12.
                 var updatedValue = isUp ? (value >= max ? min : value + 1) : (value <= min ? max : value - 1);
+                // A two-digit year part is applied as a full year, as in SpinOverflowLimit.
+                if (part.GroupChar == 'y' && part.GroupCount <= 2)
+                    updatedValue = Pattern.Calendar.ToFourDigitYear(updatedValue);
                 return ApplyValue(out result, prevValue, activePartIndex, updatedValue);
             }
         }
