@@ -217,10 +217,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
 		async void OnPastingFromClipboard(object sender, RoutedEventArgs e) {
 			if(CurrentMask == null)
 				return;
+			e.Handled = true;
 			var clipboard = TopLevel.GetTopLevel(Editor)?.Clipboard;
 			if(clipboard != null)
 				OnTextInput(sender, new TextInputEventArgs { Text = await clipboard.TryGetTextAsync() });
-			e.Handled = true;
 		}
 		async void OnCuttingToClipboard(object sender, RoutedEventArgs e) {
 			if(CurrentMask == null)
