@@ -265,11 +265,13 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
             // closingPopupEventArgs null.
             OnPopupClosed(closingPopupEventArgs);
             PseudoClasses.Set(focusInPopup, false);
+            IsPopupOpen = false;
             var args = new ClosePopupEventArgs(PopupClosedEvent, closingPopupEventArgs == null ? PopupCloseMode.Cancel : closingPopupEventArgs.CloseMode, EditorValue);
             RaiseEvent(args);
         }
         void OnPopupOpened(object sender, EventArgs e) {
             OnPopupOpened();
+            IsPopupOpen = true;
             RaiseEvent(new RoutedEventArgs(PopupOpenedEvent));
         }
         internal void ClosePopup(PopupCloseMode closeMode) {
