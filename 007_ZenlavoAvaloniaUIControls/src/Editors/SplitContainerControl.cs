@@ -424,7 +424,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors
 			GridLength expandPanelLength = CollapsePanel == SplitContainerControlCollapsePanel.Panel1 ? Panel1Length : Panel2Length;
 			GridLength collapsePanelLength = CollapsePanel == SplitContainerControlCollapsePanel.Panel1 ? Panel2Length : Panel1Length;
 
-			if((expandPanelLength.IsAbsolute || expandPanelLength.IsAuto) && collapsePanelLength.IsAbsolute || collapsePanelLength.IsAuto) {
+			if((expandPanelLength.IsAbsolute || expandPanelLength.IsAuto) && (collapsePanelLength.IsAbsolute || collapsePanelLength.IsAuto)) {
 				expandCollapseState = new ExpandCollapseState(
 					new GridLength(expandDefinition.ActualWidth, GridUnitType.Pixel),
 					new GridLength(collapseDefinition.ActualWidth, GridUnitType.Pixel)
