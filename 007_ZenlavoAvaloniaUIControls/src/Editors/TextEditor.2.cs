@@ -358,7 +358,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
 				// The decorator is drawn only when both the brush and the EditorCornerRadius
 				// resource are found.
 				if (decoratorBackground != null && this.TryFindResource("EditorCornerRadius", out var cornerRadius) && cornerRadius is CornerRadius cornerRadiusValue) {
-					context.DrawRectangle(decoratorBackground, null, new (Bounds, cornerRadiusValue));
+					context.DrawRectangle(decoratorBackground, null, new (new Rect(Bounds.Size), cornerRadiusValue));
 				}
 			}
 		}
