@@ -442,7 +442,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors
 				var hoverDecoratorBrush = TryFindHoverDecoratorBrush();
 				this.TryFindResource("EditorCornerRadius", out var cornerRadiusObject);
 				if(hoverDecoratorBrush != null && cornerRadiusObject is CornerRadius cornerRadius) {
-					context.DrawRectangle(hoverDecoratorBrush, null, new RoundedRect(this.Bounds, cornerRadius));
+					context.DrawRectangle(hoverDecoratorBrush, null, new RoundedRect(new Rect(this.Bounds.Size), cornerRadius));
 				}
 			}
 		}
