@@ -196,7 +196,13 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
                 e.Property == ButtonSettings.GlyphProperty) {
                 // Content, template and glyph all decide which content control is built, so the
                 // border's child is replaced.
-                UpdateItem(button, x => x.Child = CreateItemContent(button));
+                UpdateItem(button, x => {
+                    Control content = CreateItemContent(button);
+                    content.HorizontalAlignment = Avalonia.Layout.HorizontalAlignment.Center;
+                    content.VerticalAlignment = Avalonia.Layout.VerticalAlignment.Center;
+                    x.Child = content;
+                });
+                RefreshButtonCss(button);
                 return;
             }
             if(e.Property == ToolTip.TipProperty) {
