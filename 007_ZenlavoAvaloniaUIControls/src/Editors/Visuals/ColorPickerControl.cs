@@ -551,6 +551,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals
 			}
 			else if (change.Property == CanvasOffsetProperty)
 			{
+				thumbHelper.SetCanvasOffset(CanvasOffset);
 				UpdateParametersOnBoundsChanged();
 			}
 		}
