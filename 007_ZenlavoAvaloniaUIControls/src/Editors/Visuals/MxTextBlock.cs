@@ -73,7 +73,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
             PrefixProperty.Changed.AddClassHandler<MxTextBlock>((x, e) => x.OnPrefixChanged());
             SuffixProperty.Changed.AddClassHandler<MxTextBlock>((x, e) => x.OnSuffixChanged());
             CustomContentProperty.Changed.AddClassHandler<MxTextBlock>((x, e) => x.OnCustomContentChanged((Control?)e.OldValue));
-            CustomContentMarginProperty.Changed.AddClassHandler<MxTextBlock>((x, e) => x.InvalidateMeasure());
+            CustomContentMarginProperty.Changed.AddClassHandler<MxTextBlock>((x, e) => { x.textLayout = null; x.InvalidateMeasure(); });
             HorizontalContentAlignmentProperty.Changed.AddClassHandler<MxTextBlock>((x, e) => x.InvalidateVisual());
         }
         public MxTextBlock() {
@@ -277,6 +277,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
                 // is rebuilt after them.
                 setTextLayout(CreatePrefixSuffixTextLayoutIfNeeded(textValue));
                 InvalidateTextLayout();
+            } else {
+                setTextLayout(null);
+                InvalidateTextLayout();
             }
             InvalidateMeasureOrVisual();
         }
@@ -322,6 +325,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
                 ((ISetLogicalParent)oldValue).SetParent(null);
                 VisualChildren.Remove(oldValue);
             }
+            textLayout = null;
             InvalidateMeasure();
         }
         protected override Size MeasureOverride(Size availableSize) {
