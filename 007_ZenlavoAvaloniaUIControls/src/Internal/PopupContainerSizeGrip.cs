@@ -19,6 +19,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Internal {
 
         private PopupContainerSizeGripLocation location;
 
+        public PopupContainerSizeGrip() {
+            PseudoClasses.Set(":bottom-right", true);
+        }
+
         public bool IsDragging { get; private set; }
 
         protected override void OnDragStarted(VectorEventArgs e) {
@@ -26,11 +30,11 @@ namespace Zenlavo.AvaloniaUI.Controls.Internal {
                 PopupRoot = TopLevel.GetTopLevel(this) as PopupRoot;
             var popup = Popup as ResizeablePopup;
             if(popup != null) {
-                popup.MinWidth = Owner.PopupMinWidth;
+                popup.MinWidth = Owner?.PopupMinWidth ?? popup.MinWidth;
                 // Holds the popup's position during the drag so growing it does not move it.
                 popup.LockPosition(this);
             }
-            Owner.OnDragStarted();
+            Owner?.OnDragStarted();
             base.OnDragStarted(e);
             IsDragging = true;
         }
@@ -42,7 +46,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Internal {
                 popup.UnlockPosition();
             // NaN means no explicit size was ever set, so nothing is passed to the owner.
             if(PopupRoot != null && !double.IsNaN(PopupRoot.Width) && !double.IsNaN(PopupRoot.Height)) {
-                Owner.SetSize(PopupRoot.Width, PopupRoot.Height);
+                Owner?.SetSize(PopupRoot.Width, PopupRoot.Height);
             }
             IsDragging = false;
         }
