@@ -1244,13 +1244,11 @@ AvaloniaProperty.RegisterAttached<ScrollViewer, Control, ScrollBarVisibility>(na
                 // With groups, a group row can be selected only in Multiple mode. With
                 // selectChildren, its visible children are selected as well.
                 if(IsGroupRow(itemIndex)) {
-                    if(value) {
-                        if(SelectionMode != ListViewItemSelectionMode.Multiple)
-                            return;
-                        SetGroupSelectedCore(itemIndex, value);
-                        if(selectChildren)
-                            SetChildrenSelected(itemIndex, value);
-                    }
+                    if(value && SelectionMode != ListViewItemSelectionMode.Multiple)
+                        return;
+                    SetGroupSelectedCore(itemIndex, value);
+                    if(selectChildren)
+                        SetChildrenSelected(itemIndex, value);
                 }
                 else {
                     SetItemSelectedCore(itemIndex, value);
