@@ -17,7 +17,7 @@ public class ListViewGroupControl : ListViewItemControl {
     private bool isExpanded;
     public ListViewGroupControl() {
         // The constructor creates its own data object and subscribes to it; a GroupData assigned
-        // later through the setter is not subscribed here.
+        // later is subscribed in the setter.
         this.groupData = new ListViewGroupData(this);
         this.groupData.PropertyChanged += GroupDataOnPropertyChanged;
     }
@@ -50,7 +50,15 @@ public class ListViewGroupControl : ListViewItemControl {
     }
     public ListViewGroupData GroupData {
         get => this.groupData;
-        set => SetAndRaise(GroupDataProperty, ref this.groupData, value);
+        set {
+            var oldData = this.groupData;
+            if(!SetAndRaise(GroupDataProperty, ref this.groupData, value))
+                return;
+            if(oldData != null)
+                oldData.PropertyChanged -= GroupDataOnPropertyChanged;
+            if(value != null)
+                value.PropertyChanged += GroupDataOnPropertyChanged;
+        }
     }
     public bool IsExpanded {
         get => this.isExpanded;
