@@ -744,6 +744,7 @@ namespace Zenlavo.AvaloniaUI.Controls.ListView.Visuals {
                 GenerationIndex++;
                 RemoveOldGenerationItems();
                 while (Children.Count > 0) {
+                    Children[0].ClearValue(RecycleKeyProperty);
                     RemoveInternalChild(Children[0]);
                 }
                 visualPool.Clear();
@@ -973,7 +974,7 @@ namespace Zenlavo.AvaloniaUI.Controls.ListView.Visuals {
                 var visualContainer = pool.Pop();
                 visualContainer.IsVisible = true;
                 if (visualContainer.GetVisualParent() == null) {
-                    Children.Add(visualContainer);
+                    AddInternalChild(visualContainer);
                 }
                 Owner.PrepareItemContainer(visualContainer, item, index);
                 Owner.ItemContainerPrepared(visualContainer, item, index);
@@ -1394,8 +1395,10 @@ namespace Zenlavo.AvaloniaUI.Controls.ListView.Visuals {
             int lineIndex = AvailableVCount == 0 ? 0 : (childIndex) / AvailableVCount;
             int visibleIndexY = childIndex - lineIndex * AvailableVCount;
 
-            return new RectUV(group.EndU + lineIndex * ItemSizeUV.U + Math.Max(lineIndex - 1, 0) * ItemIndent, 
-                group.V + visibleIndexY * ItemSizeUV.V + Math.Max(visibleIndexY - 1, 0) * ItemIndent, ItemSizeUV);
+            // Items of a group start one indent after its header, as the layout places them.
+            double headerIndent = parentIndex != -1 ? ItemIndent : 0;
+            return new RectUV(group.EndU + headerIndent + lineIndex * ItemSizeUV.U + lineIndex * ItemIndent, 
+                group.V + visibleIndexY * ItemSizeUV.V + visibleIndexY * ItemIndent, ItemSizeUV);
         }
 
         /// <summary>
@@ -1610,6 +1613,8 @@ namespace Zenlavo.AvaloniaUI.Controls.ListView.Visuals {
             }
 
             if (!Owner.GetHasGroups()) {
+                if (FocusedItemIndex - AvailableVCount < 0)
+                    return;
                 FocusedItemIndex -= AvailableVCount;
                 return;
             }
