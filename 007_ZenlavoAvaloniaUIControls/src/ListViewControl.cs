@@ -131,12 +131,16 @@ namespace Zenlavo.AvaloniaUI.Controls {
             if(e.OldItems != null) {
                 foreach(object? item in e.OldItems) {
                     int itemIndex = Items.IndexOf(item);
+                    if(itemIndex < 0)
+                        continue;
                     SetSelected(itemIndex, false);
                 }
             }
             if(e.NewItems != null) {
                 foreach(object? item in e.NewItems) {
                     int itemIndex = Items.IndexOf(item);
+                    if(itemIndex < 0)
+                        continue;
                     // Groups are never selected through SelectedItems; only plain items added to
                     // the collection take effect.
                     if(!WrapPanelOwner.GetIsGroupItem(itemIndex))
@@ -200,7 +204,30 @@ namespace Zenlavo.AvaloniaUI.Controls {
             ((ItemsSourceView)Items).CollectionChanged += ItemsOnCollectionChanged;
         }
         void ItemsOnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e) {
+            if(e.Action == NotifyCollectionChangedAction.Add && e.NewItems != null && e.NewStartingIndex >= 0) {
+                ShiftSelection(e.NewStartingIndex, e.NewItems.Count);
+            } else if(e.Action == NotifyCollectionChangedAction.Remove && e.OldItems != null && e.OldStartingIndex >= 0) {
+                for(int i = 0; i < e.OldItems.Count; i++) {
+                    if(itemsSelection.TryGetValue(e.OldStartingIndex + i, out bool selected) && selected)
+                        selectedItems?.Remove(e.OldItems[i]);
+                }
+                ShiftSelection(e.OldStartingIndex, -e.OldItems.Count);
+            }
             RefreshData();
+        }
+        void ShiftSelection(int startIndex, int delta) {
+            ShiftSelectionIndices(itemsSelection, startIndex, delta);
+            ShiftSelectionIndices(groupsSelection, startIndex, delta);
+        }
+        static void ShiftSelectionIndices(Dictionary<int, bool> selection, int startIndex, int delta) {
+            List<KeyValuePair<int, bool>> entries = selection.ToList();
+            selection.Clear();
+            foreach(KeyValuePair<int, bool> entry in entries) {
+                if(entry.Key < startIndex)
+                    selection[entry.Key] = entry.Value;
+                else if(delta > 0 || entry.Key >= startIndex - delta)
+                    selection[entry.Key + delta] = entry.Value;
+            }
         }
         protected override void OnApplyTemplate(TemplateAppliedEventArgs e) {
             base.OnApplyTemplate(e);
@@ -461,16 +488,13 @@ namespace Zenlavo.AvaloniaUI.Controls {
                     return;
                 }
                 // In grouped data, selecting a group is allowed only in Multiple mode and cascades
-                // to its direct children with updateParent false. Deselecting a group record is
-                // not handled here; the parent refresh below derives group state from children
-                // instead.
+                // to its direct children with updateParent false. Deselecting a group record
+                // clears its flag and cascades to its children the same way.
                 if(WrapPanelOwner.GetIsGroupItem(itemIndex)) {
-                    if(value) {
-                        if(SelectionMode != ListViewItemSelectionMode.Multiple)
-                            return;
-                        SetGroupSelectedCore(itemIndex, value);
-                        SetChildrenSelected(itemIndex, value);
-                    }
+                    if(value && SelectionMode != ListViewItemSelectionMode.Multiple)
+                        return;
+                    SetGroupSelectedCore(itemIndex, value);
+                    SetChildrenSelected(itemIndex, value);
                 } else {
                     SetItemSelectedCore(itemIndex, value);
                 }
