@@ -100,6 +100,9 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid {
         protected internal override void SetPropertyGrid(PropertyGridControl propertyGrid) {
             base.SetPropertyGrid(propertyGrid);
             OnItemsSourceChanged();
+            foreach(var item in Items) {
+                item.OnPropertyGridChanged();
+            }
             foreach(var row in AllRows) {
                 row.SetPropertyGrid(propertyGrid);
             }
