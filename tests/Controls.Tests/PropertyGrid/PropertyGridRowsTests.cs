@@ -2,9 +2,11 @@ using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
+using Avalonia.VisualTree;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.Editors;
 using Zenlavo.AvaloniaUI.Controls.PropertyGrid;
+using Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals;
 
 namespace Controls.Tests.PropertyGrid;
 
@@ -42,5 +44,22 @@ public class PropertyGridRowsTests {
         Assert.True(grid.PostEditor());
         Assert.Equal("valve", sample.Name);
         window.Close();
+    }
+
+    public class Tagged {
+        public object? Tag { get; set; }
+    }
+
+    // A row drawn by a cell template (no editor of its own) and not editable as text turns
+    // read-only without failing.
+    [AvaloniaFact]
+    public void TemplatedRow_TakesReadOnly() {
+        var grid = new PropertyGridControl { CellTemplate = new Avalonia.Controls.Templates.FuncDataTemplate<object>((_, _) => new TextBlock()) };
+        var window = new Window { Content = grid };
+        window.Show();
+        grid.SelectedObject = new Tagged();
+        Dispatcher.UIThread.RunJobs();
+        grid.Rows.OfType<PropertyGridCategoryRow>().SelectMany(c => c.Rows).OfType<PropertyGridRow>().Single().ReadOnly = true;
+        Assert.Contains(":readOnly", window.GetVisualDescendants().OfType<PropertyGridRowControl>().Single().Classes);
     }
 }

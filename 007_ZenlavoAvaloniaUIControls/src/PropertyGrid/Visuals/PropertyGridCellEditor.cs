@@ -69,7 +69,7 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals {
         protected internal override void UpdateReadOnlyProperties() {
             base.UpdateReadOnlyProperties();
             if (Row != null && !IsEditorValueBound && !Row.IsTextEditable)
-                Editor!.SetIsTextEditable(false);
+                Editor?.SetIsTextEditable(false);
         }
         protected override IDataTemplate? CellTemplate {
             get {

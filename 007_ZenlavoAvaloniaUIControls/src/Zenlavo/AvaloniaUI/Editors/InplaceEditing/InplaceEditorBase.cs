@@ -217,7 +217,8 @@ namespace Zenlavo.AvaloniaUI.Editors.InplaceEditing {
         }
 
         protected internal virtual void UpdateReadOnlyProperties() {
-            AvaloniaPropertyHelper.SetStyleValue(Editor, BaseEditor.ReadOnlyProperty, ReadOnly);
+            if(Editor != null)
+                AvaloniaPropertyHelper.SetStyleValue(Editor, BaseEditor.ReadOnlyProperty, ReadOnly);
         }
 
         void UpdateEditorMode() {
