@@ -51,7 +51,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
                     var itemLayout = RibbonPageGroupItemsPanel.GetLayoutInfo(ti);
                     // A nonzero column width from the panel replaces the item's own width, so
                     // items stacked in one column get equal widths.
-                    if(itemLayout != null && itemLayout.ColumnWidth != 0) {
+                    if(itemLayout != null && itemLayout.ColumnWidth != 0 && itemLocation != null) {
                         item.NavigationBounds = new Rect(itemLocation.Value, new Size(itemLayout.ColumnWidth, item.Bounds.Height));
                         continue;
                     }
