@@ -183,7 +183,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
             }
             base.OnKeyDownCore(e);
         }
-        protected internal virtual bool ActivateChildNavigation(INavigationItem item, bool selectChildItem) {
+        protected internal override bool ActivateChildNavigation(INavigationItem item, bool selectChildItem) {
             // Key tips are hidden before a child navigation (drop-down) takes over.
             if(IsKeyTipsActivated)
                 HotKeyManager.HideKeyTips();
