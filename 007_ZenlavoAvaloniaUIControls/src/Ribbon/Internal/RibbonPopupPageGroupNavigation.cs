@@ -4,7 +4,7 @@ using Zenlavo.AvaloniaUI.Controls.Bars.Internal;
 
 namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
     /// <summary>
-    /// Keyboard navigation inside a popped-up page group. Escape, or a vertical move from the top
+    /// Keyboard navigation inside a popped-up page group. Escape, or an upward move from the top
     /// row, hands focus back to the parent navigation.
     /// </summary>
     public class RibbonPopupPageGroupNavigation : RibbonNavigation {
@@ -86,8 +86,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
             base.OnKeyDownCore(e);
         }
         protected override void NavigateVertical(RibbonNavigationInfo info, NavigationPosition pos, int delta) {
-            // Any vertical move from the first row leaves the popup, whatever the delta.
-            if (pos.Row == 0) {
+            // An upward move from the first row leaves the popup.
+            if (pos.Row == 0 && delta < 0) {
                 ActivateParentNavigation();
             }
             else {
