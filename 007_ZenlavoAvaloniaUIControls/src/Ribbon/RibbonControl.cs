@@ -128,9 +128,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon
       AvaloniaProperty.RegisterDirect<RibbonControl, bool>("AllowQuickAccessToolbarCustomizationMenu",
         o => o.AllowQuickAccessToolbarCustomizationMenu, (o, v) => o.AllowQuickAccessToolbarCustomizationMenu = v, true);
 
-    public static readonly DirectProperty<RibbonPage, string> ApplicationButtonKeyTipProperty =
-      AvaloniaProperty.RegisterDirect<RibbonPage, string>("ApplicationButtonKeyTip",
-        o => o.KeyTip, (o, v) => o.KeyTip = v);
+    public static readonly DirectProperty<RibbonControl, string> ApplicationButtonKeyTipProperty =
+      AvaloniaProperty.RegisterDirect<RibbonControl, string>("ApplicationButtonKeyTip",
+        o => o.ApplicationButtonKeyTip, (o, v) => o.ApplicationButtonKeyTip = v);
 
     public static readonly DirectProperty<RibbonControl, object> ApplicationButtonDropDownControlProperty =
       AvaloniaProperty.RegisterDirect<RibbonControl, object>("ApplicationButtonDropDownControl",

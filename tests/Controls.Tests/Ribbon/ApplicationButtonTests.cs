@@ -1,6 +1,7 @@
 using System.Linq;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Data;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
@@ -40,6 +41,19 @@ public class ApplicationButtonTests {
         window.MouseDown(center, MouseButton.Left);
         window.MouseUp(center, MouseButton.Left);
         Assert.False(menu.IsOpen);
+        window.Close();
+    }
+
+    // A key tip bound on the ribbon reaches its application button.
+    [AvaloniaFact]
+    public void BoundApplicationButtonKeyTip_ReachesTheButton() {
+        var ribbon = new RibbonControl { DataContext = "F" };
+        ribbon.Bind(RibbonControl.ApplicationButtonKeyTipProperty, new Binding());
+        ribbon.Pages.Add(new RibbonPage { Header = "Main" });
+        var window = new Window { Content = new ToolbarManager { IsWindowManager = true, Child = ribbon } };
+        window.Show();
+        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+        Assert.Equal("F", window.GetVisualDescendants().OfType<RibbonApplicationButton>().Single().KeyTip);
         window.Close();
     }
 }
