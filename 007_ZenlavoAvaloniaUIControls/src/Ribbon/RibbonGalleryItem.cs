@@ -504,7 +504,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon {
                 return selectedItems;
             }
             set {
-                selectedItems = value;
+                SetAndRaise(SelectedItemsProperty, ref selectedItems, value);
                 OnSelectedItemsChanged();
             }
         }
@@ -590,7 +590,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon {
             galleryItem.Bind(ItemsSourceProperty, new PropertySubscriber<IEnumerable>(galleryItem, this, ItemsSourceProperty));
             galleryItem.Bind(MinColumnCountProperty, new PropertySubscriber<int>(galleryItem, this, MinColumnCountProperty));
             galleryItem.Bind(MaxColumnCountProperty, new PropertySubscriber<int>(galleryItem, this, MaxColumnCountProperty));
-            galleryItem.Bind(MinColumnCountProperty, new PropertySubscriber<int>(galleryItem, this, MinColumnCountProperty));
+            galleryItem.Bind(ItemSelectionModeProperty, new PropertySubscriber<RibbonGalleryItemSelectionMode>(galleryItem, this, ItemSelectionModeProperty));
+            galleryItem.Bind(IsDropDownHeaderVisibleProperty, new PropertySubscriber<bool>(galleryItem, this, IsDropDownHeaderVisibleProperty));
             galleryItem.Bind(MaxDropDownRowCountProperty, new PropertySubscriber<int>(galleryItem, this, MaxDropDownRowCountProperty));
             galleryItem.Bind(MaxDropDownColumnCountProperty, new PropertySubscriber<int>(galleryItem, this, MaxDropDownColumnCountProperty));
             galleryItem.Bind(ItemTemplateProperty, new PropertySubscriber<IDataTemplate>(galleryItem, this, ItemTemplateProperty));
