@@ -358,7 +358,7 @@ public class RibbonPopupGallery : PopupMenu, IGalleryItemsOwner, IResizeablePopu
         }
         set
         {
-            selectedItems = value;
+            SetAndRaise(SelectedGalleryItemsProperty, ref selectedItems, value);
             OnSelectedItemsChanged();
         }
     }
