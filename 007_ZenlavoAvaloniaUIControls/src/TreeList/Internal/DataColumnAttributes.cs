@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
+using System.Linq;
 using Zenlavo.AvaloniaUI.Controls.DataControl.Data;
 
 namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal;
@@ -24,7 +25,7 @@ public class DataColumnAttributes {
 	void ReadAttribute<AttributeType>(DataColumnInfo columnInfo, Action<AttributeType> updateProperties) where AttributeType : Attribute {
 		// Looks up only the attribute registered on the property descriptor; an absent attribute
 		// leaves the matching properties untouched.
-		if(columnInfo.PropertyDescriptor.Attributes[typeof(AttributeType)] is AttributeType attribute) {
+		if(columnInfo.PropertyDescriptor.Attributes.OfType<AttributeType>().FirstOrDefault() is AttributeType attribute) {
 			updateProperties(attribute);
 		}
 	}
