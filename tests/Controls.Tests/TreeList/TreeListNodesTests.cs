@@ -42,4 +42,20 @@ public class TreeListNodesTests {
         tree.FilterMode = FilterMode.ShowMatchesWithAncestors;
         Assert.Equal(new[] { "plant", "pump", "valve" }, Visible(tree));
     }
+
+    // A value typed into an unbound column of a bound tree goes to the column's data handler,
+    // which keeps it per node and gives it back.
+    [AvaloniaFact]
+    public void UnboundColumnValue_GoesToTheDataHandler() {
+        var tree = ShowTree();
+        var notes = new Dictionary<TreeListNode, object?>();
+        tree.CustomUnboundColumnData += (_, e) => {
+            if (e.IsGettingData) e.Value = notes.GetValueOrDefault(e.Node);
+            else notes[e.Node] = e.Value;
+        };
+        tree.Columns.Add(new TreeListColumn { FieldName = "Note", UnboundDataType = typeof(string) });
+        var node = tree.GetNodeByVisibleIndex(0);
+        tree.SetCellValue(node, "Note", "checked");
+        Assert.Equal("checked", tree.GetCellValue(node, "Note"));
+    }
 }

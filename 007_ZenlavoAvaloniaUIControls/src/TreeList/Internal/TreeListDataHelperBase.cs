@@ -59,7 +59,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
             if (columnInfo == null) return;
             if (columnInfo.PropertyDescriptor is TreeListUnboundColumnDataPropertyDescriptor)
                 columnInfo.PropertyDescriptor.SetValue(node, columnInfo.ConvertValue(value));
-            if (node.Content != null)
+            else if (node.Content != null)
                 columnInfo.PropertyDescriptor.SetValue(node.Content, columnInfo.ConvertValue(value));
         }
         public void SetValue(object item, string fieldName, object value)
