@@ -341,7 +341,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal {
         }
         object GetItem(int index) {
             // An out-of-range index gives null, and the caller then ignores the change.
-            return ListSource?.Count > index ? ListSource[index] : null;
+            return index >= 0 && ListSource?.Count > index ? ListSource[index] : null;
         }
         #endregion
         #region Nodes Operations
