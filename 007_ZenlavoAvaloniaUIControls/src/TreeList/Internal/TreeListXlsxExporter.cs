@@ -52,6 +52,9 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
                     NotifyExportProgress(rowIndex++, options);
                 }
             }
+            while (groupEntities.Count > 0) {
+                groupEntities.Pop().Dispose();
+            }
         }
 
         int CalcTotalVisibleNodesCount() {
