@@ -17,7 +17,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
         [DllImport(LibX11Name)]
         static extern IntPtr XOpenDisplay([MarshalAs(UnmanagedType.LPUTF8Str)] string displayName);
         [DllImport(LibX11Name)]
-        static extern string XDisplayString(IntPtr display);
+        static extern IntPtr XDisplayString(IntPtr display);
         [System.Flags]
         enum SetWindowPosFlags : uint
         {
@@ -43,7 +43,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
             IntPtr intPtr = XOpenDisplay(null);
             if (intPtr != IntPtr.Zero)
             {
-                string text = XDisplayString(intPtr);
+                string text = Marshal.PtrToStringAnsi(XDisplayString(intPtr));
                 if (!string.IsNullOrEmpty(text))
                 {
                     // A display name containing "localhost" counts as forwarded. No display, or an
