@@ -243,8 +243,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
                 // Changing the column count changes every group's height, so the position cache
                 // has to be rebuilt.
                 AvailableVCount = CalcAvailableVCount(ViewportUVBounds);
-                TopVisibleIndex = GetTopVisibleIndex(items, ScrollPosition);
                 if(av != AvailableVCount) cacheReady = false;
+                TopVisibleIndex = GetTopVisibleIndex(items, ScrollPosition);
                 // Regeneration is skipped when the column count and top index are unchanged and
                 // the realized range still covers the viewport exactly.
                 if(av != AvailableVCount || tv != TopVisibleIndex || ShouldUpdateVisibleItems(items, ViewportUVBounds)) {
@@ -376,6 +376,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
                 visibleItemsReady = true;
                 return new List<WrapItemInfo>();
             }
+            if(topVisibleIndex >= count) topVisibleIndex = count - 1;
             RectUV topVisibleBounds = GetItemBounds(items, topVisibleIndex);
 
             WrapLayoutInfo layoutInfo = new WrapLayoutInfo {
@@ -425,6 +426,10 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
                 // recycled before the children are dropped.
                 GenerationIndex++;
                 RemoveOldGenerationItems();
+                foreach(var child in Children) {
+                    if(child.GetValue(RecycleKeyProperty) == ItemIsItsOwnContainerKey)
+                        child.ClearValue(RecycleKeyProperty);
+                }
                 Children.Clear();
                 visualPool.Clear();
             } finally {
@@ -596,6 +601,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
             if(visualPool.TryGetValue(recycleKey, out var st) && st.Count > 0) {
                 var container = st.Pop();
                 container.IsVisible = true;
+                string otherClass = info.IsGroupItem ? ItemClass : GroupClass;
+                if(!string.IsNullOrEmpty(otherClass))
+                    container.Classes.Remove(otherClass);
                 generator.PrepareItemContainer(container, item, visibleIndex);
                 generator.ItemContainerPrepared(container, item, visibleIndex);
                 return container;
@@ -777,9 +785,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
             double current = 0;
             int count = items.Count;
             for(int i = 0; i < count; i++) {
-                if(Owner.GetIsGroupItem(i)) {
-                    // CacheGroup also caches the nested child groups, and those are then reached
-                    // again by this loop; this re-caching is not filtered out.
+                if(Owner.GetIsGroupItem(i) && Owner.GetParentIndex(i) == -1) {
+                    // CacheGroup also caches the nested child groups, so only top-level groups
+                    // are passed to it here.
                     current = CacheGroup(current, items, i);
                 }
             }
@@ -845,8 +853,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
                 int rowIndex = AvailableVCount == 0 ? 0 : indexInParent / AvailableVCount;
                 int colIndex = indexInParent - rowIndex * AvailableVCount;
                 return new RectUV(
-                    startPos.EndU + rowIndex * ItemSizeUV.U + Math.Max(rowIndex - 1, 0) * ItemIndent,
-                    startPos.V + colIndex * ItemSizeUV.V + Math.Max(colIndex - 1, 0) * ItemIndent,
+                    startPos.EndU + rowIndex * (ItemSizeUV.U + ItemIndent),
+                    startPos.V + colIndex * (ItemSizeUV.V + ItemIndent),
                     ItemSizeUV);
             }
         }
@@ -994,6 +1002,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
             if(NavigateAnchorColumn == -1)
                 NavigateAnchorColumn = CalcItemColumn(FocusedItem, FocusedItemIndex);
             if(!Owner.GetHasGroups()) {
+                if(FocusedItemIndex - AvailableVCount < 0)
+                    return;
                 FocusedItemIndex -= AvailableVCount;
             }
             else if(Owner.GetIsGroupItem(FocusedItemIndex)) {
@@ -1004,13 +1014,13 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
                     return;
                 }
                 else {
-                    int childrenCount = Owner.GetGroupChildrenCount(FocusedItemIndex);
-                    int firstChildIndex = Owner.GetFirstChildIndex(FocusedItemIndex);
-                    int childRowsCount = CalcItemRowCount(childrenCount - 1);
-                    int focusedIndex = firstChildIndex + childRowsCount * AvailableVCount + NavigateAnchorColumn;
+                    int childrenCount = Owner.GetGroupChildrenCount(itemIndex);
+                    int firstChildIndex = Owner.GetFirstChildIndex(itemIndex);
+                    int childRowsCount = CalcItemRowCount(childrenCount) - 1;
+                    int focusedIndex = childRowsCount * AvailableVCount + NavigateAnchorColumn;
                     if(focusedIndex >= childrenCount)
                         focusedIndex = childrenCount - 1;
-                    FocusedItemIndex = focusedIndex;
+                    FocusedItemIndex = firstChildIndex + focusedIndex;
                     return;
                 }
             }
