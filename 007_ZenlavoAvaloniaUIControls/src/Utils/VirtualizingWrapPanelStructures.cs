@@ -69,7 +69,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
                 // Moves the cursor past the cell plus an indent, so the indent appears only
                 // between cells in a row.
                 Current = new SizeUV(Current.U, Current.V + ItemIndent + size.V);
-                RowSizeU = size.U;
+                RowSizeU = Math.Max(RowSizeU, size.U);
             }
         }
         public class WrapItemInfo
