@@ -87,7 +87,7 @@ namespace Zenlavo.AvaloniaUI.Editors.InplaceEditing {
                 var caretIndex = editor.CaretIndex;
                 if (editor.SelectionStart != editor.SelectionEnd)
                     return editor.SelectedText != editor.Text || e.KeyModifiers.HasFlag(KeyModifiers.Control);
-                return caretIndex < editor.Text.Length;
+                return caretIndex < (editor.Text?.Length ?? 0);
             }
 
             if (e.Key == Key.Left || e.Key == Key.Home) {
