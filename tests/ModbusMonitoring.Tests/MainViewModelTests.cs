@@ -171,7 +171,7 @@ public sealed class RegisterTests
     [InlineData(33024, ERegisterType.Undefined, null, null)]
     [InlineData(33025, ERegisterType.Zone, 1, 1)]
     [InlineData(46079, ERegisterType.Zone, 51, 255)]
-    [InlineData(46080, ERegisterType.Undefined, null, null)]
+    [InlineData(49152, ERegisterType.Undefined, null, null)]
     public void CalcType_OnTheRangeEdges(int value, ERegisterType type, int? panel, int? address)
     {
         var register = new Register(1) { WriteValue = (ushort)value };
@@ -184,7 +184,7 @@ public sealed class RegisterTests
         var register = new Register(7) { Type = ERegisterType.Zone, PanelAddress = 63, Address = 255 };
         register.CalcValue();
         Assert.Equal(0xBFFF, register.WriteValue);
-        Assert.Equal((ERegisterType.Undefined, (int?)null), (register.Type, register.PanelAddress));
+        Assert.Equal((ERegisterType.Zone, (int?)63, (int?)255), (register.Type, register.PanelAddress, register.Address));
 
         register = new Register(7) { Type = ERegisterType.Pi, PanelAddress = 2, Address = 5 };
         register.CalcValue();

@@ -91,9 +91,9 @@ internal sealed partial class Register : ObservableObject
                 Address = value - (PanelAddress * 256);
                 break;
             // Zone values carry bit 15 (32768) on top of panel*256+address. For example, 33025 =
-            // 32768 + 1*256 + 1 gives panel 1, zone 1, and 46079 - 32768 = 13311 gives panel 51,
+            // 32768 + 1*256 + 1 gives panel 1, zone 1, and 49151 - 32768 = 16383 gives panel 63,
             // address 255.
-            case >= 33025 and <= 46079: // Зона
+            case >= 33025 and <= 49151: // Зона
                 Type = ERegisterType.Zone;
                 PanelAddress = (value - 32768) / 256;
                 Address = value - 32768 - (PanelAddress * 256);
