@@ -290,7 +290,7 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
             // Devices whose panel is itself among the selected parents are skipped, so each
             // panel's own request covers them and no device is asked twice.
             return el is not DeviceElement e || parents.Contains(e.PanelAddress) is false;
-        });
+        }).ToList();
 
         this.IsCollectDeviceType = true;
         await Task.Run(() =>
