@@ -260,9 +260,9 @@ namespace TallaRen.Vesta.Monitoring.ViewModels
         [RelayCommand()]
         private void Hide()
         {
-            // The toggle only happens when HideElement equals the current IsHide. A repeated call
+            // The toggle only happens when HideElement differs from the current IsHide. A repeated call
             // with the same state does nothing.
-            if (SelectedElement == null || HideElement == !SelectedElement.IsHide)
+            if (SelectedElement == null || HideElement == SelectedElement.IsHide)
                 return;
 
             SelectedElement.IsHide = !SelectedElement.IsHide;
