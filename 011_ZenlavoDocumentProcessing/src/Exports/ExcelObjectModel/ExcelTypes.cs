@@ -14,6 +14,7 @@ namespace Zenlavo.DocumentProcessing.Exports.ExcelObjectModel {
         void EndColumn();
         IExcelRow BeginRow();
         IExcelRow BeginRow(int rowIndex);
+        void SkipRows(int count);
         void EndRow();
         IExcelCell BeginCell();
         IExcelCell BeginCell(int columnIndex);

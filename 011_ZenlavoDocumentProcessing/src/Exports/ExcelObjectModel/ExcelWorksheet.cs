@@ -83,7 +83,7 @@ namespace Zenlavo.DocumentProcessing.Exports.ExcelObjectModel {
         }
 
         public void SkipRows(int count) {
-            Exporter.BeginRow();
+            Exporter.SkipRows(count);
         }
 
         public void EndRow(IExcelRow row) {

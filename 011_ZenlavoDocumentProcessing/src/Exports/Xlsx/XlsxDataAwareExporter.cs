@@ -105,6 +105,7 @@ namespace Zenlavo.DocumentProcessing.Exports.Xlsx {
             nextCellIndex = 0;
             return currentRow;
         }
+        public void SkipRows(int count) => nextRowIndex += count;
         public void EndRow() {
             var row = sheet.GetRow(currentRow.RowIndex) ?? sheet.CreateRow(currentRow.RowIndex);
             if(currentRow.HeightInPoints >= 0)
