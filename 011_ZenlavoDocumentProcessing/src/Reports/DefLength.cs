@@ -42,6 +42,7 @@ namespace Zenlavo.DocumentProcessing.Reports {
 		/// allLengths the divisor is zero.
 		/// </summary>
 		public static float ToPoints(this MxLength length, IEnumerable<MxLength> allLengths, float basis) {
+			if (!length.IsStar) return length.ToPoints();
 			float absolutePointOffset = allLengths.Where(x => !x.IsStar).Select(x => x.ToPoints()).Sum();
 			float percentOffset = allLengths.Where(x => x.UnitType == MxUnitType.Star).Select(x => x.Value).Sum();
 			return Math.Max(0, basis - absolutePointOffset) / percentOffset * length.Value;
