@@ -27,6 +27,12 @@ namespace Zenlavo.DocumentProcessing.Reports {
 		public bool Landscape {
 			get => landscape;
 			set {
+				if (paperKind == PaperKind.Custom) {
+					if (landscape != value)
+						(paperWidth, paperHeight) = (paperHeight, paperWidth);
+					landscape = value;
+					return;
+				}
 				landscape = value;
 				paperWidth = MxLength.FromPoints(PaperKind.GetPaperWidth(value), paperWidth.UnitType);
 				paperHeight = MxLength.FromPoints(PaperKind.GetPaperHeight(value), paperHeight.UnitType);
