@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace Zenlavo.Drawing.Internal
@@ -42,7 +43,16 @@ namespace Zenlavo.Drawing.Internal
         {
             // CreateView adds the caller's reference, so the returned wrapper must be disposed, or
             // finalized, to let the entry be freed.
-            var value = dictionary.GetOrAdd(key, CreateContainer, factoryArgument).CreateView();
+            ValueWrapper<TValue> value = null;
+            while (value == null)
+            {
+                var container = dictionary.GetOrAdd(key, CreateContainer, factoryArgument);
+                lock (container)
+                {
+                    if (dictionary.TryGetValue(key, out var current) && ReferenceEquals(current, container))
+                        value = container.CreateView();
+                }
+            }
 
             RunCleanUpIfNeeded();
             
@@ -70,15 +80,18 @@ namespace Zenlavo.Drawing.Internal
                 var container = pair.Value;
                 // A count above 1 means some wrapper other than the cache's own reference is still
                 // alive.
-                if (container.HasLiveKids)
-                    continue;
-
-                if (dictionary.TryRemove(pair.Key, out container))
+                lock (container)
                 {
-                    // Removal and the size decrement happen only when TryRemove succeeds, so an
-                    // entry is uncounted once. Release then drops the cache's own reference.
-                    Interlocked.Add(ref currentSize, -container.Value.Size);
-                    container.Release();
+                    if (container.HasLiveKids)
+                        continue;
+
+                    if (((ICollection<KeyValuePair<TKey, ValueContainer<TValue>>>)dictionary).Remove(pair))
+                    {
+                        // Removal and the size decrement happen only when the removal succeeds, so an
+                        // entry is uncounted once. Release then drops the cache's own reference.
+                        Interlocked.Add(ref currentSize, -container.Value.Size);
+                        container.Release();
+                    }
                 }
             }
         }
