@@ -339,6 +339,15 @@ namespace Zenlavo.Drawing.Internal {
             // Relies on the lines being in ascending text order with no overlap.
             int? lineIndex = BinarySearch(0, lines.Count, index => {
                 var line = lines[index];
+                if(line.EndTextIndex < line.StartTextIndex) {
+                    // A line without text orders by the nearest earlier line that has text.
+                    for(int prev = index - 1; prev >= 0; prev--) {
+                        if(lines[prev].EndTextIndex >= lines[prev].StartTextIndex) {
+                            return lines[prev].EndTextIndex < textPosition ? -1 : 1;
+                        }
+                    }
+                    return -1;
+                }
                 if(line.EndTextIndex < textPosition) {
                     return -1;
                 }
@@ -539,14 +548,15 @@ namespace Zenlavo.Drawing.Internal {
                         break;
                     }
                 }
-                // A line with no ink resets both minLeft and maxRight to its Left, which overrides
+                // A line with no ink widens minLeft and maxRight only as far as its Left, keeping
                 // values taken from earlier lines.
                 if(!isLineBoundsDetected) {
-                    minLeft = line.Left;
-                    maxRight = line.Left;
+                    minLeft = Math.Min(minLeft, line.Left);
+                    maxRight = Math.Max(maxRight, line.Left);
                 } else {
                     minTop = Math.Min(minTop, line.Top);
                     maxBottom = Math.Max(maxBottom, line.Bottom);
+                    isLineBoundsDetected = false;
                     for(int i = clusters.Count - 1; i >= 0; i--) {
                         var cluster = clusters[i];
                         var glyphs = cluster.Cluster.Glyphs;
