@@ -52,9 +52,9 @@ namespace Zenlavo.Drawing.Linux {
 
 
         private IReadOnlyDictionary<string, IFontFamily> CreateFamilies() {
-            // Family names are matched case-insensitively. Names that differ only in case would
-            // collide and make ToDictionary throw.
-            return fontSet.GetFonts().GroupBy(f => f.Family).ToDictionary(g => g.Key, g => (IFontFamily)new FontConfigFontFamily(g.Key, g.ToArray()), StringComparer.InvariantCultureIgnoreCase);
+            // Family names are matched case-insensitively. Names that differ only in case are
+            // grouped into one family.
+            return fontSet.GetFonts().GroupBy(f => f.Family, StringComparer.InvariantCultureIgnoreCase).ToDictionary(g => g.Key, g => (IFontFamily)new FontConfigFontFamily(g.Key, g.ToArray()), StringComparer.InvariantCultureIgnoreCase);
         }
 
         public void Dispose() {
