@@ -138,15 +138,16 @@ namespace Zenlavo.Drawing.Linux
                 {
                     char currentChar = text[offset];
                     int code = currentChar;
-                    // A valid surrogate pair is read as one code point and offset moves past its
-                    // high half; a lone surrogate is classified by itself.
+                    var charLength = 1;
+                    // A valid surrogate pair is read as one code point and consumed as two
+                    // units; a lone surrogate is classified by itself.
                     if (char.IsHighSurrogate(currentChar) && offset < text.Length - 1)
                     {
                         var currentNextHandle = text[offset + 1];
                         if (char.IsLowSurrogate(currentNextHandle))
                         {
                             code = char.ConvertToUtf32 (currentChar, currentNextHandle);
-                            offset++;
+                            charLength = 2;
                         }
 
                     }
@@ -177,7 +178,7 @@ namespace Zenlavo.Drawing.Linux
                     // join the script that follows them.
                     if ((int)textRunScript <= 1 && (int)nextChar > 1)
                         textRunScript = nextChar;
-                    offset++;
+                    offset += charLength;
                 }
                 // The loop consumes at least one character, so a returned run is never empty and
                 // the iterator always advances.
