@@ -276,6 +276,7 @@ internal static class PanelHelper
         var list = messages.GetRange(3, messages.Count - 3).Split(16).ToList();
         var paneMessages = new List<(EMessageType, Message)>();
         var isOk = true;
+        var reachedLastRead = false;
         list.ForEach(item =>
         {
             var message = item.ToList();
@@ -302,13 +303,18 @@ internal static class PanelHelper
             // An unknown type adds nothing, and the whole batch is then reported as not OK.
             if (retValue.Item1 != EMessageType.None)
             {
+                if (reachedLastRead) return;
                 // The request index counts backwards per record. Below 0 it wraps to
                 // maxEventCount. For example, with maxEventCount 999, an index of 0 goes to 999.
                 lastRequestEvent = (lastRequestEvent - 1) < 0 ? maxEventCount : lastRequestEvent - 1;
                 // Once the index reaches the last read event, that record and every later one that
-                // reaches this line are dropped. The return only leaves the current lambda, so
-                // later records are still checked.
-                if (lastReadEvent == lastRequestEvent) return;
+                // reaches this line are dropped. The return only leaves the current lambda, so a
+                // flag keeps later records from being added.
+                if (lastReadEvent == lastRequestEvent)
+                {
+                    reachedLastRead = true;
+                    return;
+                }
                 paneMessages.Add((retValue.Item1, retValue.Item2));
                 logger.Info($"Event: {lastRequestEvent} {paneMessages.Last().Item2.DateTime}, {paneMessages.Last().Item2}");
             }
