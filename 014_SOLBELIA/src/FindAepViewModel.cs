@@ -199,7 +199,7 @@ public partial class FindAepViewModel : ObservableObject
             {
                 index = column_index;
             }
-            else  if (Table.Columns[column_index].Tag.Contains("Сигнал"))
+            else  if (Table.Columns[column_index].Tag.Contains("Сигнал") && !Table.Columns[column_index].Tag.Contains("С/Ш"))
             {
                 Table.Columns[column_index].SetHeader("Сигнал");
                 ChartSignal = new SeriesResultsViewModel(Table.Columns[column_index].Tag, TypeVerticalAxis.Primary, Table.Columns[column_index].ColorBrush?.Color);
@@ -434,6 +434,12 @@ public partial class FindAepViewModel : ObservableObject
 
             while (IsRun)
             {
+                if (MainViewModel.Instance.ManagerAdcDac.Selected == null)
+                {
+                    IsRun = false;
+                    return;
+                }
+
                 var isUpdate = await GetDataAsync();
                 // A failed read gives null, which is not equal to false, so the loop keeps
                 // polling. Only a finished frequency list stops the automatic run here.
