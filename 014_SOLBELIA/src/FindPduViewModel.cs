@@ -177,7 +177,7 @@ namespace SOLBELIA
                     continue;
                 }
 
-                if (Table.Columns[column].Tag.Contains("Сигнал"))
+                if (Table.Columns[column].Tag.Contains("Сигнал") && !Table.Columns[column].Tag.Contains("С/Ш"))
                 {
                     Table.Columns[column].SetHeader("Сигнал");
                     ChartSignal = new(Table.Columns[column].Tag, TypeVerticalAxis.Left, Table.Columns[column].ColorBrush?.Color);
@@ -187,7 +187,7 @@ namespace SOLBELIA
 
                         if (frequency != null)
                         {
-                            double x = (double)frequency;
+                            double x = (double)frequency * 1e6;
                             double? value = Table.GetValueCellDouble(column, row);
 
                             if (value != null)
@@ -212,7 +212,7 @@ namespace SOLBELIA
 
                         if (frequency != null)
                         {
-                            double x = (double)frequency;
+                            double x = (double)frequency * 1e6;
                             double? value = Table.GetValueCellDouble(column, row);
 
                             if (value != null)
@@ -459,8 +459,8 @@ namespace SOLBELIA
 
         public async Task StartAsync()
         {
-            // This guard keeps a second loop from running alongside the first. Only StopAsync
-            // clears IsRun.
+            // This guard keeps a second loop from running alongside the first. StopAsync clears
+            // IsRun, and so does the loop itself when no ADC is selected.
             if (IsRun)
             {
                 return;
@@ -481,6 +481,12 @@ namespace SOLBELIA
 
             while (IsRun)
             {
+                if (MainViewModel.Instance.ManagerAdcDac.Selected == null)
+                {
+                    IsRun = false;
+                    return;
+                }
+
                 // A result of false means the sweep has passed the stop frequency. A result of
                 // null means the read failed, and the loop simply tries again on the next pass.
                 bool? result = await GetDataAsync();
