@@ -47,12 +47,7 @@ public sealed class PagesETests : IDisposable
     public void Scripts_ElementButtons_AddConditionOperatorAction_ChangeOperator_RemoveCondition()
     {
         using var db = new VestaDb(new DbContextOptionsBuilder<VestaDb>().UseSqlite("Data Source=" + Path.Combine(dir, "project.svc")).Options);
-        db.Database.Migrate();
-        var vm = new ScriptGridViewModel(new RepositoryManager(db), null!, Options.Create(new WindowSettings()), null!);
-        var page = new ScriptGridUserControl { DataContext = vm };
-        var window = new Window { Width = 1200, Height = 900, Content = new ToolbarManager { Child = page } };
-        window.Show();
-        vm.AddElementCommand.Execute(null);
+        var (vm, page, window) = ScriptPage(db);
         Dispatcher.UIThread.RunJobs();
         window.UpdateLayout();
         var root = vm.SelectedScript.OperatorScriptElement!;
@@ -85,12 +80,7 @@ public sealed class PagesETests : IDisposable
     public void Scripts_DragConditionOntoNestedOperator_MovesIt()
     {
         using var db = new VestaDb(new DbContextOptionsBuilder<VestaDb>().UseSqlite("Data Source=" + Path.Combine(dir, "project.svc")).Options);
-        db.Database.Migrate();
-        var vm = new ScriptGridViewModel(new RepositoryManager(db), null!, Options.Create(new WindowSettings()), null!);
-        var page = new ScriptGridUserControl { DataContext = vm };
-        var window = new Window { Width = 1200, Height = 900, Content = new ToolbarManager { Child = page } };
-        window.Show();
-        vm.AddElementCommand.Execute(null);
+        var (vm, page, window) = ScriptPage(db);
         var root = vm.SelectedScript.OperatorScriptElement!;
         vm.AddConditionScriptElementCommand.Execute(root);
         vm.AddLogicOperatorScriptElementCommand.Execute(root);
@@ -115,6 +105,18 @@ public sealed class PagesETests : IDisposable
         window.Close();
     }
 
+    /// <summary>The script page over <paramref name="db"/>, shown in a window, with one new script selected.</summary>
+    private static (ScriptGridViewModel Vm, ScriptGridUserControl Page, Window Window) ScriptPage(VestaDb db)
+    {
+        db.Database.Migrate();
+        var vm = new ScriptGridViewModel(new RepositoryManager(db), null!, Options.Create(new WindowSettings()), null!);
+        var page = new ScriptGridUserControl { DataContext = vm };
+        var window = new Window { Width = 1200, Height = 900, Content = new ToolbarManager { Child = page } };
+        window.Show();
+        vm.AddElementCommand.Execute(null);
+        return (vm, page, window);
+    }
+
     /// <summary>The first of the buttons bound to <paramref name="command"/> (the root operator's comes first).</summary>
     private static Button Button(Control page, System.Windows.Input.ICommand command) =>
         page.GetVisualDescendants().OfType<Button>().First(item => item.Command == command && item.IsEffectivelyVisible);
@@ -137,12 +139,7 @@ public sealed class PagesETests : IDisposable
     public void Scripts_NewCondition_DrawsElementPickerLink()
     {
         using var db = new VestaDb(new DbContextOptionsBuilder<VestaDb>().UseSqlite("Data Source=" + Path.Combine(dir, "project.svc")).Options);
-        db.Database.Migrate();
-        var vm = new ScriptGridViewModel(new RepositoryManager(db), null!, Options.Create(new WindowSettings()), null!);
-        var page = new ScriptGridUserControl { DataContext = vm };
-        var window = new Window { Width = 1200, Height = 900, Content = new ToolbarManager { Child = page } };
-        window.Show();
-        vm.AddElementCommand.Execute(null);
+        var (vm, page, window) = ScriptPage(db);
         vm.AddConditionScriptElementCommand.Execute(vm.SelectedScript.OperatorScriptElement);
         Dispatcher.UIThread.RunJobs();
         window.UpdateLayout();

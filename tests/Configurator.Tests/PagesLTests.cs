@@ -337,24 +337,25 @@ public sealed class PagesLTests : ProjectWindowTests
     [AvaloniaFact]
     public async Task Tactics_Legend_TellsTheRowStates()
     {
-        await Open();
-        Page<TacticsUserControlViewModel>();
-        window.UpdateLayout();
-
-        var texts = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text).ToList();
+        var texts = await PageTexts<TacticsUserControlViewModel>();
         Assert.Contains(TallaRen.Vesta.Common.ResManager.CriticalError, texts);
         Assert.Contains(TallaRen.Vesta.Common.ResManager.WarningError, texts);
+    }
+
+    /// <summary>The texts the page of <typeparamref name="T"/> shows once opened in a new project.</summary>
+    private async Task<List<string?>> PageTexts<T>() where T : ElementNavBarViewModel
+    {
+        await Open();
+        Page<T>();
+        window.UpdateLayout();
+        return Vm.CurrentUserControl!.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text).ToList();
     }
 
     /// <summary>The Exits page, built before it joins the window, finds the same legend among the application's resources.</summary>
     [AvaloniaFact]
     public async Task Exits_Legend_TellsTheRowStates()
     {
-        await Open();
-        Page<ExitsGridTreeUserControlViewModel>();
-        window.UpdateLayout();
-
-        var texts = Vm.CurrentUserControl!.GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text).ToList();
+        var texts = await PageTexts<ExitsGridTreeUserControlViewModel>();
         Assert.Contains(TallaRen.Vesta.Common.ResManager.CriticalError, texts);
     }
 

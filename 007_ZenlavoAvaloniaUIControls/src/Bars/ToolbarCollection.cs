@@ -9,8 +9,7 @@ public class ToolbarCollection : ObservableCollection<Toolbar> {
 		Manager = manager;
 	}
 	protected override void ClearItems() {
-		var toolbars = new Toolbar[Count];
-		CopyTo(toolbars, 0);
+		var toolbars = this.ToArray();
 		base.ClearItems();
 		foreach(Toolbar toolbar in toolbars)
 			toolbar.Manager = null;
@@ -38,8 +37,7 @@ public class ToolbarContainerCollection : ObservableCollection<ToolbarContainerC
 		Manager = manager;
 	}
 	protected override void ClearItems() {
-		var containers = new ToolbarContainerControl[Count];
-		CopyTo(containers, 0);
+		var containers = this.ToArray();
 		base.ClearItems();
 		foreach(ToolbarContainerControl c in containers)
 			c.Manager = null;

@@ -8,8 +8,7 @@ public class ToolbarManagerItemCollection : System.Collections.ObjectModel.Obser
 	}
 	public ToolbarManager Manager { get; private set; }
 	protected override void ClearItems() {
-		var items = new ToolbarItem[Count];
-		CopyTo(items, 0);
+		var items = this.ToArray();
 		base.ClearItems();
 		foreach(ToolbarItem item in items)
 			item.Manager = null;
