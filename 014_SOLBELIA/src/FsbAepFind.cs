@@ -124,7 +124,8 @@ namespace SOLBELIA
 
                 while (IsRun == true)
                 {
-                    await GetDataAdcAsync(LoopCancelToken.Token);
+                    if (await GetDataAdcAsync(LoopCancelToken.Token) == null)
+                        await Task.Delay(100); //отдаем управление, чтобы не блокировать поток интерфейса
 
                     if (LoopCancelToken.Token.IsCancellationRequested == true)
                         break;
