@@ -133,9 +133,12 @@ namespace SOLBELIA
                 LoopCancelToken = new();
                 while (IsRun)
                 {
-                    await GetDataAdcAsync(LoopCancelToken.Token);
+                    ResultData? loopData = await GetDataAdcAsync(LoopCancelToken.Token);
                     if (LoopCancelToken.Token.IsCancellationRequested) 
                         break;
+                    // With no data the read may finish at once, so let input and rendering run.
+                    if (loopData == null)
+                        await Task.Delay(100);
                 }
                 // Signals StopLoopAsync, which blocks on this handle until the loop has actually
                 // finished.
