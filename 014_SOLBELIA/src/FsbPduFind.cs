@@ -90,8 +90,9 @@ namespace SOLBELIA
             LoopCancelToken = new CancellationTokenSource();
             while (IsRun)
             {
-                await GetDataAdcAsync(LoopCancelToken.Token);
+                var loopResult = await GetDataAdcAsync(LoopCancelToken.Token);
                 if (LoopCancelToken.Token.IsCancellationRequested) break;
+                if (loopResult == null) await Task.Delay(100);
             }
             // Releases StopLoopAsync, which waits on this handle until the loop has actually left
             // its final read.
@@ -175,6 +176,11 @@ namespace SOLBELIA
                 // forever once a sweep has run.
                 SignalWaitHandler.Set();
                 ManagerAudio.SelectedGenerator.Enable = false;
+                if (GeneratorHFInfo.IsSelected && ManagerGenerators?.Selected is GSG384 generatorHf)
+                {
+                    generatorHf.EnableModulation = false;
+                    generatorHf.Enable = false;
+                }
             }
 
             // Not awaited: the monitoring loop runs until stopped, and awaiting it would keep the

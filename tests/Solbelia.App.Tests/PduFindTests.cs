@@ -73,7 +73,8 @@ public class PduFindTests
             Assert.True(points[^1] <= 102.5e6 && points[^1] + ToolsMethodLF.GetStepPDU(points[^1]) > 102.5e6);
             Assert.Equal(points.Count, method.SelectedSignal.Table.Count);
             Assert.Equal(points[^1], double.Parse(sg384.Handle("FREQ?").Single(), System.Globalization.CultureInfo.InvariantCulture), 1);
-            Assert.Equal("1", sg384.Handle("MODL?").Single());
+            // The modulation the sweep switched on is off again after it.
+            Assert.Equal("0", sg384.Handle("MODL?").Single());
         }
         finally
         {
