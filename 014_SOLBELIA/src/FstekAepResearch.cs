@@ -129,6 +129,8 @@ namespace SOLBELIA
                     // The idle loop keeps reading to drive the live spectrum view until
                     // StopLoopAsync cancels the token and clears IsRun.
                     var res = await GetDataAdcAsync(LoopCancelToken.Token);
+                    if (res == null)
+                        await Task.Delay(100);
                     if (LoopCancelToken.Token.IsCancellationRequested)
                     {
                         break;
