@@ -197,17 +197,29 @@ namespace SOLBELIA
 
                 // Ends either when StopLoopAsync clears IsRun or when the token is cancelled
                 // during a read.
-                while (IsRun)
+                try
                 {
-                    await GetDataAdcAsync(LoopCancelToken.Token);
-                    if (LoopCancelToken.Token.IsCancellationRequested)
+                    while (IsRun)
                     {
-                        break;
+                        ResultData? result = await GetDataAdcAsync(LoopCancelToken.Token);
+                        if (LoopCancelToken.Token.IsCancellationRequested)
+                        {
+                            break;
+                        }
+                        // Without a device the read returns at once, so the loop waits to let the
+                        // UI thread run.
+                        if (result == null)
+                        {
+                            await Task.Delay(100);
+                        }
                     }
                 }
-
-                // Releases StopLoopAsync, which waits for this after cancelling.
-                LoopWaitHandler.Set();
+                finally
+                {
+                    // Releases StopLoopAsync, which waits for this after cancelling, also when a
+                    // read or the band calculation has thrown.
+                    LoopWaitHandler.Set();
+                }
             }
         }
         public override async Task StopLoopAsync()

@@ -211,9 +211,9 @@ namespace SOLBELIA
         {
             DataAdapterBars.Clear();
 
-            // An imported table with more than 10 columns is treated as third-octave data, and any
+            // An imported table with more than 10 rows is treated as third-octave data, and any
             // other as octave data.
-            if (Table.Columns.Count > 10)
+            if (Table.Rows.Count > 10)
             {
                 ListFreqsNoiseMeter = TypeListFreqsLF._1_3_Octave;
             }
@@ -257,14 +257,27 @@ namespace SOLBELIA
                 }
 
                 IsRun = true;
-                // This loop keeps reading until StopAsync clears IsRun. The loop only ends after
-                // the GetDataAsync call in progress has finished.
-                while (IsRun == true)
+                try
                 {
-                    await GetDataAsync();
+                    // This loop keeps reading until StopAsync clears IsRun. The loop only ends after
+                    // the GetDataAsync call in progress has finished.
+                    while (IsRun == true)
+                    {
+                        await GetDataAsync();
+                    }
                 }
-                // Releases StopAsync, which waits on this handle until the loop has really exited.
-                waitHandler.Set();
+                finally
+                {
+                    if (IsRun)
+                    {
+                        IsRun = false;
+                    }
+                    else
+                    {
+                        // Releases StopAsync, which waits on this handle until the loop has really exited.
+                        waitHandler.Set();
+                    }
+                }
             }
         }
 
@@ -365,6 +378,10 @@ namespace SOLBELIA
                         await Task.Delay(100);
                     }
                 }
+            }
+            else
+            {
+                await Task.Delay(100);
             }
             return true;
 
