@@ -526,22 +526,28 @@ namespace SOLBELIA
         public async Task StartAsync()
         {
             // A second call while running neither resets the index nor starts a second loop.
-            if (!IsRun)
+            if (!IsRun && ListFrequencies.Count > 0)
             {
                 IsRun = true;
                 IndexListLF = 0;
-                // ListFrequencies must hold at least one frequency; an empty list, such as an
-                // empty custom list, throws here.
+                // ListFrequencies must hold at least one frequency; with an empty list, such as an
+                // empty custom list, no run starts.
                 CurrentFrequencyLF = ListFrequencies[IndexListLF];
 
                 // Averaging starts from zero at the first frequency.
                 if (MainViewModel.Instance.ManagerAdcDac.Selected != null)
                     MainViewModel.Instance.ManagerAdcDac.Selected.CountAveraging = 0;
 
-                // Runs until StopAsync clears IsRun. A null from GetDataAsync means a failed read,
-                // and the loop simply reads again.
+                // Runs until StopAsync clears IsRun or no converter is selected. A null from
+                // GetDataAsync means a failed read, and the loop simply reads again.
                 while (IsRun)
                 {
+                    if (MainViewModel.Instance.ManagerAdcDac.Selected == null)
+                    {
+                        IsRun = false;
+                        return;
+                    }
+
                     // если счетчик измерений закончился, то отключаем все авто режимы
                     bool? stopProcess = await GetDataAsync();
                     // false means the sweep passed the last frequency or the noise pass finished,
@@ -685,7 +691,7 @@ namespace SOLBELIA
                                 if (TypeListFrequencies.Type == TypeListFreqsLF.Types.Custom)
                                 {
                                     IsCustomListLF = true;
-                                    ListFrequencies.Clear();
+                                    ListFrequencies = new List<double>();
                                     foreach (double item in CustomListLF)
                                         ListFrequencies.Add(item);
                                 }
