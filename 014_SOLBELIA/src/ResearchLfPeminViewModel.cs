@@ -58,7 +58,7 @@ public partial class ResearchLfPeminViewModel : ObservableObject
                 if (TypeListFrequencies.Type == TypeListFreqsLF.Types.Custom)
                 {
                     IsCustomListLF = true;
-                    ListFrequencies = CustomListLF;
+                    ListFrequencies = CustomListFrequencies;
                 }
                 else
                 {
@@ -99,7 +99,7 @@ public partial class ResearchLfPeminViewModel : ObservableObject
                     if (TypeListFrequencies.Type == TypeListFreqsLF.Types.Custom)
                     {
                         IsCustomListLF = true;
-                        ListFrequencies = CustomListLF;
+                        ListFrequencies = CustomListFrequencies;
                     }
                     else
                     {
@@ -119,7 +119,7 @@ public partial class ResearchLfPeminViewModel : ObservableObject
                         if (TypeListFrequencies.Type == TypeListFreqsLF.Types.Custom)
                         {
                             IsCustomListLF = true;
-                            ListFrequencies = CustomListLF;
+                            ListFrequencies = CustomListFrequencies;
                         }
                         else
                         {
@@ -164,19 +164,19 @@ public partial class ResearchLfPeminViewModel : ObservableObject
             {
                 MinHeight = 450,
             };
-            // The editor gets a copy. CustomListFrequencies is emptied before the dialog and
-            // refilled only on OK.
+            // The editor gets a copy. CustomListFrequencies is emptied and refilled only on
+            // OK.
             selectionListFrequencies.ListFrequenciesLF.Clear();
             foreach (var item in CustomListFrequencies)
             {
                 selectionListFrequencies.ListFrequenciesLF.Add(item);
             }
-            CustomListFrequencies.Clear();
             var resultMessageBox = await MessageBoxWindow.ShowPanel(
                 selectionListFrequencies,
                 "Список частот");
             if (resultMessageBox)
             {
+                CustomListFrequencies.Clear();
                 foreach (double item in selectionListFrequencies.ListFrequenciesLF)
                 {
                     CustomListFrequencies.Add(item);
@@ -335,8 +335,8 @@ public partial class ResearchLfPeminViewModel : ObservableObject
         // method finishes.
         await StopAsync();
         IsEnableChangingStatusNoise = false;
-        bool result = true;
-        if (ChartSignal.Count > 0)
+        bool result = ListFrequencies.Count > 0;
+        if (result && ChartSignal.Count > 0)
         {
             result = await BaseMessages.ShowMessageClearDataAsync();
         }
@@ -436,16 +436,16 @@ public partial class ResearchLfPeminViewModel : ObservableObject
         ResultsLabelRight = "Уровень";
         for (int i = 0; i < Table.DataTable.Rows.Count; i++)
         {
-            // Columns 0, 2 and 3 are read as frequency, signal and noise. A row feeds a chart only
+            // Columns 0, 1 and 2 are read as frequency, signal and noise. A row feeds a chart only
             // when both of its cells parse, so a row with one measurement appears in one chart
             // only.
             if (Table.GetValueCellDouble(0, i) is double b1 &&
-                Table.GetValueCellDouble(2, i) is double b2)
+                Table.GetValueCellDouble(1, i) is double b2)
             {
                 ChartSignal.Add(b1, b2);
             }
             if (Table.GetValueCellDouble(0, i) is double b31 &&
-                Table.GetValueCellDouble(3, i) is double b32)
+                Table.GetValueCellDouble(2, i) is double b32)
             {
                 ChartNoise.Add(b31, b32);
             }
