@@ -17,8 +17,8 @@ namespace SOLBELIA
     public partial class SelectionListFrequenciesView : UserControl
     {
         /// <summary>
-        /// Avalonia keeps a single default instance, so every view that never sets this property
-        /// shares this one collection.
+        /// Avalonia keeps a single default instance, so a view that does not set this property
+        /// gives itself its own collection in the constructor.
         /// </summary>
         public static readonly StyledProperty<ObservableCollection<double>> ListFrequenciesLFProperty =
             AvaloniaProperty.Register<SelectionListFrequenciesView, ObservableCollection<double>>
@@ -49,6 +49,8 @@ namespace SOLBELIA
         public SelectionListFrequenciesView()
         {
             InitializeComponent();
+            if (!IsSet(ListFrequenciesLFProperty))
+                SetCurrentValue(ListFrequenciesLFProperty, new ObservableCollection<double>());
             this.ListFrequenciesLF.Add(100);
             this.ListFrequenciesLF.Add(200);
 
