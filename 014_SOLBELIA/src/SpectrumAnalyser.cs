@@ -52,17 +52,22 @@ public partial class SpectrumAnalyser : BaseMethodLf
         // loop at once.
         LoopCancelToken = new CancellationTokenSource();
 
-        while (IsRun)
+        try
         {
-            await GetDataAdcAsync(LoopCancelToken.Token);
+            while (IsRun)
+            {
+                await GetDataAdcAsync(LoopCancelToken.Token);
 
-            if (LoopCancelToken.Token.IsCancellationRequested)
-                break;
+                if (LoopCancelToken.Token.IsCancellationRequested)
+                    break;
+            }
         }
-
-        // Releases StopLoopAsync. AutoResetEvent lets exactly one waiter through, then resets for
-        // the next run.
-        LoopWaitHandler.Set();
+        finally
+        {
+            // Releases StopLoopAsync. AutoResetEvent lets exactly one waiter through, then resets for
+            // the next run.
+            LoopWaitHandler.Set();
+        }
 
     }
 
@@ -93,6 +98,8 @@ public partial class SpectrumAnalyser : BaseMethodLf
     {
         if (ManagerAdcDac?.Selected == null)
         {
+            // Nothing is awaited without a device, so the loop waits here to let the UI thread run.
+            await Task.Delay(100);
             return;
         }
 
