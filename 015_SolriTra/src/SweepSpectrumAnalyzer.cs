@@ -179,6 +179,7 @@ namespace SolriTra
         private double[] ApplyFilter(double[] samples, double[] coefficients)
         {
             int filterLength = coefficients.Length;
+            double gain = coefficients.Sum();
             double[] filteredSignal = new double[samples.Length];
 
             // Свертка сигнала с фильтром
@@ -191,6 +192,7 @@ namespace SolriTra
                 {
                     filteredSignal[i] += samples[j] * coefficients[i - j];
                 }
+                filteredSignal[i] /= gain;
             }
 
             return filteredSignal;
