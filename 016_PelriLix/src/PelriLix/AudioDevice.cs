@@ -57,6 +57,7 @@ namespace PelriLix
 
         int handleGeneratorLF;
         int handlePlaybackData;
+        int handleSamplePlaybackData;
         BassInfo bassInfo;
 
         int deviceNumber;
@@ -73,7 +74,7 @@ namespace PelriLix
             Bass.Init(deviceNumber, 44100);
             UpdateBassInfo();
             handleGeneratorLF = Bass.CreateStream(bassInfo.SampleRate, 2, BassFlags.Float, Procedure);
-            handlePlaybackData = Bass.CreateSample(bassInfo.SampleRate, bassInfo.SampleRate, 2, 1, BassFlags.Default);
+            handlePlaybackData = handleSamplePlaybackData = Bass.CreateSample(bassInfo.SampleRate, bassInfo.SampleRate, 2, 1, BassFlags.Default);
             Bass.ChannelSetDevice(handleGeneratorLF, deviceNumber);
             Bass.ChannelSetDevice(handlePlaybackData, deviceNumber);
             Bass.PlaybackBufferLength = 500; //буффер для одноканального отклика
@@ -132,7 +133,8 @@ namespace PelriLix
                 // Global BASS setting in milliseconds. It is 41 when the device reports no
                 // minimum, otherwise the minimum plus 11, e.g. 30 → 41.
                 Bass.PlaybackBufferLength = bassInfo.MinBufferLength <= 0 ? 10 * 4 + 1 : 10 + bassInfo.MinBufferLength + 1;
-                handlePlaybackData = Bass.CreateSample(length, bassInfo.SampleRate, 1, 1, BassFlags.Default);
+                Bass.SampleFree(handleSamplePlaybackData);
+                handlePlaybackData = handleSamplePlaybackData = Bass.CreateSample(length, bassInfo.SampleRate, 1, 1, BassFlags.Default);
                 Bass.ChannelSetDevice(handlePlaybackData, deviceNumber);
                 Bass.SampleSetData(handlePlaybackData, buffer2);
                 // From here the handle refers to the sample's playable channel, which is restarted
@@ -157,7 +159,7 @@ namespace PelriLix
             Bass.ChannelStop(handlePlaybackData);
             Bass.ChannelStop(handleGeneratorLF);
             Bass.StreamFree(handleGeneratorLF);
-            Bass.SampleFree(handlePlaybackData);
+            Bass.SampleFree(handleSamplePlaybackData);
             Bass.PlaybackBufferLength = 500; //буффер для одноканального отклика
             Bass.Free();
         }
