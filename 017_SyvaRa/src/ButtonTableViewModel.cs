@@ -41,16 +41,16 @@ namespace SyvaRa
         }
 
         /// <summary>
-        /// For a toggle button, Click flips IsChecked, which already invokes Command, and then
-        /// invokes it again below, so Command runs twice per click.
+        /// For a toggle button, Click flips IsChecked, which invokes Command; otherwise Click
+        /// invokes Command directly, so Command runs once per click.
         /// </summary>
         [RelayCommand]
         private void Click()
         {
             if (IsToggle)
                 IsChecked = !IsChecked;
-
-            Command?.Invoke();
+            else
+                Command?.Invoke();
         }
     }
 }
