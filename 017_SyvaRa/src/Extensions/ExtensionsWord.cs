@@ -23,7 +23,7 @@ namespace SyvaRa.Extensions
                 for (int i = 0; i < indexColumn; i++)
                 {
                     var firstCell = table.GetRow(indexRow).GetCell(i);
-                    if (firstCell == null) break;
+                    if (firstCell == null || i + q > indexColumn) break;
                     int gridSpan = int.TryParse(firstCell.GetCTTc().tcPr.gridSpan?.val, out var gs) ? gs : 1;
                     if (gridSpan > 1)
                     {
@@ -36,9 +36,9 @@ namespace SyvaRa.Extensions
                 }
                 if (dict.Count > 0)
                 {
-                    // Only grid columns covered by a merge are in the map; any other index throws
-                    // here and the method returns an empty string.
-                    indexColumn = dict[indexColumn];
+                    // Only grid columns covered by a merge are in the map; any other index is
+                    // shifted back by the extra grid columns of the merges before it.
+                    indexColumn = dict.TryGetValue(indexColumn, out var startCell) ? startCell : indexColumn - q;
                 }
 
                 XWPFTableCell cell = table.GetRow(indexRow).GetCell(indexColumn);
@@ -170,15 +170,16 @@ namespace SyvaRa.Extensions
                     {
                         return;
                     }
+                    var tcPr = currentCell.GetCTTc().tcPr ?? currentCell.GetCTTc().AddNewTcPr();
                     if (i == startRow)
                     {
                         // The first row starts the merge; every following row continues it, which
                         // is the form GetTextCell and ConvertTableWordToExcel both read.
-                        currentCell.GetCTTc().AddNewTcPr().AddNewVMerge().val = ST_Merge.restart;
+                        tcPr.AddNewVMerge().val = ST_Merge.restart;
                     }
                     else
                     {
-                        currentCell.GetCTTc().AddNewTcPr().AddNewVMerge().val = ST_Merge.@continue;
+                        tcPr.AddNewVMerge().val = ST_Merge.@continue;
                     }
                 }
             }
@@ -325,10 +326,12 @@ namespace SyvaRa.Extensions
             // Копируем строки с сохранением стилей
             foreach (var row in sourceTable.Rows)
             {
-                // Rows are appended after whatever rows CreateTable already produced.
-                var newRow = copiedTable.CreateRow();
+                // Rows are appended after the default row CreateTable produced, which is removed
+                // once copying is done.
+                var newRow = copiedTable.InsertNewTableRow(copiedTable.NumberOfRows);
                 CopyRow(row, newRow);
             }
+            copiedTable.RemoveRow(0);
 
             return copiedTable;
         }
