@@ -24,7 +24,10 @@ public static class OtherExtensions
         for (int i = 0; i < sortableList.Count; i++)
         {
             // Items before position i are already in sorted order.
-            collection.Move(collection.IndexOf(sortableList[i]), i);
+            int j = i;
+            while (!EqualityComparer<T>.Default.Equals(collection[j], sortableList[i]))
+                j++;
+            collection.Move(j, i);
         }
     } // void Sort<T>
 } // OtherExtensions
