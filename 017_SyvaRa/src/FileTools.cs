@@ -92,7 +92,7 @@ namespace SyvaRa
                 return null;
 
             // Converts the picker's file URI into a local file system path.
-            return new Uri(file.Path.AbsolutePath).LocalPath;
+            return file.Path.LocalPath;
         }
 
         public static async Task<FileStream> OpenFileAsync(FileMode fileMode, string fileName, params string[] extensionFile)
@@ -188,7 +188,7 @@ namespace SyvaRa
             string[] paths = new string[file.Count];
             for (int i = 0; i < file.Count; i++)
             {
-                paths[i] = new Uri(file[i].Path.AbsolutePath).LocalPath;
+                paths[i] = file[i].Path.LocalPath;
             }
 
             return paths;
