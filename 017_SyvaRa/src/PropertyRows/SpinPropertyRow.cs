@@ -22,23 +22,24 @@ namespace SyvaRa.PropertyRows
             {
                 Content = new Func<IServiceProvider, object>(_ =>
                 {
-                    // The literal Minimum and Maximum come after their bindings in the
-                    // initializer, so they are assigned last; until the bound values arrive, these
-                    // literals are the ones in effect.
+                    // The literal Minimum and Maximum are assigned first; the min and max bindings,
+                    // when given, are applied afterwards so the bound values take effect.
                     var spinEdit = new SpinEditor
                     {
                         Margin = new Thickness(2),
                         HorizontalContentAlignment = HorizontalAlignment.Center,
-                        [!BaseEditor.EditorValueProperty] = new Binding(spinRowParameters.BindingEditValue ?? ""),
-                        [!SpinEditor.MinimumProperty] = new Binding(spinRowParameters.BindingMinValue ?? ""),
-                        [!SpinEditor.MaximumProperty] = new Binding(spinRowParameters.BindingMaxValue ?? ""),
-                        [!InputElement.IsEnabledProperty] = new Binding(spinRowParameters.BindingIsEnabled ?? ""),
                         Maximum = spinRowParameters.MaxValue == null ? decimal.MaxValue : (decimal)spinRowParameters.MaxValue.Value,
                         Minimum = spinRowParameters.MinValue == null ? decimal.MinValue : (decimal)spinRowParameters.MinValue.Value,
+                        [!BaseEditor.EditorValueProperty] = new Binding(spinRowParameters.BindingEditValue ?? ""),
+                        [!InputElement.IsEnabledProperty] = new Binding(spinRowParameters.BindingIsEnabled ?? ""),
                         Increment = spinRowParameters.Increment == null ? 1 : (decimal)spinRowParameters.Increment.Value,
                         Suffix = spinRowParameters.Suffix ?? "",
                         Prefix = spinRowParameters.Prefix?? ""
                     };
+                    if (spinRowParameters.BindingMinValue != null)
+                        spinEdit[!SpinEditor.MinimumProperty] = new Binding(spinRowParameters.BindingMinValue);
+                    if (spinRowParameters.BindingMaxValue != null)
+                        spinEdit[!SpinEditor.MaximumProperty] = new Binding(spinRowParameters.BindingMaxValue);
                     return new TemplateResult<Control>(spinEdit, null);
                 })
             };
