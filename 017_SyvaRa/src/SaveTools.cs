@@ -68,11 +68,15 @@ namespace SyvaRa
                         else
                         if (result.Contains(".bmp"))
                         {
-                            SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Bmp, quality).SaveTo(fs); ;
+                            // Skia has no BMP encoder, so its PNG is converted by ImageSharp (served with NPOI)
+                            using (var image = SixLabors.ImageSharp.Image.Load(SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, quality).ToArray()))
+                                image.Save(fs, new SixLabors.ImageSharp.Formats.Bmp.BmpEncoder());
                         }
                         else if (result.Contains(".gif"))
                         {
-                            SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Gif, quality).SaveTo(fs); ;
+                            // Skia has no GIF encoder either
+                            using (var image = SixLabors.ImageSharp.Image.Load(SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, quality).ToArray()))
+                                image.Save(fs, new SixLabors.ImageSharp.Formats.Gif.GifEncoder());
                         }
                     }
 
