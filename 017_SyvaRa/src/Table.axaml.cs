@@ -27,6 +27,7 @@ public partial class Table : UserControl
                         }
                     };
                 }
+                DataRowChangeEventHandler? rowChanged = null;
                 table.PropertyChanged += (tableSender, tableArgs) =>
                 {
                     if (table.IsAutoUpdate)
@@ -48,7 +49,8 @@ public partial class Table : UserControl
                             }
                         }
                     }
-                    table.DataTable.RowChanged += (rowSender, rowArgs) =>
+                    table.DataTable.RowChanged -= rowChanged;
+                    rowChanged ??= (rowSender, rowArgs) =>
                     {
                         if (table.IsAutoUpdate)
                         {
@@ -69,6 +71,7 @@ public partial class Table : UserControl
                             }
                         }
                     };
+                    table.DataTable.RowChanged += rowChanged;
                 };
             }
         };
