@@ -11,7 +11,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Globalization;
 using System.IO;
+using Avalonia.Threading;
 using System.Threading.Tasks;
 
 namespace SyvaRa;
@@ -411,12 +413,12 @@ public partial class TableViewModel : ObservableObject
         return false;
     }
 
-    /// <summary> Загрузка таблици из файла xml в фоновом потоке </summary>
+    /// <summary> Загрузка таблици из файла xml в потоке интерфейса </summary>
     public async Task<bool> LoadAsXmlAsync(string path)
     {
         bool result = false;
         // The result is captured by the lambda and read only after the task completes.
-        await Task.Run(() =>
+        await Dispatcher.UIThread.InvokeAsync(() =>
         {
             result = LoadAsXml(path);
         });
@@ -455,9 +457,9 @@ public partial class TableViewModel : ObservableObject
                 var number = DataTable.Columns.IndexOf(names[i]);
                 for (int j = 0; j < ds.Tables[0].Rows.Count; j++)
                 {
-                    // Dots are turned into commas before parsing with the current culture. A cell
+                    // Commas are turned into dots before parsing with the invariant culture. A cell
                     // that does not parse is left empty.
-                    if (double.TryParse(ds.Tables[0].Rows[j].ItemArray[i].ToString().Replace('.', ','), out var d))
+                    if (double.TryParse(ds.Tables[0].Rows[j].ItemArray[i].ToString().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out var d))
                         SetValueCell(number, j, d.ToString());
                 }
             }
@@ -473,7 +475,7 @@ public partial class TableViewModel : ObservableObject
                 Columns.Add(q);
                 for (int j = 0; j < ds.Tables[0].Rows.Count; j++)
                 {
-                    if (double.TryParse(ds.Tables[0].Rows[j].ItemArray[i].ToString().Replace('.', ','), out var d))
+                    if (double.TryParse(ds.Tables[0].Rows[j].ItemArray[i].ToString().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out var d))
                         SetValueCell(index, j, d.ToString());
                 }
             }
@@ -541,7 +543,7 @@ public partial class TableViewModel : ObservableObject
         try
         {
             IWorkbook workbook = new XSSFWorkbook();
-            ISheet sheet = workbook.CreateSheet(Name);
+            ISheet sheet = string.IsNullOrEmpty(Name) ? workbook.CreateSheet() : workbook.CreateSheet(Name);
             // Row 0 holds column names and data starts at row 1. Every value is written as text.
             IRow row = sheet.CreateRow(0);
             for (int i = 0; i < DataTable.Columns.Count; i++)
