@@ -389,7 +389,7 @@ namespace SyvaRa
         {
             // One period holds sampleRate/lf samples. For example, 48000/1000 gives 48. Linspace
             // makes N+1 phase points from 0 to 2*pi, and the loop turns only the first N of them
-            // into cosine values.
+            // into cosine values; the extra endpoint is removed afterwards.
             int N = (int)(sampleRate / (double)lf);
             List<double>? y1 = new (N);
             y1 = Linspace(0, 2 * Math.PI, N + 1);
@@ -397,6 +397,7 @@ namespace SyvaRa
             {
                 y1[i] = offset + amp * Math.Cos(y1[i]);
             }
+            y1.RemoveAt(y1.Count - 1);
             return y1;
         }
 
@@ -739,7 +740,7 @@ namespace SyvaRa
             int num = (int)Math.Ceiling(Span / df);
             double[] S0 = new double[num - 1 + 1];
             Array.Copy(Arry, (int)((Lf - Span / 2) / df), S0, 0, (int)((Span / 2) / df));
-            Array.Copy(Arry, (int)((Lf + 1) / df), S0, (int)((Span / 2) / df), Convert.ToInt32((Span / 2) / df));
+            Array.Copy(Arry, (int)(Lf / df) + 1, S0, (int)((Span / 2) / df), Convert.ToInt32((Span / 2) / df));
             double SLF = Math.Pow(Arry[(int)(Lf / df)], 2);
             foreach (var item in S0){ sum += Math.Pow(item, 2); }
             sum = sum / num;
@@ -754,7 +755,7 @@ namespace SyvaRa
             double[] S0 = new double[num - 1 + 1];
 
             Array.Copy(Arry, (int)((Lf - Span / 2) / df), S0, 0, (int)((Span / 2) / df));
-            Array.Copy(Arry, (int)((Lf + 1) / df), S0, (int)((Span / 2) / df), Convert.ToInt32((Span / 2) / df));
+            Array.Copy(Arry, (int)(Lf / df) + 1, S0, (int)((Span / 2) / df), Convert.ToInt32((Span / 2) / df));
 
             double SLF = Math.Pow(Arry[(int)(Lf / df)], 2);
             foreach (var item in S0){ sum += Math.Pow(item, 2); }

@@ -40,6 +40,19 @@ public class SyvaRaTests
     }
 
     [Fact]
+    public void Tools_GetSignalAndSNR_At10HzBins_LeavesTheToneOutOfTheNoise()
+    {
+        // A 1000 Hz tone over flat noise, 10 Hz per bin, 40 Hz span: bins 98, 99 and 101, 102 are noise.
+        var spectrum = Enumerable.Repeat(1.0, 200).ToArray();
+        spectrum[100] = 1000;
+
+        Tools.GetSignalAndSNR(1000, 40, 10, spectrum, spectrum, out double signal, out double snr);
+
+        Assert.Equal(1000, signal);
+        Assert.Equal(60, snr, 6);
+    }
+
+    [Fact]
     public void ControlKey_WithoutDongle_ReportsNoKey()
     {
         var key = new ControlKey();
