@@ -19,7 +19,7 @@ public partial class GPelvizaGS12mModulations : GeneratorBaseViewModel
     [ObservableProperty] private double depthModulation = 100;
     [ObservableProperty] private double depthModulationMinimum;
     [ObservableProperty] private double depthModulationMaximum = 100;
-    [ObservableProperty] private bool isAvailableDepthModulation;
+    [ObservableProperty] private bool isAvailableDepthModulation = true;
 
 
     [ObservableProperty] private double deviationModulation = 20000;
@@ -125,7 +125,7 @@ public partial class GPelvizaGS12mModulations : GeneratorBaseViewModel
     /// </summary>
     async partial void OnTypeModulationChanged(TypeModulation value)
     {
-        switch (value.Type)
+        switch (value?.Type)
         {
             case TypeModulation.Types.AM:
             case TypeModulation.Types.AMn:
