@@ -220,7 +220,7 @@ namespace TallaRen.Vesta.Common.BuilderXML.Model
                 checkResults.Add($"{ResManager.BlockedGroup} {ResManager.Value} {Blocked}");
             // StartDelay is required, so null is an error. A parsed value above 255 is also an
             // error: "255" passes and "256" is reported.
-            if (StartDelay == null || (int.TryParse(StartDelay, out var startDelayValue) && startDelayValue > 255))
+            if (StartDelay == null || !int.TryParse(StartDelay, out var startDelayValue) || startDelayValue < 0 || startDelayValue > 255)
                 checkResults.Add($"{ResManager.StartDelayGroup} {ResManager.Value} {StartDelay}");
             // StartDelay2 is optional, so null is not reported. Only a parsed value above 255 is
             // rejected, which keeps the [DefaultValue("0")] setting valid.
@@ -232,14 +232,14 @@ namespace TallaRen.Vesta.Common.BuilderXML.Model
                 checkResults.Add($"{ResManager.StartDelay3Group} {ResManager.Value} {StartDelay3}");
             // StartStepTime has a limit of 15, not 255. "15" passes and "16" is reported. Null is
             // also reported.
-            if (StartStepTime == null || (int.TryParse(StartStepTime, out var startStepTimeValue) && startStepTimeValue > 15))
+            if (StartStepTime == null || !int.TryParse(StartStepTime, out var startStepTimeValue) || startStepTimeValue > 15)
                 checkResults.Add($"{ResManager.StartStepTime} {ResManager.Value} {StartStepTime}");
             // StartStepCount is limited to 15 in the same way as StartStepTime, and null is an
             // error.
-            if (StartStepCount == null || (int.TryParse(StartStepCount, out var startStepCountValue) && startStepCountValue > 15))
+            if (StartStepCount == null || !int.TryParse(StartStepCount, out var startStepCountValue) || startStepCountValue > 15)
                 checkResults.Add($"{ResManager.StartStepCount} {ResManager.Value} {StartStepCount}");
             // StartSuccessTime is also limited to 15, and null is an error.
-            if (StartSuccessTime == null || (int.TryParse(StartSuccessTime, out var startSuccessTimeValue) && startSuccessTimeValue > 15))
+            if (StartSuccessTime == null || !int.TryParse(StartSuccessTime, out var startSuccessTimeValue) || startSuccessTimeValue > 15)
                 checkResults.Add($"{ResManager.StartSuccessTime} {ResManager.Value} {StartSuccessTime}");
 
             // AutoOnInit is documented as a flag number, but here it is accepted only as "0" or
