@@ -122,7 +122,12 @@ public static class EnumHelper
                     return attribute.Description!;
                 }
 
-                return LookupResource(attribute.ResourceType, attribute.Description!);
+                if (attribute.Description == null)
+                {
+                    return result;
+                }
+
+                return LookupResource(attribute.ResourceType, attribute.Description);
             }
         }
 
