@@ -50,11 +50,12 @@ public sealed class SilentObservableCollection<T> : ObservableCollection<T>
         // The position before adding, reported as the start index of the Add notification.
         var startIndex = Count;
 
-        foreach (var item in enumerable)
+        var added = new List<T>(enumerable);
+        foreach (var item in added)
             Items.Add(item);
 
         OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add,
-            new List<T>(enumerable), startIndex));
+            added, startIndex));
         OnPropertyChanged(new PropertyChangedEventArgs("Count"));
         OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
     }
