@@ -68,7 +68,7 @@ namespace SyvaRa
                         else
                         if (result.Contains(".bmp"))
                         {
-                            // Skia has no BMP encoder, so its PNG is converted by ImageSharp (served with NPOI)
+                            // Skia has no BMP encoder, so its PNG is converted by ImageSharp, which comes with NPOI
                             using (var image = SixLabors.ImageSharp.Image.Load(SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, quality).ToArray()))
                                 image.Save(fs, new SixLabors.ImageSharp.Formats.Bmp.BmpEncoder());
                         }

@@ -3,6 +3,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Media;
 using Avalonia.Platform.Storage;
+using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Zenlavo.AvaloniaUI.Icons;
 using NPOI.SS.UserModel;
@@ -13,7 +14,6 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.Globalization;
 using System.IO;
-using Avalonia.Threading;
 using System.Threading.Tasks;
 
 namespace SyvaRa;
