@@ -212,6 +212,9 @@ public sealed class KeyboardPagesTests() : ProjectWindowTests("configurator-keyb
 
         Click(window, cell);
         Click(window, cell);
+        // The grid opens the cell's editor on the press and hands the clicks on to it once the next frame is rendered:
+        // they have landed when the editor holds the focus.
+        for (var i = 0; i < 50 && !cell.IsKeyboardFocusWithin; i++) await Task.Delay(100);
         cell.IsPopupOpen = true;
         Dispatcher.UIThread.RunJobs();
         ((TallaRen.Vesta.Configurator.Controls.Editors.GridComboBoxPopupControl)cell.PopupContent!).GetVisualDescendants().OfType<TreeListControl>().Single()

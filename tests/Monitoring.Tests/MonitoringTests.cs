@@ -205,8 +205,9 @@ public sealed class MonitoringTests : IClassFixture<StandIn>
         var center = box.TranslatePoint(new Point(box.Bounds.Width / 2, box.Bounds.Height / 2), window)!.Value;
         window.MouseDown(center, Avalonia.Input.MouseButton.Left);
         window.MouseUp(center, Avalonia.Input.MouseButton.Left);
-        Avalonia.Threading.Dispatcher.UIThread.RunJobs();
-        Assert.True(device.Hide);
+        // The tree list opens the cell's editor on the press and hands the press and release on to
+        // it once the next frame is rendered, so the mark comes after that.
+        Assert.True(await WaitFor(() => device.Hide, 5));
 
         vm.DisconnectCommand.Execute(null);
         window.Close();
