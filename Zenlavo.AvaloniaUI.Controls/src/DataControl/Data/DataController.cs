@@ -499,8 +499,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data
             if (DataSource == null || DataSource.Count == 0 || !IsValidVisibleIndex(visibleIndex))
                 return null;
             int rowIndex = GetRowIndex(visibleIndex);
-            object item = GetItemByRowIndex(rowIndex);
-            return item;
+            return GetItemByRowIndex(rowIndex);
         }
 
         /// <summary>
