@@ -175,7 +175,7 @@ public class CellEditor : InplaceEditorBase
         string? searchText = DataControl.SearchPanelHighlightResults && !IsActive ? DataControl.SearchText : null;
         if (Editor != null)
         {
-            if (Editor as TextEditor is { } textEditor)
+            if (Editor is TextEditor textEditor)
                 textEditor.HighlightedText = searchText;
         }
         else

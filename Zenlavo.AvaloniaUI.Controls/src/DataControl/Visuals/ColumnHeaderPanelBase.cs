@@ -222,8 +222,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
                     dx += currentWidth;
                 i++;
             }
-            var result = new Size(dx + fixedWidth, maxHeight);
-            return result;
+            return new Size(dx + fixedWidth, maxHeight);
         }
 
         /// <summary>

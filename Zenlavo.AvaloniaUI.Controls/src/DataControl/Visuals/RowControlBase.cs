@@ -119,7 +119,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Visuals
 
             // Presses inside a cell editor are not forwarded, so the editor keeps the click
             // instead of it triggering row navigation.
-            if(((RoutedEventArgs)e).Source is ILogical logical && LogicalTreeHelper.FindLogicalParent<CellEditor>(logical, this) != null)
+            if(e.Source is ILogical logical && LogicalTreeHelper.FindLogicalParent<CellEditor>(logical, this) != null)
                 return;
 
             DataControl?.ProcessPointerPressedOnRow(e, Index);
