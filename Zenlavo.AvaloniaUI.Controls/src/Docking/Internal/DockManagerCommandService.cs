@@ -87,10 +87,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
         /// The command captures the item, and CanExecute is evaluated again on each query.
         /// </summary>
         IRelayCommand CreateCommand(DockItemBase item, DockManagerCommandType commandType) {
-            var command = new RelayCommand(
+            return new RelayCommand(
                 () => Execute(item, commandType),
                 () => CanExecute(item, commandType));
-            return command;
         }
 
         /// <summary>
@@ -98,8 +97,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
         /// or a sequence of items; anything else cannot execute.
         /// </summary>
         ICommand CreateCommand(DockManagerCommandType commandType) {
-            var command = new RelayCommand<object>(x => Execute(x, commandType), x => CanExecute(x, commandType));
-            return command;
+            return new RelayCommand<object>(x => Execute(x, commandType), x => CanExecute(x, commandType));
         }
 
         /// <summary>
