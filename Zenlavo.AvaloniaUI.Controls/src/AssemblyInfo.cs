@@ -25,5 +25,5 @@ using Avalonia.Metadata;
 [assembly: XmlnsPrefix(XmlnsConstants.ListViewNamespaceDefinition, XmlnsConstants.ListViewPrefix)]
 [assembly: XmlnsPrefix(XmlnsConstants.RibbonNamespaceDefinition, XmlnsConstants.RibbonPrefix)]
 
-// The Monitoring program (010) reads TreeListNode.IsRoot.
+// The Monitoring program (TallaRen.Vesta.Monitoring) reads TreeListNode.IsRoot.
 [assembly: InternalsVisibleTo("Monitoring")]
