@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Avalonia.Media;
-// CommunityToolkit's attributes, so the properties get generated (007's kit has markers of the same names).
+// CommunityToolkit's attributes, so the properties get generated (Zenlavo.AvaloniaUI.Controls's kit has markers of the same names).
 using ObservablePropertyAttribute = CommunityToolkit.Mvvm.ComponentModel.ObservablePropertyAttribute;
 using NotifyPropertyChangedForAttribute = CommunityToolkit.Mvvm.ComponentModel.NotifyPropertyChangedForAttribute;
 using Zenlavo.AvaloniaUI.Charts.Native;
