@@ -58,7 +58,7 @@ namespace Zenlavo.DocumentProcessing.Reports.Internal {
     }
 }
 
-// Namespace the report callers import (the display-text getter of masks is 007's own).
+// Namespace the report callers import (the display-text getter of masks is Zenlavo.AvaloniaUI.Controls's own).
 namespace Zenlavo.DocumentProcessing.Reports.Configuration {
     internal static class NamespaceDoc { }
 }
