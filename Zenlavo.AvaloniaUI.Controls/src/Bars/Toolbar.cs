@@ -141,7 +141,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars {
 			this.customizationButtonVisible = true;
 			this.items = new ToolbarItemCollection(this);
 			this.ToolbarControl = new ToolbarControl(this);
-			((Avalonia.Controls.ItemsControl)this.ToolbarControl).ItemsSource = this.Items;
+			this.ToolbarControl.ItemsSource = this.Items;
 			this.Navigation = this.CreateNavigation();
 			this.toolbarName = string.Empty;
 			// Each serialization handler listens for both Direct and Bubble, so it also runs for

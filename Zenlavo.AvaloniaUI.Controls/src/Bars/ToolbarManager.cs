@@ -663,7 +663,7 @@ public class ToolbarManager : Border, IOpenedPopupsHolder {
 			if(!panel.IsMeasureValid || !panel.IsArrangeValid)
 				return;
 		}
-		Point clientPoint = ((Visual)cont).PointToClient(screenPoint);
+		Point clientPoint = cont.PointToClient(screenPoint);
 		var info = cont.Calculator?.GetItemDropInfo(clientPoint);
 		if(info != null) {
 			this.DragItemWindow.State = ToolbarItemDragWindow.DragItemState.Move;
@@ -766,7 +766,7 @@ public class ToolbarManager : Border, IOpenedPopupsHolder {
 			if(!panel.IsMeasureValid || !panel.IsArrangeValid)
 				return;
 		}
-		Point clientPoint = ((Visual)cont).PointToClient(screenPoint);
+		Point clientPoint = cont.PointToClient(screenPoint);
 		var layoutInfo = cont.Calculator?.GetLayoutInfoByPoint(clientPoint);
 		// When no existing row lies under the point, the calculator inserts a new one there.
 		if(layoutInfo == null)

@@ -73,7 +73,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Common
 		  bool inherit = false)
 		  where T : Attribute
 		{
-			return Enumerable.OfType<T>((IEnumerable)Attribute.GetCustomAttributes(member, inherit));
+			return Enumerable.OfType<T>(Attribute.GetCustomAttributes(member, inherit));
 		}
 
 	}

@@ -377,7 +377,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Common {
             // These are the weights for sharing delta. When growing, the weight is the room left
             // to MaxWidth, and an unbounded column weighs -delta. When shrinking, it is the room
             // above MinWidth. Two unbounded columns growing by 30 get 15 each.
-            Func<T, double> getDelta = delta < 0 ? (Func<T, double>)(x => double.IsInfinity(x.MaxWidth) ? -delta : x.MaxWidth - x.ActualWidth) : x => (x.ActualWidth - x.MinWidth);
+            Func<T, double> getDelta = delta < 0 ? (x => double.IsInfinity(x.MaxWidth) ? -delta : x.MaxWidth - x.ActualWidth) : x => (x.ActualWidth - x.MinWidth);
             double totalWidth = 0;
             for(int i = startColumnIndex; i < rightIndex; i++) {
                 T column = VisibleColumns[i];

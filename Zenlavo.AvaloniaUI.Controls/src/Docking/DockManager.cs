@@ -319,7 +319,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking {
 			return DockController.ExpandAutoHidePanel(item);
 		}
 		public bool CollapseAutoHidePanel(DockPane item) {
-			return DockController.CollapseAutoHidePanel((DockItemBase)item);
+			return DockController.CollapseAutoHidePanel(item);
 		}
 		internal void CollapseOtherAutoHidePanels(DockItemBase item) {
 			DockController.CollapseOtherAutoHidePanels(item);

@@ -81,7 +81,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors
             {
                 listBox.ContainerPrepared -= ListBoxOnContainerPrepared;
                 listBox.RemoveHandler(PointerPressedEvent, OnListBoxPointerPressed);
-                ((AvaloniaObject)listBox).PropertyChanged -= ListBoxOnPropertyChanged;
+                listBox.PropertyChanged -= ListBoxOnPropertyChanged;
             }
             if (itemsPanel != null)
             {
@@ -106,7 +106,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors
                 // Tunnel routing sees the press before the ListBox does. Marking a right-button
                 // press handled there keeps a right click from changing the selection.
                 listBox.AddHandler(PointerPressedEvent, OnListBoxPointerPressed, RoutingStrategies.Tunnel);
-                ((AvaloniaObject)listBox).PropertyChanged += ListBoxOnPropertyChanged;
+                listBox.PropertyChanged += ListBoxOnPropertyChanged;
             }
         }
 

@@ -616,7 +616,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors
 				// The cast gives both branches of the conditional a common type.
 				splitterIcon.RenderTransform = this.Orientation == Avalonia.Layout.Orientation.Vertical
 					? new ScaleTransform { ScaleY = -1 }
-					: (ITransform)new ScaleTransform { ScaleX = -1 };
+					: new ScaleTransform { ScaleX = -1 };
 			}
 		}
 

@@ -571,12 +571,12 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid
                 };
             }
 
-            ((StyledElement)newRow).DataContext = item;
+            newRow.DataContext = item;
             return newRow;
         }
 
         internal void OnRowSourceItemRemoved(PropertyGridRowBase row) {
-            ((StyledElement)row).DataContext = null;
+            row.DataContext = null;
         }
 
         internal IDataTemplate? FindRowTemplate(object? data) {
@@ -1027,8 +1027,8 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid
                 virtualizingControl.GetFocusedIndex = () => focusedRowIndex;
                 virtualizingControl.GetRecycleKey = index => visibleItems[index].RecycleKey;
                 virtualizingControl.CreateContainer = index => visibleItems[index].CreateRowControl();
-                virtualizingControl.PrepareContainer = (container, index) => ((StyledElement)container).DataContext = visibleItems[index];
-                virtualizingControl.ClearContainer = container => ((StyledElement)container).DataContext = null;
+                virtualizingControl.PrepareContainer = (container, index) => container.DataContext = visibleItems[index];
+                virtualizingControl.ClearContainer = container => container.DataContext = null;
             }
             searchControl = e.NameScope.Find<SearchControl>(SearchControlName);
             scrollViewer = e.NameScope.Find<ScrollViewer>(ScrollViewerName);

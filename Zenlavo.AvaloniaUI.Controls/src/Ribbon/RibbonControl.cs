@@ -923,9 +923,9 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon
       // Nothing is offered while the toolbar is hidden.
       if (customizationPressedItem != null && IsQuickAccessToolbarVisible)
         CustomizationMenu.Items.Add(
-          (ToolbarItem)(QuickAccessToolbarContainsItem(customizationPressedItem)
+          QuickAccessToolbarContainsItem(customizationPressedItem)
             ? RemoveFromQuickAccessToolbarItem
-            : AddToQuickAccessToolbarItem));
+            : AddToQuickAccessToolbarItem);
       }
 
     /// <summary>

@@ -203,7 +203,7 @@ public class RibbonPopupGallery : PopupMenu, IGalleryItemsOwner, IResizeablePopu
 
     void OnItemsSourceChanged() {
         // Setting the source back to null falls back to the inline GalleryItems.
-        ActualGalleryItemsSource = GalleryItemsSource ?? (IEnumerable)GalleryItems;
+        ActualGalleryItemsSource = GalleryItemsSource ?? GalleryItems;
     }
 
     protected override bool GetCanOpenPopup() {

@@ -320,8 +320,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
 			TimerManager.Cancel();
 			ActiveItem = item;
 
-			ToolbarItem toolbarItem = (ToolbarItem)item;
-			IPopupOwner owner = toolbarItem as IPopupOwner;
+			IPopupOwner owner = item as IPopupOwner;
 			// Immediately mode skips the delay and opens at once.
 			if (owner != null && owner.OnPointerEnterOpenMode == PopupActionMode.Immediately) {
 				OnDelayedItemPointerEnter();
@@ -359,7 +358,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
 				popup.OpenPopup();
 		}
 		protected virtual bool CanOpenPopupOnHover(ToolbarItem item) {
-			INavigationItem navItem = item as INavigationItem;
+			INavigationItem navItem = item;
 			if (navItem != null && navItem.SupportAutoOpen)
 				return true;
 			if (Manager?.DragItem != null)
@@ -379,7 +378,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
 			for (int i = listOpenedPopups.Count - 1; i >= 0; i--) {
 				if (listOpenedPopups[i].PopupOwner == item || listOpenedPopups[i] == holder)
 					break;
-				if ((object)listOpenedPopups[i] == topLevel?.Content)
+				if (listOpenedPopups[i] == topLevel?.Content)
 					break;
 				ClosePopup(listOpenedPopups[i]);
 			}
@@ -416,7 +415,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Helpers {
 			}
 			if (!owner.IsPopupOpen)
 				return;
-			TimerManager.ExecuteAfter("CloseOnItemLeave", CheckFinallyClosePopup, owner, PopupCloseOnPointerLiveTime, (object)owner);
+			TimerManager.ExecuteAfter("CloseOnItemLeave", CheckFinallyClosePopup, owner, PopupCloseOnPointerLiveTime, owner);
 		}
 		protected void CheckFinallyClosePopup(object popupOwner) {
 			IPopupOwner owner = popupOwner as IPopupOwner;

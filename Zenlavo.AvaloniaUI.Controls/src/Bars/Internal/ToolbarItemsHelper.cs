@@ -52,9 +52,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal {
         /// </summary>
         internal static void SetItemsManager(ToolbarItemCollection items, IContainerGenerator itemContainerGenerator, ToolbarManager manager) {
             foreach(var item in items) {
-                var toolbarItem = item as ToolbarItem;
-                if(toolbarItem != null)
-                    toolbarItem.Manager = manager;
+                if(item != null)
+                    item.Manager = manager;
             }
             foreach(var child in itemContainerGenerator.Containers) {
                 var toolbarItemContainer = child as ToolbarItem;

@@ -13,7 +13,7 @@ public class ToolbarContainerGenerator : ContainerGeneratorBase {
 		if(item is Toolbar toolbar)
 			return toolbar;
 		else {
-			IDataTemplate dt = ((Control)Owner).FindDataTemplate(item, null);
+			IDataTemplate dt = Owner.FindDataTemplate(item, null);
 			Toolbar bar = null;
 			if(dt != null)
 				bar = dt.Build(item) as Toolbar;

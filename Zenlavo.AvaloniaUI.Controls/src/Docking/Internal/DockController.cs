@@ -155,7 +155,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
                                     using(oldDockParent.LockDockInfo()) {
                                         groupsToRemove.Add(itemToDock.DockParent);
                                         itemToDock.ParentCollectionAccessor?.Remove(itemToDock);
-                                        oldDockParent.Insert((DockInfo)newOldDockInfo, itemToDock);
+                                        oldDockParent.Insert(newOldDockInfo, itemToDock);
                                         itemToDock.DockHistory.ToArray().ForEach(x => {
                                             var dockParent = x.Parent;
                                             if(dockParent != null) {
@@ -289,7 +289,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking.Internal {
                         var parent = oldDockInfo?.Parent;
                         if(oldDockInfo != null && parent != null) {
                             using(parent.LockDockInfo()) {
-                                parent.Insert((DockInfo)oldDockInfo, item);
+                                parent.Insert(oldDockInfo, item);
                                 break;
                             }
                         }

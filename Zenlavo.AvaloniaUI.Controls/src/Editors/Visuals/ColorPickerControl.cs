@@ -705,7 +705,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals
 				ColorComponent2Value = Color.G;
 				ColorComponent3Value = Color.B;
 				// Alpha as a percentage, e.g. A = 128 gives about 50.2.
-				ColorComponentAlphaValue = 100m * (decimal)Color.A / 255m;
+				ColorComponentAlphaValue = 100m * Color.A / 255m;
 				break;
 			}
 		}

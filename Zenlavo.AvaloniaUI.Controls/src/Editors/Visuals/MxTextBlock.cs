@@ -110,7 +110,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Visuals {
             set { SetValue(CustomContentMarginProperty, value); }
         }
         public IBrush? PrefixSuffixForeground {
-            get { return (IBrush?)GetValue(PrefixSuffixForegroundProperty); }
+            get { return GetValue(PrefixSuffixForegroundProperty); }
             set { SetValue(PrefixSuffixForegroundProperty, value); }
         }
         public HorizontalAlignment HorizontalContentAlignment {

@@ -60,7 +60,7 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.DataContextProxy {
             result = PropertyGridControl.GetValue(this, name);
             // A row without a field name edits its parent's object, so the parent row is the
             // validation owner.
-            IPropertyGridRowsOwner rowsOwner = string.IsNullOrEmpty(Row!.FieldName) ? (IPropertyGridRowsOwner)Row.ParentRow! : Row;
+            IPropertyGridRowsOwner rowsOwner = string.IsNullOrEmpty(Row!.FieldName) ? Row.ParentRow! : Row;
             var validationAttributes = GetValidationAttributes(name);
             ValidationInfo? info = PropertyGridControl.GetDataError(Row, rowsOwner, validationAttributes, name, result);
             if (info != null)

@@ -612,7 +612,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Ribbon.Internal {
 		/// Skipped when both this panel and the page group already have an invalid measure.
 		/// </summary>
 		internal void InvalidateLayout() {
-			if(IsMeasureValid || ((Layoutable)Owner.PageGroup).IsMeasureValid)
+			if(IsMeasureValid || Owner.PageGroup.IsMeasureValid)
 				MxLayoutHelper.InvalidateMeasure(this, Owner.PageGroup);
 		}
 		/// <summary>

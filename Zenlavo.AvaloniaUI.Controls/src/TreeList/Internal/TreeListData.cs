@@ -397,7 +397,7 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
 
         public TreeListNode FindNodeByContent(object value)
         {
-            return FindNode((Func<TreeListNode, bool>)(node => object.Equals(value, node.Content)));
+            return FindNode(node => object.Equals(value, node.Content));
         }
 
         public TreeListNode FindNodeByValue(string fieldName, object value)

@@ -109,7 +109,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
 					pageIndex++;
 				}
 			}
-			int itemIndex = (int)(index - pages[pageIndex].FirstIndex);
+			int itemIndex = index - pages[pageIndex].FirstIndex;
 			pages[pageIndex].Items.Insert(itemIndex, pageItemIndex);
 			// Items from itemIndex + 1 onward moved one slot right, so their partners' ItemIndex
 			// is bumped.
@@ -130,19 +130,19 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
 		public int OnItemRemoved(int oldIndex) {
 			int sourcePageIndex = FindPageIndex(sourcePages, oldIndex);
 			Page sourcePage = sourcePages[sourcePageIndex];
-			int sourceItemIndex = (int)(oldIndex - sourcePage.FirstIndex);
+			int sourceItemIndex = oldIndex - sourcePage.FirstIndex;
 			PageItemIndex pageItemIndex = sourcePage.Items[sourceItemIndex];
 			RemovePageItem(sourcePageIndex, sourceItemIndex, sourcePages, visiblePages);
 			if(pageItemIndex.PageIndex == -1)
 				return -1;
 			Page visiblePage = visiblePages[pageItemIndex.PageIndex];
 			RemovePageItem(pageItemIndex.PageIndex, pageItemIndex.ItemIndex, visiblePages, sourcePages);
-			return (int)(visiblePage.FirstIndex + pageItemIndex.ItemIndex);
+			return visiblePage.FirstIndex + pageItemIndex.ItemIndex;
 		}
 		public void RemoveAt(int rowIndex) {
 			int visiblePageIndex = FindPageIndex(visiblePages, rowIndex);
 			Page visiblePage = visiblePages[visiblePageIndex];
-			int visibleItemIndex = (int)(rowIndex - visiblePage.FirstIndex);
+			int visibleItemIndex = rowIndex - visiblePage.FirstIndex;
 			PageItemIndex pageItemIndex = visiblePage.Items[visibleItemIndex];
 			// Unlinks the source item so it reads as hidden before its visible partner disappears.
 			sourcePages[pageItemIndex.PageIndex].Items[pageItemIndex.ItemIndex].PageIndex = -1;
@@ -190,7 +190,7 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
 				if(visiblePages.Count == 0)
 					return 0;
 				Page page = visiblePages.Last();
-				return (int)(page.FirstIndex + page.Items.Count);
+				return page.FirstIndex + page.Items.Count;
 			}
 		}
 		public int IndexOf(int sourceIndex) {
@@ -200,12 +200,12 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
 		int GetOtherIndex(int index, List<Page> pages, List<Page> otherPages) {
 			int pageIndex = FindPageIndex(pages, index);
 			Page page = pages[pageIndex];
-			int itemIndex = (int)(index - page.FirstIndex);
+			int itemIndex = index - page.FirstIndex;
 			PageItemIndex i = pages[pageIndex].Items[itemIndex];
 			if(i.PageIndex == -1)
 				return -1;
 			Page otherPage = otherPages[i.PageIndex];
-			return (int)(otherPage.FirstIndex + i.ItemIndex);
+			return otherPage.FirstIndex + i.ItemIndex;
 		}
 		/// <summary>
 		/// Only a page at twice capacity splits, moving its last pageCapacity items to a new page;

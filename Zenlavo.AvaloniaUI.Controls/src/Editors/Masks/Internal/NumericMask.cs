@@ -640,7 +640,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal {
                 if (digitsAfterDot > Format.DigitsAfterDotMax) {
                     // Extra fraction digits are cut from the end, and the cursor is clamped to the
                     // shorter text.
-                    int require = digitsAfterDot - (int)Format.DigitsAfterDotMax;
+                    int require = digitsAfterDot - Format.DigitsAfterDotMax;
                     candidate = candidate[..^require];
                     if (cursorPosition > candidate.Length)
                         cursorPosition = candidate.Length;
@@ -1437,7 +1437,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors.Masks.Internal {
                         // '%%' shows the percent symbol with the value as is; a single '%' shows
                         // it with the body 100 times the value.
                         case '%':
-                            if (sr.Peek() == (int)'%') {
+                            if (sr.Peek() == '%') {
                                 sr.Read();
                                 numSign = FormatSubMaskKind.PercentAsIs;
                             }
