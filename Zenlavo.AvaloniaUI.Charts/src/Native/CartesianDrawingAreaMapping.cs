@@ -26,7 +26,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
 		/// </summary>
 		public static CartesianDrawingAreaMapping Create(AxisMapping axisXMapping, AxisMapping axisYMapping, Rect viewport, bool rotated) {
 			return rotated ? new RotatedCartesianDrawingAreaMapping(axisXMapping, axisYMapping, viewport) :
-				(CartesianDrawingAreaMapping)new RegularCartesianDrawingAreaMapping(axisXMapping, axisYMapping, viewport);
+				new RegularCartesianDrawingAreaMapping(axisXMapping, axisYMapping, viewport);
 		}
 
 		protected CartesianDrawingAreaMapping(AxisMapping axisXMapping, AxisMapping axisYMapping, Rect viewport) {

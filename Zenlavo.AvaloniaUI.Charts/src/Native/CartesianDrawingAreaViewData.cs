@@ -64,7 +64,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
 
             ChartElementPosition pos = layout.Position;
             if (layout.Title?.Control != null && axis.TitlePosition.IsOutside()) {
-                return pos.Decrease(pos.Decrease(available, layout.Title.Control.DesiredSize), (double)layout.Axis.ElementsOffset);
+                return pos.Decrease(pos.Decrease(available, layout.Title.Control.DesiredSize), layout.Axis.ElementsOffset);
             }
             return available;
         }
@@ -90,7 +90,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
             }
             available = pos.Decrease(available, maxSize);
             maxLabelSizes[layout] = maxSize;
-            return pos.Decrease(available, (double)axis.ElementsOffset);
+            return pos.Decrease(available, axis.ElementsOffset);
         }
         /// <summary>
         /// Walks the list from last to first, so the last axis takes the outermost band and the
@@ -120,7 +120,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                     axis.TitlePosition.GetAnchor(Viewport.Top - available.Top, Viewport.Height, titleSize.Height, true) :
                     axis.TitlePosition.GetAnchor(Viewport.Left - available.Left, Viewport.Width, titleSize.Width, false);
                 layout.Title.Bounds = layout.Position.Arrange(available, titleSize, anchor, 0d);
-                available = layout.Position.Decrease(layout.Position.Decrease(available, titleSize), (double)layout.Axis.ElementsOffset);
+                available = layout.Position.Decrease(layout.Position.Decrease(available, titleSize), layout.Axis.ElementsOffset);
             }
 
             return available;
@@ -363,7 +363,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
         /// Each border side is drawn inside the bounds, so the corners are painted by two sides.
         /// </summary>
         void RenderBackgroundAndBorder(IChartRenderer renderer) {
-            Rect rect = ((IDrawingAreaElement)DrawingArea).Bounds;
+            Rect rect = DrawingArea.Bounds;
             if (DrawingArea.Background != null) {
                 renderer.FillRect(rect, DrawingArea.Background.Value);
             }

@@ -106,7 +106,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                             // children are never added twice.
                             elementControl = drawingAreaElement.CreateControl();
                             if (elementControl.AttachToLogicalTree)
-                                LogicalChildren.Add((ILogical)elementControl);
+                                LogicalChildren.Add(elementControl);
                             VisualChildren.Add((Visual)elementControl);
                         }
 
@@ -128,7 +128,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
             if (viewData != null)
                 viewData.OnRequestDrawing -= ViewDataOnRequestDrawing;
             if (drawingArea != null) {
-                LogicalChildren.Remove((ILogical)drawingArea);
+                LogicalChildren.Remove(drawingArea);
                 VisualChildren.Remove((Visual)drawingArea);
             }
             viewData = null;
@@ -140,7 +140,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                 drawingArea = viewData.DrawingArea;
                 // The drawing area of the current view data is added as a child; the previous one
                 // was removed above.
-                LogicalChildren.Add((ILogical)drawingArea);
+                LogicalChildren.Add(drawingArea);
                 VisualChildren.Add((Visual)drawingArea);
                 UpdateElements();
             }

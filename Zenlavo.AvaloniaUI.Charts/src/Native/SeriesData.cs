@@ -16,7 +16,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
                     if(viewDataMembers is not null && viewDataMembers.Count > 0) {
                         RefinedDataContainer dataContainer;
                         if(RefinedData == null) {
-                            dataContainer = !series.DataAdapter.IsDataSorted ? new NotSortedRefinedDataContainer() : (RefinedDataContainer)new SortedRefinedDataContainer();
+                            dataContainer = !series.DataAdapter.IsDataSorted ? new NotSortedRefinedDataContainer() : new SortedRefinedDataContainer();
                             RefinedData = dataContainer;
                         }
                         return;

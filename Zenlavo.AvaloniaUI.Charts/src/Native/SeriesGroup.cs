@@ -78,7 +78,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
             IMinMaxValues minMaxValues = null;
             foreach(SeriesInteraction interaction in Interactions.Values) {
                 IMinMaxValues intersection = interaction.GetMinMaxValues(axisType);
-                minMaxValues = minMaxValues != null ? MinMaxValues.Intersect(minMaxValues, intersection) : (IMinMaxValues)intersection;
+                minMaxValues = minMaxValues != null ? MinMaxValues.Intersect(minMaxValues, intersection) : intersection;
             }
             return minMaxValues ?? new MinMaxValues();
         }

@@ -134,7 +134,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native {
 					IMinMaxValues seriesMinMax = data.Value.RefinedData.GetMinMaxValues(axisType);
 					// The per-series ranges are merged with MinMaxValues.Intersect, and the first
 					// series seeds the result.
-					minMax = minMax != null ? (IMinMaxValues)MinMaxValues.Intersect(minMax, seriesMinMax) : seriesMinMax;
+					minMax = minMax != null ? MinMaxValues.Intersect(minMax, seriesMinMax) : seriesMinMax;
 				}
 			}
 			// With no refined data at all, a default MinMaxValues is returned instead of null.

@@ -88,7 +88,7 @@ namespace Zenlavo.AvaloniaUI.Charts.Native
                 StackedPointInteraction interaction = this[i];
                 IMinMaxValues interactionResult = CalculatePointInteraction(interaction);
                 // Groups after the first are merged using MinMaxValues.Intersect.
-                minMax = minMax != null ? (IMinMaxValues)MinMaxValues.Intersect(minMax, interactionResult) : interactionResult;
+                minMax = minMax != null ? MinMaxValues.Intersect(minMax, interactionResult) : interactionResult;
             }
 
             // With no groups, a default MinMaxValues is used.
