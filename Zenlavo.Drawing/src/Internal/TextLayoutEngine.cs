@@ -513,7 +513,7 @@ namespace Zenlavo.Drawing.Internal {
                     maxY = point.Y;
                 }
             }
-            if(minX == (float)int.MaxValue) {
+            if(minX == int.MaxValue) {
                 return Rectangle.Empty;
             }
             return new RectangleF(minX, minY, maxX - minX, maxY - minY);

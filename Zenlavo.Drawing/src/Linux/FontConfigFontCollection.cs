@@ -63,7 +63,7 @@ namespace Zenlavo.Drawing.Linux {
             // forces them to be built.
             if(families.IsValueCreated) {
                 foreach(var family in families.Value) {
-                    ((IDisposable)family.Value).Dispose();
+                    family.Value.Dispose();
                 }
             }
         }

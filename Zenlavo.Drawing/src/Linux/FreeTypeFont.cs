@@ -208,7 +208,7 @@ public class FreeTypeFont : IFont, IFontInfo, IDisposable
                     return sfntName.GetValue(System.Text.Encoding.BigEndianUnicode);
                 }
 
-                if (sfntName.PlatformId == TT_PLATFORM.MACINTOSH && (ushort)sfntName.MacLanguageId == 0 && (ushort)sfntName.MacEncodingId == 0)
+                if (sfntName.PlatformId == TT_PLATFORM.MACINTOSH && sfntName.MacLanguageId == 0 && sfntName.MacEncodingId == 0)
                     result = sfntName.GetValue(System.Text.Encoding.UTF8);
             }
         }
@@ -232,25 +232,25 @@ public class FreeTypeFont : IFont, IFontInfo, IDisposable
             if ((sfntTable.Value.FsSelection & 128) != 0)
             {
                 ascent = sfntTable.Value.TypoAscender;
-                descent = -(int)sfntTable.Value.TypoDescender;
+                descent = -sfntTable.Value.TypoDescender;
                 int height = ascent + descent;
-                lineSpacing = height + (int)sfntTable.Value.TypoLineGap;
+                lineSpacing = height + sfntTable.Value.TypoLineGap;
             }
             else
             {
-                ascent = (int)sfntTable.Value.WinAscent;
-                descent = (int)sfntTable.Value.WinDescent;
+                ascent = sfntTable.Value.WinAscent;
+                descent = sfntTable.Value.WinDescent;
                 TT_HoriHeader? hheaTable = GetSfntTable<TT_HoriHeader>(FT_Sfnt_Tag.HHEA);
                 // Line spacing is never smaller than ascent plus descent. Example: hhea 900 -
                 // (-250) + 0 = 1150 against win 1000 + 300 = 1300 gives 1300.
                 if (hheaTable.HasValue)
-                    lineSpacing = System.Math.Max((int)hheaTable.Value.Ascender - (int)hheaTable.Value.Descender + hheaTable.Value.LineGap, ascent + descent);
+                    lineSpacing = System.Math.Max(hheaTable.Value.Ascender - hheaTable.Value.Descender + hheaTable.Value.LineGap, ascent + descent);
                 else
                     lineSpacing = (short)faceData.Height;
             }
 
-            int strikeoutSize = (int)sfntTable.Value.StrikeoutSize;
-            int strikeoutPosition = (int)sfntTable.Value.StrikeoutPosition;
+            int strikeoutSize = sfntTable.Value.StrikeoutSize;
+            int strikeoutPosition = sfntTable.Value.StrikeoutPosition;
             int capHeight;
             // Only OS/2 version 2 and later carries a cap height. Older tables measure the top of
             // 'H', falling back to the ascent.
