@@ -57,15 +57,15 @@ namespace Zenlavo.DocumentProcessing.Reports.Bands {
             measurer ??= new();
             if(BandType == MxBandType.PageOverlay) {
                 MxPage parentPage = parents.OfType<MxPage>().First();
-                creator = new(this, ((MxLength)parentPage.PaperWidth).ToPoints(), ((MxLength)parentPage.PaperHeight).ToPoints(), measurer);
+                creator = new(this, parentPage.PaperWidth.ToPoints(), parentPage.PaperHeight.ToPoints(), measurer);
             }
             if(pageBandTypes.Contains(BandType) || reportBandTypes.Contains(BandType)) {
                 MxPage parentPage = parents.OfType<MxPage>().First();
                 float symmetricMargins = parentPage.Margins.ToPoints(x => x.Left + x.Right);
-                creator = new(this, GetBandWidth(parentPage) - symmetricMargins, ((MxLength)Height).ToPoints(), measurer);
+                creator = new(this, GetBandWidth(parentPage) - symmetricMargins, Height.ToPoints(), measurer);
             } else if(dataBandTypes.Contains(BandType)) {
                 MxReportBand parentBand = parents.OfType<MxReportBand>().First();
-                creator = new(this, parentBand.Width, ((MxLength)Height).ToPoints(), measurer) {
+                creator = new(this, parentBand.Width, Height.ToPoints(), measurer) {
                     Margins = Margins
                 };
             }
