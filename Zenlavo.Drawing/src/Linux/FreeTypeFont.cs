@@ -208,7 +208,7 @@ public class FreeTypeFont : IFont, IFontInfo, IDisposable
                     return sfntName.GetValue(System.Text.Encoding.BigEndianUnicode);
                 }
 
-                if (sfntName.PlatformId == TT_PLATFORM.MACINTOSH && sfntName.MacLanguageId == 0 && sfntName.MacEncodingId == 0)
+                if (sfntName.PlatformId == TT_PLATFORM.MACINTOSH && sfntName.MacLanguageId == TT_MAC_LANGID.ENGLISH && sfntName.MacEncodingId == TT_MAC_ID.ROMAN)
                     result = sfntName.GetValue(System.Text.Encoding.UTF8);
             }
         }
