@@ -1002,11 +1002,11 @@ namespace Zenlavo.AvaloniaUI.Controls.Editors {
             where T : struct
         {
             result = null;
-            bool result1 = BaseEditorProperties.IsNativeNull(sourceValue);
-            bool result2 = sourceValue is T;
-            if (result2)
+            bool isNull = BaseEditorProperties.IsNativeNull(sourceValue);
+            bool isTyped = sourceValue is T;
+            if (isTyped)
                 result = (T)sourceValue;
-            return result1 | result2;
+            return isNull | isTyped;
         }
 
         internal void SetDisplayTextProvider(IDisplayTextProvider displayTextProvider)

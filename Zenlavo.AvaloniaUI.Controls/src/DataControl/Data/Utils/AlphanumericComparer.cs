@@ -15,27 +15,27 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
             while (true) {
                 if (i == x.Length) return j == y.Length ? 0 : -1;
                 if (j == y.Length) return i == x.Length ? 0 : 1;
-                var c = GetChunkRange(x, i, out var c1); var d = GetChunkRange(y, j, out var c2);
-                if (c1 && c2) {
-                    var numCmp = CompareDigitRuns(x, i, c, y, j, d);
+                var xLength = GetChunkRange(x, i, out var xIsDigit); var yLength = GetChunkRange(y, j, out var yIsDigit);
+                if (xIsDigit && yIsDigit) {
+                    var numCmp = CompareDigitRuns(x, i, xLength, y, j, yLength);
                     // Runs with equal values but different leading zeros, such as "01" and "1",
                     // count as equal here and comparison moves on.
                     if (numCmp != 0) return numCmp;
                 } else {
                     // Other chunks compare culture-sensitively over the shorter length. If that
                     // prefix is equal, the longer chunk sorts later.
-                    var num = string.Compare(x, i, y, j, Math.Min(c, d));
-                    if (num != 0) return num;
-                    if (c != d) return c > d ? 1 : -1;
+                    var textCmp = string.Compare(x, i, y, j, Math.Min(xLength, yLength));
+                    if (textCmp != 0) return textCmp;
+                    if (xLength != yLength) return xLength > yLength ? 1 : -1;
                 }
-                i += c; j += d;
+                i += xLength; j += yLength;
             }
         }
-        private static int CompareDigitRuns(string x, int i, int c, string y, int j, int d) {
-            while (c > 1 && char.GetNumericValue(x[i]) == 0) { i++; c--; }
-            while (d > 1 && char.GetNumericValue(y[j]) == 0) { j++; d--; }
-            if (c != d) return c > d ? 1 : -1;
-            for (var k = 0; k < c; k++) {
+        private static int CompareDigitRuns(string x, int i, int xLength, string y, int j, int yLength) {
+            while (xLength > 1 && char.GetNumericValue(x[i]) == 0) { i++; xLength--; }
+            while (yLength > 1 && char.GetNumericValue(y[j]) == 0) { j++; yLength--; }
+            if (xLength != yLength) return xLength > yLength ? 1 : -1;
+            for (var k = 0; k < xLength; k++) {
                 var a = char.GetNumericValue(x[i + k]); var b = char.GetNumericValue(y[j + k]);
                 if (a != b) return a > b ? 1 : -1;
             }
@@ -47,9 +47,9 @@ namespace Zenlavo.AvaloniaUI.Controls.DataControl.Data.Utils {
         /// </summary>
         internal static int GetChunkRange(string input, int startIndex, out bool isDigit) {
             isDigit = char.IsDigit(input[startIndex]);
-            var k2 = startIndex + 1;
-            for (; k2 < input.Length; k2++) if (char.IsDigit(input[k2]) != isDigit) break;
-            return k2 - startIndex;
+            var end = startIndex + 1;
+            for (; end < input.Length; end++) if (char.IsDigit(input[end]) != isDigit) break;
+            return end - startIndex;
         }
     }
 }
