@@ -121,11 +121,11 @@ public class HeatmapDataAdapter : ISeriesDataAdapter
         double minValue = double.PositiveInfinity;
         double maxValue = double.NegativeInfinity;
         double[,] localValues = Values;
-        int num = localValues.GetUpperBound(0);
-        int num2 = localValues.GetUpperBound(1);
-        for (int i = localValues.GetLowerBound(0); i <= num; i++)
+        int lastRow = localValues.GetUpperBound(0);
+        int lastColumn = localValues.GetUpperBound(1);
+        for (int i = localValues.GetLowerBound(0); i <= lastRow; i++)
         {
-            for (int j = localValues.GetLowerBound(1); j <= num2; j++)
+            for (int j = localValues.GetLowerBound(1); j <= lastColumn; j++)
             {
                 double val = localValues[i, j];
                 if (double.IsFinite(val))
