@@ -43,7 +43,7 @@ namespace Zenlavo.AvaloniaUI.Controls {
 			void Connect() {
 				ownerSubscription?.Dispose();
 				ownerSubscription = null;
-				var owner = binding.item.FindLogicalAncestorOfType<TOwner>() as AvaloniaObject;
+				var owner = binding.item.FindLogicalAncestorOfType<TOwner>();
 				if(owner != null && !disposed)
 					ownerSubscription = owner.GetObservable(binding.ownerProperty).Subscribe(observer.OnNext);
 			}
