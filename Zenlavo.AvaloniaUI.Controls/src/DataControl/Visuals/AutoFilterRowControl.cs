@@ -35,7 +35,7 @@ public class AutoFilterRowControl : DataRowControlBase
     protected override void OnApplyTemplate(TemplateAppliedEventArgs e)
     {
         base.OnApplyTemplate(e);
-        Index = -2147483548;
+        Index = DataControlBase.AutoFilterRowIndex;
         // not passing null passes down the column list while only toplevel columns are relevant for this type of control
         Initialize(null);
     }
