@@ -358,7 +358,7 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
     [ObservableProperty] 
     private Section section4;
 
-#if KEYBOARD_VIEWMODEL_OTHER_COMMANDS // another version's command set (CanClickButton, App.Instance); the program's is in KeyboardViewModel.3.cs
+#if KEYBOARD_VIEWMODEL_OTHER_COMMANDS // another version's command set (CanClickButton, App.Instance); the program's is in KeyboardViewModel.Commands.cs
     #region Command's
     
     [RelayCommand]

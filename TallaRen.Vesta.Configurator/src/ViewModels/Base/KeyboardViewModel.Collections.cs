@@ -212,7 +212,7 @@ public sealed partial class KeyboardViewModel : ElementNavBarViewModel
             .Select(item => item.LogicalElements.First()));
     }
 
-    // From KeyboardViewModel.7.cs (another version, left out): fills the Led/Key/Section slots.
+    // From KeyboardViewModel.PrimaryConstructor.cs (another version, left out): fills the Led/Key/Section slots.
     /// <summary>
     /// Slots are only overwritten, never cleared, so a null keyboard or one lacking some address
     /// leaves earlier values in place.
