@@ -11,7 +11,7 @@ namespace TallaRen.Vesta.Configurator.Templates;
 
 /// <summary>
 /// The constructor and the editors InitializeLayout (LogicalElementPropertyGrid.axaml.cs) puts in
-/// its rows; the device lists use the items selector of LogicalElementPropertyGrid.2.cs. A row's
+/// its rows; the device lists use the items selector of LogicalElementPropertyGrid.FireDevicesEditor.cs. A row's
 /// editor is named PART_Editor; its value follows the row's field.
 /// </summary>
 internal sealed partial class LogicalElementPropertyGrid
@@ -94,7 +94,7 @@ internal sealed partial class LogicalElementPropertyGrid
 
     /// <summary>
     /// A multiple choice from a list of the view model (reached through the element "Property"),
-    /// picked in the items selector of LogicalElementPropertyGrid.2.cs.
+    /// picked in the items selector of LogicalElementPropertyGrid.FireDevicesEditor.cs.
     /// </summary>
     private static Control CreateListEditor(string itemsPath, string checkBoxField)
     {
