@@ -7,8 +7,8 @@ internal sealed partial class SectionPropertyGrid
 {
     /// <summary>
     /// The popup builders PopulateLayout hands to its GridComboBoxEditors. Passed to PopulateLayout
-    /// as its service provider, it carries the grid whose item selectors (SectionPropertyGrid.3/.5)
-    /// it builds.
+    /// as its service provider, it carries the grid whose item selectors (SectionPropertyGrid.ItemsSelectors.cs,
+    /// SectionPropertyGrid.ElementSelectors.cs) it builds.
     /// </summary>
     private sealed class XamlClosure_14(SectionPropertyGrid root) : IServiceProvider
     {

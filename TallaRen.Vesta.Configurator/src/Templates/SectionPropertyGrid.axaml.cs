@@ -9,7 +9,7 @@ internal sealed partial class SectionPropertyGrid : UserControl
 {
     public SectionPropertyGrid()
     {
-        // The layout is built in code (SectionPropertyGrid.2); the closure passed as service
+        // The layout is built in code (SectionPropertyGrid.Layout.cs); the closure passed as service
         // provider gives its popup builders this control.
         PopulateLayout(new XamlClosure_14(this), this);
     }
