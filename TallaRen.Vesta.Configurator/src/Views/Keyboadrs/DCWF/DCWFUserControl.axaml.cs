@@ -6,7 +6,7 @@ internal sealed partial class DCWFUserControl : UserControl
 {
     public DCWFUserControl()
     {
-        // The layout is built in code (DCWFUserControl.2); there is no markup.
+        // The layout is built in code (DCWFUserControl.Layout.cs); there is no markup.
         BuildLayout();
     }
 }
