@@ -3,8 +3,9 @@ using Avalonia.Controls;
 namespace TallaRen.Vesta.Configurator.Views.UserControls;
 
 /// <summary>
-/// The cells InitializeComponent (ExitsGridTreeUserControl.2) puts in the device tree, taken from
-/// the editor builders of ExitsGridTreeUserControl.3/.4/.5. Each cell gets its own name scope.
+/// The cells InitializeComponent (ExitsGridTreeUserControl.Layout.cs) puts in the device tree, taken
+/// from the editor builders of ExitsGridTreeUserControl.Editors.cs, .FailureEditors.cs and
+/// .XamlClosure_23.cs. Each cell gets its own name scope.
 /// </summary>
 internal sealed partial class ExitsGridTreeUserControl
 {
