@@ -11,7 +11,7 @@ using Zenlavo.AvaloniaUI.Controls.Editors;
 namespace TallaRen.Vesta.Configurator.Views.UserControls;
 
 /// <summary>
-/// The cells and menu items BuildLayout (TallaRen/Caldabex/…/RayGridTreeUserControl.xaml.cs)
+/// The cells and menu items BuildLayout (RayGridTreeUserControl.xaml.cs)
 /// puts in the device and loop trees: the editor builders of RayGridTreeUserControl.3 and, for
 /// the cells they lack, the same cells as the zone page's templates (GroupTreeUserControl.axaml).
 /// </summary>
