@@ -12,7 +12,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls;
 
 /// <summary>
 /// The cells and menu items BuildLayout (RayGridTreeUserControl.xaml.cs)
-/// puts in the device and loop trees: the editor builders of RayGridTreeUserControl.3 and, for
+/// puts in the device and loop trees: the editor builders of RayGridTreeUserControl.Editors.cs and, for
 /// the cells they lack, the same cells as the zone page's templates (GroupTreeUserControl.axaml).
 /// </summary>
 internal sealed partial class RayGridTreeUserControl
