@@ -12,7 +12,8 @@ namespace TallaRen.Vesta.Configurator.Views.Windows;
 
 /// <summary>
 /// The templates InitializeComponent (AddDeviceWindow.axaml.cs) puts in the window: the editor
-/// builders of AddDeviceWindow.2/.3 and, for the cells they lack, plain editors on the row's field.
+/// builders of AddDeviceWindow.CellEditors.cs and .SignalEditors.cs and, for the cells they lack,
+/// plain editors on the row's field.
 /// </summary>
 public sealed partial class AddDeviceWindow
 {
