@@ -188,7 +188,7 @@ namespace TallaRen.Vesta.Monitoring.ViewModels
         [ObservableProperty, NotifyPropertyChangedFor(nameof(HideGlyph))]
         private bool hideVisible = false;
 
-#if ALTERNATE_VERSION // another version of these fields; MainWindowViewModel.7.cs holds the built ones
+#if ALTERNATE_VERSION // another version of these fields; MainWindowViewModel.DisplaySettings.cs holds the built ones
         [ObservableProperty, NotifyPropertyChangedFor(nameof(HideElementGlyph)),
             NotifyPropertyChangedFor(nameof(HideElementContent))]
         private bool hideElement = false;
@@ -216,7 +216,7 @@ namespace TallaRen.Vesta.Monitoring.ViewModels
         private bool getElementsNamesOnConnection = false;
         private bool getElementsTypesOnConnection = false;
 
-#if ALTERNATE_VERSION // another version of these fields; MainWindowViewModel.7.cs holds the built ones
+#if ALTERNATE_VERSION // another version of these fields; MainWindowViewModel.DisplaySettings.cs holds the built ones
         [ObservableProperty, NotifyCanExecuteChangedFor(nameof(CollectEventsCommand)), NotifyPropertyChangedFor(nameof(CollectEventContent)),
             NotifyPropertyChangedFor(nameof(CollectEventsGlyph))]
         private bool isCollectEvent = false;
@@ -227,7 +227,7 @@ namespace TallaRen.Vesta.Monitoring.ViewModels
 
         #endregion
 
-#if ALTERNATE_VERSION // the rest of this file is another version of the view model (VestaConnection, AppSettings); the built one is in MainWindowViewModel.2.cs to .8.cs
+#if ALTERNATE_VERSION // the rest of this file is another version of the view model (VestaConnection, AppSettings); the built one is in the other MainWindowViewModel.*.cs files
         #region Команды
 
         [RelayCommand(CanExecute = nameof(CanConnect))]

@@ -35,7 +35,7 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
     private readonly SolidColorBrush ConnectStatus = new SolidColorBrush(Color.FromRgb(0, 255, 0), 1);
     private static readonly SolidColorBrush UnknownStatus = new SolidColorBrush(Color.FromRgb(255, 255, 255), 1);
 
-#if ALTERNATE_VERSION // another version of these commands; the built ones are in MainWindowViewModel.5.cs and .6.cs
+#if ALTERNATE_VERSION // another version of these commands; the built ones are in MainWindowViewModel.ElementCommands.cs and .ExportAndCollect.cs
     [RelayCommand]
     private void WindowClosing()
     {
@@ -288,7 +288,7 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
             }
         }
     }
-#if ALTERNATE_VERSION // another version of these commands; the built ones are in MainWindowViewModel.5.cs and .6.cs
+#if ALTERNATE_VERSION // another version of these commands; the built ones are in MainWindowViewModel.ElementCommands.cs and .ExportAndCollect.cs
     private bool CanImportFilter() => true;
 
     [RelayCommand]
