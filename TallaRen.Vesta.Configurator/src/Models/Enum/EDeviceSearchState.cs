@@ -19,7 +19,7 @@ namespace TallaRen.Vesta.Configurator.Models.Enum
         /// Потерянное устройство
         /// </summary>
         LostDevices,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
         DuplicateAddresses = 3
     }
 }

@@ -161,7 +161,7 @@ namespace TallaRen.Vesta.Configurator.Views.Windows
             };
             scope.Register("PART_Editor", editor);
 
-            // The device's info holds a regular-expression mask; 007's editors have no such mask
+            // The device's info holds a regular-expression mask; Zenlavo.AvaloniaUI.Controls' editors have no such mask
             // type, so the text stays free and the view model checks the serials.
             editor.EditorValueType = typeof(string);
             // An empty field is allowed and shows the device's NullMask as a watermark.
