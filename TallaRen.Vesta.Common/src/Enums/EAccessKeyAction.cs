@@ -84,7 +84,7 @@ namespace TallaRen.Vesta.Common.Enums
         [ElementModeGroup(EAccessKeyModeGroup.General)]
         StopSound = 14,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         All = 18,
         AllDevice = 19,
         Delete = 20,

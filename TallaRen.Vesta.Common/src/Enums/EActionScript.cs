@@ -60,7 +60,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.SetZoneFire2_ZoneScriptActive_Group), ResourceType = typeof(ResManager))]
         SetZoneFire2Group = 15,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         ClearAllFaultsDkpzVr = 16,
         ClearAllFaultsVr = 17,
         CommandLc = 18,

@@ -19,7 +19,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.DoubleTriggering), ResourceType = typeof(ResManager))]
         Fire2 = 1,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         // (the XML export writes double triggering as Double, the import reads it as ManFire, single as Fire)
         Double = Fire2,
         Fire = None,

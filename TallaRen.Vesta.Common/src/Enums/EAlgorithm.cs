@@ -16,11 +16,11 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.AlgorithmC), ResourceType = typeof(ResManager))]
         C = 2,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         HighPriority = 3,
         OR = 4,
         SecondRayWithTestZone = 5,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
         Standard = 6,
         Reask = 7,
         Forced = 8,

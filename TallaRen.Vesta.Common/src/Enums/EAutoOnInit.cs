@@ -13,7 +13,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.OffAutoOnInit), ResourceType = typeof(ResManager))]
         Off = 1,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Activate = 2,
         AsStart = 3,
         HaveSeparateAlgorithm = 4,

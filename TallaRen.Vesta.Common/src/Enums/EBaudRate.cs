@@ -29,7 +29,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = "115200")]
         E115200 = 5,
 
-        // The names ModbusMonitoring (009) uses for the same values.
+        // The names ModbusMonitoring uses for the same values.
         BautRate1200 = E1200,
         BautRate9600 = E9600,
         BautRate19200 = E19200,

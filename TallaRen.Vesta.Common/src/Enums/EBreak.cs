@@ -19,7 +19,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Norm), ResourceType = typeof(ResManager))]
         Ok = 2,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Failure = 3
     }
 }

@@ -8,7 +8,7 @@ namespace TallaRen.Vesta.Common.Enums
         Action,
         Query,
 
-        // Kinds of query Monitoring (010) marks: configuration texts, requests to devices, and
+        // Kinds of query Monitoring marks: configuration texts, requests to devices, and
         // queries that answer in a message box.
         Configuration,
         Request,

@@ -15,7 +15,7 @@ namespace TallaRen.Vesta.Common.Enums
         ExpandAllNodes,
         CollapseAllNodes,
 
-        // The names Monitoring (010) and ModbusMonitoring (009) use for the same values.
+        // The names Monitoring and ModbusMonitoring use for the same values.
         Unblock = Block,
         IsZoneOrDevice = Block,
         Auto = AutoOff,

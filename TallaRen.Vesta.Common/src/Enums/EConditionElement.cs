@@ -49,7 +49,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(ResourceType = typeof(ResManager), Name = "TimerConditionElement")]
         Timer = 5,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         BlockLogicPanel = 11,
         ClosedZone = 12,
         ClosingZone = 13,
@@ -69,7 +69,7 @@ namespace TallaRen.Vesta.Common.Enums
         TacticState = 35,
         Variable = 36,
         Zone = 37,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
         MutingArea = 38,
         // The script selectors' words for members above, with the same Display (ToString may print either name of a value).
         // The selectors list them in the order the first ten members are declared: Outputs, Sensors, Groups,

@@ -219,7 +219,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(ResourceType = typeof(ResManager), Name = "IfTimerJustOff")]
         IfTimerJustOff,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Attempts,
         ControllerInput,
         ControllerInputControllerOnly,

@@ -10,7 +10,7 @@ namespace TallaRen.Vesta.Common.Enums
         Copy,
         Cut,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         CopyDevice,
         DuplicationToFew,
         IsNull,

@@ -54,7 +54,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(ResourceType = typeof(ResManager), Name = "AnnunciatorExEridan")]
         AnnunciatorExEridan = 17,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Dal = 18,
         IpModule = 19,
         Jay = 20,

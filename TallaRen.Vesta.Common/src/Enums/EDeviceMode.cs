@@ -21,7 +21,7 @@ namespace TallaRen.Vesta.Common.Enums
         IC,
         Poo,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         AccessPoint,
         AccessZone,
         Additional,
@@ -107,7 +107,7 @@ namespace TallaRen.Vesta.Common.Enums
         POO = Poo,
         keyboard = Keyboard,
         panel = Panel,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
         Center = 92,
         Committable = 93,
         Complex = 94,
@@ -122,7 +122,7 @@ namespace TallaRen.Vesta.Common.Enums
         Switch = 103,
         Visitors = 104,
         Wireless = 105,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
         Normal = 106
     }
 }

@@ -515,7 +515,7 @@ public enum EDeviceType
     [Display(Name = nameof(ResKeys.SHUOUTName), Description = nameof(ResKeys.SHUOUTDescription), ResourceType = typeof(ResManager))]
     SHU_OUT,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     ATP0310B24,
     ATP0310D24,
     ATP0310F24,
@@ -708,7 +708,7 @@ public enum EDeviceType
     ZI_MN,
     ZI_MZ,
     Zj,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     Ampc = AM_PC,
     Gsm = 298,
     Gwc8Dp = 299,
@@ -729,7 +729,7 @@ public enum EDeviceType
     RadArcticControl = 314,
     SINGLE_CHANNEL_DETACT_EMULATION = 315,
     SINGLE_CHANNEL_RELAY = 316,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     AspirationDetector = 317,
     LedPanel = 318,
     LightSoundSiren = 319,

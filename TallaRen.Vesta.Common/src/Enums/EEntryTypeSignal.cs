@@ -51,7 +51,7 @@ public enum EEntryTypeSignal
     [Display(Name = nameof(ResManager.FailureGermSignal), ResourceType = typeof(ResManager))]
     FailureGerm = 12,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Alarm = 13,
     ArmRearUnCrashedSignal = 14,
     BlockingState = 15,
@@ -63,7 +63,7 @@ public enum EEntryTypeSignal
     OkDoneSignal = 21,
     SpeedLimitState = 22,
     StateTechnologicalEntry = 23,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     Normal = 24,
     StartSuccess = SuccessStart
 }

@@ -33,7 +33,7 @@ public enum EExitTypeSignal
     [Category("General")][ElementModeGroup(EExitTypeSignalGroup.General)][Display(Name = nameof(ResManager.OnFireStartGeneralSignal), ResourceType = typeof(ResManager))] OnFireStartGeneral = 10,
     [Category("General")][ElementModeGroup(EExitTypeSignalGroup.General)][Display(Name = nameof(ResManager.OnFailureGeneralSignal), ResourceType = typeof(ResManager))] OnFailureGeneral = 11,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     DamagingBreak = 13,
     Evacuation = 15,
     Failure = 16,
@@ -45,9 +45,9 @@ public enum EExitTypeSignal
     Siren = 23,
     Strobe = 24,
     Warring = 25,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     OpenCollector = 27,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     Control = 28,
     Indication = 29,
     Power = 30,

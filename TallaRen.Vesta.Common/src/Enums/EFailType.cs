@@ -14,11 +14,11 @@ public enum EFailType
     [Display(Name = nameof(ResManager.UseLocalElementNoneFailType), ResourceType = typeof(ResManager))]
     UseLocalElement = 2,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Away = 3,
     AwayUse = 4,
     General = 5,
     Local = 6,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     Disable = 7
 }

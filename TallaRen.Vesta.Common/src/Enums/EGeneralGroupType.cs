@@ -12,7 +12,7 @@ public enum EGeneralGroupType
     Fire = 2,
     Failure = 3,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     // The general zone an imported entry or an unsorted exit goes to: the failure zone, the only one holding entries.
     GOT = Failure,
     StartDevices = Start,

@@ -12,14 +12,14 @@ public enum EGlobalTactic
     [Display(Name = nameof(ResManager.Link), ResourceType = typeof(ResManager))]
     Link = 1,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Common = 2,
     ContactsForAlarm = 3,
     Local = 4,
     None = 5,
     Глобальная = 6,
     НеГлобальная = 7,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     Global = Глобальная,
     GlobalTactic = Глобальная
 }

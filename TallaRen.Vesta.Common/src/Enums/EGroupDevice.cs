@@ -9,7 +9,7 @@ public enum EGroupDevice
     Entry,
     Exit,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     ControlInverted,
     Level,
     Main,
@@ -29,6 +29,6 @@ public enum EGroupDevice
     Guard = Exit,
     ВходУстройства = Entry,
     ВыходУстройства = Exit,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     StartDone = 15
 }

@@ -12,7 +12,7 @@ public enum EInitOn
     [Display(Name = nameof(ResManager.ZoneInitOn), ResourceType = typeof(ResManager))]
     On = 1,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Normal = 2,
     RestartZone = 3
 }

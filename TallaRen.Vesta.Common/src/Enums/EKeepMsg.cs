@@ -12,7 +12,7 @@ public enum EKeepMsg
     [Display(Name = nameof(ResManager.No), ResourceType = typeof(ResManager))]
     No = 1,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     AutoClear = 2,
     Show = 3,
     TurnedOn = 4

@@ -15,10 +15,10 @@ public enum EKeyAccess
     [Display(Name = nameof(ResManager.NeedKeyAccess), ResourceType = typeof(ResManager))]
     NeedKey = 1,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Enable = 3,
     NoAccess = 4,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     None = 5,
     ByAccessKeys = 6
 }

@@ -38,7 +38,7 @@ public enum EKeyAction
     [AuxDataValue(1)][ElementModeGroup(EKeyModeGroup.ZoneGroup)][Display(Name = nameof(ResManager.ZoneOffAutoOnAction), ResourceType = typeof(ResManager))] ZoneOffAutoOn = 14,
     [AuxDataValue(1)][ElementModeGroup(EKeyModeGroup.ZoneGroup)][Display(Name = nameof(ResManager.ZoneOffAutoOffAction), ResourceType = typeof(ResManager))] ZoneOffAutoOff = 15,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     AlarmFromEntry = 16,
     AlarmFromExit = 17,
     AlarmFromGroup = 18,

@@ -15,7 +15,7 @@ public enum EKeyType
     AutoOffSection,
     AutoOnSection,
 
-    // Names the Configurator (002) uses for the keys above (its pieces come from several versions): a numbered
+    // Names the Configurator uses for the keys above (its pieces come from several versions): a numbered
     // key (key_N) is None, the keyboard's reset and test buttons are Reset and Test, a section's start, stop and
     // automatics keys are the *Section ones; StaticKey is the last key that sits on the keyboard, not on a section.
     AutoOff = AutoOffSection,

@@ -13,10 +13,10 @@ public enum EKeyboardSwitchElement
     Group,
     Zone,
 
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     EntryExit = 14,
     RayGroup = 15,
-    // The Configurator's (002) names for the lists above: its keyboard element editor's captions and ranges show these.
+    // The Configurator's names for the lists above: its keyboard element editor's captions and ranges show these.
     Off = None,
     Manager = Ray,
     UnlockedExit = Group,

@@ -124,7 +124,7 @@ public enum ELedMode
     [Display(Name = nameof(ResManager.PowerDeviceMode), Description = nameof(ResManager.PowerDeviceModeDescription), ResourceType = typeof(ResManager))]
     PowerDevice = 14,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Access = 20,
     AccessCommandEnabled = 21,
     AccessError = 22,
@@ -140,17 +140,17 @@ public enum ELedMode
     PowerConsumption = 43,
     PowerKeyboard = 44,
     Resetting = 50,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     DeviceOtl = 55,
     PowerPu = 56,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     AlwaysOn = 57,
     Blinking = 58,
     ExitOutput = 59,
     Manual = 60,
     ManualBlink = 61,
     ManualFastBlink = 62,
-    // The Configurator's (002) names of the modes above, the same modes (its LED editor maps them to the zone lists it shows),
+    // The Configurator's names of the modes above, the same modes (its LED editor maps them to the zone lists it shows),
     // with the same attributes (ToString may give either name of a value).
     [AuxDataValue(0)] [ElementModeGroup(ELedModeGroup.General)] [Display(Name = nameof(ResManager.StartAnyMode), Description = nameof(ResManager.StartAnyModeDescription), ResourceType = typeof(ResManager))]
     Normal = StartAny,

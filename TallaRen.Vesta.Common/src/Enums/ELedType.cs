@@ -38,7 +38,7 @@ public enum ELedType
     [Display(Name = nameof(ResManager.LedStartStop), ResourceType = typeof(ResManager))]
     StartStop = 9,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     ActiveDevice = 10,
     AutoOffLed = AutoOff,
     Bad = 11,
@@ -61,6 +61,6 @@ public enum ELedType
     StartStopLed = StartStop,
     UndeliverableMessage = 21,
     X1XLoopBreakIsAlarm = 22,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     LedType = 23
 }

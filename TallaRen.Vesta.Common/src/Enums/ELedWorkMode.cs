@@ -21,6 +21,6 @@ public enum ELedWorkMode
     [Display(Name = nameof(ResManager.LedModeLocal), ResourceType = typeof(ResManager))]
     Local = 2,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Normal = 3
 }

@@ -12,7 +12,7 @@ public enum ENoBadNet
     [Display(Name = nameof(ResManager.Yes), ResourceType = typeof(ResManager))]
     Yes = 1,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Disable = 2,
     Enable = 3,
     Off = 4

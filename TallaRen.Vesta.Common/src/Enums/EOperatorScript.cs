@@ -12,7 +12,7 @@ public enum EOperatorScript
     [Display(Name = "ИЛИ")]
     Or = 1,
 
-    // The Configurator's (002) XML import words for the two: a chain of conditions each skipping past the
+    // The Configurator's XML import words for the two: a chain of conditions each skipping past the
     // actions (И), and conditions each followed by a skip to the actions (ИЛИ).
     If = And,
     Then = Or

@@ -12,9 +12,9 @@ public enum EOrientation
     [Display(Name = nameof(ResManager.LeftOrientation), ResourceType = typeof(ResManager))]
     Left = 1,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     Right = 2,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     Horizontal = 3,
     Vertical = 4
 }

@@ -10,6 +10,6 @@ public enum EPassword
     Left = 2,
     Right = 3,
 
-    // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+    // Names the Configurator uses, appended so earlier members keep their numbers.
     None = 4
 }

@@ -13,7 +13,7 @@ public enum EPooNetMode
     Mode2 = 1,
     [Display(Name = nameof(ResManager.PooNetMode3), ResourceType = typeof(ResManager))]
     Mode3 = 2,
-    // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+    // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
     Main = 3,
     MainWithReserve = 4
 }

@@ -16,7 +16,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Four), Description = nameof(ResManager.FourAddressPS), ResourceType = typeof(ResManager))]
         Four,
 
-        // Names the Configurator (002) uses for the same three modes (1, 3 or 4 addresses): aliases, kept out of pickers.
+        // Names the Configurator uses for the same three modes (1, 3 or 4 addresses): aliases, kept out of pickers.
         [Browsable(false)] R12 = One,
         [Browsable(false)] R24 = Three,
         [Browsable(false)] R24Reserve = Four,

@@ -26,7 +26,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.GlobalPartition), ResourceType = typeof(ResManager))]
         GlobalPartition,
 
-        // Other names the Configurator (002) gives the same three kinds: a ray is made as X (add ray) or
+        // Other names the Configurator gives the same three kinds: a ray is made as X (add ray) or
         // Protect (XML import, panel read), read as Common (XML export), Group (panel read), Fire (report),
         // ZoneRay/Driver (Modbus), Radial (zone count), Standard (property grid); a local partition is made
         // as Local or Device and read as Partition; a global one as Global and counted as Object.

@@ -33,14 +33,14 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Device), ResourceType = typeof(ResManager))]
         Device,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         AlarmZoneReadableCoil = 4,
         ExternalZone = 5,
         InternalZone = 6,
         State = 7,
         WriteableReadableCoil = 8,
 
-        // Names ModbusMonitoring (009) uses for the same values.
+        // Names ModbusMonitoring uses for the same values.
         Undefined = None,
         NotDefined = None,
         ControlPanel = Panel,

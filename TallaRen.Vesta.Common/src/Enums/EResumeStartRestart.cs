@@ -15,7 +15,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.ResetCounting), ResourceType = typeof(ResManager))]
         ResetCounting,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Disable,
         NoResume,
         OffAndOn,

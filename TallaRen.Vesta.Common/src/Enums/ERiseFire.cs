@@ -12,7 +12,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.InitOffMale), ResourceType = typeof(ResManager))]
         Off,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Fire1,
         WithOffset,
         WithoutOffset

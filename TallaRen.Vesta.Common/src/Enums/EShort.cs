@@ -14,7 +14,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Norm), ResourceType = typeof(ResManager))]
         Ok,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Failure,
         Fault
     }

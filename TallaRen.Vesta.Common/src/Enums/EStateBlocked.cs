@@ -12,7 +12,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Off), ResourceType = typeof(ResManager))]
         Off,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Blocked,
         Disable,
         Enable

@@ -33,12 +33,12 @@ namespace TallaRen.Vesta.Common.Enums
         /// </summary>
         Key,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Keyboard,
         Section,
         Tactic,
         ZoneWithoutFire,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
         Devices = Device,
         Zones = Zone,
         Unified = 10,

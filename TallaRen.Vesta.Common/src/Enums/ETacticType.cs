@@ -12,7 +12,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.TechnologicalTactic), ResourceType = typeof(ResManager))]
         Technological,
 
-        // Names the Configurator (002) gives the same two kinds: made as Fire/Technology (XML import), built as
+        // Names the Configurator gives the same two kinds: made as Fire/Technology (XML import), built as
         // Common/ZoneAlarm (XML export), dropped into as FireFighter/SignalAndControl (tactics page).
         Common = Firefighter,
         Fire = Firefighter,

@@ -35,7 +35,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = "Нет")]
         None,
 
-        // The names the Configurator (002) gives the same parts (its text builder's cases follow the order above).
+        // The names the Configurator gives the same parts (its text builder's cases follow the order above).
         // Aliases carry their member's text: which of a value's names the runtime prints is not fixed.
         [Display(Name = "Нет")]
         EmptyField = None,

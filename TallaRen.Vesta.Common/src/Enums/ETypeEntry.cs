@@ -17,7 +17,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.Technological), ResourceType = typeof(ResManager))]
         Technological,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Alarm,
         CommonAlarmUsual,
         Entry,

@@ -9,7 +9,7 @@ namespace TallaRen.Vesta.Common.Enums
         Output,
         Block,
 
-        // Names the Configurator (002) uses for the same three kinds (its tactic containers, grids and XML
+        // Names the Configurator uses for the same three kinds (its tactic containers, grids and XML
         // builders meet on these values).
         Blocked = Block,
         BlockedState = Block,

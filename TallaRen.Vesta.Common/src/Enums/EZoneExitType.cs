@@ -20,7 +20,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.ZoneSFSZ), ResourceType = typeof(ResManager))]
         SFSZ,
 
-        // Names the Configurator (002) uses, appended so earlier members keep their numbers.
+        // Names the Configurator uses, appended so earlier members keep their numbers.
         Alarm,
         AlarmButtonZone,
         Climate,
@@ -53,7 +53,7 @@ namespace TallaRen.Vesta.Common.Enums
         [Display(Name = nameof(ResManager.ZoneStarting), ResourceType = typeof(ResManager))]
         Protect = APT,
         Start = Climate,
-        // Names the Configurator (002) uses, appended with their own numbers so earlier members keep theirs.
+        // Names the Configurator uses, appended with their own numbers so earlier members keep theirs.
         [Display(Name = nameof(ResManager.ZoneOff), ResourceType = typeof(ResManager))]
         Onoff = OnOff,
         Extinguishing = 30,
