@@ -41,7 +41,7 @@ public static class ActionManager
                 result = await func(data!);
 
                 break;
-            // A handler for dialogs with a result (as 010 registers for MessageBox) also serves a window
+            // A handler for dialogs with a result (as Monitoring registers for MessageBox) also serves a window
             // shown for a plain bool.
             case Func<Window, Type, Task<object?>> func when data is Window window:
                 result = await func(window, typeof(bool)) is true;

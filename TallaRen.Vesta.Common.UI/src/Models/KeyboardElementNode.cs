@@ -3,7 +3,7 @@ using TallaRen.Vesta.Common.Attribute;
 using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Enums.Extension;
 using CommunityToolkit.Mvvm.ComponentModel;
-// ELedMode and EKeyAction carry their group in 019's ElementModeGroupAttribute.
+// ELedMode and EKeyAction carry their group in TallaRen.Vesta.Common's ElementModeGroupAttribute.
 using KeyboardElementModeGroupAttribute = TallaRen.Vesta.Common.Attribute.ElementModeGroupAttribute;
 
 namespace TallaRen.Vesta.Common.UI.Models;
