@@ -33,7 +33,7 @@ namespace TallaRen.Vesta.Monitoring.Models
         Search = Yellow,
         ThirdService = Gray,
 
-        // The names ModbusMonitoring (009) ranks its register states by, one per colour.
+        // The names ModbusMonitoring ranks its register states by, one per colour.
         Technological = White,
         Common = Gray,
         Low = Green,

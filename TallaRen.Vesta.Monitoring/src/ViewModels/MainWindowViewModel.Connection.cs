@@ -458,7 +458,7 @@ internal sealed partial class MainWindowViewModel : ViewModelBase
     void CheckMutex()
     {
         // The mutex name includes the port name, so each port has its own mutex ('/' is not
-        // allowed in a name, so a path like /dev/pts/3 is taken as _dev_pts_3, as 002 names it).
+        // allowed in a name, so a path like /dev/pts/3 is taken as _dev_pts_3, as the Configurator names it).
         var mut = new Mutex(false, $"LockComPort{ComPort?.Replace('/', '_')}");
 
         try
