@@ -11,6 +11,6 @@ public enum EEventType
     Zone,
     AnalogSignal,
     Flags,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     State = NoConnect,
 }

@@ -16,7 +16,7 @@ public enum EMessageType
     EvAnalogChange,
     EvPanelChange,
     EvDevcfgChange,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     SystemMessage = EvSystemChange,
     DeviceState = EvDeviceChange,
     DefectlessController = EvLineChange,

@@ -59,7 +59,7 @@ public enum ESystemMessageType
     EvsysStopTest,
     EvsysInit,
     EvsysInitCompleted,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     PowerOn = EvsysPowerOn,
     PowerOff = EvsysPowerOff,
     ResetCommand = EvsysResetAlarm,

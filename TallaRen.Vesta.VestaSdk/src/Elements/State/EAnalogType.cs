@@ -15,7 +15,7 @@ public enum EAnalogType : byte
     IPDAFlow = 0x07,
     Privod = 0x08,
     SHU = 0x09,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     TemperatureState = Temp,
     SmokeState = Smoke,
     DustinessState = Dustiness,
@@ -26,7 +26,7 @@ public enum EAnalogType : byte
     ModuleProhod = Privod,
     ShuSsoi = SHU,
     /// <summary>
-    /// Bus reads like Temp (value - 70 degrees); the others are signals 010 reads that 013 has no
+    /// Bus reads like Temp (value - 70 degrees); the others are signals Monitoring reads that the SDK has no
     /// code for: new codes after SHU.
     /// </summary>
     Bus = Temp,

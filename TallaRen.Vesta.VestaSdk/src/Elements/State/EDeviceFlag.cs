@@ -10,10 +10,10 @@ public enum EDeviceFlag
     Defect = 32,
     Atten = 64,
     Alarm = 128,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     DefectMass = Defect,
     /// <summary>
-    /// Flags 010 shows in its legend; the wire uses bits 5-7 only, so these take the free low bits.
+    /// Flags Monitoring shows in its legend; the wire uses bits 5-7 only, so these take the free low bits.
     /// </summary>
     Sleep = 1,
     TCOpen = 2,

@@ -33,7 +33,7 @@ public enum EDeviceState
     /// Out-of-range value, kept apart from any wire code.
     /// </summary>
     UnknownState = 666,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     FireState = Ok,
     NotConnectState = NotConnect,
     DustState = Dust,

@@ -13,7 +13,7 @@ public enum EMonitoringState
     ReadEvent = 0x08 + 0x04,
     ReadText = 0x10 + 0x04,
     ReadType = 0x20 + 0x04,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     BlockingEventsESPMask = NoConnect,
     BlockingEventsAbsenceConnectionMask = Init,
     MeasuringEnabled = Connect,

@@ -26,7 +26,7 @@ public enum EPanelState
     /// </summary>
     Init = 0x00004000,
     NotConnect = 0x00010000,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     Atten = Attention,
     IsLossMainPower = LostMainPower,
     IsLossReservePower = LostReservPower,

@@ -165,7 +165,7 @@ public enum EPollerDeviceType : byte
     DisplayAdditionalSection = 0x42,
     [Display(ResourceType = typeof(ResManager), Name = "DisplayRGBCommonName")]
     DisplayRGB = 0x43,
-    // Names 010 (Monitoring) uses for device types 013 has no code for: new codes after DisplayRGB.
+    // Names Monitoring uses for device types the SDK has no code for: new codes after DisplayRGB.
     TestExitR01_1_3000,
     SecurityRsr_02_30000,
     SecurityRsr_03_30000,

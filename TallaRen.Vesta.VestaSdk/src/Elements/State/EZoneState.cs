@@ -34,7 +34,7 @@ public enum EZoneState
     /// Set by the parser when the code is not defined; it cannot come from five bits.
     /// </summary>
     UnknownState = 666,
-    // Names 010 (Monitoring) uses for the same values.
+    // Names Monitoring uses for the same values.
     NotActive = Ok,
     AutoOffZone = AutoOff,
     AutoOnZone = AutoOn,
@@ -57,7 +57,7 @@ public enum EZoneState
     NotPolled = NotUsed,
     StatusUnknown = UnknownState,
     /// <summary>
-    /// States 010 names that no wire code carries: new values after UnknownState (667 on).
+    /// States Monitoring names that no wire code carries: new values after UnknownState (667 on).
     /// </summary>
     StatusAttentionReset = UnknownState + 1,
     StatusCloseValve,
