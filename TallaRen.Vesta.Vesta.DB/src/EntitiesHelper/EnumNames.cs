@@ -1,7 +1,7 @@
 namespace TallaRen.Vesta.Vesta.DB.EntitiesHelper;
 
 /// <summary>
-/// Matches enum values by member name, for the 002 member names that 019's enums do not hold yet
+/// Matches enum values by member name, for the Configurator's member names that TallaRen.Vesta.Common's enums do not hold yet
 /// (ETypeEntry.Fire/Failure/Pause, EConditionElement.Zone/ClosedZone/ClosingZone): the check starts working
 /// as soon as the member exists.
 /// </summary>
