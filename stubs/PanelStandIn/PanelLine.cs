@@ -1,4 +1,4 @@
-// Stands in for the Vesta fire-alarm panel (the device the 013 SDK, PanelSdk, polls over RS-485
+// Stands in for the Vesta fire-alarm panel (the device the VestaSdk's PanelSdk polls over RS-485
 // or an Ethernet converter): answers the line's frames from the panels it keeps.
 // Framing (as the SDK builds it): checksum = 0xAA XOR all bytes before it; poll 80+A 02 05 CS gets
 // 80+A 02 F CS (F bit 1 = data waiting); read 80+A 06 CS gets one frame 80+A 01 P E 00 [L C data]… CS

@@ -1,4 +1,4 @@
-// Stands in for the Vesta fire-alarm panel (the device the 013 SDK, PanelSdk, polls over RS-485
+// Stands in for the Vesta fire-alarm panel (the device the VestaSdk's PanelSdk polls over RS-485
 // or an Ethernet converter): the panels' devices, zones, states and event archive.
 using System.Text;
 using System.Text.Json;
@@ -180,7 +180,7 @@ public sealed class PanelModel
 
     /// <summary>
     /// A panel made from counts: devices alternate smoke detector (IPD), manual call point (AMNO),
-    /// linear detector (IPDL) and exit-test device (0x44, 013's TestExitR01_1_3000, which 010 turns on/off for test);
+    /// linear detector (IPDL) and exit-test device (0x44, the SDK's TestExitR01_1_3000, which Monitoring turns on/off for test);
     /// zone 1 is in automatic mode.
     /// </summary>
     public static PanelModel Make(byte address, int devices, int zones)

@@ -1,5 +1,5 @@
-// Stands in for the Vesta fire-alarm panel, the device that Monitoring (010) and the Configurator
-// (002) reach through the 013 SDK (PanelSdk): it serves the panel line on 127.0.0.1 TCP, as an
+// Stands in for the Vesta fire-alarm panel, the device that Monitoring and the Configurator
+// reach through the VestaSdk (PanelSdk): it serves the panel line on 127.0.0.1 TCP, as an
 // Ethernet converter would, and on a pseudo-terminal for the RS-485 (serial) jobs.
 //   PanelStandIn [--port 4001] [--pty] [--config panel.json] [--panels 1] [--devices 4] [--zones 2]
 // Without --config it makes the panels from the counts. It prints "tcp 127.0.0.1:<port>" and, with
