@@ -1,4 +1,4 @@
-// Stands in for the panel programming tools D2_read.exe and D2_write.exe, which the Configurator (002) starts
+// Stands in for the panel programming tools D2_read.exe and D2_write.exe, which the Configurator starts
 // beside itself (ReadProgressViewModel, WriteProgressViewModel) and which are not in the project. Started under
 // the name D2_read.exe it reads, under D2_write.exe it writes, the configuration a device keeps (memory area 2
 // of the panel stand-in, stubs/PanelStandIn), over the panel line on the COM port:
@@ -137,7 +137,7 @@ public static class Program
     }
 }
 
-/// <summary>The panel line (013's framing): checksum = 0xAA XOR all bytes before it.</summary>
+/// <summary>The panel line (the VestaSdk's framing): checksum = 0xAA XOR all bytes before it.</summary>
 internal sealed class Line : IDisposable
 {
     private readonly SerialPort port;
