@@ -1,4 +1,4 @@
-// Stands in for the panel's Modbus RTU slave, the device ModbusMonitoring (009) polls through
+// Stands in for the panel's Modbus RTU slave, the device ModbusMonitoring polls through
 // ModbusSDK: a pseudo-terminal (the serial line) answering Modbus RTU frames from the registers and
 // the panels, zones and devices it keeps.
 //   ModbusSlaveStandIn [--slave 1] [--panels 1] [--zones 2] [--devices 4] [--link /tmp/ttyModbus]

@@ -1,4 +1,4 @@
-// Stands in for the panel's Modbus RTU slave (the device ModbusMonitoring (009) polls through
+// Stands in for the panel's Modbus RTU slave (the device ModbusMonitoring polls through
 // ModbusSDK): its registers and the states of the panels, zones and devices they watch.
 // Map: holding 40001..42048 = the element register n watches (panel 1..63, device panel*256+address,
 // zone 0x8000+panel*256+zone), read with function 3 and written with 6 or 16; input 50001..52048 = that
