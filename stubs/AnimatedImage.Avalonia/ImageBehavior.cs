@@ -1,5 +1,5 @@
 // Stands in for AnimatedImage.Avalonia, the outside library that plays an animated image (GIF) in an
-// Avalonia Image. Only what Monitoring (010) and the Configurator (002) call: the attached property
+// Avalonia Image. Only what Monitoring and the Configurator call: the attached property
 // ImageBehavior.AnimatedSource, set from XAML as an avares:// text or from code through
 // AnimatedImageSourceConverter. The image is shown as a still picture (its first frame).
 
