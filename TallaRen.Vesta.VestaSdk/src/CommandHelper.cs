@@ -16,8 +16,7 @@ internal static class CommandHelper
     {
         get
         {
-            var answer = new List<byte>(5) { 128, 1, 0, 0, 0 };
-            return answer;
+            return new List<byte>(5) { 128, 1, 0, 0, 0 };
         }
     }
 
@@ -30,8 +29,7 @@ internal static class CommandHelper
     {
         get
         {
-            var answer = new List<byte>(5) { 128, 0, 0, 0, 0 };
-            return answer;
+            return new List<byte>(5) { 128, 0, 0, 0, 0 };
         }
     }
 
