@@ -18,12 +18,11 @@ internal sealed class ZalmefenDisplayValueDefaultTemplate : IDataTemplate
 
     public Control Build(object? param)
     {
-        var textBlock = new TextBlock
+        return new TextBlock
         {
             [!TextBlock.TextProperty] = new Binding(DisplayPropertyName) { Source = param, Mode = BindingMode.OneWay },
             Name = "PART_ItemDefaultPresenter",
         };
-        return textBlock;
     }
 
     public bool Match(object? data)
