@@ -218,9 +218,9 @@ public sealed class App : Application
         var startHost = Host;
 
         // The database is initialized in its own scope, which is disposed before the host starts.
-        using (var score = Services.CreateScope())
+        using (var scope = Services.CreateScope())
         {
-            await score.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
+            await scope.ServiceProvider.GetRequiredService<DbInitializer>().InitializeAsync();
         }
 
         await startHost.StartAsync();

@@ -172,9 +172,9 @@ internal static class BuilderPanelConfig
             .ForEach((item, num) =>
                 panelConfig.AuxDate[1012 + num] = (byte)(item[3] | (item[2] << 2) | (item[1] << 4) | (item[0] << 6)));
 
-        var glags = globalTactics.Where(item => item.GlobalTactic == EGlobalTactic.Common).ToList();
+        var commonTactics = globalTactics.Where(item => item.GlobalTactic == EGlobalTactic.Common).ToList();
 
-        var scripts = manager.Scripts.Select(item => ScriptParser.GetScript(item, panel, glags));
+        var scripts = manager.Scripts.Select(item => ScriptParser.GetScript(item, panel, commonTactics));
 
         // Runs after the zones are built, but it reads only the panel's rays and groups.
         BuildExtDevice(panel, panelConfig);

@@ -109,9 +109,9 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
                 {
                     case PanelConfig panelConfig:
                     {
-                        var config1 = new PanelBuilderConfiguration(_repositoryManager);
+                        var panelBuilder = new PanelBuilderConfiguration(_repositoryManager);
                         // Only the first built device is used, as the replacement root device.
-                        var device = config1.GetCompareDevices(panelConfig).First();
+                        var device = panelBuilder.GetCompareDevices(panelConfig).First();
                         if (rootDeviceInConfig != null)
                         {
                             // Panels that show messages from the old device are linked to the new
@@ -124,14 +124,14 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
                             _repositoryManager.RemoveDevices([rootDeviceInConfig]);
                         }
 
-                        config1.Save();
+                        panelBuilder.Save();
 
                         break;
                     }
                     case KeyboardConfig keyboardConfig:
                     {
-                        var config2 = new KeyboardBuilderConfiguration(_repositoryManager);
-                        var device = config2.GetCompareKeyboard(keyboardConfig);
+                        var keyboardBuilder = new KeyboardBuilderConfiguration(_repositoryManager);
+                        var device = keyboardBuilder.GetCompareKeyboard(keyboardConfig);
                         if (rootDeviceInConfig != null)
                         {
                             _repositoryManager.AllDevices
@@ -141,22 +141,22 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
                             _repositoryManager.RemoveDevices([rootDeviceInConfig]);
                         }
 
-                        config2.Save();
+                        keyboardBuilder.Save();
 
                         break;
                     }
                     case PooConfig pooConfig:
                     {
-                        var config3 = new PooBuilderConfiguration(_repositoryManager);
+                        var pooBuilder = new PooBuilderConfiguration(_repositoryManager);
                         // The result is not kept, because poo devices are never linked from
                         // panels.
-                        config3.GetComparePoo(pooConfig);
+                        pooBuilder.GetComparePoo(pooConfig);
                         if (rootDeviceInConfig != null)
                         {
                             _repositoryManager.RemoveDevices([rootDeviceInConfig]);
                         }
 
-                        config3.Save();
+                        pooBuilder.Save();
 
                         break;
                     }
@@ -199,10 +199,10 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
         {
             case PanelConfig panelConfig:
             {
-                var config1 = new PanelBuilderConfiguration(_repositoryManager);
+                var compareBuilder = new PanelBuilderConfiguration(_repositoryManager);
                 // With the flag set, the build only fills the comparison tree. A separate builder
                 // is created later for the actual save.
-                var itemsSource = config1.GetCompareDevices(panelConfig, true);
+                var itemsSource = compareBuilder.GetCompareDevices(panelConfig, true);
                 var compare = new CompareTreeViewModel(itemsSource, rootDevice);
                 var result = await ShowCompare(compare);
                 if (result)
@@ -222,9 +222,9 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
             }
             case KeyboardConfig keyboardConfig:
             {
-                var arrows = new KeyboardBuilderConfiguration(_repositoryManager);
+                var compareBuilder = new KeyboardBuilderConfiguration(_repositoryManager);
                 // Only the keyboard part is compared, against the existing device's keyboard.
-                var itemsSource = arrows.GetCompareKeyboard(keyboardConfig, true).Keyboard;
+                var itemsSource = compareBuilder.GetCompareKeyboard(keyboardConfig, true).Keyboard;
                 var compare = new CompareTreeViewModel(itemsSource, rootDevice.Keyboard);
                 var result = await ShowCompare(compare);
                 if (result)
@@ -232,13 +232,13 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
                     // The comparison items are cleared on both confirm and decline before anything
                     // else is done.
                     itemsSource.Clear();
-                    var keybob = new KeyboardBuilderConfiguration(_repositoryManager);
-                    var device = keybob.GetCompareKeyboard(keyboardConfig);
+                    var keyboardBuilder = new KeyboardBuilderConfiguration(_repositoryManager);
+                    var device = keyboardBuilder.GetCompareKeyboard(keyboardConfig);
                     _repositoryManager.AllDevices
                         .Where(item => item is Panel p && p.ShowMsgDevices.Contains(rootDevice))
                         .ForEach(item => ((Panel)item).ShowMsgDevices.Add(device));
                     _repositoryManager.RemoveDevices([rootDevice]);
-                    keybob.Save();
+                    keyboardBuilder.Save();
                 }
                 else
                 {
@@ -249,15 +249,15 @@ public sealed partial class ImportConfigurationViewModel : ViewModelBase
             }
             case PooConfig pooConfig:
             {
-                var config3 = new PooBuilderConfiguration(_repositoryManager);
-                var compare = new CompareTreeViewModel(config3.GetComparePoo(pooConfig), (PooDevice)rootDevice);
+                var pooBuilder = new PooBuilderConfiguration(_repositoryManager);
+                var compare = new CompareTreeViewModel(pooBuilder.GetComparePoo(pooConfig), (PooDevice)rootDevice);
                 var result = await ShowCompare(compare);
                 if (result)
                 {
                     // The old poo device is removed before the builder saves, so the new one
                     // replaces it.
                     _repositoryManager.RemoveDevices([rootDevice]);
-                    config3.Save();
+                    pooBuilder.Save();
                 }
 
                 break;
