@@ -7,6 +7,7 @@ using TallaRen.Vesta.Common.Enums;
 using TallaRen.Vesta.Common.Helpers;
 using TallaRen.Vesta.Monitoring.Models;
 using CommunityToolkit.Mvvm.ComponentModel;
+using ModbusProtocol;
 
 namespace TallaRen.Vesta.ModbusMonitoring.Models;
 
@@ -69,8 +70,8 @@ internal sealed partial class Register : ObservableObject
     public Register(int number)
     {
         Number = number;
-        WriteNumber = (ushort)(40000 + number);
-        ReadNumber = (ushort)(50000 + number);
+        WriteNumber = (ushort)(ModbusSDK.AddressRegisters + number);
+        ReadNumber = (ushort)(ModbusSDK.StateRegisters + number);
         state = string.Empty;
         stateColor = StatusPriority[EPriority.Technological];
     }

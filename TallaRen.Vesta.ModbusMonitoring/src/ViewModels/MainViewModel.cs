@@ -123,7 +123,7 @@ internal sealed partial class MainViewModel : ViewModelBase
         };
         // Registers are numbered 1..2048 and matched to SDK results by Number. The collection is
         // never resized, so the first register always exists for the selection below.
-        registers = new ObservableCollection<Register>(Enumerable.Range(1, 2048)
+        registers = new ObservableCollection<Register>(Enumerable.Range(1, ModbusSDK.RegisterCount)
             .Select(item => new Register(item)));
 
         ConnectionSetting = new ConnectionSetting();
