@@ -24,9 +24,9 @@ internal sealed class ProtectedZone
         Name = group.Name;
         Address = group.AddressString;
         ZoneExitTypeEnum = group.Type;
-        // The raw group type is cast to EZoneExitType for its display text, while the enum copy
-        // above is kept for the property branching in GetProperties.
-        ZoneExitType = ((EZoneExitType)group.Type).GetDisplayValue();
+        // The group type's display text; the enum copy above is kept for the property branching in
+        // GetProperties.
+        ZoneExitType = group.Type.GetDisplayValue();
         ReserveGroups = string.Join(",", group.ReservGroups.Select(item => item.Address));
 
         // Assumes child 0 of the logical element holds the entry devices and child 1 the exit

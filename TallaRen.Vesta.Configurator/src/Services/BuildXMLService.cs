@@ -117,7 +117,7 @@ public sealed class BuildXMLService:IBuildXMLService
                             {
                                 var (xmlDocument, panelConfig) = 
                                     CreatePanelConfig(pan, AppDomain.CurrentDomain.BaseDirectory);
-                                var nosuppSett = ((XmlFormatElement)panelConfig).GetIncorrectFormat(pan.Format);
+                                var nosuppSett = panelConfig.GetIncorrectFormat(pan.Format);
                                 // Unsupported settings are listed with numbers starting at 1, such
                                 // as "1. X" and "2. Y", one per line; the job is still created and
                                 // carries this text.
@@ -130,7 +130,7 @@ public sealed class BuildXMLService:IBuildXMLService
                             break;
                         case EDeviceMode.Keyboard:
                             var (doc_, keyconf) = CreateKeyboardConfig(item, AppDomain.CurrentDomain.BaseDirectory);
-                            var nosuppKeySett = ((XmlFormatElement)keyconf).GetIncorrectFormat(item.Keyboard.Format);
+                            var nosuppKeySett = keyconf.GetIncorrectFormat(item.Keyboard.Format);
                             if (nosuppKeySett.Count != 0) errorText = string.Format(ResManager.KeyboardNoSupportedSettings, item.TextForLoading, Environment.NewLine, string.Join(Environment.NewLine, nosuppKeySett.Select((it, num) => $"{num + 1}. {it}")), Environment.NewLine + Environment.NewLine);
                             doc = doc_;
                             goto case EDeviceMode.StrazhPro;

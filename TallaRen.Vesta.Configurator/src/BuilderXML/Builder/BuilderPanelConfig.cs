@@ -71,7 +71,7 @@ internal static class BuilderPanelConfig
 
         rootDevices.ForEach(item =>
         {
-            ((LineRootConfig)panelConfig).Panels.Add(
+            panelConfig.Panels.Add(
                 new XmlPanel(item.Address, item.SerialNumber, item.DeviceType.Mode, item.TextForLoading)
                 {
                     ShowMsg = panel.ShowMsgDevices.Any(i => item.Address == i.Address) ? "1" : "0"

@@ -255,7 +255,7 @@ internal static class ScriptParser
 
                         conditionDeviceScriptElement.ForEach(conditionScript =>
                         {
-                            conditionScript.ElseSkip = (byte)1;
+                            conditionScript.ElseSkip = 1;
                             var skipElement = new XmlSkipScriptElement { ElseSkip = 1 };
 
                             if ((isNotLast || !isLast) && conditionScript == conditionDeviceScriptElement.Last())

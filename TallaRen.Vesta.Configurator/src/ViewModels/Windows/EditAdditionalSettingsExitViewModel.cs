@@ -65,24 +65,24 @@ internal sealed partial class EditAdditionalSettingsExitViewModel : ViewModelBas
         Device.NetCheckMode1On = NetCheckMode1On;
         Device.NetCheckMode2On = NetCheckMode2On;
 
-        ((ExitDevice)Device).NoFailureIfOff = NoFailureIfOff;
-        ((ExitDevice)Device).NoFailureIfOn = NoFailureIfOn;
-        ((ExitDevice)Device).NoFailureIfZoneAlarm = NoFailureIfZoneAlarm;
+        Device.NoFailureIfOff = NoFailureIfOff;
+        Device.NoFailureIfOn = NoFailureIfOn;
+        Device.NoFailureIfZoneAlarm = NoFailureIfZoneAlarm;
 
         // If every NetCheckMode entry is true, all three failure flags are forced to true whatever
         // the checkboxes say; if only some are true, an unticked flag becomes null rather than
         // false. If none are true, the plain values from the checkboxes above are kept.
         if (Device.NetCheckMode.All(item => item == true))
         {
-            ((ExitDevice)Device).NoFailureIfOff = true;
-            ((ExitDevice)Device).NoFailureIfOn = true;
-            ((ExitDevice)Device).NoFailureIfZoneAlarm = true;
+            Device.NoFailureIfOff = true;
+            Device.NoFailureIfOn = true;
+            Device.NoFailureIfZoneAlarm = true;
         } 
         else if (Device.NetCheckMode.Any(item => item == true))
         {
-            ((ExitDevice)Device).NoFailureIfOff = NoFailureIfOff ? true : null;
-            ((ExitDevice)Device).NoFailureIfOn = NoFailureIfOn ? true : null;
-            ((ExitDevice)Device).NoFailureIfZoneAlarm = NoFailureIfZoneAlarm ? true : null;
+            Device.NoFailureIfOff = NoFailureIfOff ? true : null;
+            Device.NoFailureIfOn = NoFailureIfOn ? true : null;
+            Device.NoFailureIfZoneAlarm = NoFailureIfZoneAlarm ? true : null;
         } 
 
 

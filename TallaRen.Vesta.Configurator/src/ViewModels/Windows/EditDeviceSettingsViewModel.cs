@@ -223,7 +223,7 @@ internal sealed partial class EditDeviceSettingsViewModel : ViewModelBase, INoti
             case ETextForLoading.RoomName:
                 return NameRoom!;
             case ETextForLoading.Description:
-                return Description?.Abbreviation as string ?? string.Empty;
+                return Description?.Abbreviation ?? string.Empty;
             case ETextForLoading.Note:
                 return Notation!;
             case ETextForLoading.EmptyField:

@@ -36,7 +36,7 @@ internal sealed class EditDeviceViewModel : DeviceSettingsViewModel
 		// Drops the parent and all of its descendants from the device list, so the device being
 		// edited does not clash with its own addresses or serials.
 		EnumerableEx.Return(parent).Expand(item => item.Children).ForEach(item => allDevice.Remove(item));
-		MaxDeviceCount = ((Device)parent.ParentPanel!).ChildrenBusyAddressCount!.Value;
+		MaxDeviceCount = parent.ParentPanel!.ChildrenBusyAddressCount!.Value;
 		DeviceInfo = DeviceInfoHelper.DeviceInfos[parent.Type];
 		if (parent.DeviceType.Mode != EDeviceMode.PowerSupply)
 		{

@@ -302,22 +302,22 @@ internal sealed class ReadProgressViewModel : ProgressViewModel
             case EDeviceMode.panel:
             {
                 var tuple = ImportXML.GetPanelConfig(xElement);
-                return ((RootConfig)tuple.config, tuple.DeviceVersion);
+                return (tuple.config, tuple.DeviceVersion);
             }
             case EDeviceMode.keyboard:
             {
                 var tuple = ImportXML.GetKeyboardConfig(xElement);
-                return ((RootConfig)tuple.config, tuple.existFirmware);
+                return (tuple.config, tuple.existFirmware);
             }
             case EDeviceMode.Modbus:
             {
                 var tuple = ImportXML.GetModbusConfig(xElement);
-                return ((RootConfig)tuple.config, tuple.existFirmware);
+                return (tuple.config, tuple.existFirmware);
             }
             case EDeviceMode.POO:
             {
                 var tuple = ImportXML.GetPooConfig(xElement);
-                return ((RootConfig)tuple.config, tuple.existFirmware);
+                return (tuple.config, tuple.existFirmware);
             }
             default:
                 return (null, null);
