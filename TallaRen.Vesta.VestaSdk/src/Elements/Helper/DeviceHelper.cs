@@ -194,7 +194,7 @@ internal static class DeviceHelper
             }
 
             // The serial is 24-bit little-endian; for example bytes 0x40 0x42 0x0F give 1000000.
-            currentDevice.Serial = (uint)(item[2] | (uint)(item[3] << 8) | (uint)(item[4] << 16));
+            currentDevice.Serial = item[2] | (uint)(item[3] << 8) | (uint)(item[4] << 16);
             // A type byte outside the enum becomes None and skips the sub-type correction.
             currentDevice.DeviceType = Enum.IsDefined(typeof(EPollerDeviceType), item[1])
                 ? SetTypeCorrectionIfNeeded(currentDevice.Serial, (EPollerDeviceType)item[1])
@@ -328,7 +328,7 @@ internal static class DeviceHelper
         // Each 4-byte record is a 24-bit little-endian serial plus one extra byte. Zero serials
         // are treated as empty slots and dropped, and the result is sorted by serial.
         return panel.Data.Chunk(4)
-                .Select(bytes => ((uint)(bytes[0] | (uint)(bytes[1] << 8) | (uint)(bytes[2] << 16)), bytes[3])).Where(serial => serial.Item1 != 0)
+                .Select(bytes => (bytes[0] | (uint)(bytes[1] << 8) | (uint)(bytes[2] << 16), bytes[3])).Where(serial => serial.Item1 != 0)
                 .OrderBy(it => it.Item1).ToList()
             ;
     }
