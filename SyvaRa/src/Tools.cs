@@ -120,7 +120,7 @@ namespace SyvaRa
                 // The period is count/frequency samples and does not depend on sample_rate. For
                 // example, count 1000 and frequency 100 give a 10-sample period, high for the
                 // first 5 samples.
-                if ((((double)i) / (count / frequency)) % 1 < 0.5)
+                if ((i / (count / frequency)) % 1 < 0.5)
                 {
                     arry[i] = amplitude_V + offset_V;
                 }
@@ -294,7 +294,7 @@ namespace SyvaRa
                      // и получать среднее значение так, чтобы, например 3 элемент был похож на 0 и 6, то есть среднее значение равно значению между 0 и 6 элементом старого массива.
                 {
 
-                    double Norm = (double)zpos / (double)newSize; // берем долю
+                    double Norm = (double)zpos / newSize; // берем долю
                     // Blends pos and pos+1. Using arraySize-1 in the numerator keeps pos+1 inside
                     // the array.
                     value = (float)((float)array[(int)pos] * (1 - Norm) + (float)array[(int)pos + 1] * Norm);
@@ -316,7 +316,7 @@ namespace SyvaRa
         {
             // Nearest-lower sampling with no interpolation. For example, 100 to 30 gives a scale
             // of about 3.33, so output 2 takes input 6.
-            float scale = (float)array.Count / (float)newSize;
+            float scale = (float)array.Count / newSize;
             List<float> dense = new List<float>(newSize);
             for (int i = 0; i < newSize; i++)
             {
@@ -327,7 +327,7 @@ namespace SyvaRa
         }
         public static List<float> ArrayResize(List<double> array, int newSize)
         {
-            float scale = (float)array.Count / (float)newSize;
+            float scale = (float)array.Count / newSize;
             List<float> dense = new List<float>(newSize);
             for (int i = 0; i < newSize; i++)
             {

@@ -16,7 +16,7 @@ public class ValuePercentConverter : IValueConverter
         {
             double doubleValue = (double)value;
 
-            return (double)(doubleValue * 100);
+            return doubleValue * 100;
         }
         else
         return null;
