@@ -155,7 +155,7 @@ public partial class TableDataViewModel : ObservableObject
         foreach (var extension in exportXml)
             table.AddSaveXML(extension, null, ExportXml);
         foreach (var extension in importXml)
-            table.AddLoadXML(extension, null, (Func<string, bool>)ImportXml);
+            table.AddLoadXML(extension, null, ImportXml);
         return table;
     }
 }
