@@ -282,7 +282,7 @@ namespace SOLBELIA
             SpectrumChart.AxisX.MaximumRange = ManagerAdcDac.Selected.MaximumRightRangeSpectrum;
             SpectrumChart.AxisY.Label = "Уровень, " + ManagerAdcDac.Selected.InputUnitMeasure.Name;
             SpectrumChart.AxisX.Stop = ManagerAdcDac.Selected.RightRangeSpectrum;
-            SpectrumChart.Data = (IList<double>)ManagerAdcDac.Selected.Spectrum;
+            SpectrumChart.Data = ManagerAdcDac.Selected.Spectrum;
             
             // Settings are captured once so the band calculation uses one consistent set even if
             // they change meanwhile.
