@@ -3,9 +3,10 @@ using CommunityToolkit.Mvvm.ComponentModel;
 namespace ParnasCharts;
 
 /// <summary>
-/// One axis of a ParnasCharts chart. The chart views map it onto an axis of 003's CartesianChart:
-/// Label is the title, Start/Stop the visible range (unless IsAutoScale), MinimumRange/MaximumRange
-/// the whole range scrolling may reach, LogarithmicBase a logarithmic scale (null: linear).
+/// One axis of a ParnasCharts chart. The chart views map it onto an axis of
+/// Zenlavo.AvaloniaUI.Charts' CartesianChart: Label is the title, Start/Stop the visible range
+/// (unless IsAutoScale), MinimumRange/MaximumRange the whole range scrolling may reach,
+/// LogarithmicBase a logarithmic scale (null: linear).
 /// </summary>
 public partial class AxisChart : ObservableObject
 {

@@ -8,8 +8,9 @@ using Zenlavo.AvaloniaUI.Charts;
 namespace ParnasCharts;
 
 /// <summary>
-/// Common part of the chart views: a title line over 003's CartesianChart, and the mapping of an
-/// AxisChart onto one of the chart's axes (title, visible/whole range, scrolling, log scale).
+/// Common part of the chart views: a title line over Zenlavo.AvaloniaUI.Charts' CartesianChart,
+/// and the mapping of an AxisChart onto one of the chart's axes (title, visible/whole range,
+/// scrolling, log scale).
 /// View-model changes may come from a worker thread; they are applied on the UI thread.
 /// </summary>
 public abstract class ChartViewBase : UserControl
