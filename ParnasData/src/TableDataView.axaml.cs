@@ -5,8 +5,9 @@ using Avalonia.Threading;
 namespace ParnasData;
 
 /// <summary>
-/// Shows a TableDataViewModel (DataContext) in 007's DataGridControl. The grid does not follow a
-/// DataTable by itself, so row changes (from any thread) refresh it once on the UI thread.
+/// Shows a TableDataViewModel (DataContext) in Zenlavo.AvaloniaUI.Controls' DataGridControl. The
+/// grid does not follow a DataTable by itself, so row changes (from any thread) refresh it once on
+/// the UI thread.
 /// </summary>
 public partial class TableDataView : UserControl
 {

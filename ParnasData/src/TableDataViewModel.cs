@@ -137,18 +137,18 @@ public partial class TableDataViewModel : ObservableObject
         return true;
     }
 
-    /// <summary>Writes the table as an Excel sheet (header row, then the rows), through 017's TableViewModel.</summary>
+    /// <summary>Writes the table as an Excel sheet (header row, then the rows), through SyvaRa's TableViewModel.</summary>
     public bool ExportXlsx(string path) => ToTableViewModel().SaveAsExcel(path);
 
-    /// <summary>Save dialog: the XML extensions and .xlsx (017's TableViewModel dialog).</summary>
+    /// <summary>Save dialog: the XML extensions and .xlsx (SyvaRa's TableViewModel dialog).</summary>
     [RelayCommand]
     private Task<bool> Save() => ToTableViewModel().SaveAsync();
 
-    /// <summary>Open dialog for the XML extensions (017's TableViewModel dialog).</summary>
+    /// <summary>Open dialog for the XML extensions (SyvaRa's TableViewModel dialog).</summary>
     [RelayCommand]
     private Task<bool> Open() => ToTableViewModel().LoadAsync();
 
-    /// <summary>017's table over this DataTable, with this table's file formats.</summary>
+    /// <summary>SyvaRa's table over this DataTable, with this table's file formats.</summary>
     TableViewModel ToTableViewModel()
     {
         var table = new TableViewModel { Name = string.IsNullOrEmpty(SaveTableName) ? DataTable.TableName : SaveTableName, DataTable = DataTable };
