@@ -4,7 +4,7 @@ using Avalonia.Controls;
 namespace SyvaRa.Editors
 {
     /// <summary>
-    /// The numeric editor of these programs: 007's SpinEditor drawn with its theme.
+    /// The numeric editor of these programs: Zenlavo.AvaloniaUI.Controls' SpinEditor drawn with its theme.
     /// </summary>
     public class SpinEditor : Zenlavo.AvaloniaUI.Controls.Editors.SpinEditor
     {
