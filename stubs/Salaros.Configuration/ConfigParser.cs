@@ -1,5 +1,5 @@
-// Stand-in for Salaros.Configuration (the INI reader/writer 017 uses), which is not served here.
-// It holds only the members 017 calls and hands the file work on to the served ini-parser package.
+// Stand-in for Salaros.Configuration (the INI reader/writer SyvaRa uses), which is not served here.
+// It holds only the members SyvaRa calls and hands the file work on to the served ini-parser package.
 using System.Globalization;
 using IniParser;
 using IniParser.Model;

@@ -1,6 +1,6 @@
-// Stand-in for the SCPI instruments SOLBELIA drives through 018's ManagerPeripheralDevice: the
+// Stand-in for the SCPI instruments SOLBELIA drives through ObdeTra's ManagerPeripheralDevice: the
 // SG384 RF generator, the ПАРНАС-НЧ switch (SolbeLia), the 2x4 switch (PelvizaCom2x4) and the other
-// generators/switches of 018. Each device listens on 127.0.0.1 at its own TCP port and answers text
+// generators/switches of ObdeTra. Each device listens on 127.0.0.1 at its own TCP port and answers text
 // lines: "*IDN?" gives "StandIn,<model>,<serial>,1.0"; "NAME value" keeps the value; "NAME?" gives
 // the kept value ("0" until one is set). Several commands on a line are separated by ';'.
 //   usage: ScpiDeviceStandIn [model=port ...]   (default: SG384=5025 SolbeLia=5026)
