@@ -274,8 +274,8 @@ namespace SOLBELIA
                     var signal = data.value;
                     // The cancellation check runs before storing, so a reading that finishes after
                     // Stop is discarded.
-                    ToDo();
-                    void ToDo()
+                    StoreResult();
+                    void StoreResult()
                     {
                         if (token.IsCancellationRequested)
                             return;
@@ -358,8 +358,8 @@ namespace SOLBELIA
                 {
                     var freq = frequency;
                     var signal = data.value;
-                    ToDo();
-                    void ToDo()
+                    StoreResult();
+                    void StoreResult()
                     {
                         if (token.IsCancellationRequested)
                             return;
@@ -485,8 +485,8 @@ namespace SOLBELIA
                     // Logarithmic values are rounded to two decimals to match what the signal
                     // passes store.
                     signal = ManagerAdcDac.Selected.IsLog ? Math.Round(signal, 2) : signal;
-                    ToDo();
-                    void ToDo()
+                    StoreResult();
+                    void StoreResult()
                     {
                         if (token.IsCancellationRequested)
                             return;
