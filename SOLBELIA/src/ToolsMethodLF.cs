@@ -75,7 +75,6 @@ namespace SOLBELIA
                 return new OctaveFilterResult { Frequencies = frequencies, Values = values, Sum = sum };
             }
 
-            // Moved here from OctaveNoiseMeterViewModel (old noise meter, out of the build), which now calls it.
             /// <summary>
             /// Получение 1/1-октавного и 1/3-октавного спектра
             /// </summary>
