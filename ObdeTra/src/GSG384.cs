@@ -114,12 +114,12 @@ namespace ObdeTra
                         {
                             case TypeModulation.Types.AM:
                             case TypeModulation.Types.AMn:
-                                ComDevice.SetParameters(typeModulationCommand, 0);
+                                ComDevice.SetParameters(typeModulationCommand, SG384_TYPE_MODULATION_AM);
                                 DepthModulation = ComDevice.SetParameters(depthModulationCommand, DepthModulation);
                                 break;
                             case TypeModulation.Types.FM:
                             case TypeModulation.Types.FMn:
-                                ComDevice.SetParameters(typeModulationCommand, 1);
+                                ComDevice.SetParameters(typeModulationCommand, SG384_TYPE_MODULATION_FM);
                                 DeviationModulation = ComDevice.SetParameters(deviationModulationCommand, DeviationModulation);
                                 break;
                         }
@@ -127,14 +127,13 @@ namespace ObdeTra
                         {
                             case TypeModulation.Types.AM:
                             case TypeModulation.Types.FM:
-                                ComDevice.SetParameters(typeFunctionModulationCommand, 0);
+                                ComDevice.SetParameters(typeFunctionModulationCommand, SG384_FUNCTION_MODULATION_SIN);
                                 break;
                             case TypeModulation.Types.AMn:
                             case TypeModulation.Types.FMn:
-                                // The value 3 matches SG384_FUNCTION_MODULATION_SQUARE and is sent
-                                // for both AMn and FMn; it is not the value of
-                                // SG384_FUNCTION_MODULATION_NOISE.
-                                ComDevice.SetParameters(typeFunctionModulationCommand, 3);
+                                // SG384_FUNCTION_MODULATION_SQUARE is sent for both AMn and FMn,
+                                // not SG384_FUNCTION_MODULATION_NOISE.
+                                ComDevice.SetParameters(typeFunctionModulationCommand, SG384_FUNCTION_MODULATION_SQUARE);
                                 break;
                         }
                     }
@@ -143,20 +142,19 @@ namespace ObdeTra
                     EnableModulation = ComDevice.SetParameters(enableModulationCommand, EnableModulation, "1", "0");
                     break;
                 case TypeAlgoritmSG384.B:
-                    // Function 5 matches SG384_FUNCTION_MODULATION_EXIT. In this path the waveform
-                    // comes from the DAC on channel 0, so its sine or noise choice goes into args,
-                    // not to the instrument.
-                    ComDevice.SetParameters(typeFunctionModulationCommand, 5);
+                    // In this path the waveform comes from the DAC on channel 0, so its sine or
+                    // noise choice goes into args, not to the instrument.
+                    ComDevice.SetParameters(typeFunctionModulationCommand, SG384_FUNCTION_MODULATION_EXIT);
                     switch (TypeModulation.Type)
                     {
                         case TypeModulation.Types.AM:
                         case TypeModulation.Types.AMn:
-                            ComDevice.SetParameters(typeModulationCommand, 0);
+                            ComDevice.SetParameters(typeModulationCommand, SG384_TYPE_MODULATION_AM);
                             DepthModulation = ComDevice.SetParameters(depthModulationCommand, DepthModulation);
                             break;
                         case TypeModulation.Types.FM:
                         case TypeModulation.Types.FMn:
-                            ComDevice.SetParameters(typeModulationCommand, 1);
+                            ComDevice.SetParameters(typeModulationCommand, SG384_TYPE_MODULATION_FM);
                             DeviationModulation = ComDevice.SetParameters(deviationModulationCommand, DeviationModulation);
                             break;
                     }
