@@ -73,20 +73,19 @@ public class ResultsChartView : ChartViewBase
                 DataAdapter = new ScatterDataAdapter(results.ToList()),
             };
             Chart.Series.Add(series);
-            var source = results;
             NotifyCollectionChangedEventHandler onPoints = (_, args) => OnUi(() =>
             {
                 if (args.Action == NotifyCollectionChangedAction.Add && series.DataAdapter is ScatterDataAdapter adapter
-                    && adapter.ItemCount + args.NewItems.Count == source.Count)
+                    && adapter.ItemCount + args.NewItems.Count == results.Count)
                 {
                     foreach ((double X, double Y) point in args.NewItems)
                         adapter.Add(point);
                 }
                 else
-                    series.DataAdapter = new ScatterDataAdapter(source.ToList());
+                    series.DataAdapter = new ScatterDataAdapter(results.ToList());
             });
-            source.CollectionChanged += onPoints;
-            unwatchSeries.Add(() => source.CollectionChanged -= onPoints);
+            results.CollectionChanged += onPoints;
+            unwatchSeries.Add(() => results.CollectionChanged -= onPoints);
         }
     }
 }
