@@ -15,7 +15,7 @@ using Zenlavo.AvaloniaUI.Controls.Docking.Internal;
 namespace Configurator.Tests;
 
 /// <summary>
-/// The dock manager the Devices page holds its settings pane in (007's Docking with the DeltaDesign theme), on the
+/// The dock manager the Devices page holds its settings pane in (Zenlavo.AvaloniaUI.Controls' Docking with the DeltaDesign theme), on the
 /// project PagesATests seeds, with the main window shown as App shows it.
 /// </summary>
 public sealed class DockingTests : ProjectWindowTests

@@ -23,7 +23,7 @@ public class SegmentedEditorTests {
         public object? Selected { get; set; } = 1;
     }
 
-    // In a toolbar (the ribbon's theme switch in 009/010), a click on a segment posts the segment's
+    // In a toolbar (the ribbon's theme switch in ModbusMonitoring and Monitoring), a click on a segment posts the segment's
     // ValueMember value to the item's two-way bound EditorValue at once.
     [AvaloniaFact]
     public void ClickOnSegment_ChangesTheBoundValue() {
