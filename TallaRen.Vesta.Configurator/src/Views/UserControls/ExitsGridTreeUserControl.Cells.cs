@@ -5,7 +5,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls;
 /// <summary>
 /// The cells InitializeComponent (ExitsGridTreeUserControl.Layout.cs) puts in the device tree, taken
 /// from the editor builders of ExitsGridTreeUserControl.Editors.cs, .FailureEditors.cs and
-/// .XamlClosure_23.cs. Each cell gets its own name scope.
+/// .CellBuilders.cs. Each cell gets its own name scope.
 /// </summary>
 internal sealed partial class ExitsGridTreeUserControl
 {
@@ -37,13 +37,13 @@ internal sealed partial class ExitsGridTreeUserControl
 
     private static Control BuildNoFailureIfZoneAlarmCheckCell() => BuildNoFailureIfZoneAlarmEditor();
 
-    private static Control BuildNoFailureIfZoneAlarmButtonCell() => (Control)XamlClosure_23.Build_15(null!);
+    private static Control BuildNoFailureIfZoneAlarmButtonCell() => (Control)CellBuilders.BuildNoFailureIfZoneAlarmButton(null!);
 
-    private static Control BuildNoBadToZoneCell() => (Control)XamlClosure_23.Build_16(null!);
+    private static Control BuildNoBadToZoneCell() => (Control)CellBuilders.BuildNoBadToZoneEditor(null!);
 
-    private static Control BuildAutoOffIfBadCell() => (Control)XamlClosure_23.Build_17(null!);
+    private static Control BuildAutoOffIfBadCell() => (Control)CellBuilders.BuildAutoOffIfBadEditor(null!);
 
-    private static Control BuildPassiveModeCell() => (Control)XamlClosure_23.Build_18(null!);
+    private static Control BuildPassiveModeCell() => (Control)CellBuilders.BuildPassiveModeEditor(null!);
 
-    private static Control BuildActiveModeCell() => (Control)XamlClosure_23.Build_20(null!);
+    private static Control BuildActiveModeCell() => (Control)CellBuilders.BuildActiveModeEditor(null!);
 }

@@ -16,13 +16,13 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls;
 
 internal sealed partial class ExitsGridTreeUserControl : UserControl
 {
-    private partial class XamlClosure_23
+    private partial class CellBuilders
     {
         /// <summary>
         /// Builds the alarm-setting cell: a button that shows the NoFailureIfZoneAlarm flag and,
         /// when clicked, sends "AMKSettings" to the grid's EditExitSettingCommand.
         /// </summary>
-        public static object Build_15(IServiceProvider provider)
+        public static object BuildNoFailureIfZoneAlarmButton(IServiceProvider provider)
         {
             var button = new Button();
             button.Classes.Add("checkBoxButton");
@@ -61,7 +61,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         /// Builds the NoBadToZone cell; TwoWay with PropertyChanged writes each toggle to the row
         /// at once.
         /// </summary>
-        public static object Build_16(IServiceProvider provider)
+        public static object BuildNoBadToZoneEditor(IServiceProvider provider)
         {
             var checkEditor = new CheckEditor();
             checkEditor.Bind(CheckEditor.IsCheckedProperty,
@@ -80,7 +80,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         /// Builds the AutoOffIfBad cell, shown under the same VisibleExitDisableSettings rule as
         /// the NoBadToZone cell.
         /// </summary>
-        public static object Build_17(IServiceProvider provider)
+        public static object BuildAutoOffIfBadEditor(IServiceProvider provider)
         {
             var checkEditor = new CheckEditor();
             checkEditor.Bind(CheckEditor.IsCheckedProperty,
@@ -99,7 +99,7 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         /// Builds the passive-mode drop-down; the name "PART_Editor" is registered in the current
         /// name scope, when there is one, so it can be found by that name.
         /// </summary>
-        public static object Build_18(IServiceProvider provider)
+        public static object BuildPassiveModeEditor(IServiceProvider provider)
         {
             var comboBoxEditor = new ComboBoxEditor { Name = "PART_Editor" };
             (provider?.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", comboBoxEditor);
@@ -123,15 +123,15 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
             // visible but disabled when it cannot.
             comboBoxEditor.Bind(InputElement.IsEnabledProperty,
                 new Binding("Row.DeviceType.EditPassiveMode"));
-            // Each list item gets a new TextBlock from Build_19.
-            comboBoxEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_19(provider));
+            // Each list item gets a new TextBlock from BuildPassiveModeItem.
+            comboBoxEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)BuildPassiveModeItem(provider));
             return comboBoxEditor;
         }
 
         /// <summary>
         /// The list item binds to the item itself, an exit mode, and shows its readable name.
         /// </summary>
-        public static object Build_19(IServiceProvider provider)
+        public static object BuildPassiveModeItem(IServiceProvider provider)
         {
             var textBlock = new TextBlock();
             textBlock.Bind(TextBlock.TextProperty,
@@ -143,9 +143,9 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
         }
 
         /// <summary>
-        /// Same as Build_18, but for ActiveMode, enabled by EditActiveMode.
+        /// Same as BuildPassiveModeEditor, but for ActiveMode, enabled by EditActiveMode.
         /// </summary>
-        public static object Build_20(IServiceProvider provider)
+        public static object BuildActiveModeEditor(IServiceProvider provider)
         {
             var comboBoxEditor = new ComboBoxEditor { Name = "PART_Editor" };
             (provider?.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", comboBoxEditor);
@@ -163,11 +163,11 @@ internal sealed partial class ExitsGridTreeUserControl : UserControl
                 new Binding("Row.IsExitDevice"));
             comboBoxEditor.Bind(InputElement.IsEnabledProperty,
                 new Binding("Row.DeviceType.EditActiveMode"));
-            comboBoxEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_21(provider));
+            comboBoxEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)BuildActiveModeItem(provider));
             return comboBoxEditor;
         }
 
-        public static object Build_21(IServiceProvider provider)
+        public static object BuildActiveModeItem(IServiceProvider provider)
         {
             var textBlock = new TextBlock();
             textBlock.Bind(TextBlock.TextProperty,
