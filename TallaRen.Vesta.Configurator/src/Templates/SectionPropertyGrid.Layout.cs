@@ -187,11 +187,11 @@ internal sealed partial class SectionPropertyGrid : UserControl
 
         indication.Children.Add(Row(wideLabel, ResManager.Group,
             DeviceEditor("Zone", "DataContext.KeyboardViewModel.Groups", false,
-                Popup(XamlClosure_14.Build_1, false, false, false))));
+                Popup(PopupBuilders.BuildZoneSelector, false, false, false))));
 
         var fireZonesRow = Row(wideLabel, ResManager.FireZone,
             DeviceEditor("FireZonesList", "DataContext.KeyboardViewModel.Rays", true,
-                Popup(XamlClosure_14.Build_2, true, false, false)));
+                Popup(PopupBuilders.BuildFireZonesSelector, true, false, false)));
         // Fire zones, door devices, done-ok devices and the reset group show only for
         // EDeviceType.LeakageDevice; the group and leakage-device rows show for every type.
         fireZonesRow.Bind(Visual.IsVisibleProperty, VisibleWhen("Keyboard.Device.Type", EDeviceType.LeakageDevice));
@@ -199,17 +199,17 @@ internal sealed partial class SectionPropertyGrid : UserControl
 
         indication.Children.Add(Row(wideLabel, ResManager.LeakageDevice,
             DeviceEditor("LeakageDevicesList", "DataContext.KeyboardViewModel.LeakageDevices", true,
-                Popup(XamlClosure_14.Build_3, true, true, true))));
+                Popup(PopupBuilders.BuildLeakageDevicesSelector, true, true, true))));
 
         var doorDevicesRow = Row(wideLabel, ResManager.DoorDevice,
             DeviceEditor("DoorDevicesList", "DataContext.KeyboardViewModel.DoorDevices", true,
-                Popup(XamlClosure_14.Build_4, true, true, true)));
+                Popup(PopupBuilders.BuildDoorDevicesSelector, true, true, true)));
         doorDevicesRow.Bind(Visual.IsVisibleProperty, VisibleWhen("Keyboard.Device.Type", EDeviceType.LeakageDevice));
         indication.Children.Add(doorDevicesRow);
 
         var doneOkDevicesRow = Row(wideLabel, ResManager.DoneOkDevice,
             DeviceEditor("DoneOkDevicesList", "DataContext.KeyboardViewModel.DoneOkDevices", true,
-                Popup(XamlClosure_14.Build_5, true, true, true)));
+                Popup(PopupBuilders.BuildDoneOkDevicesSelector, true, true, true)));
         doneOkDevicesRow.Bind(Visual.IsVisibleProperty, VisibleWhen("Keyboard.Device.Type", EDeviceType.LeakageDevice));
         indication.Children.Add(doneOkDevicesRow);
 
@@ -224,14 +224,14 @@ internal sealed partial class SectionPropertyGrid : UserControl
         var control = new StackPanel();
         tabs.Items.Add(new MxTabItem { Header = ResManager.Control, Content = control });
 
-        var resetGroup = KeyGroup(ResManager.ResetButton, "ResetKeyAccess", "ResetKey.Access", "ResetKeyAccessKeysList", XamlClosure_14.Build_6);
+        var resetGroup = KeyGroup(ResManager.ResetButton, "ResetKeyAccess", "ResetKey.Access", "ResetKeyAccessKeysList", PopupBuilders.BuildResetKeysSelector);
         resetGroup.Bind(Visual.IsVisibleProperty, VisibleWhen("Keyboard.Device.Type", EDeviceType.LeakageDevice));
         control.Children.Add(resetGroup);
 
-        control.Children.Add(KeyGroup(ResManager.StartButton, "StartKeyAccess", "StartKey.Access", "StartKeyAccessKeysList", XamlClosure_14.Build_7));
-        control.Children.Add(KeyGroup(ResManager.StopButton, "StopKeyAccess", "StopKey.Access", "StopKeyAccessKeysList", XamlClosure_14.Build_8));
-        control.Children.Add(KeyGroup(ResManager.AutoOffButton, "AutoOffKeyAccess", "AutoOffKey.Access", "AutoOffKeyAccessKeysList", XamlClosure_14.Build_9));
-        control.Children.Add(KeyGroup(ResManager.AutoOnButton, "AutoOnKeyAccess", "AutoOnKey.Access", "AutoOnKeyAccessKeysList", XamlClosure_14.Build_10));
+        control.Children.Add(KeyGroup(ResManager.StartButton, "StartKeyAccess", "StartKey.Access", "StartKeyAccessKeysList", PopupBuilders.BuildStartKeysSelector));
+        control.Children.Add(KeyGroup(ResManager.StopButton, "StopKeyAccess", "StopKey.Access", "StopKeyAccessKeysList", PopupBuilders.BuildStopKeysSelector));
+        control.Children.Add(KeyGroup(ResManager.AutoOffButton, "AutoOffKeyAccess", "AutoOffKey.Access", "AutoOffKeyAccessKeysList", PopupBuilders.BuildAutoOffKeysSelector));
+        control.Children.Add(KeyGroup(ResManager.AutoOnButton, "AutoOnKeyAccess", "AutoOnKey.Access", "AutoOnKeyAccessKeysList", PopupBuilders.BuildAutoOnKeysSelector));
 
         // Text description tab
         var description = new StackPanel();

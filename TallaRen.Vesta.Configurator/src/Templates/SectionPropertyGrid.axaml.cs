@@ -11,6 +11,6 @@ internal sealed partial class SectionPropertyGrid : UserControl
     {
         // The layout is built in code (SectionPropertyGrid.Layout.cs); the closure passed as service
         // provider gives its popup builders this control.
-        PopulateLayout(new XamlClosure_14(this), this);
+        PopulateLayout(new PopupBuilders(this), this);
     }
 }
