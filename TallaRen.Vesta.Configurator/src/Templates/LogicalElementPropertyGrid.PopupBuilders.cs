@@ -21,9 +21,9 @@ namespace TallaRen.Vesta.Configurator.Templates
 {
     internal sealed partial class LogicalElementPropertyGrid : UserControl
     {
-        private partial class XamlClosure_9
+        private partial class EditorBuilders
         {
-            public static object Build_22(IServiceProvider c)
+            public static object BuildFireDevicesSelector(IServiceProvider c)
             {
                 var treeList = new TreeListControl();
                 ((ISupportInitialize)treeList).BeginInit();
@@ -96,7 +96,7 @@ namespace TallaRen.Vesta.Configurator.Templates
                 linkZoneColumn.SetValue(ColumnBase.WidthProperty, new GridLength(0.5, GridUnitType.Star), BindingPriority.Template);
                 var cellTemplate = new DataTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(Build_23, c)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(BuildLinkZoneCountCell, c)
                 };
                 linkZoneColumn.SetValue(ColumnBase.CellTemplateProperty, cellTemplate, BindingPriority.Template);
                 ((ISupportInitialize)linkZoneColumn).EndInit();
@@ -106,7 +106,7 @@ namespace TallaRen.Vesta.Configurator.Templates
                 return treeList;
             }
 
-            public static object Build_23(IServiceProvider c)
+            public static object BuildLinkZoneCountCell(IServiceProvider c)
             {
                 var progressBar = new ProgressBar();
                 ((ISupportInitialize)progressBar).BeginInit();
@@ -130,7 +130,7 @@ namespace TallaRen.Vesta.Configurator.Templates
                 return progressBar;
             }
 
-            public static object Build_24(IServiceProvider c)
+            public static object BuildDefectDevicesEditor(IServiceProvider c)
             {
                 var editor = new GridComboBoxEditor();
                 ((ISupportInitialize)editor).BeginInit();
@@ -153,7 +153,7 @@ namespace TallaRen.Vesta.Configurator.Templates
                 popup.CheckBoxFieldName = "IsNoFakeAndNoPanelZone";
                 popup.Template = new ControlTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(Build_25, c)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV2<Control>(BuildDefectDevicesSelector, c)
                 };
                 ((ISupportInitialize)popup).EndInit();
 

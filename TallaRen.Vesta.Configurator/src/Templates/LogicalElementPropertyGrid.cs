@@ -20,7 +20,7 @@ namespace TallaRen.Vesta.Configurator.Templates {
     internal sealed partial class LogicalElementPropertyGrid : UserControl
     {
         
-        private partial class XamlClosure_9
+        private partial class EditorBuilders
         {
             private static Binding CreatePropertyBinding(IServiceProvider param, string path)
             {
@@ -37,7 +37,7 @@ namespace TallaRen.Vesta.Configurator.Templates {
                 return binding;
             }
 
-            public static object Build_10(IServiceProvider param)
+            public static object BuildItemsSelector(IServiceProvider param)
             {
                 var treeList = new TreeListControl
                 {
@@ -102,18 +102,18 @@ namespace TallaRen.Vesta.Configurator.Templates {
 
                 return treeList;
             }
-            public static object Build_11(IServiceProvider param)
+            public static object BuildTwoDigitEditorTemplate(IServiceProvider param)
             {
                 return new FuncDataTemplate(_ => true, (_, nameScope) =>
                 {
-                    var editor = (Control)Build_12(param);
+                    var editor = (Control)BuildTwoDigitEditor(param);
                     // The editor is registered under its name, PART_Editor, so the template owner
                     // can find it in the name scope.
                     nameScope.Register(editor.Name, editor);
                     return editor;
                 });
             }
-            public static object Build_12(IServiceProvider param)
+            public static object BuildTwoDigitEditor(IServiceProvider param)
             {
                 // The spinner is limited to 0–99 inclusive.
                 return new SpinEditor
@@ -123,13 +123,13 @@ namespace TallaRen.Vesta.Configurator.Templates {
                     Maximum = 99m
                 };
             }
-            public static object Build_13(IServiceProvider param)
+            public static object BuildComboBoxItemTemplate(IServiceProvider param)
             {
                 // The predicate accepts every item, so this template renders any combo box entry
                 // as its enum name.
-                return new FuncDataTemplate(_ => true, (_, _) => (Control)Build_14(param));
+                return new FuncDataTemplate(_ => true, (_, _) => (Control)BuildComboBoxItem(param));
             }
-            public static object Build_14(IServiceProvider param)
+            public static object BuildComboBoxItem(IServiceProvider param)
             {
                 var textBlock = new TextBlock();
                 textBlock.Bind(TextBlock.TextProperty, new Binding
@@ -138,7 +138,7 @@ namespace TallaRen.Vesta.Configurator.Templates {
                 });
                 return textBlock;
             }
-            public static object Build_15(IServiceProvider param)
+            public static object BuildAlgorithmEditor(IServiceProvider param)
             {
                 var editor = new ComboBoxEditor
                 {
@@ -154,7 +154,7 @@ namespace TallaRen.Vesta.Configurator.Templates {
                 editor.Bind(ComboBoxEditor.ItemTemplateProperty, editor.GetResourceObservable("ComboBoxItem"));
                 return editor;
             }
-            public static object Build_16(IServiceProvider param)
+            public static object BuildReaskEditor(IServiceProvider param)
             {
                 var editor = new ComboBoxEditor
                 {
@@ -168,7 +168,7 @@ namespace TallaRen.Vesta.Configurator.Templates {
                 editor.Bind(ComboBoxEditor.ItemTemplateProperty, editor.GetResourceObservable("ComboBoxItem"));
                 return editor;
             }
-            public static object Build_17(IServiceProvider param)
+            public static object BuildReaskTimeEditor(IServiceProvider param)
             {
                 // The spinner steps by 5 up to 60. For example, from 55 one step reaches 60, and
                 // it stops there.
@@ -182,7 +182,7 @@ namespace TallaRen.Vesta.Configurator.Templates {
                 editor.SetValue(BaseEditor.DisplayTextConverterProperty, (IValueConverter)new DelayTextConverter().ProvideValue(param));
                 return editor;
             }
-            public static object Build_18(IServiceProvider param)
+            public static object BuildAttentionDevicesEditor(IServiceProvider param)
             {
                 var editor = new GridComboBoxEditor
                 {
@@ -204,7 +204,7 @@ namespace TallaRen.Vesta.Configurator.Templates {
                 popup.CheckBoxFieldName = "IsNoFakeAndNoPanelZone";
                 popup.Template = new FuncControlTemplate<GridComboBoxPopupControl>((_, nameScope) =>
                 {
-                    var content = (Control)Build_19(param);
+                    var content = (Control)BuildAttentionDevicesSelector(param);
                     // Register needs a name, so a popup template root without a name is returned
                     // without being registered.
                     if (content.Name != null)
