@@ -16,8 +16,8 @@ using Zenlavo.AvaloniaUI.Controls.Editors;
 
 namespace TallaRen.Vesta.Configurator.Views.UserControls {
     public sealed partial class ScriptGridUserControl : UserControl {
-        private partial class XamlClosure_30 {
-            public static object Build_7(IServiceProvider serviceProvider)
+        private partial class TemplateBuilders {
+            public static object BuildAddImage(IServiceProvider serviceProvider)
             {
                 return new Image
                 {
@@ -27,7 +27,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 };
             }
             
-            public static object Build_8(IServiceProvider serviceProvider)
+            public static object BuildAddFileImage(IServiceProvider serviceProvider)
             {
                 return new Image
                 {
@@ -37,7 +37,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 };
             }
             
-            public static object Build_9(IServiceProvider serviceProvider)
+            public static object BuildRemoveImage(IServiceProvider serviceProvider)
             {
                 return new Image
                 {
@@ -47,7 +47,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 };
             }
 
-            public static object Build_10(IServiceProvider serviceProvider)
+            public static object BuildElementPresenter(IServiceProvider serviceProvider)
             {
                 var presenter = new ContentPresenter
                 {
@@ -59,7 +59,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 return presenter;
             }
             
-            public static object Build_11(IServiceProvider serviceProvider)
+            public static object BuildMenuItem(IServiceProvider serviceProvider)
             {
                 // Each property binds to a member of the item's DataContext by name. A missing
                 // member leaves that property at its default instead of failing.
@@ -72,7 +72,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 return item;
             }
             
-            public static object Build_12(IServiceProvider serviceProvider)
+            public static object BuildNameEditor(IServiceProvider serviceProvider)
             {
                 var editor = new TextEditor { Name = "PART_Editor" };
                 (serviceProvider?.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", editor);
@@ -83,10 +83,10 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 return editor;
             }
 
-            // The code cell's memo popup (Build_13, Build_14) needs a Build_15 and a MemoEditorScrollBarVisibilityConverter
+            // The code cell's memo popup (BuildCodeMemoEditor, BuildCodeMemoPopupContent) needs a BuildCodeMemoPopupFooter and a MemoEditorScrollBarVisibilityConverter
             // that exist nowhere; the page shows the code as a plain column.
 #if SCRIPT_CODE_MEMO_CELL
-            public static object Build_13(IServiceProvider serviceProvider)
+            public static object BuildCodeMemoEditor(IServiceProvider serviceProvider)
             {
                 var editor = new MemoEditor { Name = "PART_Editor" };
                 (serviceProvider?.GetService(typeof(INameScope)) as INameScope)?.Register("PART_Editor", editor);
@@ -100,14 +100,14 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls {
                 // :activeMode class, so inactive cells build no popup.
                 var activeModeStyle = new Style(x => x.OfType<MemoEditor>().Class(":activeMode"));
                 activeModeStyle.Setters.Add(new Setter(PopupEditor.PopupContentProperty,
-                    new FuncTemplate<Control>(() => (Control)Build_14(serviceProvider))));
+                    new FuncTemplate<Control>(() => (Control)BuildCodeMemoPopupContent(serviceProvider))));
                 activeModeStyle.Setters.Add(new Setter(PopupEditor.PopupFooterTemplateProperty,
-                    new FuncControlTemplate((templatedParent, nameScope) => (Control)Build_15(serviceProvider))));
+                    new FuncControlTemplate((templatedParent, nameScope) => (Control)BuildCodeMemoPopupFooter(serviceProvider))));
                 editor.Styles.Add(activeModeStyle);
                 return editor;
             }
 
-            public static object Build_14(IServiceProvider serviceProvider)
+            public static object BuildCodeMemoPopupContent(IServiceProvider serviceProvider)
             {
                 var textBlock = new TextBlock { Name = "PART_MemoTextBlock" };
                 // The text block gets its own name scope so that each popup instance can register

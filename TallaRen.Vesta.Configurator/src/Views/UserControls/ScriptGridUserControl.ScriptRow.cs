@@ -17,13 +17,13 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls;
 
 public sealed partial class ScriptGridUserControl : UserControl
 {
-    private partial class XamlClosure_30
+    private partial class TemplateBuilders
     {
         /// <summary>
         /// Builds one script row; the DataContext of every binding without a path or ElementName is
         /// the row's own element, so each row edits and removes only itself.
         /// </summary>
-        public static object Build_3(IServiceProvider provider)
+        public static object BuildActionRow(IServiceProvider provider)
         {
             var row = new StackPanel { Orientation = Orientation.Horizontal };
             // PropertyChanged triggers let shading update as soon as the element raises the
@@ -50,7 +50,7 @@ public sealed partial class ScriptGridUserControl : UserControl
             // the same converter so the list and the closed editor read alike.
             conditionEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter().ProvideValue(provider));
             conditionEditor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("ConditionElements"));
-            conditionEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_4(provider));
+            conditionEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)BuildConditionItem(provider));
             row.Children.Add(conditionEditor);
 
             var executeText = new TextBlock
@@ -73,7 +73,7 @@ public sealed partial class ScriptGridUserControl : UserControl
             actionEditor.Bind(BaseEditor.EditorValueProperty, new Binding("EActionScript"));
             actionEditor.SetValue(BaseEditor.DisplayTextConverterProperty, new EnumNameConverter().ProvideValue(provider));
             actionEditor.Bind(ComboBoxEditor.ItemsSourceProperty, new Binding("ActionScripts"));
-            actionEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)Build_5(provider));
+            actionEditor.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)BuildActionItem(provider));
             row.Children.Add(actionEditor);
 
             var actionPresenter = new ContentPresenter();
@@ -118,7 +118,7 @@ public sealed partial class ScriptGridUserControl : UserControl
         /// <summary>
         /// Builds one entry of the condition list, shown by name.
         /// </summary>
-        public static object Build_4(IServiceProvider provider)
+        public static object BuildConditionItem(IServiceProvider provider)
         {
             var text = new TextBlock();
             text.Bind(TextBlock.TextProperty, new Binding
@@ -131,7 +131,7 @@ public sealed partial class ScriptGridUserControl : UserControl
         /// <summary>
         /// Builds one entry of the action list, shown by name.
         /// </summary>
-        public static object Build_5(IServiceProvider provider)
+        public static object BuildActionItem(IServiceProvider provider)
         {
             var text = new TextBlock();
             text.Bind(TextBlock.TextProperty, new Binding

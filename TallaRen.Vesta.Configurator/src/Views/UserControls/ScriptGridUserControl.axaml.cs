@@ -15,7 +15,7 @@ public sealed partial class ScriptGridUserControl : UserControl
       // Operators show their conditions and nested operators with the add/change/remove buttons;
       // actions show the action row.
       DataTemplates.Add(new FuncDataTemplate<LogicOperatorScriptElement>((_, _) => BuildScriptOperatorElement()));
-      DataTemplates.Add(new FuncDataTemplate<ActionScriptElement>((_, _) => (Control)XamlClosure_30.Build_3(new PageContext(this))));
+      DataTemplates.Add(new FuncDataTemplate<ActionScriptElement>((_, _) => (Control)TemplateBuilders.BuildActionRow(new PageContext(this))));
    }
 
    /// <summary>What the row builders ask of the XAML context: the page's name scope, for their ElementName="Scripts" bindings.</summary>
@@ -29,8 +29,8 @@ public sealed partial class ScriptGridUserControl : UserControl
       public bool OnComponentChanging() => true;
    }
 
-   private static Control BuildScriptElement() => (Control)XamlClosure_30.Build_10(null);
-   private static Control BuildAddConditionIcon() => (Control)XamlClosure_30.Build_7(null);
-   private static Control BuildAddLogicOperatorIcon() => (Control)XamlClosure_30.Build_8(null);
-   private static Control BuildRemoveIcon() => (Control)XamlClosure_30.Build_9(null);
+   private static Control BuildScriptElement() => (Control)TemplateBuilders.BuildElementPresenter(null);
+   private static Control BuildAddConditionIcon() => (Control)TemplateBuilders.BuildAddImage(null);
+   private static Control BuildAddLogicOperatorIcon() => (Control)TemplateBuilders.BuildAddFileImage(null);
+   private static Control BuildRemoveIcon() => (Control)TemplateBuilders.BuildRemoveImage(null);
 }
