@@ -15,7 +15,7 @@ namespace TallaRen.Vesta.Configurator.Views.UserControls;
 
 /// <summary>
 /// The cells InitializeLayout puts in the device tree, as the page's markup fragments
-/// (EntriesGridTreeUserControl.axaml / .2.axaml) describe them. Each cell's editor is named
+/// (EntriesGridTreeUserControl.axaml / .EditorStyles.axaml) describe them. Each cell's editor is named
 /// PART_Editor so the grid takes it as the cell editor; bindings start at "Row.".
 /// </summary>
 internal sealed partial class EntriesGridTreeUserControl
