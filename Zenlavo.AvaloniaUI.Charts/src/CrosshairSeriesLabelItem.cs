@@ -75,10 +75,12 @@ namespace Zenlavo.AvaloniaUI.Charts {
                 list.Sort((l, r) => seriesLabel.Values[r].RefinedValue.CompareTo(seriesLabel.Values[l].RefinedValue));
                 types = list;
             }
+            // A single series-wide colour puts one marker on the row itself.
+            Avalonia.Media.Color? singleColor = seriesLabel.GetSingleColor();
+            ShowMarker = singleColor != null;
             foreach(SeriesDataMemberType type in types) {
                 if(viewModelItemIndex < ValueItems.Count) {
-                    // A value item gets its own marker only while the series row has none;
-                    // ShowMarker here still holds the previous update's state.
+                    // A value item gets its own marker only while the series row has none.
                     ValueItems[viewModelItemIndex].UpdateData(seriesLabel, type, !ShowMarker);
                 }
                 else {
@@ -86,16 +88,17 @@ namespace Zenlavo.AvaloniaUI.Charts {
                 }
                 ++viewModelItemIndex;
             }
-            // A single series-wide colour puts one marker on the row itself.
-            Avalonia.Media.Color? singleColor = seriesLabel.GetSingleColor();
             if(singleColor != null) {
                 Color = new SolidColorBrush(singleColor.Value);
                 ShowMarker = true;
             }
-            else if(ValueItems.Count == 1) {
+            else if(viewModelItemIndex == 1) {
                 // With one value item, the row takes that item's colour, which is null when the
                 // item shows no marker.
                 Color = ValueItems[0].Color;
+            }
+            else {
+                Color = null;
             }
             // Removing surplus items from the end keeps the earlier items and their bindings
             // intact.
