@@ -21,11 +21,11 @@ namespace Zenlavo.AvaloniaUI.Charts {
         /// or the indexer throws.
         /// </summary>
         protected internal virtual void UpdateData(CrosshairSeriesLabel seriesLabel, SeriesDataMemberType newValueType, bool newShowMarker) {
+            // ValuePrefix is a plain property; it is announced through the ValueType change
+            // notification declared on that field, so it is set first.
+            ValuePrefix = seriesLabel.Series.DataAdapter.GetDataMemberPrefix(newValueType);
             ValueType = newValueType;
             ShowMarker = newShowMarker;
-            // ValuePrefix is a plain property; it is announced through the ValueType change
-            // notification declared on that field.
-            ValuePrefix = seriesLabel.Series.DataAdapter.GetDataMemberPrefix(newValueType);
             CrosshairSeriesLabelValue value = seriesLabel.Values[newValueType];
             if(ShowMarker) {
                 // Keeps the existing brush when the colour is unchanged, avoiding a needless Color

@@ -64,4 +64,22 @@ public class CrosshairLabelTests
         Assert.Equal(Colors.Blue, row.Color?.Color);
         window.Close();
     }
+
+    [AvaloniaFact]
+    public void ReusedValueItemAnnouncesTheNewPrefix()
+    {
+        var window = ShowChart();
+        var control = new CrosshairAllSeriesLabelControl();
+        Show(control, Label((SeriesDataMemberType.Value, Colors.Red)));
+        var item = ((CrosshairAllSeriesLabelControlData)control.DataContext).SeriesItems[0].ValueItems[0];
+        string announced = null;
+        item.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(item.ValuePrefix)) announced = item.ValuePrefix; };
+
+        Show(control, Label((SeriesDataMemberType.High, Colors.Red)));
+
+        var highPrefix = series.DataAdapter.GetDataMemberPrefix(SeriesDataMemberType.High);
+        Assert.Equal(highPrefix, announced);
+
+        window.Close();
+    }
 }
