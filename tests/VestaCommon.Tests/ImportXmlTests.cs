@@ -33,4 +33,17 @@ public class ImportXmlTests
         Assert.Equal(EDeviceType.DisplayScript5, device.DeviceType);
         Assert.Equal("15500004", device.Serial);
     }
+
+    [Fact]
+    public void Keyboard_start_stop_led_flag_is_read_from_its_own_attribute()
+    {
+        var xml = new XElement("PanelConfig",
+            new XAttribute("type", "DCF"), new XAttribute("format", "3"), new XAttribute("serial", "10200005"),
+            new XAttribute("ledStartIsLocal", "1"), new XAttribute("ledStartStopIsLocal", "0"));
+
+        var (config, _) = ImportXML.GetKeyboardConfig(xml);
+
+        Assert.Equal("1", config!.LedStartIsLocal);
+        Assert.Equal("0", config.LedStartStopIsLocal);
+    }
 }

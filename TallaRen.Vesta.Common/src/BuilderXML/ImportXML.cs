@@ -914,7 +914,7 @@ public static class ImportXML
         LedBadIsLocal = GetAttributeValue(rootElement, "ledBadIsLocal"),
         LedFireIsLocal = GetAttributeValue(rootElement, "ledFireIsLocal"),
         LedStartIsLocal = GetAttributeValue(rootElement, "ledStartIsLocal"),
-        LedStartStopIsLocal = GetAttributeValue(rootElement, "ledStartIsLocal"),
+        LedStartStopIsLocal = GetAttributeValue(rootElement, "ledStartStopIsLocal"),
         LedBlockIsLocal = GetAttributeValue(rootElement, "ledBlockIsLocal"),
         LedAutoOffIsLocal = GetAttributeValue(rootElement, "ledAutoOffIsLocal")
     };
