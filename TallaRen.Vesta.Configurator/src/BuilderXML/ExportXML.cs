@@ -554,9 +554,8 @@ internal static class ExportXML
     {
         var xmlElement = doc.CreateElement("iButton");
         xmlElement.AddAttribute(doc.CreateAttribute("code"), button.Code);
-        // Enable is dereferenced by Any before the null fallback, so a null Enable throws here,
-        // and the fallback is never reached with null.
-        if (button.Enable.Any())
+        // A button built without Enable (an access key tied to no keyboard key) writes no enable attribute.
+        if (button.Enable?.Any() == true)
             xmlElement.AddAttribute(doc.CreateAttribute("enable"), string.Join(" ", button.Enable ?? new List<string>()));
         // The action attribute is omitted when no action is set; with an action and no elements,
         // the value ends in a trailing space.
