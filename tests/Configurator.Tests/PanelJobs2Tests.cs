@@ -405,6 +405,34 @@ public sealed partial class PanelJobsTests
     }
 
     /// <summary>
+    /// A zone key and a device key go into the panel's file with their own zones and devices, and a contacts-for-alarm
+    /// tactic whose input is a partition links each of the partition's zones to its output zone.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task Access_keys_and_a_partitions_links_go_into_the_panels_file_with_their_own_elements()
+    {
+        var services = await Open("keys");
+        var manager = services.GetRequiredService<IRepositoryManager>();
+        var panel = Seed(manager);
+        var zone = manager.AllLogicalElements.Single(item => item.Ray?.Name == "Zone 1");
+        var siren = manager.AllLogicalElements.Single(item => item.Device?.Name == "Siren");
+        (zone.AddressString, siren.AddressString) = ("1.1", "1.2");
+        panel.AccessKeys.Add(new AccessKey { Code = "00AB12CD", Action = EAccessKeyAction.ResetZone, ZoneLogicalElements = [zone] });
+        panel.AccessKeys.Add(new AccessKey { Code = "00AB12CE", Action = EAccessKeyAction.BlockDeviceOn, DeviceLogicalElements = [siren] });
+        var remote = new LogicalElement { Ray = new Ray { Address = 3, AddressString = "2.3", ERayType = ERayType.X }, AddressString = "2.3" };
+        var partition = new LogicalElement { Ray = new Ray { ERayType = ERayType.Partition }, AddressString = "2.9", Children = [remote] };
+        var tactic = new Tactic { GlobalTactic = EGlobalTactic.ContactsForAlarm };
+        tactic.TacticElements.AddRange([new TacticElement { Type = ETypeTacticElement.Input, LogicalElement = partition }, new TacticElement { Type = ETypeTacticElement.Output, LogicalElement = zone }]);
+        manager.GlobalTactics.Add(tactic);
+
+        var config = services.GetRequiredService<IBuildXMLService>().CreatePanelConfig(panel, dir + "/").Item2;
+
+        Assert.Equal(["00AB12CD 1.1", "00AB12CE 1.2"], config.Buttons.Select(item => item.Code + " " + string.Join(" ", item.Elements)));
+        var link = Assert.Single(config.Links);
+        Assert.Equal(("2.3", "1"), (link.ExtZone, link.LocalZone));
+    }
+
+    /// <summary>
     /// A fire input and two outputs (one added through the add dialog) dropped into a zone's entry and exit folders, and a
     /// smoke detector added through the add dialog dropped into a ray, export with their zone's or ray's number, and the XML
     /// imported into another project exports the same.

@@ -747,9 +747,9 @@ internal static class BuilderPanelConfig
                     .Where(item => item.Type == ETypeTacticElement.Input)
                     .ForEach(it =>
                     {
-                        if (element.LogicalElement.Ray is
+                        if (it.LogicalElement.Ray is
                             { ERayType: ERayType.Partition })
-                            element.LogicalElement.Children.Where(i => i.Ray != null)
+                            it.LogicalElement.Children.Where(i => i.Ray != null)
                                 .ToList().ForEach(i => { AddLink(i, localZone, panelConfig); });
                         else AddLink(it.LogicalElement, localZone, panelConfig);
                     });
@@ -840,8 +840,8 @@ internal static class BuilderPanelConfig
                 Action = EAccessKeyActionConverter.GetActionString(item.Action),
                 Elements = item.ESwitchElement switch
                 {
-                    ESwitchElement.Zone => item.DeviceLogicalElements.Select(i => i.AddressString).ToArray(),
-                    ESwitchElement.Device => item.ZoneLogicalElements.Select(i => i.AddressString)
+                    ESwitchElement.Zone => item.ZoneLogicalElements.Select(i => i.AddressString).ToArray(),
+                    ESwitchElement.Device => item.DeviceLogicalElements.Select(i => i.AddressString)
                         .ToArray(),
                     _ => new List<string>().ToArray()
                 }
