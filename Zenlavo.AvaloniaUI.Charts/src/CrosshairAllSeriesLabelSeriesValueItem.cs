@@ -24,9 +24,9 @@ namespace Zenlavo.AvaloniaUI.Charts
 		}
 		protected internal virtual void UpdateData(CrosshairSeriesLabel seriesLabel, SeriesDataMemberType newValueType, bool newShowMarker)
 		{
+			ValuePrefix = seriesLabel.Series.DataAdapter.GetDataMemberPrefix(newValueType);
 			ValueType = newValueType;
 			ShowMarker = newShowMarker;
-			ValuePrefix = seriesLabel.Series.DataAdapter.GetDataMemberPrefix(newValueType);
 			var value = seriesLabel.Values[newValueType];
 			if (ShowMarker)
 			{

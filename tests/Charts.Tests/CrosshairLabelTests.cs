@@ -1,3 +1,4 @@
+using System.Reflection;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Templates;
@@ -80,6 +81,17 @@ public class CrosshairLabelTests
         var highPrefix = series.DataAdapter.GetDataMemberPrefix(SeriesDataMemberType.High);
         Assert.Equal(highPrefix, announced);
 
+        // The grouped label's value item, built and updated as its group does.
+        const BindingFlags inside = BindingFlags.Instance | BindingFlags.NonPublic;
+        var groupItem = (CrosshairAllSeriesLabelSeriesValueItem)Activator.CreateInstance(typeof(CrosshairAllSeriesLabelSeriesValueItem), inside, null,
+            [Label((SeriesDataMemberType.Value, Colors.Red)), SeriesDataMemberType.Value, true], null);
+        string groupAnnounced = null;
+        groupItem.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(groupItem.ValuePrefix)) groupAnnounced = groupItem.ValuePrefix; };
+
+        typeof(CrosshairAllSeriesLabelSeriesValueItem).GetMethod("UpdateData", inside)!
+            .Invoke(groupItem, [Label((SeriesDataMemberType.High, Colors.Red)), SeriesDataMemberType.High, true]);
+
+        Assert.Equal(highPrefix, groupAnnounced);
         window.Close();
     }
 }
