@@ -149,6 +149,52 @@ public sealed class PagesCTests : ProjectWindowTests
         Assert.Empty(window.OwnedWindows);
     }
 
+    /// <summary>Closing the Modbus editor with an unsaved register: Cancel to the save prompt keeps it open, No closes it unsaved.</summary>
+    [AvaloniaFact]
+    public async Task Devices_ModbusEditor_CloseUnsaved_CancelKeepsItOpen_NoClosesWithoutSaving()
+    {
+        await Open();
+        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
+        panel.Name = "Panel";
+        panel.Address = 1;
+        var ic = (Modbus)DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
+        ic.Name = "IC";
+        ic.Address = 2;
+        Manager.AddNewDevices([panel, ic]);
+        var ray = new Ray { Name = "Fire zone 1", Address = 1, AddressString = "1.1", ERayType = ERayType.Fire, ParentPanel = panel };
+        panel.Rays.Add(ray);
+        Manager.AddRays([ray], [new LogicalElement { Ray = ray, Name = ray.Name, Parent = panel.LogicalElements.First() }]);
+        var page = Page<DeviceGridTreeUserControlViewModel>();
+        page.SelectedDevice = ic;
+        ModbusEditorWindow editor = null!;
+        dialogs.Answer = w => editor = (ModbusEditorWindow)w;
+        var shown = page.EditModbusRegistersCommand.ExecuteAsync(null);
+        Dispatcher.UIThread.RunJobs();
+        var vm = Assert.IsType<ModbusEditorViewModel>(editor.DataContext);
+        await Run(vm.AddModbusElementCommand);
+        vm.ModbusElements.Single().LogicalElement = vm.ZoneLogicalElements.Single();
+
+        var answer = MessageBoxResult.Cancel;
+        using var prompt = Control.LoadedEvent.AddClassHandler<Window>((box, _) =>
+        {
+            if (box.GetType().Name == "MessageWindow")
+            {
+                var messageBox = (MxMessageBox)box.GetType().GetProperty("MessageBox", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(box)!;
+                var command = (ICommand)typeof(MxMessageBox).GetProperty("Command", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(messageBox)!;
+                Dispatcher.UIThread.Post(() => command.Execute(answer));
+            }
+        });
+        await Run(vm.CloseCommand, editor);
+        Assert.True(editor.IsVisible);
+
+        answer = MessageBoxResult.No;
+        PageDialogs.Activate(editor);
+        await Run(vm.CloseCommand, editor);
+        await shown;
+        Assert.False(editor.IsVisible);
+        Assert.Empty(ic.ModbusRegisters);
+    }
+
     [AvaloniaFact]
     public async Task Zones_AddedZone_ShowsItsEntryExitRows_AndADevicePlacedInIt()
     {

@@ -275,19 +275,19 @@ internal sealed partial class ModbusEditorViewModel : ViewModelBase
     [RelayCommand]
     private async Task Close(Avalonia.Controls.Window window)
     {
-        // The prompt appears only when there are valid unsaved changes. No keeps the window open.
+        // The prompt appears only when there are valid unsaved changes. Cancel keeps the window open.
         // Yes saves and then closes. Every other result closes without saving.
         if (CanSave())
             switch (Ask.InfoYesNoCancel(ResManager.CloseWithoutSaving, ResManager.SaveLastChanges))
             {
                 case MessageBoxResult.None:
                 case MessageBoxResult.OK:
-                case MessageBoxResult.Cancel:
+                case MessageBoxResult.No:
                 case MessageBoxResult.Abort:
                 case MessageBoxResult.Retry:
                 case MessageBoxResult.Ignore:
                     break;
-                case MessageBoxResult.No:
+                case MessageBoxResult.Cancel:
                     return;
                 case MessageBoxResult.Yes:
                     await Save();
