@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using Xunit;
 using Zenlavo.AvaloniaUI.Controls.TreeList;
 
@@ -57,5 +60,45 @@ public class TreeListNodesTests {
         var node = tree.GetNodeByVisibleIndex(0);
         tree.SetCellValue(node, "Note", "checked");
         Assert.Equal("checked", tree.GetCellValue(node, "Note"));
+    }
+
+    public class Folder : INotifyPropertyChanged {
+        IList<Folder> children = new ObservableCollection<Folder>();
+        public string Name { get; set; } = "";
+        public IList<Folder> Children { get => children; set { children = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Children))); } }
+        public event PropertyChangedEventHandler? PropertyChanged;
+    }
+
+    static TreeListControl ShowAllNodesTree(Folder root) {
+        var tree = new TreeListControl { ChildrenFieldName = "Children", AllowDynamicDataLoading = false, ItemsSource = new ObservableCollection<Folder> { root } };
+        tree.Columns.Add(new TreeListColumn { FieldName = "Name" });
+        new Window { Content = tree }.Show();
+        Dispatcher.UIThread.RunJobs();
+        return tree;
+    }
+
+    static string[] ChildNames(TreeListNode node) => node.Nodes.Select(n => ((Folder)n.Content).Name).ToArray();
+
+    // With all nodes built up front, a node whose children list is replaced follows the new list: an
+    // item added to it shows up, one added to the old list does not.
+    [AvaloniaFact]
+    public void ReplacedChildrenList_IsFollowed() {
+        var plant = new Folder { Name = "plant", Children = { new Folder { Name = "pump" } } };
+        var tree = ShowAllNodesTree(plant);
+        var oldChildren = plant.Children;
+        plant.Children = new ObservableCollection<Folder> { new Folder { Name = "tank" } };
+        plant.Children.Add(new Folder { Name = "valve" });
+        oldChildren.Add(new Folder { Name = "gone" });
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(new[] { "tank", "valve" }, ChildNames(tree.Nodes[0]));
+    }
+
+    // Clearing the nodes of a parent whose children are an array leaves the array as it was.
+    [AvaloniaFact]
+    public void ClearingNodes_LeavesAChildrenArrayAlone() {
+        var children = new[] { new Folder { Name = "pump" }, new Folder { Name = "tank" } };
+        var tree = ShowAllNodesTree(new Folder { Name = "plant", Children = children });
+        tree.Nodes[0].Nodes.Clear();
+        Assert.Equal(new[] { "pump", "tank" }, children.Select(c => c?.Name).ToArray());
     }
 }

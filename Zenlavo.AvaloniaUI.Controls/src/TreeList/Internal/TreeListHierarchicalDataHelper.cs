@@ -29,7 +29,8 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
         }
         void CreateAllNodesFromListSource(TreeListNode node)
         {
-            CreateAllNodesFromListSource(node.Nodes, FetchChildren(node.Content).ExtractIList());
+            node.Items = FetchChildren(node.Content).ExtractIList();
+            CreateAllNodesFromListSource(node.Nodes, node.Items);
         }
 
         void CreateAllNodesFromListSource(TreeListNodeCollection nodes, IList listSource)
@@ -357,8 +358,9 @@ namespace Zenlavo.AvaloniaUI.Controls.TreeList.Internal
         {
             if (Data.IsUpdating) return;
             IList items = GetItemsFromNode(parentNode);
-            // Clearing a parent's nodes also clears its item list unless it is read-only.
-            if (items == null || items.IsReadOnly)
+            // Clearing a parent's nodes also clears its item list unless it is read-only or of
+            // fixed size, as an array is.
+            if (items == null || items.IsReadOnly || items.IsFixedSize)
                 return;
             Data.DoLockedUpdateAction(() =>
             {
