@@ -40,6 +40,8 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal
 		{
 			// Clipping is on by default so items scrolled outside the viewport are not drawn.
 			ClipToBoundsProperty.OverrideDefaultValue<PopupMenuItemsLayoutPanel>(true);
+			// Changing Offset re-arranges the items at their scrolled positions.
+			AffectsArrange<PopupMenuItemsLayoutPanel>(OffsetProperty);
 		}
 		Thickness padding;
 		bool canScrollUp;
@@ -51,8 +53,6 @@ namespace Zenlavo.AvaloniaUI.Controls.Bars.Internal
 		internal readonly Size EmptyPanelSize = new Size(100, 26);
 		public PopupMenuItemsLayoutPanel()
 		{
-			// Changing Offset re-arranges the items at their scrolled positions.
-			AffectsArrange<PopupMenuItemsLayoutPanel>(OffsetProperty);
 			scrollUpCommand = new MenuScrollUpCommand(this);
 			scrollDownCommand = new MenuScrollDownCommand(this);
 			Calculator = new PopupMenuItemsLayoutCalculator(this);
