@@ -773,8 +773,10 @@ namespace Zenlavo.AvaloniaUI.Controls {
                     SelectionAnchorStart = item.VisibleIndex;
                     return;
                 }
-                // Plain click with no modifier: in Multiple mode the earlier selection is not
-                // cleared here, only in Single mode inside SetSelected.
+                // Plain click with no modifier: the earlier selection is cleared here in Multiple
+                // mode, and in Single mode inside SetSelected.
+                if(SelectionMode == ListViewItemSelectionMode.Multiple)
+                    ClearSelection();
                 SetSelected(item.VisibleIndex, true);
                 SelectionAnchorStart = item.VisibleIndex;
             }
