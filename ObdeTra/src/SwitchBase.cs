@@ -206,7 +206,10 @@ namespace ObdeTra
 
                 dataTableRanges.WriteXml(pathRanges);
             }
-            catch { }
+            catch
+            {
+                await BaseMessages.ShowErrorAsync("Не удалось экспортировать данные");
+            }
 
         }
         /// <summary>

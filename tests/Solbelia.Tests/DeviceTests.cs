@@ -1,6 +1,9 @@
 using Xunit;
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
 using ObdeTra;
+using SyvaRa.MessageBox;
 using PelriLix;
 using System.Data;
 using System.Net;
@@ -105,5 +108,22 @@ public class DeviceTests
         {
             listener.Stop();
         }
+    }
+
+    [AvaloniaFact]
+    public async Task Switch_ExportRangesIntoAMissingFolder_SaysTheExportFailed()
+    {
+        TestApp.UseDesktopLifetime();
+        SavePicker.Path = Path.Combine(Path.GetTempPath(), $"missing-{Guid.NewGuid()}", $"ranges.{SwitchBase.ExtensionFileRanges}");
+        var messages = new List<string>();
+        using var answer = Window.WindowOpenedEvent.AddClassHandler<MessageBoxWindow>((window, _) =>
+        {
+            messages.Add(((MessageBoxViewModel)window.DataContext!).Message);
+            Dispatcher.UIThread.Post(window.Close);
+        });
+
+        await new SSolbeLia(new SolbeLia()).ExportRangesCommand.ExecuteAsync(null);
+
+        Assert.Equal(["Не удалось экспортировать данные"], messages);
     }
 }
