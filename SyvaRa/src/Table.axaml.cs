@@ -62,8 +62,9 @@ public partial class Table : UserControl
                                     dataGridControl.EndDataUpdate();
                                     dataGridControl.ExpandAllGroups();
                                     // Only added rows move focus, located by their index in
-                                    // DataTable.Rows after all groups are expanded.
-                                    dataGridControl.FocusedRowIndex = table.DataTable.Rows.IndexOf(rowArgs.Row);
+                                    // DataTable.Rows, turned into the grid's row index after all
+                                    // groups are expanded.
+                                    dataGridControl.FocusedRowIndex = dataGridControl.GetRowIndexBySourceItemIndex(table.DataTable.Rows.IndexOf(rowArgs.Row));
                                 }
                             }
                             catch

@@ -1,6 +1,10 @@
 using Xunit;
+using Avalonia.Controls;
 using NPOI.XSSF.UserModel;
 using SyvaRa;
+using System.ComponentModel;
+using System.Data;
+using Zenlavo.AvaloniaUI.Controls.DataGrid;
 
 namespace Solbelia.Tests;
 
@@ -37,6 +41,25 @@ public class SyvaRaTests
             Assert.Equal((-20.5).ToString(), sheet.GetRow(1).GetCell(1).StringCellValue);
         }
         File.Delete(path);
+    }
+
+    [Avalonia.Headless.XUnit.AvaloniaFact]
+    public void Table_RowAddedWhileSortedDescending_IsTheFocusedRow()
+    {
+        var table = new TableViewModel();
+        var frequency = table.AddColumn("Частота", "frequency");
+        frequency.SortDirection = ListSortDirection.Descending;
+        var view = new Table { DataContext = table };
+        var window = new Window { Content = view };
+        window.Show();
+        table.DataTable.Rows.Add();
+        table.SetValueCell(frequency, 0, "100");
+
+        table.DataTable.Rows.Add(200.0);
+
+        var focused = Assert.IsType<DataRowView>(view.FindControl<DataGridControl>("dataGridControl")!.FocusedItem);
+        Assert.Equal(200.0, focused[0]);
+        window.Close();
     }
 
     [Fact]
