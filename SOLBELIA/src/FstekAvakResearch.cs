@@ -845,12 +845,16 @@ namespace SOLBELIA
                 LoopCancelToken = new CancellationTokenSource();
                 while (IsRun)
                 {
-                    // The result is not used here. The read is made so that the chart and the
-                    // Signals list stay current.
-                    await GetDataAdcAsync(LoopCancelToken.Token);
+                    // The read is made so that the chart and the Signals list stay current.
+                    var res = await GetDataAdcAsync(LoopCancelToken.Token);
                     if (LoopCancelToken.Token.IsCancellationRequested)
                     {
                         break;
+                    }
+                    // With no data the read may finish at once, so let input and rendering run.
+                    if (res == null)
+                    {
+                        await Task.Delay(100);
                     }
                 }
                 // Releases StopLoopAsync, which waits for this handle before it touches the

@@ -72,13 +72,14 @@ namespace SOLBELIA
                 IsEnabledAll = true;
                 if (ManagerAdcDac?.Selected != null) ManagerAdcDac.Selected.CountAveraging = 0;
                 LoopCancelToken = new();
-                // Repeats one spectrum read per pass until StopLoopAsync cancels the token or a
-                // read fails. The handle is set on every exit so a stopper waiting on it is
-                // released.
+                // Repeats one spectrum read per pass until StopLoopAsync cancels the token. The
+                // handle is set on every exit so a stopper waiting on it is released.
                 while (IsRun)
                 {
-                    await GetDataAdcAsync(LoopCancelToken.Token);
+                    var res = await GetDataAdcAsync(LoopCancelToken.Token);
                     if (LoopCancelToken.Token.IsCancellationRequested) break;
+                    // With no data the read may finish at once, so let input and rendering run.
+                    if (res == null) await Task.Delay(100);
                 }
                 LoopWaitHandler.Set();
             }

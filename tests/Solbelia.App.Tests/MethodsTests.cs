@@ -127,6 +127,19 @@ public class MethodsTests
     }
 
     [AvaloniaFact]
+    public async Task FstekLfPeminAndAvak_LiveLoopWithoutACard_LetsTheCallerGoOn()
+    {
+        // No card is selected, so each read of the live loop ends at once with nothing.
+        var viewModel = new MainViewModel();
+        foreach (BaseMethodLf method in new BaseMethodLf[] { viewModel.FstekLfPeminResearch, viewModel.FstekAvakResearch })
+        {
+            var started = Task.Run(() => { _ = method.StartLoopAsync(); }).Wait(TimeSpan.FromSeconds(5));
+            await method.StopLoopAsync();
+            Assert.True(started, method.GetType().Name);
+        }
+    }
+
+    [AvaloniaFact]
     public async Task FstekAvak_NoiseSignalThenBackground_FillsOctaveBandsOfTheChannel()
     {
         var viewModel = NewProgram();
