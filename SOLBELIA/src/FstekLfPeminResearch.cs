@@ -313,7 +313,7 @@ namespace SOLBELIA
                 SpectrumChart.AxisX.IsAutoScale = false;
 
                 SpectrumChart.AxisX.MinimumRange = startFreq;
-                SpectrumChart.AxisX.MaximumRange = startFreq + SpectrumChart.Period * ManagerAdcDac.Selected.Spectrum.Count;
+                SpectrumChart.AxisX.MaximumRange = startFreq + SpectrumChart.Period * newN;
                 var leftRange = (double)frequency.Value - Span / 2;
                 // The window is clipped at 0 Hz. For example, 112 Hz with a 500 Hz span shows 0 to
                 // 500 Hz, not −138 to 362 Hz.

@@ -115,6 +115,8 @@ public class MethodsTests
         Assert.Equal(signal.ChartSignal.Select(p => p.X), signal.ChartNoise.Select(p => p.X));
         Assert.All(signal.ChartSignal.Zip(signal.ChartNoise), p => Assert.True(p.First.Y > p.Second.Y + 40, $"{p.First.Y} / {p.Second.Y} at {p.First.X} Hz"));
         Assert.Equal(signal.ChartNoise[0].Y, signal.Table.GetValueCellDouble(signal.ColumnNoise, 0)!.Value, 6);
+        // The spectrum's frequency axis reaches the right end of the card's spectrum range.
+        Assert.InRange(viewModel.ManagerAdcDac.Selected!.RightRangeSpectrum, 0, method.SpectrumChart.AxisX.MaximumRange);
         // The signal's name is empty; the table is still saved with a row per frequency.
         var path = Path.Combine(Path.GetTempPath(), $"pemin-{Guid.NewGuid()}.xlsx");
         try
