@@ -43,12 +43,13 @@ public sealed partial class PanelJobsTests : IDisposable
     private readonly List<string> messages = [];
     private readonly Dialogs dialogs = new();
     private Process? standIn;
+    private readonly IDisposable answering;
 
     public PanelJobsTests()
     {
         // A live window stands as the main window (message boxes take the active window as their owner).
         new Window().Show();
-        Control.LoadedEvent.AddClassHandler<Window>((window, _) =>
+        answering = Control.LoadedEvent.AddClassHandler<Window>((window, _) =>
         {
             if (window.GetType().GetProperty("MessageBox", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(window) is MxMessageBox box)
             {
@@ -60,6 +61,7 @@ public sealed partial class PanelJobsTests : IDisposable
 
     public void Dispose()
     {
+        answering.Dispose();
         hosts.ForEach(host => host.Dispose());
         if (standIn is { HasExited: false })
         {
