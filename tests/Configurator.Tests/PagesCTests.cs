@@ -104,8 +104,11 @@ public sealed class PagesCTests : ProjectWindowTests
         Assert.Same(entry.Command, button.Command);
     }
 
-    [AvaloniaFact]
-    public async Task Devices_ModbusEditor_SaveAndIcReport_ThenClosesLeavingNothingOpen()
+    /// <summary>
+    /// A panel with a fire zone and an IC-MB beside it; the IC's Modbus editor opened from the devices page, with one
+    /// unsaved register on the zone.
+    /// </summary>
+    private async Task<(Modbus Ic, Ray Ray, ModbusEditorWindow Editor, ModbusEditorViewModel Vm, Task Shown)> OpenModbusEditorWithARegister()
     {
         await Open();
         var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
@@ -120,6 +123,19 @@ public sealed class PagesCTests : ProjectWindowTests
         Manager.AddRays([ray], [new LogicalElement { Ray = ray, Name = ray.Name, Parent = panel.LogicalElements.First() }]);
         var page = Page<DeviceGridTreeUserControlViewModel>();
         page.SelectedDevice = ic;
+        ModbusEditorWindow editor = null!;
+        dialogs.Answer = w => editor = (ModbusEditorWindow)w;
+        var shown = page.EditModbusRegistersCommand.ExecuteAsync(null);
+        Dispatcher.UIThread.RunJobs();
+        var vm = Assert.IsType<ModbusEditorViewModel>(editor.DataContext);
+        await Run(vm.AddModbusElementCommand);
+        vm.ModbusElements.Single().LogicalElement = vm.ZoneLogicalElements.Single();
+        return (ic, ray, editor, vm, shown);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_ModbusEditor_SaveAndIcReport_ThenClosesLeavingNothingOpen()
+    {
         var pdf = Path.Combine(dir, "ic.pdf");
         dialogs.SavePath = pdf;
         // The report service opens the saved file with the desktop's opener (xdg-open); without one it shows an
@@ -130,13 +146,7 @@ public sealed class PagesCTests : ProjectWindowTests
         var path = Environment.GetEnvironmentVariable("PATH");
         Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
 
-        ModbusEditorWindow editor = null!;
-        dialogs.Answer = w => editor = (ModbusEditorWindow)w;
-        var shown = page.EditModbusRegistersCommand.ExecuteAsync(null);
-        Dispatcher.UIThread.RunJobs();
-        var vm = Assert.IsType<ModbusEditorViewModel>(editor.DataContext);
-        await Run(vm.AddModbusElementCommand);
-        vm.ModbusElements.Single().LogicalElement = vm.ZoneLogicalElements.Single();
+        var (ic, ray, editor, vm, shown) = await OpenModbusEditorWithARegister();
         await Run(vm.SaveCommand);
         await Run(vm.CreateICReportPdfCommand, editor);
         await Run(vm.CloseCommand, editor);
@@ -153,26 +163,7 @@ public sealed class PagesCTests : ProjectWindowTests
     [AvaloniaFact]
     public async Task Devices_ModbusEditor_CloseUnsaved_CancelKeepsItOpen_NoClosesWithoutSaving()
     {
-        await Open();
-        var panel = (Panel)DeviceTypeHelper.CreateDevice(EDeviceType.FP_01);
-        panel.Name = "Panel";
-        panel.Address = 1;
-        var ic = (Modbus)DeviceTypeHelper.CreateDevice(EDeviceType.IC_MB);
-        ic.Name = "IC";
-        ic.Address = 2;
-        Manager.AddNewDevices([panel, ic]);
-        var ray = new Ray { Name = "Fire zone 1", Address = 1, AddressString = "1.1", ERayType = ERayType.Fire, ParentPanel = panel };
-        panel.Rays.Add(ray);
-        Manager.AddRays([ray], [new LogicalElement { Ray = ray, Name = ray.Name, Parent = panel.LogicalElements.First() }]);
-        var page = Page<DeviceGridTreeUserControlViewModel>();
-        page.SelectedDevice = ic;
-        ModbusEditorWindow editor = null!;
-        dialogs.Answer = w => editor = (ModbusEditorWindow)w;
-        var shown = page.EditModbusRegistersCommand.ExecuteAsync(null);
-        Dispatcher.UIThread.RunJobs();
-        var vm = Assert.IsType<ModbusEditorViewModel>(editor.DataContext);
-        await Run(vm.AddModbusElementCommand);
-        vm.ModbusElements.Single().LogicalElement = vm.ZoneLogicalElements.Single();
+        var (ic, _, editor, vm, shown) = await OpenModbusEditorWithARegister();
 
         var answer = MessageBoxResult.Cancel;
         using var prompt = Control.LoadedEvent.AddClassHandler<Window>((box, _) =>
