@@ -1009,7 +1009,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Utils
             else if(Owner.GetIsGroupItem(FocusedItemIndex)) {
                 int itemIndex = FocusedItemIndex - 1;
 
-                if(!Owner.GetIsGroupExpanded(itemIndex)) {
+                if(!Owner.GetIsGroupExpanded(itemIndex) || Owner.GetParentIndex(FocusedItemIndex) == itemIndex) {
                     FocusedItemIndex--;
                     return;
                 }

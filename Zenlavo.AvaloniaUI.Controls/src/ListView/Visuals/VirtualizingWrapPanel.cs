@@ -1624,8 +1624,9 @@ namespace Zenlavo.AvaloniaUI.Controls.ListView.Visuals {
 
             if (Owner.GetIsGroupItem(FocusedItemIndex)) {
                 int prevItem = FocusedItemIndex - 1;
-                // Unless the previous entry is an expanded header, up just steps back one entry.
-                if(!Owner.GetIsGroupExpanded(prevItem)) {
+                // Unless the previous entry is an expanded header other than this header's parent,
+                // up just steps back one entry.
+                if(!Owner.GetIsGroupExpanded(prevItem) || Owner.GetParentIndex(FocusedItemIndex) == prevItem) {
                     FocusedItemIndex--;
                     return;
                 }
