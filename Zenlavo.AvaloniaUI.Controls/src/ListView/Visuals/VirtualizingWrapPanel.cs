@@ -1630,14 +1630,16 @@ namespace Zenlavo.AvaloniaUI.Controls.ListView.Visuals {
                     FocusedItemIndex--;
                     return;
                 }
-                childCount = Owner.GetGroupChildrenCount(FocusedItemIndex);
-                currentLineOffset = FocusedItemIndex + 1;
-                int lastLineIndex = CalcItemRowCount(childCount - 1);
-                int newIndex = currentLineOffset + lastLineIndex * AvailableVCount + NavigateAnchorColumn;
+                // Last line of the previous entry's group at the anchor column, clamped to its last
+                // child.
+                childCount = Owner.GetGroupChildrenCount(prevItem);
+                currentLineOffset = prevItem + 1;
+                int lastLineIndex = CalcItemRowCount(childCount) - 1;
+                int newIndex = lastLineIndex * AvailableVCount + NavigateAnchorColumn;
                 if (newIndex >= childCount) {
                     newIndex = childCount - 1;
                 }
-                FocusedItemIndex = newIndex;
+                FocusedItemIndex = currentLineOffset + newIndex;
             }
             else {
                 int parentIndex = Owner.GetParentIndex(FocusedItemIndex);
