@@ -230,16 +230,17 @@ namespace SOLBELIA
         }
         private async Task StartNoise()
         {
-            if (ManagerAudio?.SelectedGenerator is null) return;
+            if (ManagerAdcDac?.Selected is null) return;
             await StopLoopAsync();
             if (await CheckStartNoise())
             {
                 NoiseCancelToken = new();
                 await ProcessingNoise(NoiseCancelToken.Token);
                 NoiseWaitHandler.Set();
-                // The audio generator is turned off here (the DAC before the noise is read). The
-                // noise run never turns it on, but a signal run may have left it on.
-                ManagerAudio.SelectedGenerator.Enable = false;
+                // The audio generator, if one is selected, is turned off here (the DAC before the
+                // noise is read). The noise run never turns it on, but a signal run may have left
+                // it on.
+                if (ManagerAudio?.SelectedGenerator is not null) ManagerAudio.SelectedGenerator.Enable = false;
             }
             _ = StartLoopAsync();
         }
@@ -283,10 +284,10 @@ namespace SOLBELIA
         private async Task<ResultData?> GetDataAdcAsync(CancellationToken cancellationToken, double? frequency = null)
         {
             if (ManagerAdcDac?.Selected is null) return null;
-            if (ManagerAudio?.SelectedGenerator is null) return null;
+            if (frequency is null && ManagerAudio?.SelectedGenerator is null) return null;
             // With no frequency given, as in the live loop, the chart follows the generator's
             // current frequency.
-            frequency ??= ManagerAudio.SelectedGenerator.Frequency;
+            frequency ??= ManagerAudio!.SelectedGenerator!.Frequency;
             // Leaves half a span plus a 100 Hz margin above the target. For example, 1012 Hz with
             // a 500 Hz span needs at least 1362 Hz. The range is only widened, never narrowed.
             var rightRange = (double)frequency.Value + Span / 2 + 100;

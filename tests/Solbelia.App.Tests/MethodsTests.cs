@@ -129,6 +129,30 @@ public class MethodsTests
     }
 
     [AvaloniaFact]
+    public async Task FstekLfPemin_DacSourceThenNoiseWithNoAudioGenerator_FillsBothColumnsPerFrequency()
+    {
+        var viewModel = NewProgram();
+        // No sound card output is selected: the card's DAC plays the test signal.
+        viewModel.ManagerAudio.SelectedGenerator = null!;
+        await viewModel.TabFstekLfPeminResearchOpenCommand.ExecuteAsync(null);
+        var method = viewModel.FstekLfPeminResearch;
+
+        using (Window.WindowOpenedEvent.AddClassHandler<MessageBoxWindow>((window, _) =>
+        {
+            if (((MessageBoxViewModel)window.DataContext!).Panel is SetSourceTestSignalView panel)
+                panel.SelectedTypeSourceTestSignal = TypeSourceTestSignal.Dac;
+        }))
+            await Run(method, method.ButtonsStartStopSignal, "ОК");
+        await Run(method, method.ButtonsStartStopNoise);
+
+        var signal = method.SelectedSignal;
+        Assert.Equal(22, signal.ChartSignal.Count);
+        Assert.Equal(signal.ChartSignal.Select(p => p.X), signal.ChartNoise.Select(p => p.X));
+        Assert.Equal(signal.ChartSignal[21].Y, signal.Table.GetValueCellDouble(signal.ColumnSignalNoise, 21)!.Value, 6);
+        Assert.Equal(signal.ChartNoise[21].Y, signal.Table.GetValueCellDouble(signal.ColumnNoise, 21)!.Value, 6);
+    }
+
+    [AvaloniaFact]
     public async Task FstekLfPeminAndAvak_LiveLoopWithoutACard_LetsTheCallerGoOn()
     {
         // No card is selected, so each read of the live loop ends at once with nothing.
