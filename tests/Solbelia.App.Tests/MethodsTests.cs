@@ -32,6 +32,21 @@ public class MethodsTests
         }
     }
 
+    /// <summary>Opens НЧ ПЭМИН, runs the signal with the card's DAC as its test-signal source, then the noise.</summary>
+    static async Task<FstekLfPeminResearch> RunDacSignalThenNoise(MainViewModel viewModel)
+    {
+        await viewModel.TabFstekLfPeminResearchOpenCommand.ExecuteAsync(null);
+        var method = viewModel.FstekLfPeminResearch;
+        using (Window.WindowOpenedEvent.AddClassHandler<MessageBoxWindow>((window, _) =>
+        {
+            if (((MessageBoxViewModel)window.DataContext!).Panel is SetSourceTestSignalView panel)
+                panel.SelectedTypeSourceTestSignal = TypeSourceTestSignal.Dac;
+        }))
+            await Run(method, method.ButtonsStartStopSignal, "ОК");
+        await Run(method, method.ButtonsStartStopNoise);
+        return method;
+    }
+
     [AvaloniaFact]
     public async Task SpectrumAnalyser_Open_ShowsSpectrumPeakAndOscillogramOfTheIncomingTone()
     {
@@ -96,17 +111,7 @@ public class MethodsTests
     public async Task FstekLfPemin_DacSourceThenNoise_FillsBothColumnsPerFrequency()
     {
         var viewModel = NewProgram();
-        await viewModel.TabFstekLfPeminResearchOpenCommand.ExecuteAsync(null);
-        var method = viewModel.FstekLfPeminResearch;
-
-        // The card's DAC is chosen as the test-signal source.
-        using (Window.WindowOpenedEvent.AddClassHandler<MessageBoxWindow>((window, _) =>
-        {
-            if (((MessageBoxViewModel)window.DataContext!).Panel is SetSourceTestSignalView panel)
-                panel.SelectedTypeSourceTestSignal = TypeSourceTestSignal.Dac;
-        }))
-            await Run(method, method.ButtonsStartStopSignal, "ОК");
-        await Run(method, method.ButtonsStartStopNoise);
+        var method = await RunDacSignalThenNoise(viewModel);
 
         var signal = method.SelectedSignal;
         Assert.NotEmpty(signal.ChartSignal);
@@ -134,16 +139,7 @@ public class MethodsTests
         var viewModel = NewProgram();
         // No sound card output is selected: the card's DAC plays the test signal.
         viewModel.ManagerAudio.SelectedGenerator = null!;
-        await viewModel.TabFstekLfPeminResearchOpenCommand.ExecuteAsync(null);
-        var method = viewModel.FstekLfPeminResearch;
-
-        using (Window.WindowOpenedEvent.AddClassHandler<MessageBoxWindow>((window, _) =>
-        {
-            if (((MessageBoxViewModel)window.DataContext!).Panel is SetSourceTestSignalView panel)
-                panel.SelectedTypeSourceTestSignal = TypeSourceTestSignal.Dac;
-        }))
-            await Run(method, method.ButtonsStartStopSignal, "ОК");
-        await Run(method, method.ButtonsStartStopNoise);
+        var method = await RunDacSignalThenNoise(viewModel);
 
         var signal = method.SelectedSignal;
         Assert.Equal(22, signal.ChartSignal.Count);
