@@ -65,7 +65,7 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking
             base.OnAttached();
             // The base class calls OnDetached before this, so re-attaching does not leave
             // duplicate subscriptions.
-            MxEventPreProcessManager.Instance.SubscribePointerEvents(this, PreProcessMouseEvents);
+            MxEventPreProcessManager.Instance.SubscribePointerEvents(this, PreProcessMouseEvents, ProcessMouseEvents);
             MxEventPreProcessManager.Instance.SubscribeKeyEvents(this, PreProcessKeyEvents);
         }
 
@@ -89,6 +89,14 @@ namespace Zenlavo.AvaloniaUI.Controls.Docking
                 // Always reports Processed, whether or not either service acted.
                 return EventPreProcessResult.Processed;
             }
+        }
+
+        private EventPreProcessResult ProcessMouseEvents(RawPointerEventArgs e)
+        {
+            // Actions deferred while a drag runs (such as closing an emptied float window) run
+            // once the event has been processed.
+            DockManager.InputProcessScheduler.RunScheduledActions();
+            return EventPreProcessResult.None;
         }
 
         private void OnDragSourcePointerPressed(object sender, PointerPressedEventArgs e)
