@@ -62,4 +62,21 @@ public class PropertyGridRowsTests {
         grid.Rows.OfType<PropertyGridCategoryRow>().SelectMany(c => c.Rows).OfType<PropertyGridRow>().Single().ReadOnly = true;
         Assert.Contains(":readOnly", window.GetVisualDescendants().OfType<PropertyGridRowControl>().Single().Classes);
     }
+
+    // A shown tab row given a new set of tabs shows the first new tab's rows in place of the old
+    // tab's, and the rows after it stay.
+    [AvaloniaFact]
+    public void TabRow_NewItemsSource_ShowsTheFirstNewTabsRows() {
+        var grid = new PropertyGridControl();
+        var tabRow = new PropertyGridTabRow { ItemsSource = new[] { new PropertyGridTabRowItem { Header = "A", Rows = { new PropertyGridRow { Caption = "a" } } } } };
+        grid.Rows.Add(tabRow);
+        grid.Rows.Add(new PropertyGridRow { Caption = "Tail" });
+        var window = new Window { Content = grid };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        string Shown() => string.Join(",", window.GetVisualDescendants().OfType<PropertyGridRowControlBase>().Select(c => ((PropertyGridRowDataBase)c.DataContext!).Caption));
+        tabRow.ItemsSource = new[] { new PropertyGridTabRowItem { Header = "B", Rows = { new PropertyGridRow { Caption = "b" } } } };
+        Dispatcher.UIThread.RunJobs();
+        Assert.Equal(",b,Tail", Shown());
+    }
 }

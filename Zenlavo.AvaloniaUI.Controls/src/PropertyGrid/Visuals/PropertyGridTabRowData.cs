@@ -75,9 +75,10 @@ namespace Zenlavo.AvaloniaUI.Controls.PropertyGrid.Visuals
 
         partial void OnSelectedItemChanged(PropertyGridTabItemData value)
         {
-            // Writes the selection back to the tab row. Clearing the selection sets the row's
-            // SelectedItem to null.
-            TabRow.SelectedItem = SelectedItem?.Item;
+            // Writes the selection back to the tab row. A null only means the row's selection has
+            // no wrapper in Items yet, so the row keeps its own.
+            if (value != null)
+                TabRow.SelectedItem = value.Item;
         }
     }
 }
